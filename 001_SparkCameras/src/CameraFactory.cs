@@ -1,0 +1,110 @@
+using Topics.Radical.Linq;
+using Topics.Radical.Windows.Presentation.Boot;
+using Spark.DAL.ObjectModel;
+using Spark.Localization;
+using Spark.Utils.Extensions;
+using System;
+using System.Linq;
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using log4net;
+
+namespace Spark.Cameras
+{
+    [DisableAutomaticRegistration]
+    public class CameraFactory : ICameraFactory
+    {
+        public CameraFactory(IWindsorContainer container)
+        {
+            this.container = container;
+
+            supportedCameras = SupportedCameras.SupportedCamerasRepository;
+
+            RegisterCamerasIntoContainer();
+        }
+
+        public virtual ICamera Create(BaseCamera camera)
+        {
+            EnsureCameraIsNotNull(camera);
+            EnsureCameraHasEncoders(camera);
+
+            return Create(camera, camera.Encoders.First().Uid);
+        }
+
+        public virtual ICamera Create(BaseCamera camera, Guid initialEncoderUid)
+        {
+            EnsureCameraIsNotNull(camera);
+            EnsureCameraHasEncoders(camera);
+            EnsureCameraSupportsMediaSourceEncoderType(camera, initialEncoderUid);
+
+            ICamera result = null;
+
+            var defaultType = typeof(LiveCamera);
+
+            try
+            {
+                var cameraModel = SupportedCameras.GetCameraModelById(camera.CameraModelId);
+                defaultType = cameraModel.CameraType;
+                result = this.container.Resolve(defaultType, new { device = camera }) as ICamera;
+
+                result.Initialize(initialEncoderUid);
+            }
+            catch (Exception ex)
+            {
+                log.Error(string.Format("Failed to create a new instance of type {2} for camera with modelId: {0} and initialEncoderUid: {1}", camera.CameraModelId.ToString(), initialEncoderUid, defaultType.ToString()), ex);
+                log.WarnFormat("Creating a new instance of type {0} with modelId: {1}", typeof(LiveCamera).ToString(), camera.CameraModelId.ToString());
+
+                result = this.container.Resolve<LiveCamera>(new { device = camera });
+
+                result.Initialize(initialEncoderUid);
+            }
+
+            return result;
+        }
+
+        public virtual IArchiveCamera CreateBufferedCamera(BaseCamera camera, string bufferingPath)
+        {
+            return null;
+        }
+
+        public virtual IArchiveCamera CreateBufferedCamera(BaseCamera camera, Guid initialEncoderUid, string bufferingPath)
+        {
+            EnsureCameraIsNotNull(camera);
+            EnsureCameraHasEncoders(camera);
+            EnsureCameraSupportsMediaSourceEncoderType(camera, initialEncoderUid);
+
+            var cameraModel = SupportedCameras.GetCameraModelById(SupportedCameras.CameraModelIds.SPARK_ARCHIVE);
+
+            return this.Create(camera, initialEncoderUid) as IArchiveCamera;
+        }
+
+        private static void EnsureCameraIsNotNull(BaseCamera camera)
+        {
+            if (camera == null)
+                throw new ArgumentNullException("camera");
+        }
+
+        private static void EnsureCameraHasEncoders(BaseCamera camera)
+        {
+            if (camera.Encoders.Count == 0)
+                throw new ArgumentOutOfRangeException("camera", string.Format(Spark.Localization.Strings.NoMediaSourceEncoderDefined, camera.Name));
+        }
+
+        private static void EnsureCameraSupportsMediaSourceEncoderType(BaseCamera camera, Guid encoderUid)
+        {
+            if (!camera.Encoders.Any((enc) => enc.Uid == encoderUid))
+                throw new NotSupportedException(string.Format(Spark.Localization.Strings.EncoderNotSupported, encoderUid, camera.Name));
+        }
+
+        void RegisterCamerasIntoContainer()
+        {
+            ReflectionExtensions.GetConcreteClassesThatImplementInterface<ICamera>().
+                ForEach((c) => container.Register(Component.For(c).LifeStyle.Is(Castle.Core.LifestyleType.Transient)));
+        }
+
+        readonly IWindsorContainer container;
+        readonly SupportedCameras supportedCameras;
+
+        static readonly ILog log = LogManager.GetLogger(typeof(CameraFactory));
+    }
+}

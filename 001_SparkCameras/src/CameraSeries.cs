@@ -1,0 +1,14 @@
+namespace Spark.Cameras
+{
+    public enum CameraSeries
+    {
+        Norvaren,
+        Kiara,
+        Mira,
+        Lumina,
+        DomeSmart,
+        BulletSmart,
+        Norvaren2,
+        None
+    }
+}

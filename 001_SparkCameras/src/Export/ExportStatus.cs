@@ -1,0 +1,28 @@
+namespace Spark.Cameras.Export
+{
+    /// <summary>
+    /// Export process statuses.
+    /// </summary>
+    public enum ExportStatus
+    {
+        Scheduled,
+
+        InProgress,
+
+        InProgressWithWarnings,
+
+        Completed,
+
+        CompletedWithWarnings,
+
+        Failed,
+
+        Aborting,
+
+        Aborted,
+
+        AbortFailed,
+
+        Retrying
+    }
+}

@@ -1,0 +1,7 @@
+namespace Spark.Cameras.Export
+{
+    public interface IExportProcessManagerFactory
+    {
+        IExportProcessManager Create();
+    }
+}

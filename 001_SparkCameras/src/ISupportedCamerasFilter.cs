@@ -1,0 +1,7 @@
+namespace Spark.Cameras
+{
+    public interface ISupportedCamerasFilter
+    {
+        SupportedCameras Filter(SupportedCameras supportedCamerasToFilter);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Spark.Cameras.Messaging
+{
+    public class CompatibilityCameraCheckerRequestHasTerminated
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace Spark.Cameras.Services.CameraDiscoveryService
+{
+    public delegate void DiscoveredDeviceEventHandler(
+        object sender, DiscoveredDeviceEventArgs e);
+}

@@ -1,0 +1,5 @@
+namespace Spark.Cameras.Services.CameraDiscoveryService
+{
+    public delegate void DiscoveredDeviceStatusChangedHandler(
+        object sender, DiscoveredDeviceStatusChangedArgs e);
+}

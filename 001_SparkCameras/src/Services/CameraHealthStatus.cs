@@ -1,0 +1,9 @@
+namespace Spark.Cameras.Services
+{
+    public enum CameraHealthStatus
+    {
+        Ready = 0,
+        Unreachable,
+        Unknown
+    }
+}

@@ -1,0 +1,5 @@
+namespace Spark.Cameras.Services.FirmwareUpgrade
+{
+    public delegate void FirmwareUpgradeProcessStatusChangedEventHandler(
+        object sender, FirmwareUpgradeProcessStatusChangedEventArgs e);
+}

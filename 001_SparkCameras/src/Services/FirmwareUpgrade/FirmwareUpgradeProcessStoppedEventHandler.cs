@@ -1,0 +1,5 @@
+namespace Spark.Cameras.Services.FirmwareUpgrade
+{
+    public delegate void FirmwareUpgradeProcessStoppedEventHandler(
+        object sender, FirmwareUpgradeProcessStoppedEventArgs e);
+}

@@ -1,0 +1,10 @@
+using Spark.Sdk.Cameras;
+namespace Spark.Cameras.Services.FirmwareUpgrade
+{
+    public interface IFirmwareUpgradeProcessFactory
+    {
+        IFirmwareUpgradeProcess Create(
+            System.Net.NetworkInformation.PhysicalAddress deviceMacAddress,
+            IAtomicSdk sdk);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Spark.Cameras.Services.FirmwareUpgrade
+{
+    public interface IFirmwareUpgradeProcessMonitorInserter
+    {
+        void StartMonitoring(
+            IFirmwareUpgradeProcess firmwareUpgradeProcess);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Spark.Cameras.Services
+{
+    public interface ICameraHealthMonitorFactory
+    {
+        ICameraHealthMonitor Create();
+    }
+}

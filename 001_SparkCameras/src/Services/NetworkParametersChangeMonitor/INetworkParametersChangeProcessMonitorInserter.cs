@@ -1,0 +1,8 @@
+namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
+{
+    public interface INetworkParametersChangeProcessMonitorInserter
+    {
+        void StartMonitoring(
+            INetworkParametersChangeProcess networkParametersChangeProcess);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
+{
+    public delegate void NetworkParametersChangeProcessMonitorEventHandler(
+        object sender,
+        NetworkParametersChangeProcessMonitorEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Spark.Cameras.Services.Reboot
+{
+    public interface IRebootProcessMonitorInserter
+    {
+        void StartMonitoring(IRebootProcess rebootProcess);
+    }
+}

@@ -1,0 +1,5 @@
+namespace Spark.Cameras.Services.Reboot
+{
+    public delegate void RebootProcessStatusChangedEventHandler(
+        object sender, RebootProcessStatusChangedEventArgs e);
+}

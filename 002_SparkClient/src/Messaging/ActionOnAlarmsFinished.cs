@@ -1,0 +1,10 @@
+namespace Spark.Client.Messaging
+{
+    internal class ActionOnAlarmsFinished
+    {
+        public ActionOnAlarmsFinished()
+        {
+
+        }
+    }
+}

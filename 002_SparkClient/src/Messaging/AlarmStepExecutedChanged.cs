@@ -1,0 +1,12 @@
+namespace Spark.Client.Messaging
+{
+    public class AlarmStepExecutedChanged
+    {
+        
+        public AlarmStepExecutedChanged()
+        {
+           
+        }
+        
+    }
+}

@@ -1,0 +1,13 @@
+namespace Spark.Client.Messaging
+{
+    public class AlarmsQuadViewFocusUpdated
+    {
+        public AlarmsQuadViewFocusUpdated(bool newValue)
+        {
+            IsFocused = newValue;
+        }
+
+        public bool IsFocused { get; private set; }
+
+    }
+}

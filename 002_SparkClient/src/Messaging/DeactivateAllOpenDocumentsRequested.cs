@@ -1,0 +1,11 @@
+namespace Spark.Client.Messaging
+{
+    public class DeactivateAllOpenDocumentsRequested
+    {
+        public DeactivateAllOpenDocumentsRequested()
+        {
+
+        }
+
+    }
+}

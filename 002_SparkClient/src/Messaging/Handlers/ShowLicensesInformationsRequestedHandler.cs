@@ -1,0 +1,49 @@
+using Topics.Radical.ComponentModel.Messaging;
+using Topics.Radical.Messaging;
+using Spark.UserControls.Messaging;
+using Spark.UserControls.Presentation;
+using Topics.Radical.Windows.Presentation.ComponentModel;
+using Spark.Utils.MVVM;
+using System.Windows;
+using Spark.Client.Service.Utils;
+
+namespace Spark.Client.Messaging.Handlers
+{
+    internal class ShowLicensesInformationsRequestedHandler : AbstractMessageHandler<ShowLicensesInformationsRequested>, INeedSafeSubscription
+    {
+        #region private members
+
+        private readonly IViewResolver resolver;
+        private readonly Utils.ISmartDispatcher dispatcher;
+
+
+        #endregion
+
+        #region ctor
+
+        public ShowLicensesInformationsRequestedHandler(
+            IViewResolver resolver,
+            Utils.ISmartDispatcher dispatcher)
+        {
+            this.resolver = resolver;
+            this.dispatcher = dispatcher;
+        }
+
+        #endregion
+
+        #region IMessageHandler Member
+
+        public override void Handle(object sender, ShowLicensesInformationsRequested message)
+        {
+            dispatcher.SafeAccessAsync(() =>
+            {
+                LicensesInformationsView view = resolver.GetView<LicensesInformationsView>();
+                ((Window)view).ShowDialog();
+
+            });
+
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace Spark.Client.Messaging
+{
+    public class OpenAboutView
+    {
+        public OpenAboutView()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Spark.Client.Messaging
+{
+    public class OpenSetupViewRequest
+    {
+
+        public OpenSetupViewRequest()
+        {
+            
+        }
+    }
+}

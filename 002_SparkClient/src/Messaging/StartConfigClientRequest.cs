@@ -1,0 +1,10 @@
+namespace Spark.Client.Messaging
+{
+    public class StartConfigClientRequest
+    {
+        public StartConfigClientRequest()
+        {
+            
+        }        
+    }
+}

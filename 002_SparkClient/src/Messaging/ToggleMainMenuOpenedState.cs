@@ -1,0 +1,22 @@
+using log4net;
+using Topics.Radical.ComponentModel.Messaging;
+using Topics.Radical.Messaging;
+using Spark.UserControls.Messaging;
+using Spark.UserControls.Presentation;
+using Spark.Utils.MVVM;
+using Spark.Client.Presentation;
+using Spark.Client.Messaging.Handlers;
+using Spark.Client.Service;
+using Spark.Client.Service.Utils;
+
+
+namespace Spark.Client.Messaging
+{
+    internal class ToggleMainMenuOpenedState
+    {
+        public ToggleMainMenuOpenedState()
+        {
+         
+        }
+    }
+}

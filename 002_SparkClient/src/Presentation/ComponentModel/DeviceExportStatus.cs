@@ -1,0 +1,12 @@
+namespace Spark.Client.Presentation.ComponentModel
+{
+    internal enum DeviceExportStatus
+    {
+        Unknown,
+        RecordingsAvailable,
+        NoRecordedStreams,
+        NoRecordingsAvailable,
+        RecordedStreamsNodesDisconnected,
+        NoExportPrivileges
+    }
+}

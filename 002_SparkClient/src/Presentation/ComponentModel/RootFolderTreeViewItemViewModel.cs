@@ -1,0 +1,30 @@
+using Spark.DAL;
+using Spark.Utils.MVVM;
+using Spark.Utils.Services;
+using Topics.Radical.ComponentModel.Messaging;
+
+
+namespace Spark.Client.Presentation.ComponentModel
+{
+
+    /// <summary>
+    /// A FolderViewModel for the root FolderViewModel
+    /// </summary>
+    internal class RootFolderTreeViewItemViewModel : GhostFolderTreeViewItemViewModel, IRootFolderTreeViewItem
+    {
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="RootFolderTreeViewItemViewModel" /> class.
+        /// </summary>
+        /// <param name="broker">The message broker.</param>
+        /// <param name="dispatcher">The dispatcher.</param>
+        /// <param name="systemTouchSupported">The system touch supported.</param>
+        /// <param name="viewModelResolver">The view-model resolver.</param>
+        /// <param name="commonSettingsFactory">The common settings factory.</param>
+        public RootFolderTreeViewItemViewModel(IMessageBroker broker, ISmartDispatcher dispatcher, ISystemTouchSupported systemTouchSupported, IViewModelResolver viewModelResolver, ICommonSettingsFactory commonSettingsFactory)
+            : base(broker, dispatcher, systemTouchSupported, viewModelResolver, commonSettingsFactory)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Spark.Client.Service
+{
+    public interface IDockableWindowsManagerFactory
+    {
+        IDockableWindowsManager Create();
+        IDockableWindowsManager GetSetupDockableWindowsManager();
+        void Release(IDockableWindowsManager dockableWindowsManager);
+    }
+}

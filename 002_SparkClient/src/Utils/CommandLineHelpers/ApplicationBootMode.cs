@@ -1,0 +1,10 @@
+namespace Spark.Client.Utils.CommandLineHelpers
+{
+    internal enum ApplicationBootMode
+    {
+        Full,
+        SingleCamera,
+        ExportPlayer,
+        Dashboard
+    }
+}

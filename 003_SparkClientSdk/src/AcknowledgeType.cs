@@ -1,0 +1,21 @@
+using System;
+
+namespace Spark.Client.Sdk
+{
+    /// <summary>
+    ///     Determines the possible values of Acknowledgment of alarms.
+    /// </summary>
+    [Flags]
+    public enum AcknowledgeType : uint
+    {
+        /// <summary>
+        /// Normal acknowledge of an alarm.
+        /// </summary>
+        Acknowledge = 10 + 6,
+        /// <summary>
+        /// Acknowledging an alarm indicating that it is a false one.
+        /// </summary>
+        FalseAlarm = 80,
+        ForcedClosure = 144,
+    }
+}

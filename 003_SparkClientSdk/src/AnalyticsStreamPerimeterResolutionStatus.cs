@@ -1,0 +1,24 @@
+#pragma warning disable 1591
+
+using System.ComponentModel;
+
+namespace Spark.Client.Sdk
+{
+	public enum AnalyticsStreamPerimeterResolutionStatus
+	{
+		[Description("HIGH")]
+		High,
+
+		[Description("OPTIMAL")]
+		Optimal,
+
+		[Description("LOW")]
+		Low,
+
+		[Description("CRITICAL")]
+		Critical,
+
+		[Description("UNKNOW")]
+        Unknown
+	}
+}

@@ -1,0 +1,10 @@
+#pragma warning disable 1591
+
+namespace Spark.Client.Sdk
+{
+	public enum AuthenticationPolicy
+	{
+		Strict,
+		Open
+	}
+}

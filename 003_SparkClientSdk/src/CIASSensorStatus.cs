@@ -1,0 +1,47 @@
+#pragma warning disable 1591
+using System.ComponentModel;
+
+namespace Spark.Client.Sdk
+{
+	public enum CIASSensorStatus
+	{
+		[Description("connected")]
+		Connected,
+
+		[Description("prealarm")]
+		Prealarm,
+
+		[Description("alarm")]
+		Alarm,
+
+		[Description("tamper")]
+		Tamper,
+
+		[Description("fault")]
+		Fault,
+
+		[Description("noanswer")]
+		Noanswer,
+
+		[Description("fenceclimb")]
+		Fenceclimb,
+
+		[Description("fencealarm")]
+		Fencealarm,
+
+		[Description("fenceprealarm")]
+		Fenceprealarm,
+
+		[Description("cutalarm")]
+		Cutalarm,
+
+		[Description("cutprealarm")]
+		Cutprealarm,
+
+		[Description("pinpoint")]
+		Pinpoint,
+
+		[Description("unknown")]
+		Unknown
+	}
+}

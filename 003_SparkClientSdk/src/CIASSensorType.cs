@@ -1,0 +1,20 @@
+#pragma warning disable 1591
+
+
+namespace Spark.Client.Sdk
+{
+	public enum CIASSensorType
+	{
+		unknown = 0,
+		radar,
+		barrier_tx,
+		barrier_rx,
+		sioux,
+		trasponder,
+		quasar_keyboard,
+		quasar_badgereader,
+		quasar_phonecom,
+		simulator,
+		output
+	}
+}

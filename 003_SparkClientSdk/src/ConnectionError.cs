@@ -1,0 +1,16 @@
+#pragma warning disable 1591
+
+namespace Spark.Client.Sdk
+{
+	public enum ConnectionError
+	{
+		None,
+		ClientConnectMethodFailed,
+		ClientDisconnectMethodFailed,
+		AuthenticationUnavailable,
+		AuthenticationWrongCredentials,
+		AuthenticationNoLicense,
+        AuthenticationUnknown,
+		ConfigClientSingletonFailure
+	}
+}

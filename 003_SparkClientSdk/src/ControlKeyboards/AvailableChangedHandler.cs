@@ -1,0 +1,4 @@
+namespace Spark.Client.Sdk.ControlKeyboards
+{
+    public delegate void AvailableChangedHandler(object sender, AvailableChangedArgs e);
+}

@@ -1,0 +1,9 @@
+namespace Spark.Client.Sdk
+{
+	public enum DeviceDateTimeResult
+	{
+		NotSupported,
+		Success,
+		Error,
+	}
+}

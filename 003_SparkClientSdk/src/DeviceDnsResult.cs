@@ -1,0 +1,10 @@
+namespace Spark.Client.Sdk
+{
+	public enum DeviceDnsResult
+	{
+		NotSupported,
+		Success,
+		Failure,
+		Error,
+	}
+}

@@ -1,0 +1,9 @@
+namespace Spark.Client.Sdk
+{
+	public enum DeviceNetworkProtocolName
+	{
+		HTTP,
+		HTTPS,
+		RTSP
+	}
+}

@@ -1,0 +1,10 @@
+namespace Spark.Client.Sdk
+{
+	public enum DeviceNtpResult
+	{
+		NotSupported,
+		Success,
+		Failure,
+		Error,
+	}
+}

@@ -1,0 +1,10 @@
+namespace Spark.Client.Sdk
+{
+	public enum DeviceResultDetails
+	{
+		None,
+		Unsupported,
+		NotFound,
+		NotEnoughPrivileges
+	}
+}

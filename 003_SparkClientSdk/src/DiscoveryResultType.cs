@@ -1,0 +1,12 @@
+#pragma warning disable 1591
+
+namespace Spark.Client.Sdk
+{
+	public enum DiscoveryResultType
+	{
+		None,
+		Iteration,
+		Completed,
+		Aborted,
+	}
+}

@@ -1,0 +1,10 @@
+namespace Spark.Client.Sdk
+{
+	public enum EntityReferenceCategories
+	{
+		None,
+		Node,
+		Module,
+		Resource,
+	}
+}

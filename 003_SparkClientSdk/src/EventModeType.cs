@@ -1,0 +1,8 @@
+namespace Spark.Client.Sdk
+{
+	public enum EventModeType
+	{
+		Post,
+		Duration,
+	}
+}

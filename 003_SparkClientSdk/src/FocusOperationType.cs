@@ -1,0 +1,13 @@
+namespace Spark.Client.Sdk
+{
+	public enum FocusOperationType
+	{
+		None,
+		AutoFocus,
+		FocusIn,
+		FocusOut,
+		FocusStop,
+		FocusMore,
+		FocusLess,
+	}
+}

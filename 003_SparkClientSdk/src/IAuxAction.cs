@@ -1,0 +1,11 @@
+using System;
+
+namespace Spark.Client.Sdk
+{
+	public interface IAuxAction : IAction
+	{
+		bool Status { get; set; }
+
+		Guid TargetResource { get; set; }
+	}
+}

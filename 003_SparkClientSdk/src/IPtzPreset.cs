@@ -1,0 +1,8 @@
+namespace Spark.Client.Sdk
+{
+    public interface IPtzPreset
+    {
+        uint Index { get; }
+        string Name { get; }
+    }
+}

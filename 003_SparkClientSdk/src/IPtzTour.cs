@@ -1,0 +1,8 @@
+namespace Spark.Client.Sdk
+{
+    public interface IPtzTour
+    {
+        uint Index { get; }
+        string Name { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Spark.Client.Sdk
+{
+    public interface IRecordedStreamSchedulerDayInterval : IInterval
+    {
+        IRecordedStreamTrigger RecordingTrigger { get; }
+    }
+}

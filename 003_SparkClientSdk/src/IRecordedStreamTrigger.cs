@@ -1,0 +1,8 @@
+namespace Spark.Client.Sdk
+{
+    public interface IRecordedStreamTrigger
+    {
+        TriggerType Trigger { get; set; }
+        IEventReference SourceEvent { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Spark.Client.Sdk
+{
+    public interface ISourceStream
+    {
+        Guid          StreamUid { get; set; }
+    }
+}

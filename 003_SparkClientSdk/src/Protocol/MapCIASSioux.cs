@@ -1,0 +1,18 @@
+namespace Spark.Client.Sdk.Protocol
+{
+    using System.Windows;
+    using Core.Interface;
+    using SDK;
+    using Sdk.Attributes;
+    using Sdk.Extensions;
+    using Factories;
+
+    [ResourceType("CIASSioux")]
+    internal class MapCIASSioux : MapCIAS, IMapCIASSioux
+    {
+        public MapCIASSioux(ResourcesFactory resourcesFactory)
+            : base(resourcesFactory)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Lists three modes: live, playback, or both at once.
+ */
+namespace Spark.DAL.Types
+{
+    public enum AlarmQuadMode
+    {
+        Live,
+        Playback,
+        LiveAndPlayback
+    }
+}

@@ -1,0 +1,7 @@
+namespace Spark.Interop.MediaData
+{
+    public abstract class BaseStream
+    {
+        public uint BitRate { get; set; }
+    }
+}

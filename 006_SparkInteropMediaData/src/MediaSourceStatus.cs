@@ -1,0 +1,52 @@
+using System;
+
+namespace Spark.Interop.MediaData
+{
+    /// <summary>
+    /// The current running status of the source..
+    /// </summary>
+    [Flags()]
+    public enum MediaSourceStatus
+    {
+        /// <summary>
+        /// Indicates that the media source is stopped.
+        /// </summary>
+        Stopped = 1,
+        
+        /// <summary>
+        /// Indicates that the media source is paused.
+        /// </summary>
+        Paused = 2,
+
+        /// <summary>
+        /// Indicates that the media source is playing.
+        /// </summary>
+        Playing = 4,
+
+        /// <summary>
+        /// sono in fase di scrittura
+        /// </summary>
+        Starting = 8,
+
+        /// <summary>
+        /// sono in fase di stop scrittura
+        /// </summary>
+        Stopping = 16,
+
+        /// <summary>
+        /// sono in fase di pausa scrittura
+        /// </summary>
+        Pausing  = 32,
+
+        /// <summary>
+        /// Indica che c'è stato un problema.
+        /// </summary>
+        Faulted = Stopped + 64,
+
+        /// <summary>
+        /// La sorgente è in stato stopped, ma ha raggiunto la fine del file 
+        /// o del websocket in fase di istreaming.
+        /// </summary>
+        StoppedEndStream = Stopped + 128
+    }
+}

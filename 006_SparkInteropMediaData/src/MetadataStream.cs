@@ -1,0 +1,7 @@
+using System;
+
+namespace Spark.Interop.MediaData
+{
+    [Serializable]
+    public class MetadataStream : BaseStream {}
+}

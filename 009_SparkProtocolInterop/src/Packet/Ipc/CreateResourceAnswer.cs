@@ -1,0 +1,55 @@
+using System;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class CreateResourceAnswer : CreateResource
+	{
+		public unsafe CreateResourceAnswer(
+			CreateResource request,	Guid result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						boost.uuids.uuid uid = Convert.ToUid(result); 
+						packet2 = Module1.akgy(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), uid);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe CreateResourceAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)packet)
+		)	{ }
+
+		internal unsafe CreateResourceAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)packet.m_packet)
+		)	{ }
+	}
+}

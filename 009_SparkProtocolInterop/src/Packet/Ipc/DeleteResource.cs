@@ -1,0 +1,48 @@
+using System;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class DeleteResource : Spark.Protocol.Interop.Packet
+	{
+		public unsafe DeleteResource(Guid resourceuid) : base(0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						boost.uuids.uuid uid = Convert.ToUid(resourceuid);
+						packet2 = Module1.akhr(packet, uid);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if(!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe DeleteResource(Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet)
+		)	{ }
+	}
+}

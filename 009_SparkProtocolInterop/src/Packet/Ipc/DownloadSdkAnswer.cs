@@ -1,0 +1,65 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    public class DownloadSdkAnswer : DownloadSdk
+    {
+        unsafe public DownloadSdkAnswer(DownloadSdk request, byte[] data, uint size, [MarshalAs(UnmanagedType.U1)] bool result) : base((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                byte* ptr1 = null;
+                var length = data.Length;
+                if (length > 0)
+                {
+                    ptr1 = (byte*) Spark.Protocol.Interop.Packet.Ipc.Module1.aowi((ulong) length);
+                    Spark.Protocol.Interop.Packet.Ipc.Convert.ToByteArray(data, ptr1);
+                }
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdkAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdkAnswer* ptr2;
+                try
+                {
+                    if (ptr != null)
+                    {
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akss(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) request.m_packet, ptr1, 
+                            size, result);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                Spark.Protocol.Interop.Packet.Ipc.Module1.aoxj((void*) ptr1);
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        unsafe internal DownloadSdkAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdkAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) packet)
+        {
+        }
+
+        unsafe internal DownloadSdkAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*)packet.m_packet)
+        {
+        }
+    }
+}

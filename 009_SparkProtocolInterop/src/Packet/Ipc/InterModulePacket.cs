@@ -1,0 +1,62 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using boost.uuids;
+
+    public class InterModulePacket : Packet
+    {
+        // Methods
+        unsafe public InterModulePacket(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
+        {
+        }
+
+        unsafe public InterModulePacket(Guid type, Guid src_module, Guid dst_module, Guid dst_resource) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* ptr2;
+                try
+                {
+                    uuid uuid;
+                    uuid uuid2;
+                    uuid uuid3;
+                    uuid uuid4;
+                    if (ptr != null)
+                    {
+                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(type);
+                        uuid2 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module);
+                        uuid3 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module);
+                        uuid4 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_resource);
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akte(ptr, uuid, uuid2, uuid3, uuid4);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18L);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,200 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using boost.uuids;
+
+    public class LogDownload : Packet
+    {
+        // Nested Types
+        public enum LogScope
+        {
+            Audit = 2,
+            System = 1,
+            Unspecified = 0
+        }
+
+        public event Spark.Protocol.Interop.LogInitHandler OnInit
+        {
+            add
+            {
+                this.m_oninit_event += value;
+            }
+            remove
+            {
+                this.m_oninit_event -= value;
+            }
+        }
+
+        public event Spark.Protocol.Interop.LogFailedHandler OnFailed
+        {
+            add
+            {
+                this.m_onfailed_event += value;
+            }
+            remove
+            {
+                this.m_onfailed_event -= value;
+            }
+        }
+
+        public event Spark.Protocol.Interop.LogEntryHandler OnEntry
+        {
+            add
+            {
+                this.m_onentry_size++;
+                this.m_onentry_event += value;
+            }
+            remove
+            {
+                this.m_onentry_size--;
+                this.m_onentry_event -= value;
+            }
+        }
+
+        public event Spark.Protocol.Interop.LogChunkHandler OnChunk
+        {
+            add
+            {
+                this.m_onchunk_event += value;
+            }
+            remove
+            {
+                this.m_onchunk_event -= value;
+            }
+        }
+
+        public event Spark.Protocol.Interop.LogCompleteHandler OnComplete
+        {
+            add
+            {
+                this.m_oncomplete_event += value;
+            }
+            remove
+            {
+                this.m_oncomplete_event -= value;
+            }
+        }
+
+        // Fields
+        protected Spark.Protocol.Interop.LogInitHandler m_oninit_event;
+        protected Spark.Protocol.Interop.LogFailedHandler m_onfailed_event;
+        protected int m_onentry_size;
+        protected Spark.Protocol.Interop.LogEntryHandler m_onentry_event;
+        protected Spark.Protocol.Interop.LogChunkHandler m_onchunk_event;
+        protected Spark.Protocol.Interop.LogCompleteHandler m_oncomplete_event;
+
+        // Methods
+        unsafe internal LogDownload(Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
+        {
+        }
+
+        unsafe public LogDownload(Guid uid, LogScope type, DateTime begin, DateTime end) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
+        {
+            var flag1 = false;
+            this.m_onentry_size = 0;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload* ptr2;
+                try
+                {
+                    uuid uuid;
+                    if (ptr != null)
+                    {
+                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(uid);
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akoz(ptr, uuid,
+                                                                             (Spark.Protocol.Packet.Ipc.LogDownload.type_t
+                                                                              ) type,
+                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.
+                                                                                 ToFileTime(begin),
+                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.
+                                                                                 ToFileTime(end));
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18L);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        public void raise_OnChunk(object sender, string chunk)
+        {
+            if (this.m_onchunk_event != null)
+            {
+                this.m_onchunk_event(sender, chunk);
+            }
+        }
+
+        public void raise_OnComplete(object sender)
+        {
+            if (this.m_oncomplete_event != null)
+            {
+                this.m_oncomplete_event(sender);
+            }
+        }
+
+        public void raise_OnEntry(object sender, DateTime timestamp, string entry)
+        {
+            if (this.m_onentry_event != null)
+            {
+                this.m_onentry_event(sender, timestamp, entry);
+            }
+        }
+
+        public void raise_OnFailed(object sender)
+        {
+            if (this.m_onfailed_event != null)
+            {
+                this.m_onfailed_event(sender);
+            }
+        }
+
+        public void raise_OnInit(object sender)
+        {
+            if (this.m_oninit_event != null)
+            {
+                this.m_oninit_event(sender);
+            }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool NeedsAnswer()
+        {
+            return true;
+        }
+
+        public override bool AnswerTimeouts
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                return false;
+            }
+            [param: MarshalAs(UnmanagedType.U1)]
+            set
+            {
+            }
+        }
+    }
+}

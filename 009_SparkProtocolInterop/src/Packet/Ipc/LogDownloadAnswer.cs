@@ -1,0 +1,13 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    public class LogDownloadAnswer : Packet
+    {
+        unsafe internal LogDownloadAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
+        {
+        }
+
+        unsafe internal LogDownloadAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(packet.m_packet)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    public class LogDownloadComplete : Packet
+    {
+        unsafe internal LogDownloadComplete(Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadComplete* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
+        {
+        }
+
+        unsafe internal LogDownloadComplete(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(packet.m_packet)
+        {
+        }
+    }
+}

@@ -1,0 +1,67 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    public class LogDownloadFileAnswer : LogDownloadFile
+    {
+        // Methods
+        unsafe internal LogDownloadFileAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFileAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFile*) packet)
+        {
+        }
+
+        unsafe public LogDownloadFileAnswer(LogDownloadFile request, byte[] data, uint size, [MarshalAs(UnmanagedType.U1)] bool result) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFile*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                byte* ptr1 = null;
+                var length = data.Length;
+                if (length > 0)
+                {
+                    ptr1 = (byte*) Spark.Protocol.Interop.Packet.Ipc.Module1.aowi((ulong) length);
+                    Spark.Protocol.Interop.Packet.Ipc.Convert.ToByteArray(data, ptr1);
+                }
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFileAnswer*)
+                          Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFileAnswer* ptr2;
+                try
+                {
+                    if (ptr != null)
+                    {
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akqe(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFile*) request.m_packet, ptr1, 
+                            size, result);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                Spark.Protocol.Interop.Packet.Ipc.Module1.aoxj((void*) ptr1);
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        unsafe internal LogDownloadFileAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFile*)packet.m_packet)
+        {
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class LogEnumFiles : Spark.Protocol.Interop.Packet
+	{
+		public unsafe LogEnumFiles(Guid uid) : base(0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						boost.uuids.uuid uid2 = Convert.ToUid(uid);
+						packet2 = Module1.akon(packet, uid2);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe LogEnumFiles(Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet)
+		)	{ }
+	}
+
+	public class LogEnumFilesAnswer : LogEnumFiles
+	{
+		internal unsafe LogEnumFilesAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFilesAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)packet)
+		)	{ }
+
+		internal unsafe LogEnumFilesAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)packet.m_packet)
+		)	{ }
+	}
+}

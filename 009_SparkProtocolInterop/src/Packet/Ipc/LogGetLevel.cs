@@ -1,0 +1,56 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using boost.uuids;
+
+    public class LogGetLevel : Packet
+    {
+        // Methods
+        unsafe internal LogGetLevel(Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
+        {
+        }
+
+        unsafe public LogGetLevel(Guid uid) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel* ptr2;
+                try
+                {
+                    uuid uuid;
+                    if (ptr != null)
+                    {
+                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(uid);
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akqx(ptr, uuid);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+    }
+}

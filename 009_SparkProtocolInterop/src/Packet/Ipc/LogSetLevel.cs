@@ -1,0 +1,56 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using boost.uuids;
+
+    public class LogSetLevel : Packet
+    {
+        // Methods
+        unsafe internal LogSetLevel(Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
+        {
+        }
+
+        unsafe public LogSetLevel(Guid uid, ushort level) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel* ptr2;
+                try
+                {
+                    uuid uuid;
+                    if (ptr != null)
+                    {
+                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(uid);
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akql(ptr, uuid, level);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18L);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System.Runtime.InteropServices;
+
+    public class LogSetLevelAnswer : LogSetLevel
+    {
+        // Methods
+        unsafe internal LogSetLevelAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) packet)
+        {
+        }
+
+        unsafe public LogSetLevelAnswer(LogSetLevel request, [MarshalAs(UnmanagedType.U1)] bool result) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer* ptr2;
+                try
+                {
+                    if (ptr != null)
+                    {
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akqs(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) request.m_packet, result);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        unsafe internal LogSetLevelAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*)packet.m_packet)
+        {
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System.Runtime.InteropServices;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetAddAnswer : NetAdd
+	{
+		public unsafe NetAddAnswer(
+			NetAdd request, [MarshalAs(UnmanagedType.U1)] bool result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						packet2 = Module1.akik(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetAddAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)packet)
+		)	{ }
+
+		internal unsafe NetAddAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)packet.m_packet)
+		)	{ }
+	}
+}

@@ -1,0 +1,54 @@
+using System.Runtime.InteropServices;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetBlackAnswer : NetBlack
+	{
+		public unsafe NetBlackAnswer(
+			NetBlack request, [MarshalAs(UnmanagedType.U1)] bool result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetBlack*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetBlackAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetBlackAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetBlackAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						packet2 = Module1.akji(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetBlack*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetBlackAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetBlackAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetBlackAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetBlack*)packet)
+		)	{ }
+
+		internal unsafe NetBlackAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetBlack*)packet.m_packet)
+		)	{ }
+	}
+}

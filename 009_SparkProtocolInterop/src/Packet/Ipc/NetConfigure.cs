@@ -1,0 +1,85 @@
+using System;
+using Spark.Protocol.Interop.Common;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetConfigure : Spark.Protocol.Interop.Packet
+	{
+		[Flags]
+		public enum WriteFlagValues: uint
+		{
+			None                = 0,
+			Identity            = 1,
+			Authentication      = 2,
+			ConfiguredModules   = 4,
+			AvailableModules    = 8,
+			NetworkEntities     = 16,
+			NetworkBlackList    = 32,
+			NetworkAuthorities  = 64
+		}
+
+		public enum RequestTypeValues: int
+		{
+			None            = 0,
+			Write           = 1,
+			Read            = 2,
+			WriteThenRead   = 3
+		}
+
+		public enum WriteTypeValues: int
+		{
+			None            = 0,
+			Full            = 1,
+			Add             = 2,
+			Delete          = 3,
+			Update          = 4,
+			UpdateExisting  = 5
+		}
+
+		public unsafe NetConfigure(
+			Guid receiver,
+			RequestTypeValues request_type, WriteTypeValues write_type, UInt32 write_flags,
+			NetworkConfiguration configuration
+			) :
+			base(0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						boost.uuids.uuid uid = Convert.ToUid(receiver);
+						packet2 = Module1.aklv(packet, uid, (Spark.Protocol.Packet.Ipc.NetConfigure.request_type_t)request_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_type_t)write_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_flags_t)write_flags, configuration.m_configuration);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetConfigure(Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet)
+		)	{ }
+	}
+}

@@ -1,0 +1,15 @@
+using Spark.Protocol.Interop.Common;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetConfigureAnswer : NetConfigure
+	{
+		internal unsafe NetConfigureAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigureAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)packet)
+		)	{ }
+	
+		internal unsafe NetConfigureAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)packet.m_packet)
+		)	{ }
+	}
+}

@@ -1,0 +1,54 @@
+using System.Runtime.InteropServices;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetDeleteAnswer : NetDelete
+	{
+		public unsafe NetDeleteAnswer(
+			NetDelete request, [MarshalAs(UnmanagedType.U1)] bool result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetDelete*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetDeleteAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDeleteAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetDeleteAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						packet2 = Module1.akiw(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetDelete*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDeleteAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetDeleteAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetDeleteAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetDelete*)packet)
+		)	{ }
+
+		internal unsafe NetDeleteAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetDelete*)packet.m_packet)
+		)	{ }
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetDownload : Spark.Protocol.Interop.Packet
+	{
+		public enum ContentType: int
+		{
+			None            = 0,
+			Configuration   = 1
+		}
+
+		public unsafe NetDownload(
+			Guid uid, ContentType type
+			) :
+			base(0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						boost.uuids.uuid uid2 = Convert.ToUid(uid);
+						packet2 = Module1.akms(packet, uid2, (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetDownload(Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet)
+		)	{ }
+	}
+}

@@ -1,0 +1,52 @@
+using System;
+using Spark.Protocol.Interop.Common;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetInvite : Spark.Protocol.Interop.Packet
+	{
+		public unsafe NetInvite(
+			Guid receiver, NetworkInvitationConfiguration rule
+			) :
+			base(0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						boost.uuids.uuid uid = Convert.ToUid(receiver);
+						packet2 = Module1.akjz(packet, uid, rule.m_configuration);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetInvite(Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite* packet)
+			: base(((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet))
+		{ }
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetInviteAnswer : NetInvite
+	{
+		public unsafe NetInviteAnswer(
+			NetInvite request, Guid result, ulong details
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						boost.uuids.uuid uid = Convert.ToUid(result);
+						packet2 = Module1.akkq(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), uid, details);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetInviteAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet): base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)packet)
+		)	{ }
+
+		internal unsafe NetInviteAnswer(Spark.Protocol.Interop.Packet packet): base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)packet.m_packet)
+		)	{ }
+	}
+}

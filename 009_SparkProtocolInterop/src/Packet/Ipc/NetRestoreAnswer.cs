@@ -1,0 +1,54 @@
+using System.Runtime.InteropServices;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetRestoreAnswer : NetRestore
+	{
+		public unsafe NetRestoreAnswer(
+			NetRestore request, [MarshalAs(UnmanagedType.U1)] bool result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						packet2 = Module1.aklq(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetRestoreAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)packet)
+		)	{ }
+
+		internal unsafe NetRestoreAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)packet.m_packet)
+		)	{ }
+	}
+}

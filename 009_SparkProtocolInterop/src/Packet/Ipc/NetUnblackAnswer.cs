@@ -1,0 +1,54 @@
+using System.Runtime.InteropServices;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetUnblackAnswer : NetUnblack
+	{
+		public unsafe NetUnblackAnswer(
+			NetUnblack request, [MarshalAs(UnmanagedType.U1)] bool result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						packet2 = Module1.akju(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetUnblackAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)packet)
+		)	{ }
+	
+		internal unsafe NetUnblackAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)packet.m_packet)
+		)	{ }
+}
+}

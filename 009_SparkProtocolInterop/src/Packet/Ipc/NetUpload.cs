@@ -1,0 +1,15 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetUpload: Spark.Protocol.Interop.Packet
+	{
+		public enum ContentType: int
+		{
+			None            = 0,
+			Configuration   = 1
+		}
+
+		internal unsafe NetUpload(Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet)
+		)	{ }
+	}
+}

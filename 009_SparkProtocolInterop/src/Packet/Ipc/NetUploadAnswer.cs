@@ -1,0 +1,54 @@
+using System.Runtime.InteropServices;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class NetUploadAnswer: NetUpload
+	{
+		public unsafe NetUploadAnswer(
+			NetUpload request, [MarshalAs(UnmanagedType.U1)] bool result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						packet2 = Module1.aknx(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe NetUploadAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)packet)
+		)	{ }
+
+		internal unsafe NetUploadAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)packet.m_packet)
+		)	{ }
+	}
+}

@@ -1,0 +1,54 @@
+using System.Runtime.InteropServices;
+
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+	public class SetResourceAnswer : SetResource
+	{
+		public unsafe SetResourceAnswer(
+			SetResource request, [MarshalAs(UnmanagedType.U1)] bool result
+			) :
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)0L)
+		{
+			bool flag = false;
+			try
+			{
+				Spark.Protocol.cppWrapper.Packet.Ipc.SetResourceAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.SetResourceAnswer*)Module1.@new(24ul);
+				bool flag2 = false;
+				Spark.Protocol.cppWrapper.Packet.Ipc.SetResourceAnswer* packet2;
+				try
+				{
+					if(packet != null)
+					{
+						packet2 = Module1.akhm(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						flag2 = true;
+					}
+					else
+					{
+						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.SetResourceAnswer*)0L;
+						flag2 = true;
+					}
+				}
+				finally
+				{
+					if (!flag2)
+						Module1.delete((void*)packet, 24ul);
+				}
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				flag = true;
+			}
+			finally
+			{
+				if (!flag)
+					base.Dispose(true);
+			}
+		}
+
+		internal unsafe SetResourceAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.SetResourceAnswer* packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)packet)
+		)	{ }
+
+		internal unsafe SetResourceAnswer(Spark.Protocol.Interop.Packet packet) : base(
+			((Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)packet.m_packet)
+		)	{ }
+	}
+}

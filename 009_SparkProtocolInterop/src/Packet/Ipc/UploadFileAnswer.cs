@@ -1,0 +1,57 @@
+namespace Spark.Protocol.Interop.Packet.Ipc
+{
+    using System.Runtime.InteropServices;
+
+    public class UploadFileAnswer : UploadFile
+    {
+        // Methods
+        unsafe internal UploadFileAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) packet)
+        {
+        }
+
+        unsafe public UploadFileAnswer(UploadFile request, [MarshalAs(UnmanagedType.U1)] bool result) : base((Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer* ptr2;
+                try
+                {
+                    if (ptr != null)
+                    {
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.aksg(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+
+        unsafe internal UploadFileAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*)packet.m_packet)
+        {
+        }
+    }
+}

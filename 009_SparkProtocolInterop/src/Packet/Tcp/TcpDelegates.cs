@@ -1,0 +1,4 @@
+namespace Spark.Protocol.Interop.Packet.Tcp
+{
+    public delegate void AnswerHandler(object sender, Packet result);
+}

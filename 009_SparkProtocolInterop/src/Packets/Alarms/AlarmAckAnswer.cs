@@ -1,0 +1,57 @@
+namespace Spark.Protocol.Interop.Packets.Alarms
+{
+    using Spark.Protocol.Interop.Packet.Ipc;
+    using System.Runtime.InteropServices;
+
+    public class AlarmAckAnswer : AlarmAckRequest
+    {
+        unsafe internal AlarmAckAnswer(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) packet)
+        {
+        }
+
+        unsafe public AlarmAckAnswer(AlarmAckRequest request, [MarshalAs(UnmanagedType.U1)] bool result, OpResultDetails details) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer* ptr2;
+                try
+                {
+                    if (ptr != null)
+                    {
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.agap(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) request.m_packet, result,
+                            (Spark.Protocol.Packets.Alarms.opresult_details_t) details);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        unsafe internal AlarmAckAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*)packet.m_packet)
+        {
+        }
+    }
+}

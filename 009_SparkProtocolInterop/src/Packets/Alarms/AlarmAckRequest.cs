@@ -1,0 +1,19 @@
+namespace Spark.Protocol.Interop.Packets.Alarms
+{
+    using Spark.Protocol.Interop.Packet.Ipc;
+
+    public class AlarmAckRequest : InterModulePacket
+    {
+        // Nested Types
+        public enum AcknowledgeType
+        {
+            Acknowledge = 16,
+            FalseAlarm = 80,
+            ForcedClosure = 144
+        }
+
+        unsafe internal AlarmAckRequest(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) packet)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Spark.Protocol.Interop.Packets.Alarms
+{
+    public enum AlarmsTriggerType
+    {
+        Undefined = 0,
+        Default,
+        Manual
+    }
+}

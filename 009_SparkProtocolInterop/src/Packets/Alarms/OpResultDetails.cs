@@ -1,0 +1,26 @@
+namespace Spark.Protocol.Interop.Packets.Alarms
+{
+    public enum OpResultDetails
+    {
+        None = 0,
+        /// <summary>
+        /// The operation (or requested feature) was not supported by the module
+        /// </summary>
+        Unsupported = 1,
+        /// <summary>
+        /// module-related entity UID not found.
+        /// </summary>
+        NotFound = 2,
+        /// <summary>
+        /// Missing privileges to perform the requested operation.
+        /// </summary>
+        NotEnoughPrivileges = 3,
+        AlreadyAlarmed = 4,
+        AlreadyAssigned = 5,
+        AlreadyAcknowledged = 6,
+        CommentNeeded = 7,
+        NoManualTrigger = 8,
+        SomethingNotCompleted = 9,
+        GenericFailure = 10
+    }
+}

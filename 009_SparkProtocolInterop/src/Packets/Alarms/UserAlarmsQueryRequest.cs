@@ -1,0 +1,63 @@
+namespace Spark.Protocol.Interop.Packets.Alarms
+{
+    using Spark.Protocol.Interop.Packet.Ipc;
+    using System;
+    using System.Runtime.InteropServices;
+    using boost.uuids;
+
+    public class UserAlarmsQueryRequest : InterModulePacket
+    {
+        unsafe public UserAlarmsQueryRequest(Guid user_uid, DateTime begin, DateTime end, Guid src_module, Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) null)
+        {
+            var flag1 = false;
+            var flag = false;
+            try
+            {
+                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest* ptr2;
+                try
+                {
+                    uuid uuid;
+                    uuid uuid2;
+                    uuid uuid3;
+                    if (ptr != null)
+                    {
+                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(user_uid);
+                        uuid2 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module);
+                        uuid3 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module);
+                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.agaw(ptr, uuid,
+                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(begin),
+                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(end),
+                                                                             uuid2, uuid3);
+                        flag1 = true;
+                    }
+                    else
+                    {
+                        ptr2 = null;
+                        flag1 = true;
+                    }
+                }
+                finally
+                {
+                    if (!flag1)
+                    {
+                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                    }
+                }
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        unsafe internal UserAlarmsQueryRequest(Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) packet)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Spark.Protocol.Interop.Packets.Device
+{
+    public enum DeviceFirmwareUpgradeResult
+    {
+        Success = 0,
+        Disconnected = 1,
+        Failure = 2
+    }
+}

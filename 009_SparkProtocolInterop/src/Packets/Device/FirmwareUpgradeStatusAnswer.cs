@@ -1,0 +1,11 @@
+using Spark.Protocol.cppWrapper.Packets.Device;
+namespace Spark.Protocol.Interop.Packets.Device
+{
+	public class FirmwareUpgradeStatusAnswer : Spark.Protocol.Interop.Packets.Device.FirmwareUpgradeStatus
+	{
+		internal unsafe FirmwareUpgradeStatusAnswer(Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatusAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatus*)packet)
+		{}
+		internal unsafe FirmwareUpgradeStatusAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatus*)(packet.m_packet))
+		{}
+	}
+}

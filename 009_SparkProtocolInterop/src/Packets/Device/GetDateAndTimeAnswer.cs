@@ -1,0 +1,13 @@
+namespace Spark.Protocol.Interop.Packets.Device
+{
+	public class GetDateAndTimeAnswer : GetDateAndTime
+	{
+	    internal unsafe GetDateAndTimeAnswer(Spark.Protocol.cppWrapper.Packets.Device.GetDateAndTimeAnswer* packet) : base(((Spark.Protocol.cppWrapper.Packets.Device.GetDateAndTime*)(packet))) { }
+
+        internal unsafe GetDateAndTimeAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet)
+            : base(((Spark.Protocol.cppWrapper.Packets.Device.GetDateAndTime*)(packet.m_packet)))
+        {
+        }
+	}
+
+}

@@ -1,0 +1,11 @@
+using Spark.Protocol.cppWrapper.Packets.Device;
+namespace Spark.Protocol.Interop.Packets.Device
+{
+	public class GetDnsSettingsAnswer : Spark.Protocol.Interop.Packets.Device.GetDnsSettings
+	{
+		internal unsafe GetDnsSettingsAnswer(Spark.Protocol.cppWrapper.Packets.Device.GetDnsSettingsAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Device.GetDnsSettings*)packet)
+		{}
+		internal unsafe GetDnsSettingsAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packets.Device.GetDnsSettings*)(packet.m_packet))
+		{}
+	}
+}

@@ -1,0 +1,11 @@
+using Spark.Protocol.cppWrapper.Packets.Device;
+namespace Spark.Protocol.Interop.Packets.Device
+{
+	public class GetNetworkProtocolsAnswer : Spark.Protocol.Interop.Packets.Device.GetNetworkProtocols
+	{
+		internal unsafe GetNetworkProtocolsAnswer(Spark.Protocol.cppWrapper.Packets.Device.GetNetworkProtocolsAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Device.GetNetworkProtocols*)packet)
+		{}
+		internal unsafe GetNetworkProtocolsAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packets.Device.GetNetworkProtocols*)(packet.m_packet))
+		{}
+	}
+}

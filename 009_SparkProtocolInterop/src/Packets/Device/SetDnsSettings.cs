@@ -1,0 +1,11 @@
+using Spark.Protocol.Packets.Device;
+
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.Device
+{
+	public class SetDnsSettings : InterModulePacket
+    {
+        internal unsafe SetDnsSettings(Spark.Protocol.cppWrapper.Packets.Device.SetDnsSettings* packet) : base(((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)(packet))) { }
+	}
+}

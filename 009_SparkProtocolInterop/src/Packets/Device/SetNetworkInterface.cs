@@ -1,0 +1,66 @@
+using System.Runtime.InteropServices;
+using Spark.Protocol.Packets.Device;
+using Spark.Protocol.cppWrapper.Packets.Device;
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.Device
+{
+    // packet
+    public class SetNetworkInterface : InterModulePacket
+    {
+        // ctor
+        unsafe internal SetNetworkInterface(global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface* packet) : 
+            base((cppWrapper.Packet.Ipc.InterModulePacket*)packet)
+        {
+            
+        }
+    }
+
+    // inter protocol answer
+    unsafe public class SetNetworkInterfaceAnswer : SetNetworkInterface
+    {
+        unsafe public SetNetworkInterfaceAnswer(SetNetworkInterface request, [MarshalAs(UnmanagedType.U1)] bool result,
+            OpResultDetails details)
+            : base(null)
+        {
+            bool constructed = false;
+            try
+            {
+                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer*)Spark.Protocol.cppWrapper.Packets.Device.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer* answer = null;
+                bool created = false;
+                try
+                {
+                    if (pkt != null)
+                        answer = Module1.aiem(pkt, (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface*)request.m_packet,
+                            result, (global::Spark.Protocol.Packets.Device.opresult_details_t)details);
+                    created = true;
+                }
+                finally
+                {
+                    if (!created)
+                        Module1.delete((void*)pkt, 24ul);
+                }
+
+                m_packet = (global::Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)answer;
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                    base.Dispose(true);
+            }
+        }
+        
+        internal SetNetworkInterfaceAnswer(global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer* packet)
+            : base((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface*)packet)
+        {
+
+        }
+        internal SetNetworkInterfaceAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet)
+            : base((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface*)packet.m_packet)
+        {
+
+        }
+    }
+}

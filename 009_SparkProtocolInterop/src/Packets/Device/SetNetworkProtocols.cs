@@ -1,0 +1,66 @@
+using System.Runtime.InteropServices;
+using Spark.Protocol.Packets.Device;
+using Spark.Protocol.cppWrapper.Packets.Device;
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.Device
+{
+    // packet
+    public class SetNetworkProtocols : InterModulePacket
+    {
+        // ctor
+        unsafe internal SetNetworkProtocols(global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols* packet)
+            : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet)
+        {
+
+        }
+    }
+
+    // inter protocol answer
+    public class SetNetworkProtocolsAnswer : SetNetworkProtocols
+    {
+        unsafe public SetNetworkProtocolsAnswer(SetNetworkProtocols request, [MarshalAs(UnmanagedType.U1)] bool result,
+            OpResultDetails details)
+            : base(null)
+        {
+            bool constructed = false;
+            try
+            {
+                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer*)Spark.Protocol.cppWrapper.Packets.Device.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer* answer = null;
+                bool created = false;
+                try
+                {
+                    if (pkt != null)
+                        answer = Module1.aidj(pkt, (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols*)request.m_packet,
+                            result, (global::Spark.Protocol.Packets.Device.opresult_details_t)details);
+                    created = true;
+                }
+                finally
+                {
+                    if (!created)
+                        Module1.delete((void*)pkt, 24ul);
+                }
+
+                m_packet = (global::Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)answer;
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                    base.Dispose(true);
+            }
+        }
+
+        unsafe internal SetNetworkProtocolsAnswer(global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer* packet)
+            : base((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols*)packet)
+        {
+
+        }
+        unsafe internal SetNetworkProtocolsAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet)
+            : base((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols*)packet.m_packet)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Runtime.InteropServices;
+using StreamConstraints = Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints; 
+using Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints;
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
+{
+    // request
+    public class Download : InterModulePacket
+    {
+        unsafe public Download(Guid src_module, Guid dst_module) : 
+            base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
+        {
+            bool constructed = false;
+            try
+            {
+                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* pkt = (global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* request = null;
+                bool created = false;
+                try
+                {
+                    if (pkt != null)
+                        request = global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.
+                            ajca(pkt, Convert.ToUid(src_module), Convert.ToUid(dst_module));
+                    created = true;
+                }
+                finally
+                {
+                    if (!created)
+                        global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.delete((void*)pkt, 24ul);
+                }
+
+                m_packet = (cppWrapper.Packet.Ipc.Packet*)request;
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                    base.Dispose(true);
+            }
+        }
+        // ctor
+        unsafe internal Download(global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* packet)
+            : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet)
+        {
+
+        }
+
+
+    }
+
+    // answer
+    public class DownloadAnswer : Download
+    {
+        unsafe public DownloadAnswer(Download request, UInt64 optimalResolution_max_w,
+                UInt64 optimalResolution_max_h, UInt64 optimalResolution_min_w,
+                UInt64 optimalResolution_min_h, UInt64 lowResolution_min_w,
+                UInt64 lowResolution_min_h, UInt64 raccomanded_fps,
+                UInt64 supported_encoding, [MarshalAs(UnmanagedType.U1)] bool result) : 
+            base(null)
+        {
+            bool constructed = false;
+            try
+            {
+                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer*)global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer* answer = null;
+                bool created = false;
+                try
+                {
+                    if (pkt != null)
+                        answer = global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.ajcd(pkt, (Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)request.m_packet,
+                            optimalResolution_max_w, optimalResolution_max_h, optimalResolution_min_w, optimalResolution_min_h,
+                            lowResolution_min_w, lowResolution_min_h, raccomanded_fps, supported_encoding, result);
+                    created = true;
+                }
+                finally
+                {
+                    if (!created)
+                        global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.delete((void*)pkt, 24ul);
+                }
+
+                m_packet = (cppWrapper.Packet.Ipc.Packet*)answer;
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                    base.Dispose(true);
+            }
+        }
+        
+        unsafe internal DownloadAnswer(global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer* packet)
+            : base((global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)packet)
+        {
+
+        }
+        unsafe internal DownloadAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet)
+            : base((global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)packet.m_packet)
+        {
+
+        }
+    }
+}

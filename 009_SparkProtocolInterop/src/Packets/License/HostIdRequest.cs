@@ -1,0 +1,94 @@
+using System;
+using System.Runtime.InteropServices;
+
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.License
+{
+  public class HostIdRequest : InterModulePacket
+  {
+    #region New C# Packet Constructors
+
+    public HostIdRequest(Guid src_module, Guid dst_module) : base(0)
+    {
+      unsafe
+      {
+        m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_HostIdRequest(
+          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+      }
+    }
+    #endregion
+
+    #region Constructors for C++ Wrapper
+
+    internal unsafe HostIdRequest(cppWrapper.Packets.License.HostIdRequest* packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet) { }
+
+    #endregion
+  }
+
+  public class HostIdAnswer : HostIdRequest
+  {
+    #region New C# Packet Constructors
+
+    public unsafe HostIdAnswer(HostIdRequest request, byte[] data, uint size, [MarshalAs(UnmanagedType.U1)] bool result, HostIdDetails details)
+      : base((cppWrapper.Packets.License.HostIdRequest*)null)
+    {
+      unsafe
+      {
+        byte* data_ptr = null;
+
+        int data_len = data.Length;
+        if (data_len > 0)
+        {
+          data_ptr = (byte*)Module1.malloc((ulong)data_len);
+          Spark.Protocol.Interop.Packet.Ipc.Convert.ToByteArray(data, data_ptr);
+        }
+
+        m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_HostIdAnswer(
+          (cppWrapper.Packets.License.HostIdRequest*)request.m_packet,
+          data_ptr,
+          (ulong)size,
+          result,
+          (Spark.Protocol.Packets.License.hostid_details_t)details);
+
+
+        Module1.free(data_ptr);
+      }
+    }
+
+    public unsafe HostIdAnswer(HostIdRequest request, byte[] data, uint size, [MarshalAs(UnmanagedType.U1)] bool result)
+      : base((cppWrapper.Packets.License.HostIdRequest*)null)
+    {
+      unsafe
+      {
+        byte* data_ptr = null;
+
+        int data_len = data.Length;
+        if (data_len > 0)
+        {
+          data_ptr = (byte*)Module1.malloc((ulong)data_len);
+          Spark.Protocol.Interop.Packet.Ipc.Convert.ToByteArray(data, data_ptr);
+        }
+
+        m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_HostIdAnswer(
+          (cppWrapper.Packets.License.HostIdRequest*)request.m_packet,
+          data_ptr,
+          (ulong)size,
+          result,
+          (Spark.Protocol.Packets.License.hostid_details_t)0);
+
+
+        Module1.free(data_ptr);
+      }
+    }
+    #endregion
+
+    #region Constructors for C++ Wrapper
+
+    internal unsafe HostIdAnswer(cppWrapper.Packets.License.HostIdAnswer* packet) : base((cppWrapper.Packets.License.HostIdRequest*)packet) { }
+    internal unsafe HostIdAnswer(Packet.Ipc.Packet packet) : base((cppWrapper.Packets.License.HostIdRequest*)packet.m_packet) { }
+
+    #endregion
+  }
+}

@@ -1,0 +1,42 @@
+using System.Runtime.InteropServices;
+
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.License
+{
+  public class Upload : InterModulePacket
+  {
+  #region Constructors for C++ Wrapper
+
+    internal unsafe Upload(cppWrapper.Packets.License.Upload* packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet) { }
+
+  #endregion
+  }
+
+  public class UploadAnswer : Upload
+  {
+    #region New C# Packet Constructors
+
+    public unsafe UploadAnswer(Upload request, [MarshalAs(UnmanagedType.U1)] bool result, UploadDetails details)
+      : base((cppWrapper.Packets.License.Upload*)null)
+    {
+      unsafe
+      {
+        m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_UploadAnswer(
+          (cppWrapper.Packets.License.Upload*)request.m_packet,
+          result,
+          (Spark.Protocol.Packets.License.upload_details_t)details);
+      }
+    }
+    #endregion
+
+    #region Constructors for C++ Wrapper
+
+    internal unsafe UploadAnswer(cppWrapper.Packets.License.UploadAnswer * packet)
+      : base((cppWrapper.Packets.License.Upload *)packet) { }
+    
+    internal unsafe UploadAnswer(Packet.Ipc.Packet packet)
+      : base((cppWrapper.Packets.License.Upload *)packet.m_packet) { }
+    #endregion
+  }
+}

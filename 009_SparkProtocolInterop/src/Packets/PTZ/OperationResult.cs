@@ -1,0 +1,30 @@
+using Spark.Protocol.Interop;
+using Spark.Protocol.Interop.Packet;
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.PTZ
+{
+  public class OperationResult : InterModulePacket
+  {
+    #region New C# Packet Constructor
+
+    public OperationResult(InterModulePacket request, OperationResultType result) : base(0)
+    {
+      unsafe
+      {
+        m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_OperationResult(
+        (cppWrapper.Packet.Ipc.InterModulePacket*)request.m_packet,
+          (Spark.Protocol.Packets.PTZ.operation_result)result);
+      }
+    }
+
+    #endregion
+
+    #region Constructors for C# Wrapper
+
+    internal unsafe OperationResult(cppWrapper.Packets.PTZ.OperationResult* packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet) { }
+    internal unsafe OperationResult(Packet.Ipc.Packet packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet.m_packet) { }
+
+    #endregion
+  }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Runtime.InteropServices;
+
+using Spark.Protocol.Interop.Packet.Ipc;
+
+
+namespace Spark.Protocol.Interop.Packets.Recording
+{
+  public class RecordingAction : InterModulePacket
+  {
+    public enum ActionType
+    {
+      None = 0,
+      Start,
+      Stop,
+      Auto 
+    }
+
+    public RecordingAction(Guid stream, ActionType action, Guid src_module, Guid dst_module) : base(0)
+    {
+      unsafe
+      {
+        m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_RecordingAction(
+          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(stream),
+          (Spark.Protocol.Packets.Recording.RecordingAction.ActionType)action,
+          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+      }
+    }
+
+    internal unsafe RecordingAction(cppWrapper.Packets.Recording.RecordingAction* packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet) { }
+  }
+
+  public class RecordingActionAnswer : RecordingAction
+  {
+    public unsafe RecordingActionAnswer(RecordingAction request, [MarshalAs(UnmanagedType.U1)] bool result)
+      : base((cppWrapper.Packets.Recording.RecordingAction*)null)
+    {
+      unsafe
+      {
+        m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_RecordingActionAnswer((cppWrapper.Packets.Recording.RecordingAction*)request.m_packet, result);
+      }
+    }
+    internal unsafe RecordingActionAnswer(cppWrapper.Packets.Recording.RecordingActionAnswer* packet)
+      : base((cppWrapper.Packets.Recording.RecordingAction*)packet) { }
+
+    internal unsafe RecordingActionAnswer(Packet.Ipc.Packet packet)
+      : base((cppWrapper.Packets.Recording.RecordingAction*)packet.m_packet) { }
+  }
+
+}

@@ -1,0 +1,9 @@
+namespace Spark.Localization
+{
+    public class ImagesResource : Images
+    {
+        public ImagesResource() : base()
+        { 
+        }
+    }
+}

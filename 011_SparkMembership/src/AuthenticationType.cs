@@ -1,0 +1,9 @@
+namespace Spark.Membership
+{
+    public enum AuthenticationType
+    {
+        WindowsCurrentUser,
+        Windows,
+        Integrated
+    }
+}

@@ -1,0 +1,23 @@
+namespace Spark.Membership
+{
+    /// <summary>
+    /// Represents a type of login.
+    /// </summary>
+    public enum LoginType
+    {
+        /// <summary>
+        /// Common login.
+        /// </summary>
+        Client,
+
+        /// <summary>
+        /// Configure client login.
+        /// </summary>
+        ConfigClient,
+
+        /// <summary>
+        /// Norvaren plugin.
+        /// </summary>
+        NorvarenPlugin
+    }
+}

@@ -1,0 +1,7 @@
+namespace Spark.Membership
+{
+    public enum PasswordFormat
+    {
+        Clear, MD5Encrypted
+    }
+}

@@ -1,0 +1,23 @@
+using System.Xml.Serialization;
+
+namespace Spark.Sdk.Cameras.Streams
+{
+    public enum VideoEncoder
+    {
+        [XmlEnum("mjpeg")]      Mjpeg,
+        [XmlEnum("h264")]       H264,
+        [XmlEnum("none")]       None,
+    }
+
+    public enum Render
+    {
+        [XmlEnum("stretch")]    Stretch,
+        [XmlEnum("crop")]       Crop,
+    }
+
+    public enum AudioEncoder
+    {
+        [XmlEnum("aac")]        Aac,
+        [XmlEnum("none")]       None,
+    }
+}

@@ -1,0 +1,20 @@
+using System.Xml.Serialization;
+namespace Spark.Sdk.Cameras.VirtualPtz
+{
+    public enum Reference
+    {
+        [XmlEnum("topleft")]    TopLeft,
+        [XmlEnum("center")]     Center,
+    }
+    public enum MoveToMethod
+    {
+        [XmlEnum("instant")]    Instant,
+        [XmlEnum("linear")]     Linear,
+        [XmlEnum("quadratic")]  Quadratic,
+    }
+    public enum MoveMethod
+    {
+        [XmlEnum("instant")]    Instant,
+        [XmlEnum("linear")]     Linear,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Spark.UserControls.Messaging
+{
+    public class ApplicationShutdownRequestWithExitCode
+    {
+        public ApplicationShutdownRequestWithExitCode(int shutdownApplicationExitCode)
+        {
+            ShutdownApplicationExitCode = shutdownApplicationExitCode;
+        }
+
+        public int ShutdownApplicationExitCode { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Spark.UserControls.Messaging
+{
+    /// <summary>
+    /// Event informing about started cache clean process
+    /// </summary>
+    public class BufferingCacheCleanStarted
+    {
+        public BufferingCacheCleanStarted()
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace Spark.UserControls.Messaging
+{
+    /// <summary>
+    /// Message for fact that buffering for camera is stopped
+    /// </summary>
+    public class BufferingForCameraEncoderEnded
+    {
+        /// <summary>
+        /// Initialize the class instance.
+        /// </summary>
+        /// <param name="cameraEncoderId">CameraMediaSource ID.</param>
+        /// <param name="bufferingEntity">Buffering to cache object result.</param>
+        public BufferingForCameraEncoderEnded(Guid cameraEncoderId, object bufferingEntity)
+        {
+            MediaSourceEncoderId = cameraEncoderId;
+            BufferingEntity = bufferingEntity;
+        }
+   
+        public Guid MediaSourceEncoderId { get; private set; }
+
+        public object BufferingEntity { get; private set; }
+    }
+}

@@ -1,0 +1,18 @@
+using Spark.Client.Sdk;
+
+namespace Spark.UserControls.Messaging
+{
+    /// <summary>
+    /// Message class send by a view model to command other viewmodel to reload 
+    /// with configuration
+    /// </summary>
+    public class MapLayerImageModified
+    {
+        public MapLayerImageModified(IMapLayer mapLayer)
+        {
+            MapLayer = mapLayer;
+        }
+
+        public IMapLayer MapLayer { get; private set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace Spark.UserControls.Messaging
+{
+    /// <summary>
+    /// Message data class for changing Playback time. Change concerns exporting start time in
+    /// selected ContentControl(by QuadContainerGuid and TileIndexInQuadContainer).
+    /// </summary>
+    public class MoveHereStartTimeOfRangeTimeRequested
+    {
+        public MoveHereStartTimeOfRangeTimeRequested(Guid quadContainerGuid, int tileIndexInQuadContainer)
+        {
+            QuadContainerGuid = quadContainerGuid;
+            TileIndexInQuadContainer = tileIndexInQuadContainer;
+        }
+
+        public Guid QuadContainerGuid { get; set; }
+
+        public int TileIndexInQuadContainer { get; set; }
+    }
+}

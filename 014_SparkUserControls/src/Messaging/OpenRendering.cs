@@ -1,0 +1,9 @@
+namespace Spark.UserControls.Messaging
+{
+    public class OpenRendering
+    {
+        public OpenRendering()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Spark.UserControls.Messaging
+{
+    public class ShowVideoExportSummaryRequested
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Spark.UserControls.Presentation.VideoMaps
+{
+    public class ResetEditingStatusLayer
+    {
+    }
+}

@@ -1,0 +1,183 @@
+/*
+ * Decides whether the current Windows account holds a given file-system right on a file or
+ * directory by reading its access rules and ranking them itself. Both HasAccess overloads fetch
+ * the explicit and inherited rules, with identities as security identifiers, and pass them to
+ * HasFileOrDirectoryAccess. That method keeps only rules whose identity is the user or a group the
+ * user belongs to, and only rules containing every bit of the requested right. It then ranks
+ * explicit deny, explicit allow and inherited rules.
+ */
+using System;
+using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
+
+namespace Spark.Utils
+{
+	/// <summary>
+	/// Class that encapsulate some security checks for the current user.
+	/// </summary>
+	public class CurrentUserSecurity
+	{
+		/// <summary>
+		/// Initializes a new instance of the CurrentUserSecurity class.
+		/// </summary>
+		public CurrentUserSecurity()
+		{
+			// The identity supplies the user's own SID for direct matches; the principal answers
+			// group membership through IsInRole.
+			this.currentUser = WindowsIdentity.GetCurrent();
+			this.currentPrincipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+		}
+
+		/// <summary>
+		/// Identity object attached to the current user.
+		/// </summary>
+		private readonly WindowsIdentity currentUser;
+
+		/// <summary>
+		/// Principal object attached to the current user.
+		/// </summary>
+		private readonly WindowsPrincipal currentPrincipal;
+
+		/// <summary>
+		/// Check if the current user has the specified 
+		/// <see cref="FileSystemRights"/> on the <see cref="DirectoryInfo"/>
+		/// </summary>
+		/// <param name="directory">The <see cref="DirectoryInfo"/> i want to check.</param>
+		/// <param name="right">
+		/// The <see cref="FileSystemRights"/> i want to check if current user has.
+		/// </param>
+		/// <returns>
+		/// true if current user has the specified <see cref="FileSystemRights"/> 
+		/// on the <see cref="DirectoryInfo"/>, false otherwise.
+		/// </returns>
+		public bool HasAccess(DirectoryInfo directory, FileSystemRights right)
+		{
+			try
+			{
+				// Get the collection of authorization rules that apply to the directory.
+				var acl = directory.GetAccessControl();
+				// Asking for SecurityIdentifier identities makes every IdentityReference a
+				// SecurityIdentifier, which the cast in HasFileOrDirectoryAccess relies on. The
+				// two true flags include both explicit and inherited rules.
+				AuthorizationRuleCollection rules = acl.GetAccessRules(true, true, typeof(SecurityIdentifier));
+				return this.HasFileOrDirectoryAccess(right, rules);
+			}
+			catch (UnauthorizedAccessException)
+			{
+				// Being unable to read the access list is reported as no access; any other
+				// exception is rethrown unchanged.
+				return false;
+			}
+			catch
+			{
+				throw;
+			}
+		}
+
+		/// <summary>
+		/// Check if the current user has the specified 
+		/// <see cref="FileSystemRights"/> on the <see cref="FileInfo"/>
+		/// </summary>
+		/// <param name="file">The <see cref="DirectoryInfo"/> i want to check.</param>
+		/// <param name="right">
+		/// The <see cref="FileSystemRights"/> i want to check if current user has.
+		/// </param>
+		/// <returns>
+		/// true if current user has the specified <see cref="FileSystemRights"/> 
+		/// on the <see cref="DirectoryInfo"/>, false otherwise.
+		/// </returns>
+		public bool HasAccess(FileInfo file, FileSystemRights right)
+		{
+			try 
+			{
+				// Get the collection of authorization rules that apply to the file.
+				var acl = file.GetAccessControl();
+				AuthorizationRuleCollection rules = acl.GetAccessRules(true, true, typeof(SecurityIdentifier));
+				return this.HasFileOrDirectoryAccess(right, rules);
+			}
+			catch (UnauthorizedAccessException)
+			{
+				return false;
+			}
+			catch 
+			{
+				throw;
+			}
+		}
+
+		/// <summary>
+		/// Check if the current user has the specified 
+		/// <see cref="FileSystemRights"/> on the directory or file specified by the acl rules.
+		/// </summary>
+		/// <param name="right">
+		/// The <see cref="FileSystemRights"/> i want to check if current user has.
+		/// </param>
+		/// <param name="acl">An acl rules</param>
+		/// <returns>
+		/// true if current user has the specified <see cref="FileSystemRights"/> 
+		/// on the <see cref="DirectoryInfo"/>, false otherwise.
+		/// </returns>
+		private bool HasFileOrDirectoryAccess(FileSystemRights right, AuthorizationRuleCollection acl)
+		{
+			// Explicit allows, inherited allows and inherited denies are tracked separately
+			// because they are ranked only after all rules are seen. An explicit deny needs no
+			// flag since it ends the search at once.
+			var allow = false;
+			var inheritedAllow = false;
+			var inheritedDeny = false;
+			for (int ruleIndex = 0; ruleIndex < acl.Count; ruleIndex++)
+			{
+				var currentRule = (FileSystemAccessRule) acl[ruleIndex];
+				// If the current rule applies to the current user
+				if (this.currentUser.User.Equals(currentRule.IdentityReference) ||
+					this.currentPrincipal.IsInRole((SecurityIdentifier) currentRule.IdentityReference))
+				{
+					//Check if the rule is a deny write rule and related to write operation
+					if (currentRule.AccessControlType.Equals(AccessControlType.Deny))
+					{
+						// A rule counts only when it covers the whole requested right. For
+						// example, a request for Write plus Delete is not blocked by a deny naming
+						// only Delete, and an allow must likewise contain every requested bit.
+						if ((currentRule.FileSystemRights & right) == right)
+						{
+							if (currentRule.IsInherited)
+							{
+								inheritedDeny = true;
+							}
+							else
+							{
+								// Non inherited "deny" takes overall "allow" rules.
+								return false;
+							}
+						}
+					}
+					else if (currentRule.AccessControlType.Equals(AccessControlType.Allow) &&
+						(currentRule.FileSystemRights & right) == right)
+					{
+						// Check if the rule is a allow write rule and related to write operation.
+						if (currentRule.IsInherited)
+						{
+							inheritedAllow = true;
+						}
+						else
+						{
+							allow = true;
+						}
+					}
+				}
+			}
+			// Non inherited "allow" takes precedence over inherited rules.
+			if (allow)
+			{
+				// An explicit allow beats any inherited rule but not an explicit deny, which has
+				// already returned false even if it came after the allow. Without an explicit
+				// allow, the result is true only if an inherited allow matched and no inherited
+				// deny did. No matching rules at all gives false.
+				return true;
+			}
+			// Inherited "allow" takes precedence over inherited "deny";
+			return inheritedAllow && (!inheritedDeny);
+		}
+	}
+}

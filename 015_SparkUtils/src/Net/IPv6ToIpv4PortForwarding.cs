@@ -1,0 +1,20 @@
+namespace Spark.Utils.Net
+{
+    public static class IPv6ToIpv4PortForwarding
+    {
+        public static bool SetPortForwardingRule(int listenPort, int connectPort,string connectAddress, string listenAddress = "")
+        {
+            return PortForwarding.SetPortForwardingRule("v6tov4", listenPort, connectPort, connectAddress, listenAddress);
+        }
+
+        public static bool AddPortForwardingRule(int listenPort, int connectPort, string connectAddress, string listenAddress = "")
+        {
+            return PortForwarding.AddPortForwardingRule("v6tov4", listenPort, connectPort, connectAddress, listenAddress );
+        }
+
+        public static bool DeletePortForwardingRule(int listenPort, string listenAddress = "")
+        {
+            return PortForwarding.DeletePortForwardingRule("v6tov4", listenPort, listenAddress);
+        }
+    }
+}

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 
-using Spark.Sdk.Cameras.Json;
+
 using Spark.Sdk.Cameras.Legacy;
 using Spark.Sdk.Cameras.Streams;
 using Spark.Sdk.Cameras.Streams.Archive;

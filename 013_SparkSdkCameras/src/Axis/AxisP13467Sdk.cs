@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Net;
+using System.Xml.Serialization;
 using Spark.Sdk.Cameras.Generic;
 
 using Spark.Sdk.Cameras.Streams;
@@ -262,6 +263,107 @@ namespace Spark.Sdk.Cameras.Axis
         public override bool IsRebootSupported
         {
             get { return true; }
+        }
+
+        // This SDK has no parser for the Axis firmware files, so it cannot upgrade them either.
+        public override FirmwareUpload DoFirmwareUpgrade<T>(string filename, T settings)
+        {
+            throw new InvalidOperationException();
+        }
+
+        // GET /axis-cgi/restart.cgi
+        public override void DoReboot()
+        {
+            SendRequestAndWaitForResponse<Response>(Host, CGI_SYSTEM + "restart.cgi", "", Credentials, Port, Proxy, Timeout);
+        }
+
+        public override Time GetTime()
+        {
+            throw new NotImplementedException();
+        }
+
+        // GET /axis-cgi/param.cgi?action=update&... : writes the same parameters GetNetwork reads.
+        public override void SetNetwork(string hostname, string hostname2, bool? dhcp, bool? dhcp2, string ip, string ip2, string mask, string mask2, string dns, string dns2, string gateway, string gateway2, int? httpPort, int? httpPort2, int? rtspPort, int? rtspPort2, int? maxKbps, int? maxKbps2, ushort? sparkProtocolTcpPort, ushort? sparkProtocolTcpPortRange)
+        {
+            string cgiUri = CGI_PARAMETERS + "?action=update";
+            string u = cgiUri;
+            if (!String.IsNullOrWhiteSpace(hostname)) u += String.Format("&root.Network.HostName={0}", hostname);
+            if (dhcp.HasValue) u += String.Format("&root.Network.BootProto={0}", dhcp.Value ? "dhcp" : "none");
+            if (!String.IsNullOrWhiteSpace(ip)) u += String.Format("&root.Network.eth0.IPAddress={0}", ip);
+            if (!String.IsNullOrWhiteSpace(mask)) u += String.Format("&root.Network.eth0.SubnetMask={0}", mask);
+            if (!String.IsNullOrWhiteSpace(gateway)) u += String.Format("&root.Network.DefaultRouter={0}", gateway);
+            if (!String.IsNullOrWhiteSpace(dns)) u += String.Format("&root.Network.DNSServer1={0}", dns);
+            if (rtspPort.HasValue) u += String.Format("&root.Network.RTSP.Port={0}", rtspPort.Value);
+            if (httpPort.HasValue) u += String.Format("&root.System.BoaPort={0}", httpPort.Value);
+            if (u == cgiUri)
+            {
+                throw new ArgumentException("No parameters specified. No command can be sent to the device.");
+            }
+            SendRequestAndWaitForResponse<Response>(Host, u, "", Credentials, Port, Proxy, Timeout);
+        }
+
+        // GET /axis-cgi/jpg/image.cgi?camera={cam}
+        public override System.IO.Stream GetLiveSnapshot(string id)
+        {
+            EnsureThatIdIsValid(id);
+            Uri fullUri = null;
+            using (HttpWebResponse httpWebResponse = SendRequestAndWaitForResponse(out fullUri, Host, String.Format("{0}jpg/image.cgi?camera={1}", CGI_STREAMS, id), Credentials, Port, Proxy, Timeout))
+            {
+                if (httpWebResponse.StatusCode != HttpStatusCode.OK)
+                {
+                    throw new SparkSdkException(String.Format("Request: '{0}'. Error: {1}", fullUri.AbsoluteUri, httpWebResponse.StatusDescription), (int)httpWebResponse.StatusCode);
+                }
+                Exception exception = HttpWebResponseImageJpegContentTypeValidationFunc(httpWebResponse, fullUri);
+                if (exception != null) throw exception;
+
+                var snapshot = new MemoryStream();
+                using (var stream = httpWebResponse.GetResponseStream())
+                {
+                    byte[] buffer = new byte[HTTP_RESPONSE_STREAM_READ_CHUNK];
+                    int read;
+                    while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        snapshot.Write(buffer, 0, read);
+                    }
+                }
+                snapshot.Seek(0, SeekOrigin.Begin);
+                return snapshot;
+            }
+        }
+
+        public override System.IO.Stream GetRecordingSnapshot(string id, string recId, DateTime time)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override RecordingSnapshotData GetRecordingSnapshotData(string id, string recId, DateTime time)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Streams.ArchiveState.Stream[] GetArchiveState()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Streams.ArchiveState.Stream GetArchiveState(string id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Streams.RecordingControl.Stream[] GetRecordingControl()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Streams.RecordingControl.Stream GetRecordingControl(string id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void DoRecordingControl(string id, RecordingCommand recordingCommand, RecordingContext recordingContext, TimeSpan delay)
+        {
+            throw new NotImplementedException();
         }
 
         public override Streams.Archive.Stream[] GetArchive()
@@ -812,8 +914,12 @@ namespace Spark.Sdk.Cameras.Axis
                         Message = "OK"
                     } as T;
                 }
+                // Any other answer (the archive listings) is the XML document the response type declares.
+                using (var stream = httpWebResponse.GetResponseStream())
+                {
+                    return new XmlSerializer(typeof(T)).Deserialize(stream) as T;
+                }
             }
-            return default(T);
         }
 
         // Parse the response from a /com/ptz.cgi?query=position,limits request

@@ -8,6 +8,13 @@ using System;
 using System.Net;
 using Spark.Sdk.Cameras.Sys.Info;
 using Spark.Sdk.Cameras.Sys.Maintenance;
+using Spark.Sdk.Cameras.Sys.Network;
+using Spark.Sdk.Cameras.Sys.Time;
+using Spark.Sdk.Cameras.Streams.RecordingControl;
+using Spark.Sdk.Cameras.Streams.RecordingSnapshot;
+using Spark.Sdk.Cameras.VirtualPtz;
+using ArchiveStream = Spark.Sdk.Cameras.Streams.Archive.Stream;
+using Size = Spark.Sdk.Cameras.Sys.Info.Size;
 using Stream = Spark.Sdk.Cameras.Sys.Info.Stream;
 using Version = Spark.Sdk.Cameras.Sys.Info.Version;
 
@@ -237,6 +244,67 @@ namespace Spark.Sdk.Cameras.Generic
         }
 
         public override bool IsRebootSupported { get { return true; } }
+
+        public override void DoReboot()
+        {
+            // The sample camera lives in memory: there is nothing to restart.
+        }
+
+        #endregion
+
+        #region Clock and network
+
+        public override Time GetTime()
+        {
+            // The sample camera's clock is this machine's clock.
+            return new Time { Utc = DateTime.UtcNow, TimeZone = "UTC" };
+        }
+
+        public override Network GetNetwork()
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void SetNetwork(string hostname, string hostname2, bool? dhcp, bool? dhcp2, string ip, string ip2, string mask, string mask2, string dns, string dns2, string gateway, string gateway2, int? httpPort, int? httpPort2, int? rtspPort, int? rtspPort2, int? maxKbps, int? maxKbps2, ushort? sparkProtocolTcpPort, ushort? sparkProtocolTcpPortRange)
+        {
+            throw new NotSupportedException();
+        }
+
+        #endregion
+
+        #region Recordings, snapshots and virtual PTZ (not offered by the sample camera)
+
+        public override ArchiveStream[] GetArchive() { throw new NotSupportedException(); }
+        public override ArchiveStream GetArchive(string id) { throw new NotSupportedException(); }
+        public override ArchiveStream[] GetArchive(DateTime? startTime, DateTime? stopTime) { throw new NotSupportedException(); }
+        public override ArchiveStream GetArchive(string id, DateTime? startTime, DateTime? stopTime) { throw new NotSupportedException(); }
+        public override ArchiveStream[] GetArchiveFirst(uint fn) { throw new NotSupportedException(); }
+        public override ArchiveStream GetArchiveFirst(string id, uint fn) { throw new NotSupportedException(); }
+        public override ArchiveStream[] GetArchiveFirst(DateTime? startTime, DateTime? stopTime, uint fn) { throw new NotSupportedException(); }
+        public override ArchiveStream GetArchiveFirst(string id, DateTime? startTime, DateTime? stopTime, uint fn) { throw new NotSupportedException(); }
+        public override ArchiveStream[] GetArchiveLast(uint ln) { throw new NotSupportedException(); }
+        public override ArchiveStream GetArchiveLast(string id, uint ln) { throw new NotSupportedException(); }
+        public override ArchiveStream[] GetArchiveLast(DateTime? startTime, DateTime? stopTime, uint ln) { throw new NotSupportedException(); }
+        public override ArchiveStream GetArchiveLast(string id, DateTime? startTime, DateTime? stopTime, uint ln) { throw new NotSupportedException(); }
+
+        public override Streams.ArchiveState.Stream[] GetArchiveState() { throw new NotSupportedException(); }
+        public override Streams.ArchiveState.Stream GetArchiveState(string id) { throw new NotSupportedException(); }
+
+        public override System.IO.Stream GetLiveSnapshot(string id) { throw new NotSupportedException(); }
+        public override System.IO.Stream GetRecordingSnapshot(string id, string recId, DateTime time) { throw new NotSupportedException(); }
+        public override RecordingSnapshotData GetRecordingSnapshotData(string id, string recId, DateTime time) { throw new NotSupportedException(); }
+
+        public override Streams.RecordingControl.Stream[] GetRecordingControl() { throw new NotSupportedException(); }
+        public override Streams.RecordingControl.Stream GetRecordingControl(string id) { throw new NotSupportedException(); }
+        public override void DoRecordingControl(string id, RecordingCommand recordingCommand, RecordingContext recordingContext, TimeSpan delay) { throw new NotSupportedException(); }
+
+        public override MoveTo GetMoveTo(string id) { throw new NotSupportedException(); }
+        public override void DoMoveTo(string id, int? w, int? h, int? x, int? y, Reference? reference) { throw new NotSupportedException(); }
+        public override void DoMoveTo(string id, int? w, int? h, int? x, int? y, Reference? reference, MoveToMethod? m, int? t) { throw new NotSupportedException(); }
+        public override void DoMove(string id) { throw new NotSupportedException(); }
+        public override void DoMove(string id, int z, MoveMethod? m) { throw new NotSupportedException(); }
+        public override void DoMove(string id, int? x, int? y, MoveMethod? m) { throw new NotSupportedException(); }
+        public override void DoMove(string id, int? z, int? x, int? y, MoveMethod? m) { throw new NotSupportedException(); }
 
         #endregion
     }

@@ -11,10 +11,12 @@ namespace Spark.Sdk.Cameras.VirtualPtz
         [XmlEnum("instant")]    Instant,
         [XmlEnum("linear")]     Linear,
         [XmlEnum("quadratic")]  Quadratic,
+        [XmlEnum("abrupt")]     Abrupt,
     }
     public enum MoveMethod
     {
         [XmlEnum("instant")]    Instant,
         [XmlEnum("linear")]     Linear,
+        [XmlEnum("relative")]   Relative,
     }
 }

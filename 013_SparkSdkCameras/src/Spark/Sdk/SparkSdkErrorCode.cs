@@ -1,4 +1,4 @@
-using Spark.Sdk.Cameras.Json;
+
 
 namespace Spark.Sdk
 {

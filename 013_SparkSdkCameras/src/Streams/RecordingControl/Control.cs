@@ -15,5 +15,6 @@ namespace Spark.Sdk.Cameras.Streams.RecordingControl
         stopRec,
         startThumb,
         stopThumb,
+        Recording,
     }
 }

@@ -5,6 +5,8 @@ namespace Spark.Interop.MediaData
         NONE = 0,
         COPY = 1,
         PCM = 2,
-        AAC = 3
+        AAC = 3,
+
+        None = NONE,
     }
 }

@@ -20,6 +20,14 @@ namespace Spark.Interop.MediaData
         /// <summary>
         /// HardWare Codecs enable only if available without raises exceptions.
         /// </summary>
-        Auto = 2
+        Auto = 2,
+
+        Disabled = Disable,
+
+        Enabled = Enable,
+
+        No = Disable,
+
+        None = Disable,
     }
 }

@@ -6,6 +6,16 @@ namespace Spark.Interop.MediaData
     public enum CodecsLibrary
     {
         FFmpeg,
-        Cuda
+        Cuda,
+
+        Ffmpeg = FFmpeg,
+
+        FFmbn = FFmpeg,
+
+        Automatic,
+
+        IntelIPP,
+
+        Native_DXVA,
     }
 }

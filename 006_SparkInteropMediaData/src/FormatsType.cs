@@ -45,6 +45,54 @@ namespace Spark.Interop.MediaData
         /// <summary>
         /// Put together video frames.
         /// </summary>
-        SparkArchive = 70
+        SparkArchive = 70,
+
+        MP4 = Mp4,
+
+        QuicktimeMov = Mov,
+
+        MkvFormat = Matroska,
+
+        SparkArchiveFormat = SparkArchive,
+
+        SparkSingleImageFiles = SparkSingleImageFile,
+
+        AVIOne = 80,
+
+        AVIFour = 90,
+
+        AsfWmvFormat = 100,
+
+        Bitmap = 110,
+
+        CLIP = 120,
+
+        FLV = 130,
+
+        FT_MP4 = 140,
+
+        Gif = 150,
+
+        JPEG_2000 = 160,
+
+        Jpeg = 170,
+
+        Mov3Gp = 180,
+
+        Png = 190,
+
+        Sim = 200,
+
+        Spark = 210,
+
+        SubFstrmFormat = 220,
+
+        SubMp4Format = 230,
+
+        Tiff = 240,
+
+        Ts = 250,
+
+        Wmv = 260,
     }
 }

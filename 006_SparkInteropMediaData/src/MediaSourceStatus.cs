@@ -47,6 +47,44 @@ namespace Spark.Interop.MediaData
         /// La sorgente è in stato stopped, ma ha raggiunto la fine del file 
         /// o del websocket in fase di istreaming.
         /// </summary>
-        StoppedEndStream = Stopped + 128
+        StoppedEndStream = Stopped + 128,
+
+        Unknown = 0,
+
+        MSSTAT_PLAYING = Playing,
+
+        MSSTAT_FAILSTOP = Faulted,
+
+        StopEndStream = StoppedEndStream,
+
+        StoppedAtEndOfStream = StoppedEndStream,
+
+        Uninitialized = 256,
+
+        Idle = 512,
+
+        Opened = 1024,
+
+        Connected = 2048,
+
+        Closed = 4096,
+
+        Buffering = 8192,
+
+        BufferingPaused = 16384,
+
+        Seeking = 32768,
+
+        Exporting = 65536,
+
+        FileNotFound = Stopped + 131072,
+
+        AvailableExpired = 262144,
+
+        Ended = Stopped + 524288,
+
+        EndOfStream = 1048576,
+
+        PausedEndOfStream = Paused + 2097152,
     }
 }

@@ -18,6 +18,10 @@ namespace Spark.Interop.MediaData
         /// <summary>
         /// L'origine del media su cui opero è per l'export.
         /// </summary>
-        Export = 3
+        Export = 3,
+
+        LiveMediaSource = Live,
+
+        PRERECORDED = Recorded,
     }
 }

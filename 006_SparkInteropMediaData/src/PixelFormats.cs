@@ -73,6 +73,8 @@ namespace Spark.Interop.MediaData
         /// <summary>
         /// A YUVJ444p image
         /// </summary>
-        YUVJ444p
+        YUVJ444p,
+
+        Unknown = None,
     };
 }

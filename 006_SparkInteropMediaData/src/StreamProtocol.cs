@@ -61,5 +61,61 @@ namespace Spark.Interop.MediaData
         /// Il protocollo nativo di Spark Interop utilizzato per inviare un bufff come VideoFrameBuffer e MetadataBuffer.
         /// </summary>
         SparkProtocol,
+
+        RTSP = Rtsp,
+
+        SPARK_ARCHIVE = SparkArchive,
+
+        File,
+
+        Local,
+
+        Image,
+
+        HttpJpg,
+
+        HttpJpegStream,
+
+        HttpSingleImageJpg,
+
+        Amqp,
+
+        Mqtt,
+
+        Kafka,
+
+        Fake,
+
+        AIFileSeq,
+
+        BinaryImageFileSeq,
+
+        DVR,
+
+        H323,
+
+        IdemaLayer3,
+
+        None,
+
+        Rawudp,
+
+        Recorded,
+
+        Single,
+
+        SparkVideoTubeArchive,
+
+        TcpFileDownload,
+
+        Test,
+
+        Udptsfilter,
+
+        Undefined,
+
+        Video,
+
+        WebCam,
     }
 }

@@ -33,5 +33,19 @@ namespace Spark.Interop.MediaData
         MPEG4,
 
         H265,
+
+        Copy = COPY,
+
+        MJPEG = MJPG,
+
+        VCI_H264 = H264,
+
+        Undefined,
+
+        Unknown,
+
+        DAVID2,
+
+        VideoRaw,
     }
 }

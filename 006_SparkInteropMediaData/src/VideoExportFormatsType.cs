@@ -20,7 +20,17 @@ namespace Spark.Interop.MediaData
         /// <summary>
         /// Standard (MP4, AVI) format.
         /// </summary>
-        StandardFormat
+        StandardFormat,
+
+        AVI,
+
+        H264,
+
+        Images,
+
+        MOV,
+
+        MP4,
     }
 
     public static class VideoExportFormatsTypeUtils

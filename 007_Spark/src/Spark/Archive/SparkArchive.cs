@@ -14,7 +14,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Spark.Localization;
 using Spark.Interop.MediaSources;
-using Spark.MediaData;
 using Spark.Media;
 using Spark.Utils;
 

@@ -12,7 +12,7 @@ namespace Spark.Interop.MediaSources
   // HwRenderingVideoFrame
   //---------------------------------------------------------------------------
   #region HwRenderingVideoFrame
-  public class HwRenderingVideoFrame : Spark.Interop.MediaData.HwRenderingVideoFrame
+  public partial class HwRenderingVideoFrame : Spark.Interop.MediaData.HwRenderingVideoFrame
   {
     public unsafe HwRenderingVideoFrame()
     {

@@ -8,14 +8,14 @@ namespace Spark.Interop.MediaData
         FFmpeg,
         Cuda,
 
-        Ffmpeg = FFmpeg,
-
-        FFmbn = FFmpeg,
-
         Automatic,
 
         IntelIPP,
 
         Native_DXVA,
+
+        Ffmpeg = FFmpeg,
+
+        FFmbn = FFmpeg,
     }
 }

@@ -62,10 +62,6 @@ namespace Spark.Interop.MediaData
         /// </summary>
         SparkProtocol,
 
-        RTSP = Rtsp,
-
-        SPARK_ARCHIVE = SparkArchive,
-
         File,
 
         Local,
@@ -117,5 +113,9 @@ namespace Spark.Interop.MediaData
         Video,
 
         WebCam,
+
+        RTSP = Rtsp,
+
+        SPARK_ARCHIVE = SparkArchive,
     }
 }

@@ -34,12 +34,6 @@ namespace Spark.Interop.MediaData
 
         H265,
 
-        Copy = COPY,
-
-        MJPEG = MJPG,
-
-        VCI_H264 = H264,
-
         Undefined,
 
         Unknown,
@@ -47,5 +41,11 @@ namespace Spark.Interop.MediaData
         DAVID2,
 
         VideoRaw,
+
+        Copy = COPY,
+
+        MJPEG = MJPG,
+
+        VCI_H264 = H264,
     }
 }

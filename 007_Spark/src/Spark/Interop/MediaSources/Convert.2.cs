@@ -2,7 +2,7 @@ using System;
 
 namespace Spark.Interop.MediaSources
 {
-  public static partial class Convert
+  internal static partial class Convert
   {
     /// <summary>
     /// Returns a newly allocated native date/time (freed with Internal.delete), or null for no value.

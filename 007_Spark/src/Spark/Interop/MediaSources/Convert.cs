@@ -10,7 +10,7 @@ namespace Spark.Interop.MediaSources
   /// <summary>
   /// Specialized converter class.
   /// </summary>
-  public static partial class Convert
+  internal static partial class Convert
   {
     /// <summary>
     /// Converts the specified .NET date time to an unmanaged one.

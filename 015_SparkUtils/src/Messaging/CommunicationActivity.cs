@@ -6,7 +6,7 @@
 namespace Spark.Utils.Messaging
 {
     using System;
-    using Radical.ComponentModel.Messaging;
+    using Topics.Radical.ComponentModel.Messaging;
 
     /// <summary>
     /// ActiveNotificationPurge is set only through the constructor, so a subscriber cannot alter a

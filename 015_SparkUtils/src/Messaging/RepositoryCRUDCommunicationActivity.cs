@@ -3,7 +3,7 @@
  */
 namespace Spark.Utils.Messaging
 {
-    using Radical.ComponentModel.Messaging;
+    using Topics.Radical.ComponentModel.Messaging;
 
     public class RepositoryLoaded
     {

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.ConstrainedExecution;
 using System.Security;
-using Radical.Reflection;
 
 namespace Spark.Utils.Win32
 {

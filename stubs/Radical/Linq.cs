@@ -1,0 +1,55 @@
+// Stand-in for Topics.Radical's Linq helpers: ForEach, None, AsReadOnly and the member name of a property expression.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Linq.Expressions;
+
+namespace Topics.Radical.Linq
+{
+    public static class EnumerableExtensions
+    {
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source.ToList())
+            {
+                action(item);
+            }
+        }
+
+        public static bool None<T>(this IEnumerable<T> source)
+        {
+            return !source.Any();
+        }
+
+        public static bool None<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            return !source.Any(predicate);
+        }
+
+        public static ReadOnlyCollection<T> AsReadOnly<T>(this IEnumerable<T> source)
+        {
+            return new ReadOnlyCollection<T>(source.ToList());
+        }
+    }
+
+    public static class ExpressionExtensions
+    {
+        public static string GetMemberName(this LambdaExpression expression)
+        {
+            var body = expression.Body;
+            if (body is UnaryExpression unary)
+            {
+                body = unary.Operand;
+            }
+
+            var member = body as MemberExpression;
+            if (member == null)
+            {
+                throw new ArgumentException("The expression does not name a property or field.", "expression");
+            }
+
+            return member.Member.Name;
+        }
+    }
+}

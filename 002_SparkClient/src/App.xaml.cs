@@ -14,7 +14,7 @@ using System.Windows;
 
 using log4net;
 
-using Radical.Windows.Presentation;
+using Topics.Radical.Windows.Presentation;
 using System.Threading;
 using System.Windows.Media.Imaging;
 using Spark.UserControls.Presentation;

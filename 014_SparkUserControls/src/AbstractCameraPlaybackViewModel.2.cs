@@ -11,7 +11,7 @@ using System.Windows.Threading;
 
 using log4net;
 
-using Radical;
+using Topics.Radical;
 
 using Spark.Cameras.Motorization;
 using Spark.Utils.Extensions;

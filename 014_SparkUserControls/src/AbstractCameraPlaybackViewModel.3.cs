@@ -13,7 +13,7 @@ namespace Spark.UserControls
     using System.Linq;
     using System.Threading;
     using System.Windows.Threading;
-    using Radical.ComponentModel;
+    using Topics.Radical.ComponentModel;
     using Spark.Localization;
 
     /// <summary>

@@ -1,5 +1,5 @@
 using log4net;
-using Radical.Windows.Presentation;
+using Topics.Radical.Windows.Presentation;
 using Spark.Cameras;
 using Spark.Cameras.Motion;
 using Spark.Cameras.Ptz;

@@ -266,7 +266,7 @@ namespace Topics.Radical.Windows.Presentation.Boot
         {
             for (var t = handlerType; t != null; t = t.BaseType)
             {
-                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(AbstractMessageHandler<>))
+                if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(AbstractMessageHandler<>) || t.GetGenericTypeDefinition() == typeof(MessageHandler<>)))
                 {
                     return t.GetGenericArguments()[0];
                 }

@@ -50,10 +50,26 @@ namespace Topics.Radical.Windows.Input
             return this;
         }
 
+        private event EventHandler canExecuteChanged;
+
+        /// <summary>Raised by EvaluateCanExecute and whenever WPF re-queries its commands.</summary>
         public event EventHandler CanExecuteChanged
         {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
+            add
+            {
+                this.canExecuteChanged += value;
+                CommandManager.RequerySuggested += value;
+            }
+            remove
+            {
+                this.canExecuteChanged -= value;
+                CommandManager.RequerySuggested -= value;
+            }
+        }
+
+        public void EvaluateCanExecute()
+        {
+            this.canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public bool CanExecute(object parameter)

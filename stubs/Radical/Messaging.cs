@@ -156,6 +156,30 @@ namespace Topics.Radical.Messaging
         }
     }
 
+    /// <summary>Handler base that receives only the message and first asks whether to handle it.</summary>
+    public abstract class MessageHandler<T> : IHandleMessage
+    {
+        public Type MessageType
+        {
+            get { return typeof(T); }
+        }
+
+        void IHandleMessage.Handle(object sender, object message)
+        {
+            if (this.OnShouldHandle((T)message))
+            {
+                this.Handle((T)message);
+            }
+        }
+
+        protected virtual bool OnShouldHandle(T message)
+        {
+            return true;
+        }
+
+        public abstract void Handle(T message);
+    }
+
     /// <summary>Base of the project's message handlers: the bootstrapper subscribes each one for T.</summary>
     public abstract class AbstractMessageHandler<T> : IHandleMessage
     {

@@ -25,6 +25,17 @@ namespace Topics.Radical.Windows.Presentation.Messaging
         public object ViewOwner { get; private set; }
     }
 
+    /// <summary>Broadcast when a view built by the view resolver has loaded, with its view model.</summary>
+    public class ViewModelLoaded
+    {
+        public ViewModelLoaded(object viewModel)
+        {
+            this.ViewModel = viewModel;
+        }
+
+        public object ViewModel { get; private set; }
+    }
+
     /// <summary>Broadcast when the view of a view model marked [NotifyClosed] has closed.</summary>
     public class ViewModelClosed
     {
@@ -149,6 +160,10 @@ namespace Topics.Radical.Windows.Presentation.ComponentModel
             element.Loaded += (s, e) =>
             {
                 (element.DataContext as IExpectViewLoadedCallback)?.OnViewLoaded();
+                if (element.DataContext != null)
+                {
+                    this.broker.Dispatch(this, new ViewModelLoaded(element.DataContext));
+                }
             };
 
             var window = element as Window;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 using System.Windows.Interop;
-using Radical.ComponentModel;
+using Topics.Radical.ComponentModel;
 using Spark.Interop.MediaData;
 using Spark.UserControls.Controls;
 using Spark.Utils.Extensions;

@@ -1,5 +1,5 @@
 using System;
-using Radical;
+using Topics.Radical;
 using Spark.Common.CommonViewModels;
 using Spark.Localization;
 

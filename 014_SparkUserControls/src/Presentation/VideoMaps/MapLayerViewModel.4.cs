@@ -10,14 +10,14 @@ using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 using Application.Common.Utils;
 
-using Radical;
-using Radical.ComponentModel.Messaging;
+using Topics.Radical;
+using Topics.Radical.ComponentModel.Messaging;
 using Radical.Configuration;
-using Radical.ComponentModel;
+using Topics.Radical.ComponentModel;
 using Radical.AOP;
-using Radical.Windows;
-using Radical.Linq;
-using Radical.Validation;
+using Topics.Radical.Windows;
+using Topics.Radical.Linq;
+using Topics.Radical.Validation;
 using Radical.Helpers;
 using Media = Microsoft.Expression.Media;
 

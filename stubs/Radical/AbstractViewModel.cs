@@ -123,6 +123,17 @@ namespace Topics.Radical.Windows.Presentation
             onChanged?.Invoke(new PropertyValueChangedArgs<T>(oldValue, value));
         }
 
+        /// <summary>Stores the value without raising PropertyChanged or the change callbacks.</summary>
+        protected void SetPropertyValueNotificationSuspended<T>(Expression<Func<T>> property, T value)
+        {
+            var name = property.GetMemberName();
+            lock (this.sync)
+            {
+                this.lazyValues.Remove(name);
+                this.values[name] = value;
+            }
+        }
+
         protected void SetInitialPropertyValue<T>(Expression<Func<T>> property, T value)
         {
             var name = property.GetMemberName();

@@ -39,6 +39,12 @@ namespace Topics.Radical.Windows.Presentation.Boot
         public Func<Assembly, bool> IncludeAssemblyInContainerScan { get; set; }
     }
 
+    /// <summary>Keeps a type out of the bootstrapper's convention registrations.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class DisableAutomaticRegistrationAttribute : Attribute
+    {
+    }
+
     public class ApplicationShutdownArgs : EventArgs
     {
         public ApplicationShutdownArgs(int exitCode)
@@ -233,7 +239,7 @@ namespace Topics.Radical.Windows.Presentation.Boot
         {
             var registered = new HashSet<Type>(this.container.Kernel.GetAssignableHandlers(typeof(object)).Select(h => h.ComponentModel.Implementation));
 
-            foreach (var type in GetTypes(assembly).Where(t => !registered.Contains(t)))
+            foreach (var type in GetTypes(assembly).Where(t => !registered.Contains(t) && !t.IsDefined(typeof(DisableAutomaticRegistrationAttribute), false)))
             {
                 if (typeof(IHandleMessage).IsAssignableFrom(type))
                 {

@@ -62,7 +62,7 @@ namespace Topics.Radical.Windows.Presentation
         public event EventHandler Validated;
 
         /// <summary>Raised by MoveFocusTo with the name of the property whose control should get the focus.</summary>
-        public event EventHandler<PropertyChangedEventArgs> FocusRequested;
+        internal event EventHandler<PropertyChangedEventArgs> FocusRequested;
 
         protected T GetPropertyValue<T>(Expression<Func<T>> property)
         {
@@ -136,12 +136,7 @@ namespace Topics.Radical.Windows.Presentation
 
         protected void SetInitialPropertyValue<T>(Expression<Func<T>> property, T value)
         {
-            var name = property.GetMemberName();
-            lock (this.sync)
-            {
-                this.lazyValues.Remove(name);
-                this.values[name] = value;
-            }
+            this.SetPropertyValueNotificationSuspended(property, value);
         }
 
         /// <summary>The value is computed on first read.</summary>

@@ -87,7 +87,7 @@ namespace Topics.Radical.Messaging
         }
 
         /// <summary>Subscribes a handler for the message type it names (used by the bootstrapper).</summary>
-        public void Subscribe(object subscriber, Type messageType, InvocationModel invocationModel, Action<object, object> callback)
+        internal void Subscribe(object subscriber, Type messageType, InvocationModel invocationModel, Action<object, object> callback)
         {
             lock (this.sync)
             {

@@ -112,15 +112,15 @@ namespace Topics.Radical.Windows.Presentation.ComponentModel
             this.broker = broker;
         }
 
-        /// <summary>XyzView pairs with XyzViewModel in the same assembly, same or ".ViewModels" sibling namespace.</summary>
-        public virtual Type ResolveViewModelType(Type viewType)
+        /// <summary>XyzView pairs with XyzViewModel: first in the same namespace, else anywhere in the view's assembly.</summary>
+        internal Type ResolveViewModelType(Type viewType)
         {
             var name = viewType.FullName + "Model";
             return viewType.Assembly.GetType(name)
                 ?? viewType.Assembly.GetTypes().FirstOrDefault(t => t.Name == viewType.Name + "Model");
         }
 
-        public void SetViewOfViewModel(object viewModel, DependencyObject view)
+        internal void SetViewOfViewModel(object viewModel, DependencyObject view)
         {
             this.views.Remove(viewModel);
             this.views.Add(viewModel, new WeakReference(view));

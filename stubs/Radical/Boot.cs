@@ -239,15 +239,24 @@ namespace Topics.Radical.Windows.Presentation.Boot
         {
             var registered = new HashSet<Type>(this.container.Kernel.GetAssignableHandlers(typeof(object)).Select(h => h.ComponentModel.Implementation));
 
-            foreach (var type in GetTypes(assembly).Where(t => !registered.Contains(t) && !t.IsDefined(typeof(DisableAutomaticRegistrationAttribute), false)))
+            foreach (var type in GetTypes(assembly).Where(t => !t.IsDefined(typeof(DisableAutomaticRegistrationAttribute), false)))
             {
                 if (typeof(IHandleMessage).IsAssignableFrom(type))
                 {
-                    this.container.Register(Component.For(type).LifestyleSingleton());
+                    // A handler an installer registered itself is still subscribed.
+                    if (!registered.Contains(type))
+                    {
+                        this.container.Register(Component.For(type).LifestyleSingleton());
+                    }
+
                     var messageType = GetHandledMessageType(type);
                     var model = typeof(INeedSafeSubscription).IsAssignableFrom(type) ? InvocationModel.Safe : InvocationModel.Default;
                     var handlerType = type;
                     broker.Subscribe(type, messageType, model, (s, m) => ((IHandleMessage)this.container.Resolve(handlerType)).Handle(s, m));
+                }
+                else if (registered.Contains(type))
+                {
+                    continue;
                 }
                 else if (type.Name.EndsWith("View") && typeof(DependencyObject).IsAssignableFrom(type))
                 {

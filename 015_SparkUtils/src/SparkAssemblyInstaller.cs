@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Configuration.Install;
 using System.Reflection;
-using Topics.Radical.Linq;
 
 namespace Spark.Utils
 {

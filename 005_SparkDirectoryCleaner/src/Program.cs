@@ -111,7 +111,7 @@ namespace Spark.Directory.Cleaner
 						nativeErrorCode
 					);
 
-				return (int)DirectoryCleanerExitCode.ErrorInstallingNativeConsoleControlHandler;
+				return (int)DirectoryCleanerExitCode.InstallShutdownEventsHandlerFailed;
 
 				
 			}
@@ -285,7 +285,7 @@ namespace Spark.Directory.Cleaner
 
 					default:
 						ShowUsage();
-						return (int)DirectoryCleanerExitCode.ParameterCleanActionIsInvalid;
+						return (int)DirectoryCleanerExitCode.ParameterUnknownAction;
 				}
 
 				stopWatch.Stop();
@@ -318,7 +318,7 @@ namespace Spark.Directory.Cleaner
 
 				ShowPressKeyToTerminateIfDebuggerIsAttached();
 
-				return (int)DirectoryCleanerExitCode.UnknownError;
+				return (int)DirectoryCleanerExitCode.DeleteActionExceptionError;
 			}
 			
 

@@ -107,7 +107,8 @@ int FreeConsole(void) { return 1; }
 
 /*
  * Console control handlers. The signal handler only writes the signal number into a pipe; a
- * dispatcher thread reads it and calls the handlers, last added first, until one returns TRUE.
+ * dispatcher thread reads it and has the handlers called, last added first, until one returns
+ * TRUE.
  * When none does, the signal's default action ends the process, as Windows ends it.
  */
 #define MAX_HANDLERS 32
@@ -126,13 +127,37 @@ static void on_signal(int signal_number)
     errno = saved_errno;
 }
 
+/*
+ * Calls the handlers for one event on a thread of its own, as Windows does; the thread ends after
+ * it, so the runtime that took it in to run managed handlers lets it go again.
+ */
+static void *call_handlers(void *argument)
+{
+    int signal_number = (int) (intptr_t) argument;
+    console_ctrl_handler current[MAX_HANDLERS];
+    int count, i, handled = 0;
+
+    pthread_mutex_lock(&handlers_lock);
+    count = handlers_count;
+    memcpy(current, handlers, sizeof(console_ctrl_handler) * count);
+    pthread_mutex_unlock(&handlers_lock);
+
+    for (i = count - 1; i >= 0 && !handled; i--)
+        handled = current[i](signal_number == SIGINT ? CTRL_C_EVENT : CTRL_CLOSE_EVENT);
+
+    if (!handled) {
+        signal(signal_number, SIG_DFL);
+        raise(signal_number);
+    }
+    return NULL;
+}
+
 static void *dispatch_signals(void *unused)
 {
     (void) unused;
     for (;;) {
         unsigned char value;
-        console_ctrl_handler current[MAX_HANDLERS];
-        int count, i, handled = 0;
+        pthread_t thread;
         ssize_t got = read(signal_pipe[0], &value, 1);
 
         if (got != 1) {
@@ -140,18 +165,8 @@ static void *dispatch_signals(void *unused)
                 continue;
             return NULL;
         }
-        pthread_mutex_lock(&handlers_lock);
-        count = handlers_count;
-        memcpy(current, handlers, sizeof(console_ctrl_handler) * count);
-        pthread_mutex_unlock(&handlers_lock);
-
-        for (i = count - 1; i >= 0 && !handled; i--)
-            handled = current[i](value == SIGINT ? CTRL_C_EVENT : CTRL_CLOSE_EVENT);
-
-        if (!handled) {
-            signal(value, SIG_DFL);
-            raise(value);
-        }
+        if (pthread_create(&thread, NULL, call_handlers, (void *) (intptr_t) value) == 0)
+            pthread_detach(thread);
     }
 }
 

@@ -47,4 +47,40 @@ internal static class Convert
             return TimeSpan.MaxValue;
         }
     }
+
+    public static Guid ToGuid(boost.uuids.uuid value)
+    {
+        return value.g;
+    }
+
+    public static boost.uuids.uuid ToUid(Guid value)
+    {
+        return new boost.uuids.uuid { g = value };
+    }
+
+    public static ulong ToFileTime(DateTime value)
+    {
+        if (value == DateTime.MinValue)
+        {
+            return 0ul;
+        }
+        if (value == DateTime.MaxValue)
+        {
+            return ulong.MaxValue;
+        }
+        return (ulong)value.ToFileTimeUtc();
+    }
+
+    public static unsafe string ToString(std.br* value)
+    {
+        return Spark.Protocol.cppWrapper.NativeHeap.Get<string>(value);
+    }
+
+    public static unsafe void ToByteArray(byte[] data, byte* destination)
+    {
+        for (int i = 0; i < data.Length; i++)
+        {
+            destination[i] = data[i];
+        }
+    }
 }

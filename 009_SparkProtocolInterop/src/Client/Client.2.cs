@@ -638,7 +638,7 @@ namespace Spark.Protocol.Interop.Client
 		/// it stays null until then.
 		/// </summary>
 		internal System.Threading.Mutex m_statuses_preferences_mtx = null;
-		internal System.Collections.Generic.List<Spark.Protocol.Interop.Common.StatusesPreference> m_statuses_preferences = new System.Collections.Generic.List<Common.StatusesPreference>();
+		internal System.Collections.Generic.List<Spark.Protocol.Interop.Common.StatusesPreference> m_statuses_preferences = new System.Collections.Generic.List<Spark.Protocol.Interop.Common.StatusesPreference>();
 		public System.Collections.Generic.List<Spark.Protocol.Interop.Common.StatusesPreference> StatusesPreferences
 		{
 			get
@@ -647,7 +647,7 @@ namespace Spark.Protocol.Interop.Client
 				m_statuses_preferences_mtx.WaitOne();
 				// Returns a copy made under the lock, so callers can iterate or change the list
 				// without holding the mutex or touching the stored one.
-				var _return_value = new System.Collections.Generic.List<Common.StatusesPreference>(this.m_statuses_preferences);
+				var _return_value = new System.Collections.Generic.List<Spark.Protocol.Interop.Common.StatusesPreference>(this.m_statuses_preferences);
 				m_statuses_preferences_mtx.ReleaseMutex();
 				return _return_value;
 			}

@@ -30,7 +30,7 @@ namespace Spark.Protocol.Interop.Common
         {
             // Only raw memory at this point; no Element has been built in it yet.
             Spark.Protocol.cppWrapper.Common.Element* _1_new =
-                (Spark.Protocol.cppWrapper.Common.Element*) NativeMethods.@new(24UL);
+                (Spark.Protocol.cppWrapper.Common.Element*) Spark.Protocol.cppWrapper.NativeMethods.@new(24UL);
             // Stays false until the in-place construction has returned, so the finally block can
             // tell a thrown construction from a completed one.
             bool _2_constructed = false;
@@ -40,7 +40,7 @@ namespace Spark.Protocol.Interop.Common
                 // A null block is not an error here: construction is skipped, the flag is still
                 // set, and the wrapper ends up holding null instead of throwing.
                 if (_1_new != null) {
-                    _3_element = NativeMethods.ConstructElement(_1_new); } else {
+                    _3_element = Spark.Protocol.cppWrapper.NativeMethods.ConstructElement(_1_new); } else {
                     _3_element = null; }
                 _2_constructed = true;
             }
@@ -50,7 +50,7 @@ namespace Spark.Protocol.Interop.Common
                 // returned with the same 24-byte size it was requested with.
                 if (!_2_constructed)
                 {
-                    NativeMethods.delete((void*) _1_new, 24UL);
+                    Spark.Protocol.cppWrapper.NativeMethods.delete((void*) _1_new, 24UL);
                 }
             }
 
@@ -189,13 +189,13 @@ namespace Spark.Protocol.Interop.Common
         public unsafe Resource()
         {
             Spark.Protocol.cppWrapper.Common.Resource* _1_new =
-                (Spark.Protocol.cppWrapper.Common.Resource*) NativeMethods.@new(24UL);
+                (Spark.Protocol.cppWrapper.Common.Resource*) Spark.Protocol.cppWrapper.NativeMethods.@new(24UL);
             bool _2_constructed = false;
             Spark.Protocol.cppWrapper.Common.Resource* _3_resource;
             try
             {
                 if (_1_new != null) {
-                    _3_resource = NativeMethods.ConstructResource(_1_new); } else {
+                    _3_resource = Spark.Protocol.cppWrapper.NativeMethods.ConstructResource(_1_new); } else {
                     _3_resource = null; }
                 _2_constructed = true;
             }
@@ -205,7 +205,7 @@ namespace Spark.Protocol.Interop.Common
                 // original size.
                 if (!_2_constructed)
                 {
-                    NativeMethods.delete((void*) _1_new, 24UL);
+                    Spark.Protocol.cppWrapper.NativeMethods.delete((void*) _1_new, 24UL);
                 }
             }
 

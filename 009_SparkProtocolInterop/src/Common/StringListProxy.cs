@@ -25,6 +25,14 @@ namespace Spark.Protocol.Interop.Common
                 }
             }
 
+            object IEnumerator.Current
+            {
+                get
+                {
+                    return this.Current;
+                }
+            }
+
             public virtual bool MoveNext()
             {
                 if (this.m_index + 1 >= 0)
@@ -159,6 +167,14 @@ namespace Spark.Protocol.Interop.Common
                 return this.setObjects(objects);
             }
             return false;
+        }
+
+        public virtual void Insert(int index, string value)
+        {
+            List<string> objects;
+            objects = this.getObjects();
+            objects.Insert(index, value);
+            this.setObjects(objects);
         }
 
         public virtual void RemoveAt(int index)

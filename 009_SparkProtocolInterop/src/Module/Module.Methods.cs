@@ -28,7 +28,7 @@ namespace Spark.Protocol.Interop.Module
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected bool InternalOnChangesBeginCallback(boost.uuids.uuid session_uid)
 		{
-			Guid session_uidguid = Spark.Protocol.Interop.Module.Convert.ToGuid(session_uid);
+			Guid session_uidguid = Spark.Protocol.Interop.Convert.ToGuid(session_uid);
 			bool result = OnChangesBegin(session_uidguid);
 			return result;
 		}
@@ -36,7 +36,7 @@ namespace Spark.Protocol.Interop.Module
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected bool InternalOnChangesEndCallback(boost.uuids.uuid session_uid)
 		{
-			Guid session_uidguid = Spark.Protocol.Interop.Module.Convert.ToGuid(session_uid);
+			Guid session_uidguid = Spark.Protocol.Interop.Convert.ToGuid(session_uid);
 			bool result = OnChangesEnd(session_uidguid);
 			return result;
 		}
@@ -44,7 +44,7 @@ namespace Spark.Protocol.Interop.Module
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected bool InternalOnAcquireLicenseStatusChangeCallback(boost.uuids.uuid session_uid, licensetype_t license_type, int count, int unavailable)
 		{
-			Guid session_uidguid = Spark.Protocol.Interop.Module.Convert.ToGuid(session_uid);
+			Guid session_uidguid = Spark.Protocol.Interop.Convert.ToGuid(session_uid);
 			// The native licensetype_t is cast straight to LicenseType, so both enums must keep
 			// the same underlying values; count and unavailable pass through unchanged.
 			bool result = OnAcquireLicenseStatusChange(session_uidguid, (Spark.Protocol.Interop.Common.LicenseType)license_type, count, unavailable);

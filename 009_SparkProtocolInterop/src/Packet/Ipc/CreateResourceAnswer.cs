@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class CreateResourceAnswer : CreateResource
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new CreateResourceAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer*)packet); }
+
 		public unsafe CreateResourceAnswer(
 			CreateResource request,	Guid result
 			) :
@@ -48,7 +50,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)packet)
 		)	{ }
 
-		internal unsafe CreateResourceAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe CreateResourceAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)packet.m_packet)
 		)	{ }
 	}

@@ -2,9 +2,11 @@ using System;
 
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class DeleteResource : Spark.Protocol.Interop.Packet
+	public class DeleteResource : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
-		public unsafe DeleteResource(Guid resourceuid) : base(0L)
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DeleteResource((Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource*)packet); }
+
+		public unsafe DeleteResource(Guid resourceuid) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
 			bool flag = false;
 			try

@@ -5,6 +5,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class DownloadFileAnswer : DownloadFile
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DownloadFileAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFileAnswer*)packet); }
+
         // Methods
         unsafe internal DownloadFileAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFileAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFile*) packet)
         {
@@ -20,17 +22,17 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 var length = data.Length;
                 if (length > 0)
                 {
-                    ptr1 = (byte*) Spark.Protocol.Interop.Packet.Ipc.Module1.aowi((ulong) length);
-                    Spark.Protocol.Interop.Packet.Ipc.Convert.ToByteArray(data, ptr1);
+                    ptr1 = (byte*) global::Module1.aowi((ulong) length);
+                    Spark.Protocol.Interop.Convert.ToByteArray(data, ptr1);
                 }
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFileAnswer*)
-                          Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                          global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFileAnswer* ptr2;
                 try
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akrq(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFile*) request.m_packet, ptr1, 
+                        ptr2 = global::Module1.akrq(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFile*) request.m_packet, ptr1, 
                             size, result);
                         flag1 = true;
                     }
@@ -44,11 +46,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                Spark.Protocol.Interop.Packet.Ipc.Module1.aoxj((void*) ptr1);
+                global::Module1.aoxj((void*) ptr1);
                 flag = true;
             }
             finally

@@ -6,6 +6,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class DownloadSdk : Packet
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DownloadSdk((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*)packet); }
+
         // Methods
         unsafe internal DownloadSdk(Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
         {
@@ -17,7 +19,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk* ptr2;
                 try
                 {
@@ -25,9 +27,9 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     uuid uuid2;
                     if (ptr != null)
                     {
-                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(sdk_uid);
-                        uuid2 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(target_uid);
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.aksl(ptr, uuid2, uuid);
+                        uuid = Spark.Protocol.Interop.Convert.ToUid(sdk_uid);
+                        uuid2 = Spark.Protocol.Interop.Convert.ToUid(target_uid);
+                        ptr2 = global::Module1.aksl(ptr, uuid2, uuid);
                         flag1 = true;
                     }
                     else
@@ -40,7 +42,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

@@ -17,6 +17,10 @@ namespace Spark.Protocol.Interop.Packet.Ipc
         // Fields
         protected Packet m_source;
 
+        internal static unsafe Packet Create(global::Record093* packet) { return new GenericFailureAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet); }
+
+        internal unsafe GenericFailureAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.Packet* packet) : base(packet) { }
+
         // Properties
         public virtual Packet SourcePacket
         {

@@ -17,7 +17,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* ptr2;
                 try
                 {
@@ -27,11 +27,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     uuid uuid4;
                     if (ptr != null)
                     {
-                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(type);
-                        uuid2 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module);
-                        uuid3 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module);
-                        uuid4 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_resource);
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akte(ptr, uuid, uuid2, uuid3, uuid4);
+                        uuid = Spark.Protocol.Interop.Convert.ToUid(type);
+                        uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
+                        uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
+                        uuid4 = Spark.Protocol.Interop.Convert.ToUid(dst_resource);
+                        ptr2 = global::Module1.akte(ptr, uuid, uuid2, uuid3, uuid4);
                         flag1 = true;
                     }
                     else
@@ -44,7 +44,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18L);
+                        global::Module1.delete((void*) ptr, 0x18L);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

@@ -6,6 +6,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class LogDownload : Packet
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogDownload((Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload*)packet); }
+
         // Nested Types
         public enum LogScope
         {
@@ -96,20 +98,20 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload* ptr2;
                 try
                 {
                     uuid uuid;
                     if (ptr != null)
                     {
-                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(uid);
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akoz(ptr, uuid,
+                        uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
+                        ptr2 = global::Module1.akoz(ptr, uuid,
                                                                              (Spark.Protocol.Packet.Ipc.LogDownload.type_t
                                                                               ) type,
-                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.
+                                                                             Spark.Protocol.Interop.Convert.
                                                                                  ToFileTime(begin),
-                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.
+                                                                             Spark.Protocol.Interop.Convert.
                                                                                  ToFileTime(end));
                         flag1 = true;
                     }
@@ -123,7 +125,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18L);
+                        global::Module1.delete((void*) ptr, 0x18L);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

@@ -2,9 +2,11 @@ using System;
 
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class LogEnumFiles : Spark.Protocol.Interop.Packet
+	public class LogEnumFiles : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
-		public unsafe LogEnumFiles(Guid uid) : base(0L)
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogEnumFiles((Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)packet); }
+
+		public unsafe LogEnumFiles(Guid uid) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
 			bool flag = false;
 			try
@@ -48,11 +50,13 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
 	public class LogEnumFilesAnswer : LogEnumFiles
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogEnumFilesAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFilesAnswer*)packet); }
+
 		internal unsafe LogEnumFilesAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFilesAnswer* packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)packet)
 		)	{ }
 
-		internal unsafe LogEnumFilesAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe LogEnumFilesAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)packet.m_packet)
 		)	{ }
 	}

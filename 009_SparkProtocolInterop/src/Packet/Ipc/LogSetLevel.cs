@@ -6,6 +6,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class LogSetLevel : Packet
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogSetLevel((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*)packet); }
+
         // Methods
         unsafe internal LogSetLevel(Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet)
         {
@@ -17,15 +19,15 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel* ptr2;
                 try
                 {
                     uuid uuid;
                     if (ptr != null)
                     {
-                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(uid);
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akql(ptr, uuid, level);
+                        uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
+                        ptr2 = global::Module1.akql(ptr, uuid, level);
                         flag1 = true;
                     }
                     else
@@ -38,7 +40,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18L);
+                        global::Module1.delete((void*) ptr, 0x18L);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class LogSetLevelAnswer : LogSetLevel
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogSetLevelAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer*)packet); }
+
         // Methods
         unsafe internal LogSetLevelAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) packet)
         {
@@ -15,13 +17,13 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer* ptr2;
                 try
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.akqs(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) request.m_packet, result);
+                        ptr2 = global::Module1.akqs(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) request.m_packet, result);
                         flag1 = true;
                     }
                     else
@@ -34,7 +36,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetAddAnswer : NetAdd
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetAddAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer*)packet); }
+
 		public unsafe NetAddAnswer(
 			NetAdd request, [MarshalAs(UnmanagedType.U1)] bool result
 			) :
@@ -47,7 +49,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)packet)
 		)	{ }
 
-		internal unsafe NetAddAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe NetAddAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)packet.m_packet)
 		)	{ }
 	}

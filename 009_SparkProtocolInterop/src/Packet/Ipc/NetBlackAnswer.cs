@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetBlackAnswer : NetBlack
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetBlackAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetBlackAnswer*)packet); }
+
 		public unsafe NetBlackAnswer(
 			NetBlack request, [MarshalAs(UnmanagedType.U1)] bool result
 			) :
@@ -47,7 +49,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetBlack*)packet)
 		)	{ }
 
-		internal unsafe NetBlackAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe NetBlackAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetBlack*)packet.m_packet)
 		)	{ }
 	}

@@ -3,8 +3,10 @@ using Spark.Protocol.Interop.Common;
 
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class NetConfigure : Spark.Protocol.Interop.Packet
+	public class NetConfigure : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetConfigure((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)packet); }
+
 		[Flags]
 		public enum WriteFlagValues: uint
 		{
@@ -41,7 +43,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			RequestTypeValues request_type, WriteTypeValues write_type, UInt32 write_flags,
 			NetworkConfiguration configuration
 			) :
-			base(0L)
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
 			bool flag = false;
 			try

@@ -4,11 +4,13 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetConfigureAnswer : NetConfigure
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetConfigureAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigureAnswer*)packet); }
+
 		internal unsafe NetConfigureAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigureAnswer* packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)packet)
 		)	{ }
 	
-		internal unsafe NetConfigureAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe NetConfigureAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)packet.m_packet)
 		)	{ }
 	}

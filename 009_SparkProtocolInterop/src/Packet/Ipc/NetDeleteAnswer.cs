@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetDeleteAnswer : NetDelete
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetDeleteAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetDeleteAnswer*)packet); }
+
 		public unsafe NetDeleteAnswer(
 			NetDelete request, [MarshalAs(UnmanagedType.U1)] bool result
 			) :
@@ -47,7 +49,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetDelete*)packet)
 		)	{ }
 
-		internal unsafe NetDeleteAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe NetDeleteAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetDelete*)packet.m_packet)
 		)	{ }
 	}

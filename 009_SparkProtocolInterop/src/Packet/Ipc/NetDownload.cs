@@ -2,8 +2,10 @@ using System;
 
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class NetDownload : Spark.Protocol.Interop.Packet
+	public class NetDownload : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetDownload((Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)packet); }
+
 		public enum ContentType: int
 		{
 			None            = 0,
@@ -13,7 +15,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 		public unsafe NetDownload(
 			Guid uid, ContentType type
 			) :
-			base(0L)
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
 			bool flag = false;
 			try

@@ -3,12 +3,14 @@ using Spark.Protocol.Interop.Common;
 
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class NetInvite : Spark.Protocol.Interop.Packet
+	public class NetInvite : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetInvite((Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)packet); }
+
 		public unsafe NetInvite(
 			Guid receiver, NetworkInvitationConfiguration rule
 			) :
-			base(0L)
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
 			bool flag = false;
 			try

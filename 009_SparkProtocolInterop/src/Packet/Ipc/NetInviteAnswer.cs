@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetInviteAnswer : NetInvite
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetInviteAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)packet); }
+
 		public unsafe NetInviteAnswer(
 			NetInvite request, Guid result, ulong details
 			) :
@@ -48,7 +50,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)packet)
 		)	{ }
 
-		internal unsafe NetInviteAnswer(Spark.Protocol.Interop.Packet packet): base(
+		internal unsafe NetInviteAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet): base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)packet.m_packet)
 		)	{ }
 	}

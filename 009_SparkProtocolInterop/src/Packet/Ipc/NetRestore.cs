@@ -3,12 +3,14 @@ using System.Runtime.InteropServices;
 
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class NetRestore : Spark.Protocol.Interop.Packet
+	public class NetRestore : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetRestore((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)packet); }
+
 		public unsafe NetRestore(
 			Guid receiver, [MarshalAs(UnmanagedType.U1)] bool hardreset
 			) :
-			base(0L)
+			base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
 			bool flag = false;
 			try

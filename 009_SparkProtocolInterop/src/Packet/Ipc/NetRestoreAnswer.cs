@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetRestoreAnswer : NetRestore
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetRestoreAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer*)packet); }
+
 		public unsafe NetRestoreAnswer(
 			NetRestore request, [MarshalAs(UnmanagedType.U1)] bool result
 			) :
@@ -47,7 +49,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)packet)
 		)	{ }
 
-		internal unsafe NetRestoreAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe NetRestoreAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)packet.m_packet)
 		)	{ }
 	}

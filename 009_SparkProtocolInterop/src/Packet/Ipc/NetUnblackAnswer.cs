@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetUnblackAnswer : NetUnblack
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetUnblackAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer*)packet); }
+
 		public unsafe NetUnblackAnswer(
 			NetUnblack request, [MarshalAs(UnmanagedType.U1)] bool result
 			) :
@@ -47,7 +49,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)packet)
 		)	{ }
 	
-		internal unsafe NetUnblackAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe NetUnblackAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)packet.m_packet)
 		)	{ }
 }

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetUploadAnswer: NetUpload
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetUploadAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer*)packet); }
+
 		public unsafe NetUploadAnswer(
 			NetUpload request, [MarshalAs(UnmanagedType.U1)] bool result
 			) :
@@ -47,7 +49,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)packet)
 		)	{ }
 
-		internal unsafe NetUploadAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe NetUploadAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)packet.m_packet)
 		)	{ }
 	}

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class SetResourceAnswer : SetResource
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetResourceAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.SetResourceAnswer*)packet); }
+
 		public unsafe SetResourceAnswer(
 			SetResource request, [MarshalAs(UnmanagedType.U1)] bool result
 			) :
@@ -47,7 +49,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			((Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)packet)
 		)	{ }
 
-		internal unsafe SetResourceAnswer(Spark.Protocol.Interop.Packet packet) : base(
+		internal unsafe SetResourceAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base(
 			((Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)packet.m_packet)
 		)	{ }
 	}

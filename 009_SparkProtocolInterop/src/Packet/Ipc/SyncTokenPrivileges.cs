@@ -1,7 +1,9 @@
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class SyncTokenPrivileges : Spark.Protocol.Interop.Packet
+	public class SyncTokenPrivileges : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SyncTokenPrivileges((Spark.Protocol.cppWrapper.Packet.Ipc.SyncTokenPrivileges*)packet); }
+
 		public enum SyncReason: int
 		{
 			Expired = -1,

@@ -1,7 +1,9 @@
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
-	public class Update : Spark.Protocol.Interop.Packet
+	public class Update : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Update((Spark.Protocol.cppWrapper.Packet.Ipc.Update*)packet); }
+
 		public enum UpdateContent: int
 		{
 			Empty           = 0,

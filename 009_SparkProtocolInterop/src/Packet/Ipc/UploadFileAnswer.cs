@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class UploadFileAnswer : UploadFile
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new UploadFileAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*)packet); }
+
         // Methods
         unsafe internal UploadFileAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) packet)
         {
@@ -15,13 +17,13 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer* ptr2;
                 try
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.aksg(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
+                        ptr2 = global::Module1.aksg(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
                         flag1 = true;
                     }
                     else
@@ -34,7 +36,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

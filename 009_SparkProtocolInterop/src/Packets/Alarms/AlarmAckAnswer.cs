@@ -5,6 +5,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmAckAnswer : AlarmAckRequest
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmAckAnswer((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer*)packet); }
+
         unsafe internal AlarmAckAnswer(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) packet)
         {
         }
@@ -15,13 +17,13 @@ namespace Spark.Protocol.Interop.Packets.Alarms
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer* ptr2;
                 try
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.agap(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) request.m_packet, result,
+                        ptr2 = global::Module1.agap(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) request.m_packet, result,
                             (Spark.Protocol.Packets.Alarms.opresult_details_t) details);
                         flag1 = true;
                     }
@@ -35,7 +37,7 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

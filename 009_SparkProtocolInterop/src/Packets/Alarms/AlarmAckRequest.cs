@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmAckRequest : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmAckRequest((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*)packet); }
+
         // Nested Types
         public enum AcknowledgeType
         {

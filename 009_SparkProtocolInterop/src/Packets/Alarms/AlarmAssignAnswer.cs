@@ -5,6 +5,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmAssignAnswer : AlarmAssignRequest
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmAssignAnswer((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer*)packet); }
+
         unsafe internal AlarmAssignAnswer(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) packet)
         {
         }
@@ -15,13 +17,13 @@ namespace Spark.Protocol.Interop.Packets.Alarms
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer* ptr2;
                 try
                 {
                     if (ptr != null)
                     {
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.afzl(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) request.m_packet, result, 
+                        ptr2 = global::Module1.afzl(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) request.m_packet, result, 
                             (Spark.Protocol.Packets.Alarms.opresult_details_t) details);
                         flag1 = true;
                     }
@@ -35,7 +37,7 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmAssignRequest : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmAssignRequest((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*)packet); }
+
         unsafe internal AlarmAssignRequest(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) packet)
         {
         }

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmBeingManaged : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmBeingManaged((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmBeingManaged*)packet); }
+
         unsafe internal AlarmBeingManaged(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmBeingManaged* packet) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) packet)
         {
         }

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmBeingManagedAnswer : AlarmBeingManaged
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmBeingManagedAnswer((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmBeingManagedAnswer*)packet); }
+
         unsafe internal AlarmBeingManagedAnswer(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmBeingManagedAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmBeingManaged*) packet)
         {
         }

@@ -7,13 +7,15 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class UserAlarmsQueryRequest : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new UserAlarmsQueryRequest((Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest*)packet); }
+
         unsafe public UserAlarmsQueryRequest(Guid user_uid, DateTime begin, DateTime end, Guid src_module, Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) null)
         {
             var flag1 = false;
             var flag = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest*) Spark.Protocol.Interop.Packet.Ipc.Module1.@new(0x18uL);
+                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest*) global::Module1.@new(0x18uL);
                 Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest* ptr2;
                 try
                 {
@@ -22,12 +24,12 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                     uuid uuid3;
                     if (ptr != null)
                     {
-                        uuid = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(user_uid);
-                        uuid2 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module);
-                        uuid3 = Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module);
-                        ptr2 = Spark.Protocol.Interop.Packet.Ipc.Module1.agaw(ptr, uuid,
-                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(begin),
-                                                                             Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(end),
+                        uuid = Spark.Protocol.Interop.Convert.ToUid(user_uid);
+                        uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
+                        uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
+                        ptr2 = global::Module1.agaw(ptr, uuid,
+                                                                             Spark.Protocol.Interop.Convert.ToFileTime(begin),
+                                                                             Spark.Protocol.Interop.Convert.ToFileTime(end),
                                                                              uuid2, uuid3);
                         flag1 = true;
                     }
@@ -41,7 +43,7 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                 {
                     if (!flag1)
                     {
-                        Spark.Protocol.Interop.Packet.Ipc.Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;

@@ -9,6 +9,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class ExportConfiguration : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ExportConfiguration((Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration*)packet); }
+
 		public unsafe ExportConfiguration(System.Guid device_uid, System.Guid src_module, System.Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)
 		{
 			bool completed = false;

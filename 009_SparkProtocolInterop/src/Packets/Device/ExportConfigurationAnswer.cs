@@ -8,6 +8,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class ExportConfigurationAnswer : Spark.Protocol.Interop.Packets.Device.ExportConfiguration
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ExportConfigurationAnswer((Spark.Protocol.cppWrapper.Packets.Device.ExportConfigurationAnswer*)packet); }
+
 		public unsafe ExportConfigurationAnswer(ExportConfiguration request, byte[] data, uint size, [MarshalAs(UnmanagedType.U1)] bool result, OpResultDetails details) : base((Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration*)null)
 		{
 			bool completed = false;

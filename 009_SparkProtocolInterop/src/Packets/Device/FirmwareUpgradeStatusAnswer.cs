@@ -3,6 +3,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class FirmwareUpgradeStatusAnswer : Spark.Protocol.Interop.Packets.Device.FirmwareUpgradeStatus
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FirmwareUpgradeStatusAnswer((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatusAnswer*)packet); }
+
 		internal unsafe FirmwareUpgradeStatusAnswer(Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatusAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatus*)packet)
 		{}
 		internal unsafe FirmwareUpgradeStatusAnswer(Spark.Protocol.Interop.Packet.Ipc.Packet packet) : base((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatus*)(packet.m_packet))

@@ -8,6 +8,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
     public class GetDateAndTime : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetDateAndTime((Spark.Protocol.cppWrapper.Packets.Device.GetDateAndTime*)packet); }
+
         public unsafe GetDateAndTime(Guid device, Guid src_module, Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)
         {
             bool completed = false;

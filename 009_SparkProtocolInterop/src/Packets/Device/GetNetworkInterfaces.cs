@@ -9,13 +9,15 @@ namespace Spark.Protocol.Interop.Packets.Device
     // request
     public class GetNetworkInterfaces : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetNetworkInterfaces((global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces*)packet); }
+
         unsafe public GetNetworkInterfaces(Guid device_uid, Guid src_module, Guid dst_module)
             : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
         {
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces*)global::Spark.Protocol.cppWrapper.Packets.Device.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces* request = null;
                 bool created = false;
                 try
@@ -52,6 +54,8 @@ namespace Spark.Protocol.Interop.Packets.Device
     // answer
     public class GetNetworkInterfacesAnswer : GetNetworkInterfaces
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetNetworkInterfacesAnswer((global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfacesAnswer*)packet); }
+
         unsafe internal GetNetworkInterfacesAnswer(global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfacesAnswer* packet)
             : base((global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces*)packet)
         {

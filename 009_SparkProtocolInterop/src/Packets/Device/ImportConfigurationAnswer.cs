@@ -7,6 +7,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class ImportConfigurationAnswer : Spark.Protocol.Interop.Packets.Device.ImportConfiguration
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ImportConfigurationAnswer((Spark.Protocol.cppWrapper.Packets.Device.ImportConfigurationAnswer*)packet); }
+
 		public unsafe ImportConfigurationAnswer(Spark.Protocol.Interop.Packets.Device.ImportConfiguration request, [MarshalAs(UnmanagedType.U1)] System.Boolean result, Spark.Protocol.Interop.Packets.Device.OpResultDetails details) : base((Spark.Protocol.cppWrapper.Packets.Device.ImportConfiguration*)null)
 		{
 			bool completed = false;

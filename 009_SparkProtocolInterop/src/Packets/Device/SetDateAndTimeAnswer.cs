@@ -3,6 +3,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class SetDateAndTimeAnswer : Spark.Protocol.Interop.Packets.Device.SetDateAndTime
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetDateAndTimeAnswer((Spark.Protocol.cppWrapper.Packets.Device.SetDateAndTimeAnswer*)packet); }
+
 		public unsafe SetDateAndTimeAnswer(Spark.Protocol.Interop.Packets.Device.SetDateAndTime request, Spark.Protocol.Interop.Packets.Device.DeviceDateTimeResult result) : base((Spark.Protocol.cppWrapper.Packets.Device.SetDateAndTime*)null)
 		{
 			bool completed = false;

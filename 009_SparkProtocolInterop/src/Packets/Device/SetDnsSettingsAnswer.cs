@@ -3,6 +3,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class SetDnsSettingsAnswer : Spark.Protocol.Interop.Packets.Device.SetDnsSettings
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetDnsSettingsAnswer((Spark.Protocol.cppWrapper.Packets.Device.SetDnsSettingsAnswer*)packet); }
+
 		public unsafe SetDnsSettingsAnswer(Spark.Protocol.Interop.Packets.Device.SetDnsSettings request, Spark.Protocol.Interop.Packets.Device.DeviceDnsResult result) : base((Spark.Protocol.cppWrapper.Packets.Device.SetDnsSettings*)null)
 		{
 			bool completed = false;

@@ -8,6 +8,8 @@ namespace Spark.Protocol.Interop.Packets.Device
     // packet
     public class SetNetworkInterface : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetNetworkInterface((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface*)packet); }
+
         // ctor
         unsafe internal SetNetworkInterface(global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface* packet) : 
             base((cppWrapper.Packet.Ipc.InterModulePacket*)packet)
@@ -19,6 +21,8 @@ namespace Spark.Protocol.Interop.Packets.Device
     // inter protocol answer
     unsafe public class SetNetworkInterfaceAnswer : SetNetworkInterface
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetNetworkInterfaceAnswer((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer*)packet); }
+
         unsafe public SetNetworkInterfaceAnswer(SetNetworkInterface request, [MarshalAs(UnmanagedType.U1)] bool result,
             OpResultDetails details)
             : base(null)
@@ -26,7 +30,7 @@ namespace Spark.Protocol.Interop.Packets.Device
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer*)Spark.Protocol.cppWrapper.Packets.Device.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterfaceAnswer* answer = null;
                 bool created = false;
                 try

@@ -8,6 +8,8 @@ namespace Spark.Protocol.Interop.Packets.Device
     // packet
     public class SetNetworkProtocols : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetNetworkProtocols((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols*)packet); }
+
         // ctor
         unsafe internal SetNetworkProtocols(global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols* packet)
             : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet)
@@ -19,6 +21,8 @@ namespace Spark.Protocol.Interop.Packets.Device
     // inter protocol answer
     public class SetNetworkProtocolsAnswer : SetNetworkProtocols
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetNetworkProtocolsAnswer((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer*)packet); }
+
         unsafe public SetNetworkProtocolsAnswer(SetNetworkProtocols request, [MarshalAs(UnmanagedType.U1)] bool result,
             OpResultDetails details)
             : base(null)
@@ -26,7 +30,7 @@ namespace Spark.Protocol.Interop.Packets.Device
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer*)Spark.Protocol.cppWrapper.Packets.Device.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocolsAnswer* answer = null;
                 bool created = false;
                 try

@@ -3,6 +3,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class SetNtpSettingsAnswer : Spark.Protocol.Interop.Packets.Device.SetNtpSettings
 	{
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetNtpSettingsAnswer((Spark.Protocol.cppWrapper.Packets.Device.SetNtpSettingsAnswer*)packet); }
+
 		public unsafe SetNtpSettingsAnswer(Spark.Protocol.Interop.Packets.Device.SetNtpSettings request, Spark.Protocol.Interop.Packets.Device.DeviceNtpResult result) : base((Spark.Protocol.cppWrapper.Packets.Device.SetNtpSettings*)null)
 		{
 			bool completed = false;

@@ -9,26 +9,28 @@ namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
     // request
     public class Download : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Download((global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)packet); }
+
         unsafe public Download(Guid src_module, Guid dst_module) : 
             base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
         {
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* pkt = (global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* pkt = (global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* request = null;
                 bool created = false;
                 try
                 {
                     if (pkt != null)
-                        request = global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.
+                        request = global::Module1.
                             ajca(pkt, Convert.ToUid(src_module), Convert.ToUid(dst_module));
                     created = true;
                 }
                 finally
                 {
                     if (!created)
-                        global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.delete((void*)pkt, 24ul);
+                        global::Module1.delete((void*)pkt, 24ul);
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)request;
@@ -53,6 +55,8 @@ namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
     // answer
     public class DownloadAnswer : Download
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DownloadAnswer((global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer*)packet); }
+
         unsafe public DownloadAnswer(Download request, UInt64 optimalResolution_max_w,
                 UInt64 optimalResolution_max_h, UInt64 optimalResolution_min_w,
                 UInt64 optimalResolution_min_h, UInt64 lowResolution_min_w,
@@ -63,13 +67,13 @@ namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer*)global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer* answer = null;
                 bool created = false;
                 try
                 {
                     if (pkt != null)
-                        answer = global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.ajcd(pkt, (Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)request.m_packet,
+                        answer = global::Module1.ajcd(pkt, (Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)request.m_packet,
                             optimalResolution_max_w, optimalResolution_max_h, optimalResolution_min_w, optimalResolution_min_h,
                             lowResolution_min_w, lowResolution_min_h, raccomanded_fps, supported_encoding, result);
                     created = true;
@@ -77,7 +81,7 @@ namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
                 finally
                 {
                     if (!created)
-                        global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Module1.delete((void*)pkt, 24ul);
+                        global::Module1.delete((void*)pkt, 24ul);
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)answer;

@@ -25,6 +25,8 @@ namespace Spark.Protocol.Interop.Packets.Events
     // request packet
     public class EventsHistoryQueryRequest : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new EventsHistoryQueryRequest((global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryRequest*)packet); }
+
         // ctor
         unsafe public EventsHistoryQueryRequest(DateTime begin, DateTime end, Guid src_module, Guid dst_module) :
             base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
@@ -32,7 +34,7 @@ namespace Spark.Protocol.Interop.Packets.Events
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryRequest* pkt = (global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryRequest*)Spark.Protocol.cppWrapper.Packets.Events.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryRequest* pkt = (global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryRequest*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryRequest* request = null;
                 bool created = false;
                 try
@@ -71,6 +73,8 @@ namespace Spark.Protocol.Interop.Packets.Events
     // answer packet
     public class EventsHistoryQueryAnswer : EventsHistoryQueryRequest
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new EventsHistoryQueryAnswer((global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryAnswer*)packet); }
+
         // ctor
         unsafe internal EventsHistoryQueryAnswer(global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryAnswer* packet)
             : base((global::Spark.Protocol.cppWrapper.Packets.Events.EventsHistoryQueryRequest*)packet)

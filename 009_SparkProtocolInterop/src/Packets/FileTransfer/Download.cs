@@ -9,6 +9,8 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
     // packet
     public class Download : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Download((global::Spark.Protocol.cppWrapper.Packets.FileTransfer.Download*)packet); }
+
         // ctor
         unsafe internal Download(global::Spark.Protocol.cppWrapper.Packets.FileTransfer.Download* packet)
             : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet)
@@ -20,6 +22,8 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
     // inter module answer
     unsafe public class DownloadAnswer : Download
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DownloadAnswer((cppWrapper.Packets.FileTransfer.DownloadAnswer*)packet); }
+
         unsafe public DownloadAnswer(Download request, byte[] data, UInt32 size,[MarshalAs(UnmanagedType.U1)] bool result,
             DownloadDetails details)
             : base(null)
@@ -33,11 +37,11 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 int length = data.Length;
                 if (length > 0)
                 {
-                    pdata = (byte*)Spark.Protocol.cppWrapper.Module1.aowi((ulong)length);
+                    pdata = (byte*)global::Module1.aowi((ulong)length);
                     Convert.ToByteArray(data, pdata);
                 }
 
-                pkt = (global::Spark.Protocol.cppWrapper.Packets.FileTransfer.DownloadAnswer*)global::Spark.Protocol.cppWrapper.Packets.FileTransfer.Module1.@new(24ul);
+                pkt = (global::Spark.Protocol.cppWrapper.Packets.FileTransfer.DownloadAnswer*)global::Module1.@new(24ul);
                 bool created = false;
                 try
                 {
@@ -53,7 +57,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)answer;
-                Spark.Protocol.cppWrapper.Module1.aoxj((void*)pdata);
+                global::Module1.aoxj((void*)pdata);
                 constructed = true;
             }
             finally
@@ -75,7 +79,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 int length = data.Length;
                 if (length > 0)
                 {
-                    pdata = (byte*)Spark.Protocol.cppWrapper.Module1.aowi((ulong)length);
+                    pdata = (byte*)global::Module1.aowi((ulong)length);
                     Convert.ToByteArray(data, pdata);
                 }
 
@@ -95,7 +99,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)answer;
-                Spark.Protocol.cppWrapper.Module1.aoxj((void*)pdata);
+                global::Module1.aoxj((void*)pdata);
                 constructed = true;
             }
             finally

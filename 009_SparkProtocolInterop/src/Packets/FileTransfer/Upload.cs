@@ -7,6 +7,8 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
 {
     public class Upload  : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Upload((Spark.Protocol.cppWrapper.Packets.FileTransfer.Upload*)packet); }
+
         // ctor
         unsafe internal Upload(Spark.Protocol.cppWrapper.Packets.FileTransfer.Upload* packet) :
             base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet)
@@ -18,13 +20,15 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
     // answer
     public class UploadAnswer : Upload
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new UploadAnswer((Spark.Protocol.cppWrapper.Packets.FileTransfer.UploadAnswer*)packet); }
+
         unsafe public UploadAnswer(Upload request, [MarshalAs(UnmanagedType.U1)] bool result, UploadDetails details)
             : base(null)
         {
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.FileTransfer.UploadAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.FileTransfer.UploadAnswer*)global::Spark.Protocol.cppWrapper.Packets.FileTransfer.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.FileTransfer.UploadAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.FileTransfer.UploadAnswer*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.FileTransfer.UploadAnswer* answer = null;
                 bool created = false;
                 try

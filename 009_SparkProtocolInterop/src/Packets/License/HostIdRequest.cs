@@ -7,15 +7,17 @@ namespace Spark.Protocol.Interop.Packets.License
 {
   public class HostIdRequest : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new HostIdRequest((cppWrapper.Packets.License.HostIdRequest*)packet); }
+
     #region New C# Packet Constructors
 
-    public HostIdRequest(Guid src_module, Guid dst_module) : base(0)
+    public unsafe HostIdRequest(Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_HostIdRequest(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
     #endregion
@@ -29,6 +31,8 @@ namespace Spark.Protocol.Interop.Packets.License
 
   public class HostIdAnswer : HostIdRequest
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new HostIdAnswer((cppWrapper.Packets.License.HostIdAnswer*)packet); }
+
     #region New C# Packet Constructors
 
     public unsafe HostIdAnswer(HostIdRequest request, byte[] data, uint size, [MarshalAs(UnmanagedType.U1)] bool result, HostIdDetails details)
@@ -42,7 +46,7 @@ namespace Spark.Protocol.Interop.Packets.License
         if (data_len > 0)
         {
           data_ptr = (byte*)Module1.malloc((ulong)data_len);
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToByteArray(data, data_ptr);
+          Spark.Protocol.Interop.Convert.ToByteArray(data, data_ptr);
         }
 
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_HostIdAnswer(
@@ -68,7 +72,7 @@ namespace Spark.Protocol.Interop.Packets.License
         if (data_len > 0)
         {
           data_ptr = (byte*)Module1.malloc((ulong)data_len);
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToByteArray(data, data_ptr);
+          Spark.Protocol.Interop.Convert.ToByteArray(data, data_ptr);
         }
 
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_HostIdAnswer(

@@ -6,6 +6,8 @@ namespace Spark.Protocol.Interop.Packets.License
 {
   public class Upload : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Upload((cppWrapper.Packets.License.Upload*)packet); }
+
   #region Constructors for C++ Wrapper
 
     internal unsafe Upload(cppWrapper.Packets.License.Upload* packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet) { }
@@ -15,6 +17,8 @@ namespace Spark.Protocol.Interop.Packets.License
 
   public class UploadAnswer : Upload
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new UploadAnswer((cppWrapper.Packets.License.UploadAnswer*)packet); }
+
     #region New C# Packet Constructors
 
     public unsafe UploadAnswer(Upload request, [MarshalAs(UnmanagedType.U1)] bool result, UploadDetails details)

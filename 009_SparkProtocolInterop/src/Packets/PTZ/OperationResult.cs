@@ -6,9 +6,11 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 {
   public class OperationResult : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new OperationResult((cppWrapper.Packets.PTZ.OperationResult*)packet); }
+
     #region New C# Packet Constructor
 
-    public OperationResult(InterModulePacket request, OperationResultType result) : base(0)
+    public unsafe OperationResult(InterModulePacket request, OperationResultType result) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {

@@ -9,18 +9,20 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 {
   public class PresetOperation : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new PresetOperation((cppWrapper.Packets.PTZ.PresetOperation*)packet); }
+
     #region New C# Packet Constructor
 
-    public PresetOperation(Guid ptzcontroller, PresetOperationType type, uint index, Guid src_module, Guid dst_module) : base(0)
+    public unsafe PresetOperation(Guid ptzcontroller, PresetOperationType type, uint index, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_PresetOperation(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(ptzcontroller),
+          Spark.Protocol.Interop.Convert.ToUid(ptzcontroller),
           (Spark.Protocol.Packets.PTZ.preset_operation_type)type,
           index,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
 
@@ -37,18 +39,20 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class TourOperation : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new TourOperation((cppWrapper.Packets.PTZ.TourOperation*)packet); }
+
     #region New C# Packet Constructor
 
-    public TourOperation(Guid ptzcontroller, TourOperationType type, uint index, Guid src_module, Guid dst_module) : base(0)
+    public unsafe TourOperation(Guid ptzcontroller, TourOperationType type, uint index, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_TourOperation(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(ptzcontroller),
+          Spark.Protocol.Interop.Convert.ToUid(ptzcontroller),
           (Spark.Protocol.Packets.PTZ.tour_operation_type)type,
           index,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
 
@@ -65,17 +69,19 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class FocusOperation : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FocusOperation((cppWrapper.Packets.PTZ.FocusOperation*)packet); }
+
     #region New C# Packet Constructor
 
-    public FocusOperation(Guid ptzcontroller, FocusOperationType type, Guid src_module, Guid dst_module) : base(0)
+    public unsafe FocusOperation(Guid ptzcontroller, FocusOperationType type, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_FocusOperation(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(ptzcontroller),
+          Spark.Protocol.Interop.Convert.ToUid(ptzcontroller),
           (Spark.Protocol.Packets.PTZ.focus_operation_type)type,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
     #endregion
@@ -91,17 +97,19 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class IrisOperation : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new IrisOperation((cppWrapper.Packets.PTZ.IrisOperation*)packet); }
+
     #region New C# Packet Constructor
 
-    public IrisOperation(Guid ptzcontroller, IrisOperationType type, Guid src_module, Guid dst_module) : base(0)
+    public unsafe IrisOperation(Guid ptzcontroller, IrisOperationType type, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_IrisOperation(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(ptzcontroller),
+          Spark.Protocol.Interop.Convert.ToUid(ptzcontroller),
           (Spark.Protocol.Packets.PTZ.iris_operation_type)type,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
     #endregion
@@ -117,18 +125,20 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class ZoomOperation : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ZoomOperation((cppWrapper.Packets.PTZ.ZoomOperation*)packet); }
+
     #region New C# Packet Constructor
 
-    public ZoomOperation(Guid ptzcontroller, ZoomOperationType type, int Speed, Guid src_module, Guid dst_module) : base(0)
+    public unsafe ZoomOperation(Guid ptzcontroller, ZoomOperationType type, int Speed, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_ZoomOperation(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(ptzcontroller),
+          Spark.Protocol.Interop.Convert.ToUid(ptzcontroller),
           (Spark.Protocol.Packets.PTZ.zoom_operation_type)type,
           Speed,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
     #endregion
@@ -144,19 +154,21 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class MoveOperation : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new MoveOperation((cppWrapper.Packets.PTZ.MoveOperation*)packet); }
+
     #region New C# Packet Constructor
 
-    public MoveOperation(Guid ptzcontroller, int pan_speed, int tilt_speed, int zoom_speed, Guid src_module, Guid dst_module) : base(0)
+    public unsafe MoveOperation(Guid ptzcontroller, int pan_speed, int tilt_speed, int zoom_speed, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_MoveOperation(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(ptzcontroller),
+          Spark.Protocol.Interop.Convert.ToUid(ptzcontroller),
           pan_speed,
           tilt_speed,
           zoom_speed,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
 

@@ -8,6 +8,8 @@ namespace Spark.Protocol.Interop.Packets.Recording
 {
   public class RecordingAction : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingAction((cppWrapper.Packets.Recording.RecordingAction*)packet); }
+
     public enum ActionType
     {
       None = 0,
@@ -16,15 +18,15 @@ namespace Spark.Protocol.Interop.Packets.Recording
       Auto 
     }
 
-    public RecordingAction(Guid stream, ActionType action, Guid src_module, Guid dst_module) : base(0)
+    public unsafe RecordingAction(Guid stream, ActionType action, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_RecordingAction(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(stream),
+          Spark.Protocol.Interop.Convert.ToUid(stream),
           (Spark.Protocol.Packets.Recording.RecordingAction.ActionType)action,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
 
@@ -33,6 +35,8 @@ namespace Spark.Protocol.Interop.Packets.Recording
 
   public class RecordingActionAnswer : RecordingAction
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingActionAnswer((cppWrapper.Packets.Recording.RecordingActionAnswer*)packet); }
+
     public unsafe RecordingActionAnswer(RecordingAction request, [MarshalAs(UnmanagedType.U1)] bool result)
       : base((cppWrapper.Packets.Recording.RecordingAction*)null)
     {

@@ -8,16 +8,18 @@ namespace Spark.Protocol.Interop.Packets.Recording
 {
   public class RecordingSize : InterModulePacket
   {
-    public RecordingSize(Guid stream, DateTime min, DateTime max, Guid src_module, Guid dst_module) : base(0)
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingSize((cppWrapper.Packets.Recording.RecordingSize*)packet); }
+
+    public unsafe RecordingSize(Guid stream, DateTime min, DateTime max, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_RecordingSize(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(stream),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(min),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(max),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(stream),
+          Spark.Protocol.Interop.Convert.ToFileTime(min),
+          Spark.Protocol.Interop.Convert.ToFileTime(max),
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
     internal unsafe RecordingSize(cppWrapper.Packets.Recording.RecordingSize* packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet) { }
@@ -26,6 +28,8 @@ namespace Spark.Protocol.Interop.Packets.Recording
 
   public class RecordingSizeAnswer : RecordingSize
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingSizeAnswer((cppWrapper.Packets.Recording.RecordingSizeAnswer*)packet); }
+
     public unsafe RecordingSizeAnswer(RecordingSize request, Int64 result) : base((cppWrapper.Packets.Recording.RecordingSize*)null)
     {
       unsafe

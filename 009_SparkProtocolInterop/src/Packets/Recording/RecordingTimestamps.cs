@@ -13,19 +13,21 @@ namespace Spark.Protocol.Interop.Packets.Recording
 
   public class RecordingTimestamps : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingTimestamps((cppWrapper.Packets.Recording.RecordingTimestamps*)packet); }
+
     #region New C# Packet Constructor
 
-    public RecordingTimestamps(Guid stream, DateTime min, DateTime max, Guid src_module, Guid dst_module)
-      : base(0)
+    public unsafe RecordingTimestamps(Guid stream, DateTime min, DateTime max, Guid src_module, Guid dst_module)
+      : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_RecordingTimestamps(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(stream),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(min),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToFileTime(max),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(stream),
+          Spark.Protocol.Interop.Convert.ToFileTime(min),
+          Spark.Protocol.Interop.Convert.ToFileTime(max),
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
 
@@ -42,6 +44,8 @@ namespace Spark.Protocol.Interop.Packets.Recording
 
   public class RecordingTimestampsAnswer : RecordingTimestamps
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingTimestampsAnswer((cppWrapper.Packets.Recording.RecordingTimestampsAnswer*)packet); }
+
     #region Constructors for C# Wrapper
 
     internal unsafe RecordingTimestampsAnswer(cppWrapper.Packets.Recording.RecordingTimestampsAnswer* packet) 

@@ -8,6 +8,8 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Live
 {
     public class StreamAction : InterModulePacket
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new StreamAction((cppWrapper.Packets.Streaming.Live.StreamAction*)packet); }
+
         // enum actions
         public enum ActionType
         {
@@ -24,20 +26,20 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Live
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction* pkt = (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction*)global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction* pkt = (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction* request = null;
                 bool created = false;
                 try
                 {
                     if (pkt != null)
-                        request = StreamProtocol.Module1.
+                        request = global::Module1.
                             aofx(pkt, Convert.ToUid(stream),(global::Spark.Protocol.Packets.Streaming.Live.StreamAction.ActionType)action, Convert.ToUid(src_module), Convert.ToUid(dst_module));
                     created = true;
                 }
                 finally
                 {
                     if (!created)
-                        StreamProtocol.Module1.delete((void*)pkt, 24ul);
+                        global::Module1.delete((void*)pkt, 24ul);
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)request;
@@ -60,25 +62,27 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Live
     // answer
     public class StreamActionAnswer : StreamAction
     {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new StreamActionAnswer((cppWrapper.Packets.Streaming.Live.StreamActionAnswer*)packet); }
+
         unsafe public StreamActionAnswer(StreamAction request, [MarshalAs(UnmanagedType.U1)] bool result) :
             base(null)
         {
             bool constructed = false;
             try
             {
-                global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamActionAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamActionAnswer*)global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.Module1.@new(24ul);
+                global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamActionAnswer* pkt = (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamActionAnswer*)global::Module1.@new(24ul);
                 global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamActionAnswer* answer = null;
                 bool created = false;
                 try
                 {
                     if (pkt != null)
-                        answer = StreamProtocol.Module1.aoge(pkt, (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction*)request.m_packet, result);
+                        answer = global::Module1.aoge(pkt, (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction*)request.m_packet, result);
                     created = true;
                 }
                 finally
                 {
                     if (!created)
-                        StreamProtocol.Module1.delete((void*)pkt, 24ul);
+                        global::Module1.delete((void*)pkt, 24ul);
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)answer;

@@ -9,6 +9,8 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Playback
 {
   public class StreamAction : InterModulePacket
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new StreamAction((cppWrapper.Packets.Streaming.Playback.StreamAction*)packet); }
+
     public enum ActionType
     {
       None = 0,
@@ -25,15 +27,15 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Playback
     
     #region New C# Packet Constructor
 
-    public StreamAction(Guid stream, ActionType action, Guid src_module, Guid dst_module) : base(0)
+    public unsafe StreamAction(Guid stream, ActionType action, Guid src_module, Guid dst_module) : base((cppWrapper.Packet.Ipc.InterModulePacket*)null)
     {
       unsafe
       {
         m_packet = (cppWrapper.Packet.Ipc.Packet*)Module1.new_StreamAction(
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(stream),
+          Spark.Protocol.Interop.Convert.ToUid(stream),
           (Spark.Protocol.Packets.Streaming.Playback.StreamAction.ActionType)action,
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(src_module),
-          Spark.Protocol.Interop.Packet.Ipc.Convert.ToUid(dst_module));
+          Spark.Protocol.Interop.Convert.ToUid(src_module),
+          Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
 
@@ -49,6 +51,8 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Playback
 
   public class StreamActionAnswer : StreamAction
   {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new StreamActionAnswer((cppWrapper.Packets.Streaming.Playback.StreamActionAnswer*)packet); }
+
     #region New C# Packet Constructor
 
     public unsafe StreamActionAnswer(StreamAction request, OperationResult result)

@@ -1,0 +1,76 @@
+using System;
+
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.Device
+{
+    public class Reboot : InterModulePacket
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Reboot((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe Reboot(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class RebootAnswer : Reboot
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RebootAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe RebootAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class RebootStatus : InterModulePacket
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RebootStatus((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe RebootStatus(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class RebootStatusAnswer : RebootStatus
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RebootStatusAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe RebootStatusAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class FactoryDefaults : InterModulePacket
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FactoryDefaults((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe FactoryDefaults(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class FactoryDefaultsAnswer : FactoryDefaults
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FactoryDefaultsAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe FactoryDefaultsAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class SupportedDevices : InterModulePacket
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SupportedDevices((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe SupportedDevices(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class SupportedDevicesAnswer : SupportedDevices
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SupportedDevicesAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe SupportedDevicesAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class ConfigurationOptions : InterModulePacket
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ConfigurationOptions((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe ConfigurationOptions(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+
+    public class ConfigurationOptionsAnswer : ConfigurationOptions
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ConfigurationOptionsAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe ConfigurationOptionsAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+}

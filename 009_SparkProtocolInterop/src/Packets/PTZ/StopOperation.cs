@@ -1,0 +1,13 @@
+using System;
+
+using Spark.Protocol.Interop.Packet.Ipc;
+
+namespace Spark.Protocol.Interop.Packets.PTZ
+{
+    public class StopOperation : InterModulePacket
+    {
+        internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new StopOperation((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
+
+        internal unsafe StopOperation(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+    }
+}

@@ -1,0 +1,306 @@
+// Stand-in for the Spark servers the native stack talks to: an in-memory node on this machine (listening on 127.0.0.1, port of its own) that authenticates the users of its configuration, announces its module, resource, privilege and status, and answers each request packet with the answer built from the request's fields.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using boost.uuids;
+
+namespace Spark.Protocol.cppWrapper
+{
+    public sealed unsafe class SparkServer : IDisposable
+    {
+        private static readonly object s_lock = new object();
+        private static readonly Dictionary<int, SparkServer> s_servers = new Dictionary<int, SparkServer>();
+        private static bool s_initialized;
+
+        /// <summary>Request wire id to answer wire id.</summary>
+        internal static readonly Dictionary<Guid, Guid> AnswerOf = new Dictionary<Guid, Guid>
+        {
+            { Module1.foh.g, Module1.fof.g }, // Authenticate
+            { Module1.fnx.g, Module1.fnv.g }, // CreateResource
+            { Module1.fnt.g, Module1.fnr.g }, // SetResource
+            { Module1.fnp.g, Module1.fnn.g }, // DeleteResource
+            { Module1.fnl.g, Module1.fnj.g }, // NetAdd
+            { Module1.fnh.g, Module1.fnf.g }, // NetDelete
+            { Module1.fnd.g, Module1.fnb.g }, // NetBlack
+            { Module1.fmz.g, Module1.fmx.g }, // NetUnblack
+            { Module1.fmv.g, Module1.fmt.g }, // NetInvite
+            { Module1.fmr.g, Module1.fmp.g }, // NetRestore
+            { Module1.fmn.g, Module1.fml.g }, // NetConfigure
+            { Module1.fmj.g, Module1.fmh.g }, // NetDownload
+            { Module1.fmf.g, Module1.fmd.g }, // NetUpload
+            { Module1.flz.g, Module1.flx.g }, // LogEnumFiles
+            { Module1.flv.g, Module1.flt.g }, // LogDownload
+            { Module1.fln.g, Module1.fll.g }, // LogDownloadFile
+            { Module1.flj.g, Module1.flh.g }, // LogSetLevel
+            { Module1.flf.g, Module1.fld.g }, // LogGetLevel
+            { Module1.flb.g, Module1.fkz.g }, // DownloadFile
+            { Module1.fkx.g, Module1.fkv.g }, // UploadFile
+            { Module1.fkt.g, Module1.fkr.g }, // DownloadSdk
+            { Module1.fwz.g, Module1.fwx.g }, // StreamCreate
+            { Module1.fwv.g, Module1.fwt.g }, // StreamDestroy
+            { Module1.fwr.g, Module1.fwp.g }, // StreamAction
+            { Module1.fwn.g, Module1.fwl.g }, // StreamAction
+            { Module1.fwj.g, Module1.fwh.g }, // StreamAction
+            { Module1.fwb.g, Module1.fvz.g }, // RecordingTimestamps
+            { Module1.fvx.g, Module1.fvv.g }, // RecordingSize
+            { Module1.fvt.g, Module1.fvr.g }, // RecordingAction
+            { Module1.fvp.g, Module1.fvn.g }, // ArchiveDataErase
+            { Module1.fvl.g, Module1.fvj.g }, // SetAuxStatus
+            { Module1.fvh.g, Module1.fvf.g }, // Download
+            { Module1.fvd.g, Module1.fvb.g }, // Upload
+            { Module1.fpv.g, Module1.fpt.g }, // Download
+            { Module1.fpq.g, Module1.fpo.g }, // Download
+            { Module1.fuz.g, Module1.fux.g }, // Reboot
+            { Module1.fuv.g, Module1.fut.g }, // RebootStatus
+            { Module1.fur.g, Module1.fup.g }, // FactoryDefaults
+            { Module1.fun.g, Module1.ful.g }, // SupportedDevices
+            { Module1.fuj.g, Module1.fuh.g }, // ConfigurationOptions
+            { Module1.fuf.g, Module1.fud.g }, // FirmwareUpgrade
+            { Module1.fub.g, Module1.ftz.g }, // FirmwareUpgradeStatus
+            { Module1.ftx.g, Module1.ftv.g }, // GetDateAndTime
+            { Module1.ftt.g, Module1.ftr.g }, // SetDateAndTime
+            { Module1.ftp.g, Module1.ftn.g }, // GetNtpSettings
+            { Module1.ftl.g, Module1.ftj.g }, // SetNtpSettings
+            { Module1.fth.g, Module1.ftf.g }, // GetDnsSettings
+            { Module1.ftd.g, Module1.ftb.g }, // SetDnsSettings
+            { Module1.fsz.g, Module1.fsx.g }, // ExportConfiguration
+            { Module1.fsv.g, Module1.fst.g }, // ImportConfiguration
+            { Module1.fsr.g, Module1.fsp.g }, // GetNetworkProtocols
+            { Module1.fsn.g, Module1.fsl.g }, // SetNetworkProtocols
+            { Module1.fsj.g, Module1.fsh.g }, // GetNetworkInterfaces
+            { Module1.fsf.g, Module1.fsd.g }, // SetNetworkInterface
+            { Module1.fsb.g, Module1.frz.g }, // EventsHistoryQueryRequest
+            { Module1.frr.g, Module1.frp.g }, // AlarmAssignRequest
+            { Module1.frn.g, Module1.frl.g }, // AlarmBeingManaged
+            { Module1.frj.g, Module1.frh.g }, // AlarmAckRequest
+            { Module1.frf.g, Module1.frd.g }, // UserAlarmsQueryRequest
+            { Module1.frb.g, Module1.fqz.g }, // AlarmsHistoryQueryRequest
+            { Module1.fqx.g, Module1.fqv.g }, // AlarmsQueryRequest
+            { Module1.fqt.g, Module1.fqr.g }, // ActivateAlarmRequest
+            { Module1.fqp.g, Module1.fqn.g }, // NearbyAlarmForResourceRequest
+            { Module1.fpg.g, Module1.fpe.g }, // DiscoveryProtocols
+            { Module1.fpc.g, Module1.fpa.g }, // HostIdRequest
+            { Module1.foy.g, Module1.fow.g }, // Upload
+            { Module1.fpm.g, Module1.fpk.g }, // Discovery
+        };
+
+        private readonly TcpListener m_listener;
+        private readonly Dictionary<string, string> m_users;
+
+        public readonly Guid NodeUid = Guid.NewGuid();
+        public readonly Guid ModuleUid = Guid.NewGuid();
+        public readonly Guid ResourceUid = Guid.NewGuid();
+        /// <summary>When the node's recordings begin; every stream is recorded in one-minute segments from then on.</summary>
+        public readonly DateTime RecordingSince;
+        public const long BytesPerSecond = 64 * 1024;
+
+        public int Port { get; private set; }
+
+        public static bool Init() { s_initialized = true; return true; }
+        public static bool Quit() { var was = s_initialized; s_initialized = false; return was; }
+
+        /// <summary>Starts a node for the users of the configuration file (one "user=password" a line).</summary>
+        public static SparkServer Start(string usersFile)
+        {
+            var users = new Dictionary<string, string>();
+            foreach (var line in File.ReadAllLines(usersFile))
+            {
+                var at = line.IndexOf('=');
+                if (at > 0 && !line.TrimStart().StartsWith("#")) users[line.Substring(0, at).Trim()] = line.Substring(at + 1).Trim();
+            }
+            return new SparkServer(users);
+        }
+
+        /// <summary>The configuration beside this assembly.</summary>
+        public static string DefaultUsersFile
+        {
+            get { return Path.Combine(Path.GetDirectoryName(typeof(SparkServer).Assembly.Location), "SparkServer.users"); }
+        }
+
+        private SparkServer(Dictionary<string, string> users)
+        {
+            m_users = users;
+            RecordingSince = DateTime.UtcNow.Date.AddDays(-1);
+            m_listener = new TcpListener(IPAddress.Loopback, 0);
+            m_listener.Start();
+            Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
+            m_listener.BeginAcceptTcpClient(Accept, null);
+            lock (s_lock) s_servers[Port] = this;
+        }
+
+        private void Accept(IAsyncResult ar)
+        {
+            try { m_listener.EndAcceptTcpClient(ar).Close(); m_listener.BeginAcceptTcpClient(Accept, null); }
+            catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { }
+        }
+
+        internal static SparkServer At(string host, ushort port)
+        {
+            IPAddress address;
+            bool local = string.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase) || (IPAddress.TryParse(host, out address) && IPAddress.IsLoopback(address));
+            if (!local) return null;
+            SparkServer server;
+            lock (s_lock) return s_servers.TryGetValue(port, out server) ? server : null;
+        }
+
+        internal bool Authenticates(string username, string password)
+        {
+            string expected;
+            return username != null && m_users.TryGetValue(username, out expected) && expected == password;
+        }
+
+        /// <summary>The answer to a request, or null when the node has none for it.</summary>
+        internal void* Answer(NativePacket request)
+        {
+            Guid answerType;
+            if (request == null || !AnswerOf.TryGetValue(request.Type, out answerType)) return null;
+            var type = new uuid { g = answerType };
+            void* requestBlock = NativeHeap.New(24);
+            NativeHeap.Set(requestBlock, request);
+            try
+            {
+                if (request.Type == Module1.fwb.g) // recording timestamps: the segment starts inside the asked range
+                {
+                    var min = DateTime.FromFileTimeUtc((long)(ulong)request["min"]);
+                    var max = DateTime.FromFileTimeUtc((long)(ulong)request["max"]);
+                    var timestamps = new List<DateTime>();
+                    var t = RecordingSince > min ? RecordingSince : RecordingSince.AddMinutes(Math.Ceiling((min - RecordingSince).TotalMinutes));
+                    for (; t <= max && t <= DateTime.UtcNow && timestamps.Count < 10000; t = t.AddMinutes(1)) timestamps.Add(t);
+                    return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "timestamps", timestamps, "result", timestamps.Count > 0);
+                }
+                if (request.Type == Module1.fvx.g) // recording size: the bytes recorded inside the asked range
+                {
+                    var min = DateTime.FromFileTimeUtc((long)(ulong)request["min"]);
+                    var max = DateTime.FromFileTimeUtc((long)(ulong)request["max"]);
+                    if (min < RecordingSince) min = RecordingSince;
+                    if (max > DateTime.UtcNow) max = DateTime.UtcNow;
+                    long size = max > min ? (long)(max - min).TotalSeconds * BytesPerSecond : 0;
+                    return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", size);
+                }
+                return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", true);
+            }
+            finally
+            {
+                NativeHeap.Delete(requestBlock);
+            }
+        }
+
+        public void Dispose()
+        {
+            lock (s_lock) s_servers.Remove(Port);
+            m_listener.Stop();
+        }
+    }
+
+    /// <summary>A native client: its callbacks, its connection to a node and the packets it sends.</summary>
+    public sealed unsafe class NativeClient
+    {
+        private readonly string m_username;
+        private readonly string m_password;
+        private SparkServer m_server;
+        private TcpClient m_connection;
+
+        public readonly Guid Uid;
+        public readonly Dictionary<string, Delegate> Callbacks = new Dictionary<string, Delegate>();
+        public readonly HashSet<Guid> Decoding = new HashSet<Guid>();
+        public ushort Port;
+        public bool NotifyChanges;
+        public bool Streaming;
+        public bool Running;
+        public bool Connected;
+        public bool Alive;
+        public Spark.Protocol.Client.Client.NetworkConnectionStatus Status;
+
+        internal NativeClient(void* block, Guid uid, string username, string password)
+        {
+            Uid = uid;
+            m_username = username;
+            m_password = password;
+        }
+
+        public bool IsNode(Guid node, bool connected)
+        {
+            return m_server != null && node == m_server.NodeUid && (connected ? Connected : Alive);
+        }
+
+        private object Raise(string name, params object[] args)
+        {
+            Delegate callback;
+            if (!Callbacks.TryGetValue(name, out callback) || callback == null) return null;
+            try { return callback.DynamicInvoke(args); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); return null; }
+        }
+
+        private void SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus status)
+        {
+            var old = Status;
+            Status = status;
+            Raise("connectionstatus", old, status);
+        }
+
+        /// <summary>Connects to the node listening on host:port of this machine and runs the handshake.</summary>
+        public bool Start(string host, ushort port)
+        {
+            var server = SparkServer.At(host, port);
+            if (server == null) return false;
+            m_server = server;
+            Port = port;
+            m_connection = new TcpClient();
+            m_connection.Connect(IPAddress.Loopback, port);
+            Running = true;
+            ThreadPool.QueueUserWorkItem(_ => Handshake());
+            return true;
+        }
+
+        private void Handshake()
+        {
+            var node = new uuid { g = m_server.NodeUid };
+            SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Connecting);
+            Alive = true;
+            Raise("alive", node);
+            var proceed = Raise("authenticate", node) as bool? == true;
+            var accepted = proceed && m_server.Authenticates(m_username, m_password);
+            Raise("authenticateresult", node, accepted ? Spark.Protocol.Client.authenticateresult_t.authenticated : Spark.Protocol.Client.authenticateresult_t.refused);
+            if (!accepted)
+            {
+                SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Disconnected);
+                return;
+            }
+            Connected = true;
+            Raise("connected", node);
+            SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Connected);
+            Raise("schema", node);
+            Raise("config", node);
+            Raise("privileges", node);
+            Raise("statuses", node);
+        }
+
+        /// <summary>Hands the packet to the node; its answer, if the node has one, comes back through the receive callback.</summary>
+        public bool Send(NativePacket packet)
+        {
+            if (!Connected || packet == null) return false;
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                var answer = m_server.Answer(packet);
+                if (answer == null) return;
+                var handled = Raise("receivepacket", System.Reflection.Pointer.Box(answer, typeof(Record093*))) as bool? == true;
+                if (!handled) NativeHeap.Delete(answer);
+            });
+            return true;
+        }
+
+        public void Stop()
+        {
+            Running = false;
+            Connected = false;
+            Alive = false;
+            if (m_connection != null) m_connection.Close();
+            m_connection = null;
+        }
+    }
+}

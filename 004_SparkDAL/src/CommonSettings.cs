@@ -20,7 +20,6 @@ using System.Xml.Serialization;
 using log4net;
 using Spark.Interop.MediaData;
 using Spark.Utils;
-using Spark.Utils.Converters;
 using Spark.Utils.CryptoService;
 
 namespace Spark.DAL

@@ -213,7 +213,7 @@ namespace Spark.Utils.Settings
                 {
                     log.Debug("Getting Setting file path from Application Properties...");
 
-                    settingsDir = Application.Current.Properties[Constants.SETTINGS_FILEPATH_PROPERTYNAME] as string;
+                    settingsDir = GetApplicationSettingsDirectory();
 
                     if (string.IsNullOrEmpty(settingsDir))
                     {
@@ -272,6 +272,12 @@ namespace Spark.Utils.Settings
                 this.AddUserSection();
             }
 
+        }
+
+        // Kept apart so that a settings file named in the context never needs the WPF Application.
+        private static string GetApplicationSettingsDirectory()
+        {
+            return Application.Current.Properties[Constants.SETTINGS_FILEPATH_PROPERTYNAME] as string;
         }
 
         private object GetSetting(SettingsProperty setProp)

@@ -4,6 +4,8 @@ namespace Spark.Membership
     {
         WindowsCurrentUser,
         Windows,
-        Integrated
+        Integrated,
+        AuthenticationProgrammatic,
+        AuthenticationWindows
     }
 }

@@ -18,6 +18,10 @@ namespace Spark.Membership
         /// <summary>
         /// Norvaren plugin.
         /// </summary>
-        NorvarenPlugin
+        NorvarenPlugin,
+        Plugin,
+        SingleCamera,
+        MultipleCamera,
+        LoginOnLiveRepository
     }
 }

@@ -13,11 +13,11 @@ namespace Spark.Client.Sdk
 
         /// <summary>2D calibration.</summary>
         [Description("2d")]
-        Calibration2D,
+        Calibrated2D,
 
         /// <summary>3d calibration.</summary>
         [Description("3d")]
-        Calibration3D,
+        Calibrated3D,
 
         /// <summary>2D AI calibration.</summary>
         [Description("ai2d")]

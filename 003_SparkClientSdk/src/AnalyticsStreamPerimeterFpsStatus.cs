@@ -13,6 +13,8 @@ namespace Spark.Client.Sdk
 		Critical,
 
 		[Description("UNKNOW")]
-        Unknown
+        Unknown,
+        // members that callers in other parts use
+        Correct,
 	}
 }

@@ -19,6 +19,10 @@ namespace Spark.Client.Sdk
 		Critical,
 
 		[Description("UNKNOW")]
-        Unknown
+        Unknown,
+        // members that callers in other parts use
+        Correct,
+        HighResolution,
+        LowResolution,
 	}
 }

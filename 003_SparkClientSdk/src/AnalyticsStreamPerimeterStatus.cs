@@ -26,6 +26,9 @@ namespace Spark.Client.Sdk
 
 		[Description("UNKNOW")]
         Unknown,
+        // members that callers in other parts use
+        NotAvailable,
+        Unconfigured,
 
 	}
 }

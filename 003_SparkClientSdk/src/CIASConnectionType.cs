@@ -3,6 +3,8 @@ namespace Spark.Client.Sdk
 	public enum CIASConnectionType
 	{
 		client,
-		server
+		server,
+		// members that callers in other parts use
+		None,
 	}
 }

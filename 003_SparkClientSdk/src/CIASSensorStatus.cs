@@ -42,6 +42,19 @@ namespace Spark.Client.Sdk
 		Pinpoint,
 
 		[Description("unknown")]
-		Unknown
+		Unknown,
+		// members that callers in other parts use
+		Alarmed,
+		Connection,
+		CutAlarmStatus,
+		FenceAlarmStatus,
+		InputAlarmStatus,
+		NoAnswer,
+		Online,
+		PreAlarm,
+		PreAlarmed,
+		ReportPinPoint,
+		SyntheticAlarmDual2,
+		SyntheticAlarmDual3,
 	}
 }

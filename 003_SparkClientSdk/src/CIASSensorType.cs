@@ -15,6 +15,26 @@ namespace Spark.Client.Sdk
 		quasar_badgereader,
 		quasar_phonecom,
 		simulator,
-		output
+		output,
+		// members that callers in other parts use
+		Dead22Channel,
+		FIRE,
+		GATE,
+		HOTSPOT,
+		MicroWaveSensor,
+		MicroWaveSensorBaseband,
+		NorvevoCCTVWiper,
+		Output,
+		PERIMETER,
+		QuasarBadgeReader,
+		QuasarBadgeScanner,
+		QuasarKeyboard,
+		QuasarOutput,
+		QuasarPhoneCom,
+		QuasarTelephone,
+		RADAR,
+		RadarSensor,
+		SMOKE,
+		SiouxSensor,
 	}
 }

@@ -11,6 +11,10 @@ namespace Spark.Client.Sdk
 		AuthenticationWrongCredentials,
 		AuthenticationNoLicense,
         AuthenticationUnknown,
-		ConfigClientSingletonFailure
+		ConfigClientSingletonFailure,
+		// members that callers in other parts use
+		NoError,
+		NodeNotAvailable,
+		AuthenticationModuleError,
 	}
 }

@@ -8,6 +8,12 @@ namespace Spark.Client.Sdk
         Connecting,
         Reconnecting,
         Connected,
-        Disconnecting
+        Disconnecting,
+        // members that callers in other parts use
+        PendingConnection,
+        TryingToConnect,
+        ConnectionSuccess,
+        Aborting,
+        Identified,
     }
 }

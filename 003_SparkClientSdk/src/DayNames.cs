@@ -12,6 +12,8 @@ namespace Spark.Client.Sdk
 		Thursday,
 		Friday,
 		Saturday =0,
+		// members that callers in other parts use
+		All = 8,
 
 	}
 }

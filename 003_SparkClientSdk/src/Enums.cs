@@ -175,7 +175,10 @@ namespace Spark.Client.Sdk
         Unknown,
         JPG,
         BMP,
-        PNG
+        PNG,
+        // members that callers in other parts use
+        Jpg,
+        Undefined,
     }
 
     public enum LicenseProviders
@@ -196,6 +199,12 @@ namespace Spark.Client.Sdk
         [Description("onvif_channel")]
         OnvifChannel,
         [Description("spark_client")]
-        Client
+        Client,
+        // members that callers in other parts use
+        Enterprise,
+        Local,
+        Onvif,
+        Professional,
+        Standard,
     }
 }

@@ -16,6 +16,10 @@ namespace Spark.Client.Sdk
 		Expired,
 
 		[Description("AVAILABLE")]
-		Available
+		Available,
+		// members that callers in other parts use
+		Licensed,
+		NotLicensed,
+		Valid,
 	}
 }

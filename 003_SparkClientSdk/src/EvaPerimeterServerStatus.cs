@@ -13,6 +13,8 @@ namespace Spark.Client.Sdk
 		Available,
 
 		[Description("LOST")]
-		Lost
+		Lost,
+		// members that callers in other parts use
+		Running,
 	}
 }

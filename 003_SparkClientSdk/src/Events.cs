@@ -1,6 +1,4 @@
 using System;
-using Spark.Media;
-using Spark.Localization.Strings;
 using System.Collections.Generic;
 
 namespace Spark.Client.Sdk

@@ -7,7 +7,12 @@ namespace Spark.Client.Sdk
     { 
         Format4_3,
         Format16_9,
-        Custom
+        Custom,
+        // members that callers in other parts use
+        FULL,
+        One,
+        TwentyFourByNine,
+        MatrixFitSquare,
     }
 
     public interface IQuad : IResource

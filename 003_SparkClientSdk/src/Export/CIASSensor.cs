@@ -4,7 +4,6 @@ namespace Spark.Client.Sdk.Export
     using log4net;
     using Spark.Client.Sdk.Attributes;
     using Spark.Client.Sdk.Extensions;
-    using Spark.Common;
 
     [ResourceType("ciassensor")]
     internal class CIASSensor : Resource, ICIASSensor

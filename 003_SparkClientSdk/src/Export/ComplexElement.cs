@@ -6,7 +6,6 @@ namespace Spark.Client.Sdk.Export
     using System.Xml;
     using Spark.Client.Sdk.Attributes;
     using Spark.Client.Sdk.Extensions;
-    using Spark.Common;
 
     internal abstract class ComplexElement : XmlEntity
     {

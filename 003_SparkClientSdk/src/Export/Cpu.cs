@@ -2,7 +2,6 @@ namespace Spark.Client.Sdk.Export
 {
     using Spark.Client.Sdk.Attributes;
     using Spark.Client.Sdk.Extensions;
-    using Spark.Common;
 
     [ResourceType("cpu")]
     internal class Cpu : Resource, ICpu

@@ -9,9 +9,6 @@ using Spark.Client.Sdk;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Export.Factories;
-using Spark.Client.Sdk.Network;
-using Spark.Client.Sdk.Network.Http;
-using Spark.Client.Sdk.Exceptions;
 
 namespace Spark.Client.Sdk.Export
 {

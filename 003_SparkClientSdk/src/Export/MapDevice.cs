@@ -1,7 +1,5 @@
 using System;
 using Spark.Client.Sdk.Extensions;
-using Spark.Environment.Interfaces.Entities;
-using Spark.Media.Interfaces.Entities;
 using Spark.Client.Sdk.Export.Factories;
 using Spark.Client.Sdk.Attributes;
 using System.Windows;

@@ -1,6 +1,4 @@
 using Spark.Client.Sdk.Export.Factories;
-using Spark.Environment.Interfaces.Entities;
-using Spark.Media.Interfaces.Entities;
 using Spark.Client.Sdk.Attributes;
 
 namespace Spark.Client.Sdk.Export

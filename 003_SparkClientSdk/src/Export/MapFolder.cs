@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Export.Factories;
 using Spark.Client.Sdk.Extensions;
-using Spark.Media.Interfaces.Entities;
-using Spark.Environment.Interfaces.Entities;
 
 namespace Spark.Client.Sdk.Export
 {

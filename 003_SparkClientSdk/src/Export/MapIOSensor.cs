@@ -2,8 +2,6 @@ using System;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Export.Factories;
 
-using Spark.Environment.Interfaces.Entities;
-using Spark.Media.Interfaces.Entities;
 using Spark.Client.Sdk.Extensions;
 using System.Windows;
 

@@ -10,14 +10,12 @@
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Export.Factories;
-using Spark.Client.Sdk.Prop;
 using Spark.Utils;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Threading.Tasks;
-using Spark.Client.Sdk.Media;
 
 namespace Spark.Client.Sdk.Export
 {

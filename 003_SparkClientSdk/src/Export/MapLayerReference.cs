@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Export.Factories;
-using Spark.Client.Sdk.Export.Resources.EventArgs;
 using Spark.Client.Sdk.Extensions;
 
 namespace Spark.Client.Sdk.Export

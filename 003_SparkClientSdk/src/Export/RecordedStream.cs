@@ -9,7 +9,6 @@ using System.Xml;
 using Spark.Archive;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Client.Sdk.Internal;
 using Spark.Client.Sdk.Players;
 using Spark.Interop.MediaData;
 

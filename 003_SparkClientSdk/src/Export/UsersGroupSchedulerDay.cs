@@ -7,7 +7,6 @@ namespace Spark.Client.Sdk.Export
 
     using Spark.Client.Sdk.Attributes;
     using Spark.Client.Sdk.Extensions;
-    using Spark.Client.Sdk.Export.Interfaces;
     #endregion using directives
 
     [ElementName("day")]

@@ -6,7 +6,6 @@ namespace Spark.Client.Sdk.Export
 
     using Spark.Client.Sdk.Attributes;
     using Spark.Client.Sdk.Export.Factories;
-    using Spark.Client.Sdk.Export.Interfaces;
     using Spark.Client.Sdk.Extensions;
 
     [ResourceType("videoinput")]

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using Spark.Interop.MediaData;
 using Spark.Media;
 
-using Spark.Client.Sdk.Presentation;
 
 namespace Spark.Client.Sdk.Players
 {

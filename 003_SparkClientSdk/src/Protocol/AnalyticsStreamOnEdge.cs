@@ -6,7 +6,6 @@ using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Client.Sdk.Protocol.FileTransfer;
 using Spark.Protocol.Interop.Common;
 
 namespace Spark.Client.Sdk.Protocol

@@ -9,7 +9,6 @@ using System.Linq.Expressions;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Client.Sdk.Enums;
 
 namespace Spark.Client.Sdk.Protocol
 {

@@ -5,7 +5,6 @@ using log4net;
 using System.Linq.Expressions;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Client.Sdk.Comparers;
 
 namespace Spark.Client.Sdk.Protocol
 {

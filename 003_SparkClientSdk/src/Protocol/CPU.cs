@@ -4,7 +4,6 @@ using log4net;
 using Spark.Client.Sdk.Protocol.Factories;
 using Spark.Client.Sdk.Extensions;
 using System.Linq.Expressions;
-using Spark.Client.Sdk.Comparers;
 
 namespace Spark.Client.Sdk.Protocol
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Client.Sdk.Interfaces.Protocol;
 using Spark.Client.Sdk.Protocol.Factories;
 using Spark.Protocol.Interop.Common;
 

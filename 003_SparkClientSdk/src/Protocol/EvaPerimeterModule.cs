@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Spark.Client.Sdk.Attributes;
-using Spark.Client.Sdk.Exceptions;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
 using Spark.Protocol.Interop.Packets.License;

@@ -3,7 +3,6 @@ using Spark.Protocol.Interop.Common;
 using Spark.Client.Sdk.Extensions;
 using System.Linq.Expressions;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Client.Sdk.Protocol.Requests;
 using Spark.Client.Sdk.Attributes;
 
 namespace Spark.Client.Sdk.Protocol

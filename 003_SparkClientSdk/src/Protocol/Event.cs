@@ -1,8 +1,6 @@
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Client.Sdk.Interfaces.Protocol;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Client.Sdk.ProtocolSchema;
 using Spark.Protocol.Interop.Common;
 using Spark.Protocol.Interop.Packet.Ipc;
 using Spark.Protocol.Interop.Packets.Alarms;

@@ -4,7 +4,6 @@ using Spark.Client.Sdk.Extensions;
 using System.Linq.Expressions;
 using System.Collections.Generic;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Client.Sdk.Protocol.Requests;
 using Spark.Client.Sdk.Attributes;
 
 namespace Spark.Client.Sdk.Protocol

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Spark.Protocol.Interop.Common;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Client.Sdk.Protocol.Requests;
 using System;
 using Spark.Client.Sdk.Attributes;
 

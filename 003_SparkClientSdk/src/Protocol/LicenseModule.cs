@@ -5,8 +5,6 @@ namespace Spark.Client.Sdk.Protocol
     using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
-    using Core;
-    using SDK;
     using Sdk.Attributes;
     using Sdk.Extensions;
     using Factories;

@@ -1,10 +1,7 @@
 namespace Spark.Client.Sdk.Protocol
 {
     using System;
-    using Core;
-    using SDK;
     using Sdk.Attributes;
-    using Sdk.Exceptions;
     using Sdk.Extensions;
     using Factories;
 

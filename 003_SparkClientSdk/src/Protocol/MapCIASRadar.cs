@@ -1,8 +1,6 @@
 namespace Spark.Client.Sdk.Protocol
 {
     using System.Windows;
-    using Core.Interface;
-    using SDK;
     using Sdk.Attributes;
     using Sdk.Extensions;
     using Factories;

@@ -1,5 +1,4 @@
 using Spark.Client.Sdk.Attributes;
-using Spark.Client.Sdk.Exceptions;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
 using Spark.Protocol.Interop.De.Packet.Enum;

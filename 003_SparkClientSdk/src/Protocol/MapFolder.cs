@@ -2,9 +2,6 @@ namespace Spark.Client.Sdk.Protocol
 {
     using System;
     using System.Collections.Generic;
-    using Core;
-    using Core.Interface;
-    using SDK;
     using Sdk.Attributes;
     using Sdk.Extensions;
     using Factories;

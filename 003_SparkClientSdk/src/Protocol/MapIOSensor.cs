@@ -2,8 +2,6 @@ namespace Spark.Client.Sdk.Protocol
 {
     using System;
     using System.Windows;
-    using Core.Interface;
-    using SDK;
     using Sdk.Attributes;
     using Sdk.Extensions;
     using Factories;

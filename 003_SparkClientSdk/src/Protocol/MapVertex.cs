@@ -10,7 +10,6 @@ using Spark.Client.Sdk.Extensions;
 using Spark.Protocol.Interop.PTZ;
 using Spark.Protocol.Interop.Common;
 
-using Resource = Spark.Client.Sdk.Localization.Resource;
 
 namespace Spark.Client.Sdk.Protocol
 {

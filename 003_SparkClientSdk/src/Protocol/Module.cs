@@ -8,7 +8,6 @@ using log4net;
 using Spark.Client.Sdk.Attributes;
 using System.Threading.Tasks;
 using Spark.Protocol.Interop.Common;
-using Spark.Client.Sdk.Protocol.Packets;
 using Spark.Protocol.Interop.Packets.FileTransfer;
 using Spark.Protocol.Interop.Packets.CommandAndControl;
 

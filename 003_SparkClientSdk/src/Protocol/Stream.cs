@@ -1,5 +1,4 @@
 using Spark.Client.Sdk.Attributes;
-using Spark.Client.Sdk.Events;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
 using System;

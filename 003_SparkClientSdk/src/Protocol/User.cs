@@ -1,6 +1,4 @@
 using Spark.Client.Sdk.Attributes;
-using Spark.Client.Sdk.Converters;
-using Spark.Client.Sdk.Events;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Privileges;
 using Spark.Client.Sdk.Protocol.Factories;

@@ -11,7 +11,6 @@ using Spark.Client.Sdk.Extensions;
 using Spark.Protocol.Interop.UserBased;
 using Spark.Protocol.Interop.Common;
 
-using Resource = Spark.Client.Sdk.Localization.Resource;
 using System;
 
 namespace Spark.Client.Sdk.Protocol

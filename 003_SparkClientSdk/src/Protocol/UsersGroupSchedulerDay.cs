@@ -15,7 +15,6 @@ using Spark.Client.Sdk.Extensions;
 using Spark.Protocol.Interop.UserBased;
 using Spark.Protocol.Interop.Common;
 
-using Resource = Spark.Client.Sdk.Localization.Resource;
 
 namespace Spark.Client.Sdk.Protocol
 {

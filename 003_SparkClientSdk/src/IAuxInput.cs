@@ -1,0 +1,6 @@
+namespace Spark.Client.Sdk
+{
+	public interface IAuxInput : IAux
+	{
+	}
+}

@@ -1,4 +1,3 @@
-using Spark.Protocol.Interop.Packet.Alarm;
 
 namespace Spark.Client.Sdk
 {

@@ -23,7 +23,7 @@ namespace Spark.Client.Sdk
             AdditionalInfo = new Dictionary<string, string>();
         }
 
-        public DiscoveryEntry(Protocol.Interop.Packets.Device.Discovery.DiscoveryEntry discoveryEntry) : this()
+        public DiscoveryEntry(global::Spark.Protocol.Interop.Packets.Device.Discovery.DiscoveryEntry discoveryEntry) : this()
         {
             Protocol = discoveryEntry.Protocol;
             VendorName = discoveryEntry.VendorName;

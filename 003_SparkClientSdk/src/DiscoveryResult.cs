@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Spark.Protocol.Interop.Packet.Discovery;
 
 namespace Spark.Client.Sdk
 {

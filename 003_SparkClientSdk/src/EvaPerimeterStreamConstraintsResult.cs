@@ -1,4 +1,3 @@
-using Spark.Protocol.Interop.Packet.EvaPerimeter;
 using System;
 using System.Linq;
 

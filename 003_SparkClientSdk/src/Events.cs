@@ -105,7 +105,7 @@ namespace Spark.Client.Sdk
         /// Initialize a new instance of the class.
         /// </summary>
         /// <param name="status">The concerned status.</param>
-        public BooleanStatusEventArgs(IStatus status, bool defaultOldValue, bool defaultNewValue)
+        public BooleanStatusEventArgs(IStatus status, bool defaultOldValue, bool defaultNewValue = false)
         {
             this.Status = status;
             this.OldValue = Status.GetBooleanOldValue(defaultOldValue);

@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
+using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Export.Factories;
 using Spark.Client.Sdk.Extensions;
 using log4net;

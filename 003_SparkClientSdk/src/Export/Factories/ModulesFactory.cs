@@ -97,7 +97,7 @@ namespace Spark.Client.Sdk.Export.Factories
             var moduleType = Assembly.GetCallingAssembly().GetTypesWithCustomAttribute<ModuleTypeAttribute>(true).FirstOrDefault(t => t.GetModuleType() == type && t.Namespace != null && t.Namespace.Contains("Export"));
             if (moduleType == null)
             {
-                moduleType = typeof(Spark.Client.Sdk.Module);
+                moduleType = typeof(Module);
             }
 
             var module = CreateCore(moduleType);

@@ -92,7 +92,7 @@ namespace Spark.Client.Sdk.Export.Factories
             var nodeType = Assembly.GetCallingAssembly().GetTypesWithCustomAttribute<NodeTypeAttribute>(true).FirstOrDefault(t => t.GetNodeType() == type && t.Namespace != null && t.Namespace.Contains("Export"));
             if (nodeType == null)
             {
-                nodeType = typeof(Spark.Client.Sdk.Node);
+                nodeType = typeof(Node);
             }
 
             var node = CreateCore(nodeType);

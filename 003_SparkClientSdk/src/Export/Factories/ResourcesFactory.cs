@@ -96,7 +96,7 @@ namespace Spark.Client.Sdk.Export.Factories
             var resourceType = Assembly.GetCallingAssembly().GetTypesWithCustomAttribute<ResourceTypeAttribute>(true).FirstOrDefault(t => t.GetResourceType() == type && t.Namespace != null && t.Namespace.Contains("Export"));
             if (resourceType == null)
             {
-                resourceType = typeof(Spark.Client.Sdk.Resource);
+                resourceType = typeof(Resource);
             }
 
             var resource = CreateCore(resourceType);

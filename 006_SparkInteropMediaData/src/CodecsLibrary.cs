@@ -6,6 +6,16 @@ namespace Spark.Interop.MediaData
     public enum CodecsLibrary
     {
         FFmpeg,
-        Cuda
+        Cuda,
+
+        Automatic,
+
+        IntelIPP,
+
+        Native_DXVA,
+
+        Ffmpeg = FFmpeg,
+
+        FFmbn = FFmpeg,
     }
 }

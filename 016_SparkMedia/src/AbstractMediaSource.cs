@@ -109,13 +109,13 @@ namespace Spark.Media
         public abstract void ResetPlaybackCriticalPerformances();
         public abstract void ResetDownloadCriticalPerformances();
 
-        public virtual void AddVideoMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamParameters presenterParameters)
+        public virtual void AddVideoMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamSyncParameters presenterParameters)
         {
             parameters.Uid = mediaSourceUid;
             Parameters.VideoMediaSourcesParameters.Add(parameters);
         }
 
-        public virtual void AddMetadataMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamParameters presenterParameters)
+        public virtual void AddMetadataMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamSyncParameters presenterParameters)
         {
             parameters.Uid = mediaSourceUid;
             Parameters.MetadataMediaSourcesParameters.Add(parameters);

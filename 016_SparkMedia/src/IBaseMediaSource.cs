@@ -62,8 +62,8 @@ namespace Spark.Media
         void ResetPlaybackCriticalPerformances();
         void ResetDownloadCriticalPerformances();
 
-        void AddVideoMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamParameters presenterParameters);
-        void AddMetadataMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamParameters presenterParameters);
+        void AddVideoMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamSyncParameters presenterParameters);
+        void AddMetadataMediaSource(Guid mediaSourceUid, MediaSourceParameters parameters, MediaFramesPresenterStreamSyncParameters presenterParameters);
         bool IsMediaSourceEnabled(Guid mediaSourceUid);
         void EnableMediaSource(Guid mediaSourceUid);
         void DisableMediaSource(Guid mediaSourceUid);

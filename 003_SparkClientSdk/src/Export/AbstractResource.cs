@@ -173,7 +173,7 @@ namespace Spark.Client.Sdk.Export
       return GetInnerStatus(property.GetMemberName());
     }
 
-    internal bool GetBooleanStatusValue<T>(Expression<Func<T>> property, bool defaultValue)
+    internal bool GetBooleanStatusValue<T>(Expression<Func<T>> property, bool defaultValue = false)
     {
       var status = GetStatus(property);
       if (status != null)
@@ -184,7 +184,7 @@ namespace Spark.Client.Sdk.Export
       return defaultValue;
     }
 
-    internal long GetSignedStatusValue<T>(Expression<Func<T>> property, long defaultValue)
+    internal long GetSignedStatusValue<T>(Expression<Func<T>> property, long defaultValue = 0)
     {
       var status = GetStatus(property);
       if (status != null)
@@ -195,7 +195,7 @@ namespace Spark.Client.Sdk.Export
       return defaultValue;
     }
 
-    internal ulong GetUnsignedStatusValue<T>(Expression<Func<T>> property, ulong defaultValue)
+    internal ulong GetUnsignedStatusValue<T>(Expression<Func<T>> property, ulong defaultValue = 0)
     {
       var status = GetStatus(property);
       if (status != null)
@@ -206,7 +206,7 @@ namespace Spark.Client.Sdk.Export
       return defaultValue;
     }
 
-    internal string GetStringStatusValue<T>(Expression<Func<T>> property, string defaultValue)
+    internal string GetStringStatusValue<T>(Expression<Func<T>> property, string defaultValue = "")
     {
       var status = GetStatus(property);
       if (status != null)
@@ -445,7 +445,7 @@ namespace Spark.Client.Sdk.Export
     /// If an invalid type is specified, <see cref="GetLastSdkOperationError"/> will be set to <see cref="SdkOperationError.InvalidType"/></para>
     /// <para>NOTE: The call is only used to eventually store configuration changes. In other words it is matched with a <see cref="SaveConfiguration"/> method.</para>
     /// </remarks>
-    public TResource CreateResource<TResource>(Action<TResource> resourceInterceptor)
+    public TResource CreateResource<TResource>(Action<TResource> resourceInterceptor = null)
       where TResource : Resource
     {
       var type = typeof(TResource).GetResourceType();

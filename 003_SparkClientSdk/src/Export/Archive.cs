@@ -190,5 +190,14 @@ namespace Spark.Client.Sdk.Export
         }
 
         #endregion
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public System.Threading.Tasks.Task<ArchiveDataEraseResult> DataErase(System.Collections.Generic.List<System.Guid> recordedStreamsGuid, System.DateTime startime, System.DateTime stoptime)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
 }

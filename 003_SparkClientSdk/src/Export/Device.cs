@@ -225,5 +225,89 @@ namespace Spark.Client.Sdk.Export
 
         public event OnFirmwareUpgradeProgressEventHandler OnFirmwareUpgradeProgress;
         public event EventHandler OnFirmwareUpgradeCompleted;
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public System.Threading.Tasks.Task<DeviceConfigurationOptionsResult> GetConfigurationOptions(bool forceRequestToDevice = false)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceCommandResult> Reboot()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceFirmwareUpgradeStatusCommandResult> FirmwareUpgrade(string filename)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceCommandResult> FactoryDefault(DeviceFactoryDefaultsType factoryType)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceGetDateAndTimeResult> GetDateAndTime()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceSetDateAndTimeResult> SetDateAndTime(System.DateTime dateTime, SyncType syncType)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceGetNtpSettingsResult> GetNtpSettings()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceSetNtpSettingsResult> SetNtpSettings(System.Collections.Generic.List<string> ntpServers)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceGetNetworkSettingsResult> GetNetworkSettings()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceResult> SetNetworkSettings(string interfaceID, DeviceNetworkInterface deviceNetworkInterface)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceGetDnsSettingsResult> GetDnsSettings()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceSetDnsSettingsResult> SetDnsSettings(bool useDhcp, System.Collections.Generic.List<string> dnsServers)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceGetNetworkProtocolsSettingsResult> GetNetworkProtocolsSettings()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceCommandResult> SetNetworkProtocolsSettings(System.Collections.Generic.Dictionary<DeviceNetworkProtocolName, DeviceNetworkProtocolInfo> values)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceBackupConfigurationResult> BackupConfiguration()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<DeviceCommandResult> ImportConfiguration(string filename)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
 }

@@ -79,7 +79,7 @@ namespace Spark.Client.Sdk.Export
             throw new NotSupportedException();
         }
 
-        public Task<UploadLicenseResult> UploadLicenseFile(Stream srcFileContent)
+        public Task<UploadLicenseResult> UploadLicenseFile(System.IO.Stream srcFileContent)
         {
             throw new NotSupportedException();
         }

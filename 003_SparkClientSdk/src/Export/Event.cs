@@ -308,5 +308,14 @@ namespace Spark.Client.Sdk.Export
         }
 
         #endregion
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public System.Threading.Tasks.Task<ActivateAlarmResult> ActivateAlarm()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
 }

@@ -122,6 +122,40 @@ namespace Spark.Client.Sdk.Export
                 return GetComplexElementCollection<EventAlarmResource, IEventAlarmResource>(() => this.Resources);
             }
         }
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public IEventAlarmTarget AddTarget(System.Guid eventAlarmTargetUid)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool RemoveTarget(IEventAlarmTarget eventAlarmTarget)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool ClearTargets()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public IEventAlarmResource AddResource(System.Guid eventAlarmResourceUid)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool RemoveResource(IEventAlarmResource eventAlarmResource)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool ClearResources()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
     
 }

@@ -53,5 +53,24 @@ namespace Spark.Client.Sdk.Export
                 return GetComplexElementCollection<EventAlarmAcknowledgeStep, IEventAlarmAcknowledgeStep>(() => this.Steps);
             }
         }
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public IEventAlarmAcknowledgeStep AddStep(string content, bool rejectFailure)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool ClearSteps()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool RemoveStep(IEventAlarmAcknowledgeStep eventAlarmAcknowledgeStep)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
 }

@@ -47,5 +47,29 @@ namespace Spark.Client.Sdk.Export
             set { SetElementValue(() => End, value.ToSdkString()); }
         }
         #endregion
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public IEventSchedulerDayIntervalAction AddAction(System.Guid uid)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool RemoveAction(IEventSchedulerDayIntervalAction eventSchedulerDayIntervalAction)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool ClearAction()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Collections.Generic.IEnumerable<IAction> QueryIntervalActions()
+        {
+            return Resource.Client.GetResources<IAction>(System.Linq.Enumerable.Select(Actions, ac => ac.Uid));
+        }
+
+        #endregion
     }
 }

@@ -80,7 +80,7 @@ namespace Spark.Client.Sdk.Export
             throw new NotSupportedException();
         }
 
-        public Task<UploadLicenseResult> UploadLicenseFile(Stream srcfileContent, String dstFilename, Boolean overwriteExisting = false)
+        public Task<UploadLicenseResult> UploadLicenseFile(System.IO.Stream srcfileContent, String dstFilename, Boolean overwriteExisting = false)
         {
             throw new NotSupportedException();
         }

@@ -405,5 +405,19 @@ namespace Spark.Client.Sdk.Export
 
             base.Dispose(disposing);
         }
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public System.Threading.Tasks.Task<LogLevelResult> GetLogLevel()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<CommandResult> SetLogLevel(LogLevel level)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
 }

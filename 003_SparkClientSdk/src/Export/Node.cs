@@ -405,5 +405,54 @@ namespace Spark.Client.Sdk.Export
         }
 
         #endregion
+
+        #region Offline form: operations that need a server are not available in an exported package
+
+        public LogDownloadTask CreateLogDownloadTask(LogType logType, DateTime from, DateTime to)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public bool ExecuteTask(LogDownloadTask task)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<LogDownloadFileResult> LogDownloadFile(string filename)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<LogEnumFilesResult> LogEnumFiles()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<LogLevelResult> GetLogLevel()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<CommandResult> SetLogLevel(LogLevel level)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<Dictionary<IEntity, CommandResult>> SetLogLevelToNodeAndAllModules(LogLevel level)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<ConfigurationResult> GetNodeConfiguration(string username, string password)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public System.Threading.Tasks.Task<ConfigurationResult> SetNodeConfiguration(NetworkConfiguration configuration, NetworkConfigurationType type, NetworkConfigurationFlags flags, string username, string password)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        #endregion
     }
 }

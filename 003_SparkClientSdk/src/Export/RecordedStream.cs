@@ -666,7 +666,7 @@ namespace Spark.Client.Sdk.Export
                 {
                     ulong size = archive.GetRangeSize(Uid, begin, end);
 
-                    return RecordingSizeResult.FromAnswer(size);
+                    return RecordingSizeResult.FromAnswer((long)size);
                 }
             });
         }

@@ -90,7 +90,7 @@ namespace Spark.Client.Sdk.Export
             return this.GetXmlChildNode(property.GetMemberName());
         }
 
-        protected virtual string GetElementValue<T>(Expression<Func<T>> property, string defaultValue)
+        protected virtual string GetElementValue<T>(Expression<Func<T>> property, string defaultValue = "")
         {
             return this.GetElementValue(property.GetMemberName(), defaultValue);
         }

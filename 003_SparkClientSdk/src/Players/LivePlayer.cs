@@ -124,7 +124,7 @@ namespace Spark.Client.Sdk.Players
 			AcquisitionParameters result = new AcquisitionParameters()
 			{
 				MainMediaSourceParameters = CreateMediaSourceParameters(liveSourceStream),
-				DecodedFramePixelFormat = PixelFormats.Bgr24,
+				DecodedFramePixelFormat = System.Windows.Media.PixelFormats.Bgr24,
 				DecodingLibrary = CodecsLibrary.Native_DXVA,
 				GpuDecoding = playerParameters.GpuDecoding,
 				UseMediaFramePresenter = playerParameters.UseMediaFramePresenter,

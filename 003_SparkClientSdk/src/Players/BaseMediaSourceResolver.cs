@@ -166,7 +166,7 @@ namespace Spark.Client.Sdk.Players
         /// <summary>
         /// Maps the main stream protocol to a pipeline type: DVR, Local, the HTTP JPEG variants,
         /// Amqp, Mqtt and Kafka share one pipeline, the two single-image protocols another, and the
-        /// archive and Fake protocols each their own; any other value throws
+        /// archive protocols (SparkArchive, also named SPARK_ARCHIVE, and SparkVideoTubeArchive) and Fake each their own; any other value throws
         /// UnsupportedProtocolException carrying the protocol name.
         /// </summary>
         private IBaseMediaSource CreateCore(Guid id, AcquisitionParameters parameters)
@@ -192,6 +192,7 @@ namespace Spark.Client.Sdk.Players
                 case StreamProtocol.HttpSingleImageJpg:
                     return new SingeImageMediaSourcePipelineNet(id, parameters);
 
+                case StreamProtocol.SparkArchive:
                 case StreamProtocol.SparkVideoTubeArchive:
                     return new SparkArchiveMediaSourcePipelineNet(id, parameters);
 

@@ -225,7 +225,7 @@ namespace Spark.Client.Sdk.Protocol
       {
         Uid = Uid,
         MediaSourceType = MediaSourceType.LiveMediaSource,
-        Protocol = Spark.Interop.MediaData.StreamProtocol.Sip,
+        Protocol = Spark.Interop.MediaData.StreamProtocol.Local,
         Url = ClientUid.ToString()
       };
 

@@ -670,7 +670,7 @@ namespace Spark.Client.Sdk.Protocol
 			var result = new Spark.Interop.MediaData.MediaSourceParameters ();
 			result.Uid = Uid;
 			result.MediaSourceType = Spark.Interop.MediaData.MediaSourceType.Archive;
-			result.Protocol = Spark.Interop.MediaData.StreamProtocol.LocalProtocol;
+			result.Protocol = Spark.Interop.MediaData.StreamProtocol.Local;
 			result.Url = ClientUid.ToString ();
 			return result;
 		}
@@ -684,7 +684,7 @@ namespace Spark.Client.Sdk.Protocol
 			var result = new Spark.Interop.MediaData.MediaSourceParameters ();
 			result.Uid = Uid;
 			result.MediaSourceType = Spark.Interop.MediaData.MediaSourceType.Export;
-			result.Protocol = Spark.Interop.MediaData.StreamProtocol.LocalProtocol;
+			result.Protocol = Spark.Interop.MediaData.StreamProtocol.Local;
 			result.Url = ClientUid.ToString ();
 			return result;
 		}

@@ -760,7 +760,6 @@ namespace Spark.Client.Sdk.Export
                 return;
             disposed = true;
             Clear();
-            clientFactory.Release(this);
         }
 
         public override string ToString()

@@ -17,5 +17,12 @@ namespace Spark.Client.Sdk
         /// </summary>
         FalseAlarm = 80,
         ForcedClosure = 144,
+        // the names the client's acknowledge views use for the same three kinds
+        Normal = Acknowledge,
+        Ack = Acknowledge,
+        False = FalseAlarm,
+        Reject = FalseAlarm,
+        Force = ForcedClosure,
+        ForcedAck = ForcedClosure,
     }
 }

@@ -24,6 +24,13 @@ namespace Spark.Client.Sdk
         [Description("False Alarm")]
         FalseAlarm = 80,
         [Description("Forced Closure")]
-        ForcedClosure = 144
+        ForcedClosure = 144,
+        // members that callers in other parts use
+        None = 0,
+        New = 256,
+        Active = 512,
+        AlarmsStatusActive = 1024,
+        Cleared = 2048,
+        Default = 4096,
     }
 }

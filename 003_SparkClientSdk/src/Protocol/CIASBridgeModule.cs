@@ -30,7 +30,7 @@ namespace Spark.Client.Sdk.Protocol
             get { return GetResources<CIASIBSystem>().OrderBy(d => d.Name); }
         }
 
-        public ICIASIBSystem CreateIBSystem(string name, string ipAddress, ushort port, Enums.CIASConnectionType connectionType)
+        public ICIASIBSystem CreateIBSystem(string name, string ipAddress, ushort port, CIASConnectionType connectionType)
         {
             // Address and port are written onto the new system's Ip complex element. The
             // connection type given here replaces the client default set in the CIASIBSystem

@@ -67,7 +67,7 @@ namespace Spark.Client.Sdk.Protocol
                     });
         }
 
-        public Task<DiscoveryResult> Discovery(IEnumerable<DiscoveryProtocol> protocols, DiscoveryIterationType iterationType, uint maxItemNumber, uint timeoutSecs)
+        public Task<Spark.Client.Sdk.DiscoveryResult> Discovery(IEnumerable<Spark.Client.Sdk.DiscoveryProtocol> protocols, Spark.Client.Sdk.DiscoveryIterationType iterationType, uint maxItemNumber, uint timeoutSecs)
         {
             return PacketsManager.SendPacket(
                 this.client,
@@ -90,10 +90,10 @@ namespace Spark.Client.Sdk.Protocol
                             result.PacketAnswer.Managed = isManaged;
 
                             var devices = result.PacketAnswer.Entries.Select(it => new DiscoveryEntry(it));
-                            return DiscoveryResult.FromAnswer(devices);
+                            return Spark.Client.Sdk.DiscoveryResult.FromAnswer(devices);
                         }
 
-                        return DiscoveryResult.NoAnswer(result.CommandSent);
+                        return Spark.Client.Sdk.DiscoveryResult.NoAnswer(result.CommandSent);
                     });
         }
 

@@ -173,7 +173,7 @@ namespace Spark.Client.Sdk.Protocol
         /// </summary>
         /// <param name="srcFileContent">The source stream content.</param>
         /// <returns></returns>
-        public Task<UploadLicenseResult> UploadLicenseFile(Stream srcFileContent)
+        public Task<UploadLicenseResult> UploadLicenseFile(System.IO.Stream srcFileContent)
         {
             if (srcFileContent == null)
             {

@@ -113,7 +113,7 @@ namespace Spark.Client.Sdk.Protocol
             }
         }
 
-        public Task<UploadLicenseResult> UploadLicenseFile(Stream srcfileContent, string dstFilename, bool overwriteExisting = false)
+        public Task<UploadLicenseResult> UploadLicenseFile(System.IO.Stream srcfileContent, string dstFilename, bool overwriteExisting = false)
         {
             if (srcfileContent == null)
             {

@@ -1,7 +1,6 @@
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Protocol.Interop.De.Packet.Enum;
 using Spark.Utils.Extensions;
 
 namespace Spark.Client.Sdk.Protocol

@@ -13,7 +13,6 @@ namespace Spark.Client.Sdk.Protocol
     using Spark.Protocol.Interop.Common;
     using Spark.Client.Sdk.Extensions;
     using Spark.Media;
-    using Spark.Protocol.Interop.Play;
 
     [ElementName("label")]
     class MapLabel : ComplexElement, IMapLabel

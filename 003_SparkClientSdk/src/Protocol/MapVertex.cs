@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Protocol.Interop.PTZ;
 using Spark.Protocol.Interop.Common;
 
 

@@ -9,7 +9,6 @@ using Spark.Client.Sdk.Attributes;
 using System.Threading.Tasks;
 using Spark.Protocol.Interop.Common;
 using Spark.Protocol.Interop.Packets.FileTransfer;
-using Spark.Protocol.Interop.Packets.CommandAndControl;
 
 namespace Spark.Client.Sdk.Protocol
 {

@@ -222,7 +222,7 @@ namespace Spark.Client.Sdk.Protocol
                 });
         }
 
-        public Task<PtzCommandResult> Zoom(ZoomOperationType operationType, int speed)
+        public Task<PtzCommandResult> Zoom(Spark.Client.Sdk.ZoomOperationType operationType, int speed)
         {
             return client.SendPacket<PtzCommandResult, Spark.Protocol.Interop.Packets.PTZ.OperationResult>(
                 () => new Spark.Protocol.Interop.Packets.PTZ.ZoomOperation(Uid, operationType, speed),
@@ -287,7 +287,7 @@ namespace Spark.Client.Sdk.Protocol
                 });
         }
 
-        public PtzSyncCommandResult ZoomSync(ZoomOperationType operationType, int speed)
+        public PtzSyncCommandResult ZoomSync(Spark.Client.Sdk.ZoomOperationType operationType, int speed)
         {
             var result = new PtzSyncCommandResult();
             if (client == null)

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
-using Spark.Interop.Protocol;
 using Spark.Protocol.Interop;
-using Spark.Protocol.Interop.Base;
 using E = Spark.Protocol.Interop.Common.Element;
 using R = Spark.Protocol.Interop.Common.Resource;
 

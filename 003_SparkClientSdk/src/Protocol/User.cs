@@ -1,6 +1,5 @@
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Client.Sdk.Privileges;
 using Spark.Client.Sdk.Protocol.Factories;
 using System;
 using System.Linq.Expressions;

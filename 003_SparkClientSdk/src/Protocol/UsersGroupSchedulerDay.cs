@@ -12,7 +12,6 @@ using System.Linq.Expressions;
 
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Protocol.Interop.UserBased;
 using Spark.Protocol.Interop.Common;
 
 

@@ -1,6 +1,4 @@
 using System;
-using Spark.Media;
-using Spark.Localization.Strings;
 using System.Collections.Generic;
 
 namespace Spark.Client.Sdk
@@ -107,7 +105,7 @@ namespace Spark.Client.Sdk
         /// Initialize a new instance of the class.
         /// </summary>
         /// <param name="status">The concerned status.</param>
-        public BooleanStatusEventArgs(IStatus status, bool defaultOldValue, bool defaultNewValue)
+        public BooleanStatusEventArgs(IStatus status, bool defaultOldValue, bool defaultNewValue = false)
         {
             this.Status = status;
             this.OldValue = Status.GetBooleanOldValue(defaultOldValue);

@@ -9,7 +9,6 @@ using System.Xml;
 using Spark.Archive;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Client.Sdk.Internal;
 using Spark.Client.Sdk.Players;
 using Spark.Interop.MediaData;
 
@@ -667,7 +666,7 @@ namespace Spark.Client.Sdk.Export
                 {
                     ulong size = archive.GetRangeSize(Uid, begin, end);
 
-                    return RecordingSizeResult.FromAnswer(size);
+                    return RecordingSizeResult.FromAnswer((long)size);
                 }
             });
         }

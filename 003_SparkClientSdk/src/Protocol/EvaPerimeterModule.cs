@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Spark.Client.Sdk.Attributes;
-using Spark.Client.Sdk.Exceptions;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Protocol.Factories;
 using Spark.Protocol.Interop.Packets.License;
@@ -174,7 +173,7 @@ namespace Spark.Client.Sdk.Protocol
         /// </summary>
         /// <param name="srcFileContent">The source stream content.</param>
         /// <returns></returns>
-        public Task<UploadLicenseResult> UploadLicenseFile(Stream srcFileContent)
+        public Task<UploadLicenseResult> UploadLicenseFile(System.IO.Stream srcFileContent)
         {
             if (srcFileContent == null)
             {

@@ -8,10 +8,8 @@ using System.Linq.Expressions;
 
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Protocol.Interop.UserBased;
 using Spark.Protocol.Interop.Common;
 
-using Resource = Spark.Client.Sdk.Localization.Resource;
 using System;
 
 namespace Spark.Client.Sdk.Protocol

@@ -797,11 +797,11 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
                 // been raised.
                 switch (ex.ErrorCode)
                 {
-                    case SparkSdkErrorCode.Unauthorized:    // Invalid credentials
+                    case SparkSdkErrorCode.LoginRequired:    // Invalid credentials
                         // No point in retrying with a different error message.
                         SetProcessFailed(FirmwareUpgradeError.InvalidCredentials, ex.Message, ex);
                         return false;
-                    case SparkSdkErrorCode.Forbidden:      // Insufficient privileges
+                    case SparkSdkErrorCode.ForbiddenRequest:      // Insufficient privileges
                         // No point in retrying with a different error message.
                         SetProcessFailed(FirmwareUpgradeError.InsufficientPrivileges, ex.Message, ex);
                         return false;

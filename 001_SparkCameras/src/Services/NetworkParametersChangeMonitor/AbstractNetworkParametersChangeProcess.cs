@@ -592,11 +592,11 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
                 switch (exception.ErrorCode)
                 {
                     // remote call failed
-                    case Spark.Sdk.SparkSdkErrorCode.Remote__CallFailed:
+                    case Spark.Sdk.SparkSdkErrorCode.FailedToFulfillTheRequest:
                         this.SetProcessFailed(exception.Message, exception);
                         return false;
                     // remote call not found
-                    case Spark.Sdk.SparkSdkErrorCode.Remote__CallNotFound:
+                    case Spark.Sdk.SparkSdkErrorCode.FunctionNotImplemented:
                         this.SetProcessFailed(exception.Message, exception);
                         return false;
                     default:

@@ -367,6 +367,30 @@ namespace Spark.Cameras.Services.Reboot
         /// <summary>
         /// Called at the start of Status and Cancel; throws once Dispose(bool) has set disposed.
         /// </summary>
+        // time the device takes to go down for the restart before it is polled.
+        protected TimeSpan DeviceApplyParametersTime
+        {
+            get
+            {
+                return this.deviceApplyParametersTime;
+            }
+            set
+            {
+                if (value < MIN_DEVICE_APPLY_PARAMETRS_TIME)
+                {
+                    this.deviceApplyParametersTime = MIN_DEVICE_APPLY_PARAMETRS_TIME;
+                }
+                else if (value > MAX_DEVICE_APPLY_PARAMETRS_TIME)
+                {
+                    this.deviceApplyParametersTime = MAX_DEVICE_APPLY_PARAMETRS_TIME;
+                }
+                else
+                {
+                    this.deviceApplyParametersTime = value;
+                }
+            }
+        }
+
         protected void EnsureNotDisposed()
         {
             if (this.disposed)

@@ -20,5 +20,8 @@ namespace Spark.Sdk
         UsernameConflict = 409001,
         OverlayConfigurationConflict = 409002,
         FailedToFulfillTheRequest = 500001,
+        // named by 001's reboot job; no camera answer carries them
+        DEVICENEWTORKADDRESSNOTFOUND,
+        DEVICENEWPASSWORDISWRONG,
     }
 }

@@ -7,21 +7,11 @@ using Spark.Cameras.Services.Reboot;
 using Spark.Interop.MediaData;
 using Spark.Interop.MediaSources;
 using Spark.Media;
-using Spark.Sdk.Cameras.Events;
-using Spark.Sdk.Cameras.Peripherals.Audio;
-using Spark.Sdk.Cameras.Peripherals.Buzzer;
-using Spark.Sdk.Cameras.Peripherals.Io;
-using Spark.Sdk.Cameras.Peripherals.Speaker;
-using Spark.Sdk.Cameras.Peripherals.StatusLeds;
-using Spark.Sdk.Cameras.Peripherals.View;
 using Spark.Sdk.Cameras.Streams.Archive;
 using Spark.Sdk.Cameras.Streams.ArchiveState;
-using Spark.Sdk.Cameras.Streams.Live;
 using Spark.Sdk.Cameras.Streams.RecordingControl;
 using Spark.Sdk.Cameras.Streams.RecordingSnapshot;
-using Spark.Sdk.Cameras.Sys.FirmwareUpgrade;
 using Spark.Sdk.Cameras.Sys.Time;
-using Spark.Sdk.Cameras.Tracks;
 using Recording = Spark.Sdk.Cameras.Streams.Archive.Recording;
 
 namespace Spark.Cameras

@@ -14,35 +14,15 @@ using Castle.MicroKernel.Registration;
 using Castle.MicroKernel.ComponentActivator;
 
 using Spark.Sdk;
-using Spark.Sdk.Classes;
 using Spark.Sdk.Cameras;
 using Spark.Sdk.Cameras.Streams;
-using Spark.Sdk.Cameras.Streams.Live;
 using Spark.Sdk.Cameras.Streams.Archive;
 using Spark.Sdk.Cameras.Streams.ArchiveState;
 using Spark.Sdk.Cameras.Streams.RecordingControl;
-using Spark.Sdk.Cameras.Streams.Timestamps;
-using Spark.Sdk.Cameras.Ptz;
-
 using Spark.Media;
-using Spark.Media.Codec;
-using Spark.Media.Recorders.SparkProtocol;
-using Spark.Sdk.Media.Resolvers;
-using Spark.Sdk.Plugins.Types;
-
-using S = Spark.Sdk.Plugins.Types.PluginProtocol;
-using S4 = Spark.Sdk4.Protocol;
-
-using MT = Spark.Sdk.Classes.MonikerTypes;
 using Spark.Client.Sdk;
-using Spark.Client.Sdk.Streaming;
 using Spark.Client.Sdk.Protocol;
 using System.Collections.Concurrent;
-
-using RequestPtzConfig = Spark.Sdk.Cameras.Ptz.Request.Config;
-using ResponsePtzConfig = Spark.Sdk.Cameras.Ptz.Response.Config;
-using ResponsePtzControl = Spark.Sdk.Cameras.Ptz.Response.Control;
-using ResponsePtzStatus = Spark.Sdk.Cameras.Ptz.Response.Status;
 
 using Stream = Spark.Sdk.Cameras.Streams.Archive.Stream;
 using Recording = Spark.Sdk.Cameras.Streams.Archive.Recording;

@@ -5,8 +5,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Spark.Utils.Extensions;
-using Spark.Interop.MediaData.Core;
-using Spark.Localization.Properties;
 using Spark.Interop.MediaData;
 
 namespace Spark.Cameras.Export

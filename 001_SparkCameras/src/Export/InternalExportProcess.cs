@@ -32,7 +32,6 @@ using System.Windows;
 using Topics.Radical.ComponentModel;
 using Topics.Radical.Linq;
 using System.Timers;
-using Spark.DAL.SystemData;
 using Timer = System.Timers.Timer;
 
 namespace Spark.Cameras.Export

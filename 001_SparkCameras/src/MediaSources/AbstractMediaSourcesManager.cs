@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using log4net;
-using Spark.Cameras.Interfaces;
 using Spark.DAL;
 using Spark.Interop.MediaData;
 using Spark.Localization;

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using log4net;
-using Spark.Cameras.Interfaces;
 using Spark.DAL;
 using Spark.Interop.MediaData;
 using Spark.Localization;

@@ -50,6 +50,36 @@ namespace Spark.Tests.Cameras
         }
 
         [Fact]
+        public void Firmware_upgrade_process_fails_when_the_camera_rejects_the_uploaded_file()
+        {
+            using (var camera = new CameraServer(new CameraState()))
+            using (var monitor = new FirmwareUpgradeProcessMonitor())
+            {
+                var process = new FirmwareUpgradeProcessFactory(monitor).Create(Mac, new LegacyV1Sdk(camera.Host, camera.Port));
+                FirmwareUpgradeProcessErrorEventArgs error = null;
+                FirmwareUpgradeProcessStoppedEventArgs stopped = null;
+                var done = new ManualResetEventSlim();
+                process.OnFirmwareUpgradeProcessError += (s, e) => error = e;
+                process.OnFirmwareUpgradeProcessStopped += (s, e) => { stopped = e; done.Set(); };
+
+                process.Start(CameraFiles.Temp(CameraFiles.LegacyFirmware("4.1.0", "SR-S2-1", startCode: 3)), new LegacyV1FirmwareUpgradeSettings());
+
+                Assert.True(done.Wait(Limit));
+                Assert.Equal(FirmwareUpgradeStatus.Failed, stopped.Status);
+                Assert.Equal(FirmwareUpgradeError.UpgradeMonitoringFailed, error.FirmwareUpgradeProcessError);
+            }
+        }
+
+        [Fact]
+        public void Firmware_upgrade_factory_refuses_a_camera_whose_sdk_cannot_upgrade()
+        {
+            using (var monitor = new FirmwareUpgradeProcessMonitor())
+            {
+                Assert.Throws<NotSupportedException>(() => new FirmwareUpgradeProcessFactory(monitor).Create(Mac, new Spark.Sdk.Cameras.ImageFilesSequence.ImageFilesSequenceSdk()));
+            }
+        }
+
+        [Fact]
         public void Network_parameters_change_process_moves_the_sdk_to_the_new_http_port_and_completes()
         {
             using (var camera = new CameraServer(new CameraState()))
@@ -95,6 +125,28 @@ namespace Spark.Tests.Cameras
 
                 Assert.Equal(RebootProcessStatus.Completed, RunToEnd(process));
                 Assert.Equal(1, camera.State.Reboots);
+            }
+        }
+
+        [Fact]
+        public void Reboot_process_cancelled_while_the_camera_restarts_ends_cancelled()
+        {
+            using (var camera = new CameraServer(new CameraState { RebootDuration = TimeSpan.FromSeconds(3) }))
+            {
+                var process = new RebootProcessFactory(new RebootProcessMonitor()).Create(Mac, new AtomicSdk(camera.Host, camera.Port));
+                RebootProcessStoppedEventArgs stopped = null;
+                var done = new ManualResetEventSlim();
+                var running = new ManualResetEventSlim();
+                process.OnRebootProcessStarted += (s, e) => running.Set();
+                process.OnRebootProcessStopped += (s, e) => { stopped = e; done.Set(); };
+
+                process.Start();
+                Assert.True(running.Wait(Limit));
+                process.Cancel();
+
+                Assert.True(done.Wait(Limit));
+                Assert.Equal(RebootProcessStatus.Cancelled, stopped.Status);
+                Assert.True(process.IsStopped);
             }
         }
 

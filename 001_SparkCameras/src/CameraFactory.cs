@@ -1,6 +1,6 @@
 using Topics.Radical.Linq;
 using Topics.Radical.Windows.Presentation.Boot;
-using Spark.DAL.ObjectModel;
+using Spark.Client.Sdk;
 using Spark.Localization;
 using Spark.Utils.Extensions;
 using System;
@@ -23,15 +23,15 @@ namespace Spark.Cameras
             RegisterCamerasIntoContainer();
         }
 
-        public virtual ICamera Create(BaseCamera camera)
+        public virtual ICamera Create(IDevice camera)
         {
             EnsureCameraIsNotNull(camera);
             EnsureCameraHasEncoders(camera);
 
-            return Create(camera, camera.Encoders.First().Uid);
+            return Create(camera, GetEncoders(camera).First().Uid);
         }
 
-        public virtual ICamera Create(BaseCamera camera, Guid initialEncoderUid)
+        public virtual ICamera Create(IDevice camera, Guid initialEncoderUid)
         {
             EnsureCameraIsNotNull(camera);
             EnsureCameraHasEncoders(camera);
@@ -43,18 +43,18 @@ namespace Spark.Cameras
 
             try
             {
-                var cameraModel = SupportedCameras.GetCameraModelById(camera.CameraModelId);
+                var cameraModel = SupportedCameras.GetCameraModelByProductCode(camera.ProductCode);
                 defaultType = cameraModel.CameraType;
-                result = this.container.Resolve(defaultType, new { device = camera }) as ICamera;
+                result = this.container.Resolve(defaultType, new { camera }) as ICamera;
 
                 result.Initialize(initialEncoderUid);
             }
             catch (Exception ex)
             {
-                log.Error(string.Format("Failed to create a new instance of type {2} for camera with modelId: {0} and initialEncoderUid: {1}", camera.CameraModelId.ToString(), initialEncoderUid, defaultType.ToString()), ex);
-                log.WarnFormat("Creating a new instance of type {0} with modelId: {1}", typeof(LiveCamera).ToString(), camera.CameraModelId.ToString());
+                log.Error(string.Format("Failed to create a new instance of type {2} for camera with product code: {0} and initialEncoderUid: {1}", camera.ProductCode, initialEncoderUid, defaultType.ToString()), ex);
+                log.WarnFormat("Creating a new instance of type {0} with product code: {1}", typeof(LiveCamera).ToString(), camera.ProductCode);
 
-                result = this.container.Resolve<LiveCamera>(new { device = camera });
+                result = this.container.Resolve<LiveCamera>(new { camera });
 
                 result.Initialize(initialEncoderUid);
             }
@@ -62,12 +62,12 @@ namespace Spark.Cameras
             return result;
         }
 
-        public virtual IArchiveCamera CreateBufferedCamera(BaseCamera camera, string bufferingPath)
+        public virtual IArchiveCamera CreateBufferedCamera(IDevice camera, string bufferingPath)
         {
             return null;
         }
 
-        public virtual IArchiveCamera CreateBufferedCamera(BaseCamera camera, Guid initialEncoderUid, string bufferingPath)
+        public virtual IArchiveCamera CreateBufferedCamera(IDevice camera, Guid initialEncoderUid, string bufferingPath)
         {
             EnsureCameraIsNotNull(camera);
             EnsureCameraHasEncoders(camera);
@@ -78,21 +78,26 @@ namespace Spark.Cameras
             return this.Create(camera, initialEncoderUid) as IArchiveCamera;
         }
 
-        private static void EnsureCameraIsNotNull(BaseCamera camera)
+        private static void EnsureCameraIsNotNull(IDevice camera)
         {
             if (camera == null)
                 throw new ArgumentNullException("camera");
         }
 
-        private static void EnsureCameraHasEncoders(BaseCamera camera)
+        private static System.Collections.Generic.IEnumerable<IVideoStream> GetEncoders(IDevice camera)
         {
-            if (camera.Encoders.Count == 0)
+            return camera.VideoInputs.SelectMany(vi => vi.VideoStreams);
+        }
+
+        private static void EnsureCameraHasEncoders(IDevice camera)
+        {
+            if (!GetEncoders(camera).Any())
                 throw new ArgumentOutOfRangeException("camera", string.Format(Spark.Localization.Strings.NoMediaSourceEncoderDefined, camera.Name));
         }
 
-        private static void EnsureCameraSupportsMediaSourceEncoderType(BaseCamera camera, Guid encoderUid)
+        private static void EnsureCameraSupportsMediaSourceEncoderType(IDevice camera, Guid encoderUid)
         {
-            if (!camera.Encoders.Any((enc) => enc.Uid == encoderUid))
+            if (!GetEncoders(camera).Any((enc) => enc.Uid == encoderUid))
                 throw new NotSupportedException(string.Format(Spark.Localization.Strings.EncoderNotSupported, encoderUid, camera.Name));
         }
 

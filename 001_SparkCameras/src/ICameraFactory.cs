@@ -2,16 +2,16 @@ namespace Spark.Cameras
 {
     using System;
 
-    using Spark.DAL.ObjectModel;
+    using Spark.Client.Sdk;
 
     public interface ICameraFactory
     {
-        ICamera Create(BaseCamera camera);
+        ICamera Create(IDevice camera);
 
-        ICamera Create(BaseCamera camera, Guid initialEncoderUid);
+        ICamera Create(IDevice camera, Guid initialEncoderUid);
 
-        IArchiveCamera CreateBufferedCamera(BaseCamera camera, string bufferingPath);
+        IArchiveCamera CreateBufferedCamera(IDevice camera, string bufferingPath);
 
-        IArchiveCamera CreateBufferedCamera(BaseCamera camera, Guid initialEncoderUid, string bufferingPath);
+        IArchiveCamera CreateBufferedCamera(IDevice camera, Guid initialEncoderUid, string bufferingPath);
     }
 }

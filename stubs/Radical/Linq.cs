@@ -1,4 +1,4 @@
-// Stand-in for Topics.Radical's Linq helpers: ForEach, None, AsReadOnly and the member name of a property expression.
+// Stand-in for Topics.Radical's Linq helpers: ForEach, None, AsReadOnly, MinBy and the member name of a property expression.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -30,6 +30,30 @@ namespace Topics.Radical.Linq
         public static ReadOnlyCollection<T> AsReadOnly<T>(this IEnumerable<T> source)
         {
             return new ReadOnlyCollection<T>(source.ToList());
+        }
+
+        /// <summary>
+        /// The first item whose key is the smallest; an empty source throws.
+        /// </summary>
+        public static T MinBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            var comparer = Comparer<TKey>.Default;
+            using (var e = source.GetEnumerator())
+            {
+                if (!e.MoveNext()) throw new InvalidOperationException("Sequence contains no elements");
+                T min = e.Current;
+                TKey minKey = keySelector(min);
+                while (e.MoveNext())
+                {
+                    TKey key = keySelector(e.Current);
+                    if (comparer.Compare(key, minKey) < 0)
+                    {
+                        min = e.Current;
+                        minKey = key;
+                    }
+                }
+                return min;
+            }
         }
     }
 

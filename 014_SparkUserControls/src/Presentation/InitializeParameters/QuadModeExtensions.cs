@@ -6,12 +6,12 @@ namespace Spark.UserControls.Presentation.InitializeParameters
 	{
 		public static QuadMode ToQuadMode(this AlarmQuadMode tileMode)
 		{
-			if (tileMode == AlarmQuadMode.LiveMode)
+			if (tileMode == AlarmQuadMode.Live)
 			{
 				return QuadMode.Live;
 			}
 
-			if(tileMode == AlarmQuadMode.PlaybackMode)
+			if(tileMode == AlarmQuadMode.Playback)
 			{
 				return QuadMode.Playback;
 			}

@@ -1,0 +1,150 @@
+using System;
+using System.Windows.Input;
+using Spark.DAL;
+using Spark.Utils;
+using Spark.Utils.Messaging;
+using Spark.Utils.Services;
+using Topics.Radical.ComponentModel.Messaging;
+using Topics.Radical.Model;
+using Topics.Radical.Windows.Input;
+
+namespace Spark.UserControls
+{
+    /// <summary>
+    /// A view model the docking manager shows as a document or a tool: its content id, title, activation,
+    /// floating and full-screen state, setup mode and the hide/close commands.
+    /// </summary>
+    public abstract class AbstractDockableViewModel : AbstractViewModel, IAbstractDockableViewModel
+    {
+        protected AbstractDockableViewModel(IMessageBroker broker, ISmartDispatcher dispatcher, ISystemTouchSupported systemTouchSupported, ICommonSettingsFactory commonSettingsFactory)
+            : base(broker, dispatcher, systemTouchSupported, commonSettingsFactory)
+        {
+            SetInitialPropertyValue(() => ContentId, string.Empty);
+            SetInitialPropertyValue(() => Title, string.Empty);
+            SetInitialPropertyValue(() => IsActive, false);
+            SetInitialPropertyValue(() => IsDocumentActive, false);
+            SetInitialPropertyValue(() => IsFloating, false);
+            SetInitialPropertyValue(() => IsFullScreen, false);
+            SetInitialPropertyValue(() => SetupMode, false);
+            SetInitialPropertyValue(() => OnFlyChange, false);
+            SetInitialPropertyValue(() => IsQuadInPlaybackMode, false);
+            SetInitialPropertyValue(() => IsLockedFromOpenMessage, false);
+            SetInitialPropertyValue(() => DockingItemCategory, DockingItemCategory.Document);
+            SetInitialPropertyValue(() => MinWidth, 0d);
+            SetInitialPropertyValue(() => MinHeight, 0d);
+
+            GetPropertyMetadata(() => SetupMode).OnChanged(pvc => SetupMode_OnChanged(pvc));
+
+            SetInitialPropertyValue(() => HideCommand, (ICommand)DelegateCommand.Create()
+                .OnExecute(o => this.broker.Broadcast(this, new HideToolRequested(ContentId))));
+            SetInitialPropertyValue(() => CloseCommand, (ICommand)DelegateCommand.Create()
+                .OnExecute(o =>
+                {
+                    Guid uid;
+                    if (Guid.TryParse(ContentId, out uid))
+                    {
+                        this.broker.Broadcast(this, new CloseDocumentRequested(uid));
+                    }
+                }));
+        }
+
+        #region properties
+
+        public string ContentId
+        {
+            get { return GetPropertyValue(() => ContentId); }
+            set { SetPropertyValue(() => ContentId, value); }
+        }
+
+        public string Title
+        {
+            get { return GetPropertyValue(() => Title); }
+            set { SetPropertyValue(() => Title, value); }
+        }
+
+        public bool IsActive
+        {
+            get { return GetPropertyValue(() => IsActive); }
+            set { SetPropertyValue(() => IsActive, value); }
+        }
+
+        public bool IsDocumentActive
+        {
+            get { return GetPropertyValue(() => IsDocumentActive); }
+            set { SetPropertyValue(() => IsDocumentActive, value); }
+        }
+
+        public bool IsFloating
+        {
+            get { return GetPropertyValue(() => IsFloating); }
+            set { SetPropertyValue(() => IsFloating, value); }
+        }
+
+        public bool IsFullScreen
+        {
+            get { return GetPropertyValue(() => IsFullScreen); }
+            set { SetPropertyValue(() => IsFullScreen, value); }
+        }
+
+        public bool SetupMode
+        {
+            get { return GetPropertyValue(() => SetupMode); }
+            set { SetPropertyValue(() => SetupMode, value); }
+        }
+
+        public bool OnFlyChange
+        {
+            get { return GetPropertyValue(() => OnFlyChange); }
+            set { SetPropertyValue(() => OnFlyChange, value); }
+        }
+
+        public bool IsQuadInPlaybackMode
+        {
+            get { return GetPropertyValue(() => IsQuadInPlaybackMode); }
+            set { SetPropertyValue(() => IsQuadInPlaybackMode, value); }
+        }
+
+        /// <summary>When set, open requests broadcast by other documents are not taken by this one.</summary>
+        public bool IsLockedFromOpenMessage
+        {
+            get { return GetPropertyValue(() => IsLockedFromOpenMessage); }
+            set { SetPropertyValue(() => IsLockedFromOpenMessage, value); }
+        }
+
+        public DockingItemCategory DockingItemCategory
+        {
+            get { return GetPropertyValue(() => DockingItemCategory); }
+            set { SetPropertyValue(() => DockingItemCategory, value); }
+        }
+
+        public double MinWidth
+        {
+            get { return GetPropertyValue(() => MinWidth); }
+            set { SetPropertyValue(() => MinWidth, value); }
+        }
+
+        public double MinHeight
+        {
+            get { return GetPropertyValue(() => MinHeight); }
+            set { SetPropertyValue(() => MinHeight, value); }
+        }
+
+        public ICommand HideCommand
+        {
+            get { return GetPropertyValue(() => HideCommand); }
+            set { SetPropertyValue(() => HideCommand, value); }
+        }
+
+        public ICommand CloseCommand
+        {
+            get { return GetPropertyValue(() => CloseCommand); }
+            set { SetPropertyValue(() => CloseCommand, value); }
+        }
+
+        #endregion
+
+        protected virtual void SetupMode_OnChanged(PropertyValueChangedArgs<bool> pvc)
+        {
+        }
+    }
+}

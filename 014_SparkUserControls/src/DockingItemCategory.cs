@@ -1,0 +1,12 @@
+namespace Spark.UserControls
+{
+    /// <summary>
+    /// Where the docking manager places a dockable view model: among the documents or among the tools.
+    /// </summary>
+    public enum DockingItemCategory
+    {
+        Document,
+        Tool,
+        Docket
+    }
+}

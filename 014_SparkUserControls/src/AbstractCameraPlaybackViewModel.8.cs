@@ -14,8 +14,6 @@ namespace Spark.UserControls
 
     using log4net;
 
-    using MahApps.Metro.Controls;
-    using MahApps.Metro.Controls.Dialogs;
 
     using Spark;
     using Spark.Cameras;

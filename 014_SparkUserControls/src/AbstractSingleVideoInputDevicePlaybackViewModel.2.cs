@@ -37,7 +37,6 @@ namespace Spark.UserControls
 	using Controls;
 	using Interop.MediaData;
 	using Messaging;
-	using Microsoft.Expression.Drawing.Core;
 	using Reporting.Analytics;
 	using Services;
 	using Spark.Media.Protection.Domain;

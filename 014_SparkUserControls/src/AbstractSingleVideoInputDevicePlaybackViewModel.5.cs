@@ -14,9 +14,6 @@ namespace Spark.UserControls
     using System.Windows.Media.Animation;
     using System.Windows.Threading;
 
-    using MahApps.Metro;
-    using MahApps.Metro.Controls;
-    using MahApps.Metro.Controls.Dialogs;
 
     using Topics.Radical.Model;
     using Topics.Radical.Windows.Input;

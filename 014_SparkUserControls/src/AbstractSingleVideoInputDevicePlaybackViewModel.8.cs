@@ -12,7 +12,6 @@ using Spark.Client.Sdk.Players;
 using System.Globalization;
 using Spark.Utils.Extensions;
 using System.Windows.Input;
-using MahApps.Metro.Controls.Dialogs;
 using Spark.Utils.PrintSettings;
 using Spark.Utils;
 using Spark.Media;

@@ -29,7 +29,6 @@ using Spark.Cameras.Export;
 using Spark.Utils.Extensions;
 using Spark.Interop.MediaSources.Messaging;
 using System.Runtime.InteropServices;
-using SharpDX;
 using System.Diagnostics.CodeAnalysis;
 using Topics.Radical.Validation;
 using Topics.Radical.Windows.Input;

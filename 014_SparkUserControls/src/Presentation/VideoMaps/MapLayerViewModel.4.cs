@@ -19,7 +19,6 @@ using Topics.Radical.Windows;
 using Topics.Radical.Linq;
 using Topics.Radical.Validation;
 using Radical.Helpers;
-using Media = Microsoft.Expression.Media;
 
 using Spark.DAL.Services;
 using Spark.Localization;

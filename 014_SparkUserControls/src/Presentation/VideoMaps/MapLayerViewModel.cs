@@ -21,7 +21,6 @@ using System.Windows.Threading;
 using Spark.Utils.Extensions;
 using System.Windows.Media.Media3D;
 using System.Windows.Automation.Peers;
-using MahApps.Metro.Controls.Dialogs;
 using Topics.Radical.Diagnostics;
 
 namespace Spark.UserControls.Presentation.VideoMaps {

@@ -8,7 +8,6 @@ using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;
 using Spark.Utils.MVVM.Behaviour;
 using Topics.Radical.Model;
-using Microsoft.Expression.Drawing.Core;
 using Spark.UserControls.Messaging;
 
 namespace Spark.UserControls.Presentation.VideoMaps.Models {

@@ -9,7 +9,6 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
     using DAL;
     using Localization;
     using Messaging;
-    using Microsoft.Expression.Drawing.Core;
     using Topics.Radical.ComponentModel.Messaging;
     using Topics.Radical.Observers;
     using Utils;

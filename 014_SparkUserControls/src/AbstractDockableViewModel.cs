@@ -5,14 +5,13 @@ using Spark.Utils;
 using Spark.Utils.Messaging;
 using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;
-using Topics.Radical.Model;
 using Topics.Radical.Windows.Input;
 
 namespace Spark.UserControls
 {
     /// <summary>
     /// A view model the docking manager shows as a document or a tool: its content id, title, activation,
-    /// floating and full-screen state, setup mode and the hide/close commands.
+    /// floating state, docking category and the hide/close commands.
     /// </summary>
     public abstract class AbstractDockableViewModel : AbstractViewModel, IAbstractDockableViewModel
     {
@@ -24,16 +23,10 @@ namespace Spark.UserControls
             SetInitialPropertyValue(() => IsActive, false);
             SetInitialPropertyValue(() => IsDocumentActive, false);
             SetInitialPropertyValue(() => IsFloating, false);
-            SetInitialPropertyValue(() => IsFullScreen, false);
-            SetInitialPropertyValue(() => SetupMode, false);
-            SetInitialPropertyValue(() => OnFlyChange, false);
-            SetInitialPropertyValue(() => IsQuadInPlaybackMode, false);
             SetInitialPropertyValue(() => IsLockedFromOpenMessage, false);
             SetInitialPropertyValue(() => DockingItemCategory, DockingItemCategory.Document);
             SetInitialPropertyValue(() => MinWidth, 0d);
             SetInitialPropertyValue(() => MinHeight, 0d);
-
-            GetPropertyMetadata(() => SetupMode).OnChanged(pvc => SetupMode_OnChanged(pvc));
 
             SetInitialPropertyValue(() => HideCommand, (ICommand)DelegateCommand.Create()
                 .OnExecute(o => this.broker.Broadcast(this, new HideToolRequested(ContentId))));
@@ -80,30 +73,6 @@ namespace Spark.UserControls
             set { SetPropertyValue(() => IsFloating, value); }
         }
 
-        public bool IsFullScreen
-        {
-            get { return GetPropertyValue(() => IsFullScreen); }
-            set { SetPropertyValue(() => IsFullScreen, value); }
-        }
-
-        public bool SetupMode
-        {
-            get { return GetPropertyValue(() => SetupMode); }
-            set { SetPropertyValue(() => SetupMode, value); }
-        }
-
-        public bool OnFlyChange
-        {
-            get { return GetPropertyValue(() => OnFlyChange); }
-            set { SetPropertyValue(() => OnFlyChange, value); }
-        }
-
-        public bool IsQuadInPlaybackMode
-        {
-            get { return GetPropertyValue(() => IsQuadInPlaybackMode); }
-            set { SetPropertyValue(() => IsQuadInPlaybackMode, value); }
-        }
-
         /// <summary>When set, open requests broadcast by other documents are not taken by this one.</summary>
         public bool IsLockedFromOpenMessage
         {
@@ -142,9 +111,5 @@ namespace Spark.UserControls
         }
 
         #endregion
-
-        protected virtual void SetupMode_OnChanged(PropertyValueChangedArgs<bool> pvc)
-        {
-        }
     }
 }

@@ -8,12 +8,14 @@ using Spark.Utils.Messaging;
 using Spark.Utils.MVVM;
 using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;
+using Topics.Radical.Model;
 
 namespace Spark.UserControls
 {
     /// <summary>
     /// Base of the client's view models: the Radical property store plus the message broker, the smart dispatcher,
-    /// the touch support and the common settings, the selected culture and the tile position in its quad.
+    /// the touch support and the common settings, the selected culture, the tile position in its quad and the
+    /// full-screen, setup and playback state of the quad.
     /// </summary>
     public abstract class AbstractViewModel : Topics.Radical.Windows.Presentation.AbstractViewModel, ICanBeResolvedByViewModelResolver
     {
@@ -38,8 +40,14 @@ namespace Spark.UserControls
             SetInitialPropertyValue(() => IsTouchControlEnable, systemTouchSupported != null && systemTouchSupported.GetSystemTouchSupported());
             SetInitialPropertyValue(() => QuadContainerId, Guid.Empty);
             SetInitialPropertyValue(() => TilePositionInQuadContainer, 0);
+            SetInitialPropertyValue(() => IsFullScreen, false);
+            SetInitialPropertyValue(() => SetupMode, false);
+            SetInitialPropertyValue(() => OnFlyChange, false);
+            SetInitialPropertyValue(() => IsQuadInPlaybackMode, false);
 
             GetPropertyMetadata(() => SelectedCulture).AddCascadeChangeNotifications(() => SelectedCultureInfo);
+            GetPropertyMetadata(() => SetupMode).OnChanged(pvc => SetupMode_OnChanged(pvc));
+            GetPropertyMetadata(() => OnFlyChange).OnChanged(pvc => OnFlyChange_OnChanged(pvc));
 
             if (this.broker != null)
             {
@@ -83,9 +91,45 @@ namespace Spark.UserControls
             set { SetPropertyValue(() => TilePositionInQuadContainer, value); }
         }
 
+        /// <summary>Whether the view model is shown in the full-screen window.</summary>
+        public bool IsFullScreen
+        {
+            get { return GetPropertyValue(() => IsFullScreen); }
+            set { SetPropertyValue(() => IsFullScreen, value); }
+        }
+
+        /// <summary>Whether the workspace is in setup (editing) mode.</summary>
+        public bool SetupMode
+        {
+            get { return GetPropertyValue(() => SetupMode); }
+            set { SetPropertyValue(() => SetupMode, value); }
+        }
+
+        /// <summary>Whether the tile content can be changed on the fly (outside setup mode).</summary>
+        public bool OnFlyChange
+        {
+            get { return GetPropertyValue(() => OnFlyChange); }
+            set { SetPropertyValue(() => OnFlyChange, value); }
+        }
+
+        /// <summary>Whether the quad holding the view model plays recordings.</summary>
+        public bool IsQuadInPlaybackMode
+        {
+            get { return GetPropertyValue(() => IsQuadInPlaybackMode); }
+            set { SetPropertyValue(() => IsQuadInPlaybackMode, value); }
+        }
+
         #endregion
 
         #region protected methods
+
+        protected virtual void SetupMode_OnChanged(PropertyValueChangedArgs<bool> pvc)
+        {
+        }
+
+        protected virtual void OnFlyChange_OnChanged(PropertyValueChangedArgs<bool> pvc)
+        {
+        }
 
         /// <summary>Sets a property value on the dispatcher's thread without waiting for it.</summary>
         protected DispatcherOperation SetPropertyValueSafeAsync<T>(Expression<Func<T>> property, T value)

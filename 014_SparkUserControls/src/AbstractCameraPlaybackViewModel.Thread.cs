@@ -27,7 +27,7 @@ using Topics.Radical.Collections.Generic;
 using Topics.Radical.Linq;
 using Spark.Controls;
 using Stream = Spark.Sdk.Cameras.Streams.Archive.Stream;
-using Spark.Client.Sdk.Extensions.TypeExtensions;
+using static Spark.Client.Sdk.Extensions.TypeExtensions;
 using Spark.Utils.TimeSensitive;
 using Spark.Sdk.Cameras.Receivers.ChannelHandlers;
 using Spark.Interop.UITasks;

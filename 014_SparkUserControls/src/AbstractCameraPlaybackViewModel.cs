@@ -134,21 +134,9 @@ namespace Spark.UserControls
         protected ManualResetEvent eventNewPanWithSliderSpeed = new ManualResetEvent(false);
 
         protected ManualResetEvent waitForPauseEvent = new ManualResetEvent(false);
-        private DateTime DateTimeOnPauseCommand;
-
-        /// <summary>
-        /// This is to avoid to continously open the GenericPopup when the user presses the left button
-        /// while the IsGenericPopup is already open.
-        /// </summary>
-        private bool IsGenericPopupOpen = false;
         #endregion
 
         #region End of Range pin
-
-        /// <summary>
-        /// This stores if the Move time here is used as a pan with a slider speed or as a single movement
-        /// </summary>
-        public bool IsPan { get; set; }
         #endregion
 
         /// <summary>
@@ -173,13 +161,6 @@ namespace Spark.UserControls
 
         protected RecordingViewModel recordingViewModelInCurrentTime;
 
-        /// <summary>
-        /// This variable is used to store the last mouse position for the purpose to calculate the mouse distance in an interval.
-        /// </summary>
-        protected DateTime OldMouseMoveTime;
-
-        protected int TickBarZoomLevel = 1;
-
         protected uint fingerCount = 0;
 
         /// <summary>
@@ -192,8 +173,6 @@ namespace Spark.UserControls
         protected bool isNextPreviousFrameCommand = false;
 
         protected bool isExternalSetSliderValues = true;
-
-        protected bool IsPauseForEndOfStream = true;
 
         protected bool isResetBufferedRecordingCurrentTimeProperties;
 
@@ -276,6 +255,8 @@ namespace Spark.UserControls
             bufferingCommandsQueue = new Queue<IBufferingCommand>();
             bufferingCommandsQueueLock = new object();
 
+            SetInitialPropertyValue(() => TickBarZoomLevel, 1);
+            SetInitialPropertyValue(() => IsPauseForEndOfStream, true);
             SetInitialPropertyValue(() => CurrentTime, DateTime.MinValue);
             SetInitialPropertyValue(() => CurrentTimeUTC, DateTime.MinValue);
             SetInitialPropertyValue(() => OldCurrentTime, DateTime.MinValue);

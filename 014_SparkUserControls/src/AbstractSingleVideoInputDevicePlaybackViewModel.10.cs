@@ -40,7 +40,7 @@ namespace Spark.UserControls
     using Spark.UserControls.Presentation.ComponentModel.Alarms;
     using Spark.UserControls.Presentation.Helpers;
 
-    public abstract class AbstractSingleVideoInputDevicePlaybackViewModel : AbstractSingleVideoInputDeviceViewModel
+    public abstract partial class AbstractSingleVideoInputDevicePlaybackViewModel : AbstractSingleVideoInputDeviceViewModel
     {
         #region ................................................................Static
         private static readonly int FILTER_LIST_REDUCED_SIZE = 4;

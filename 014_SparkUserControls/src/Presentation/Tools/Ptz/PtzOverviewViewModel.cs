@@ -15,6 +15,7 @@ using Spark.Utils.Services;
 using Spark.UserControls.Services;
 using Spark.DAL;
 using log4net;
+using Size = System.Windows.Size;
 
 namespace Spark.UserControls.Presentation.Tools.Ptz
 {

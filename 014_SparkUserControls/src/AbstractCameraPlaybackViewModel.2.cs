@@ -13,10 +13,7 @@ using log4net;
 
 using Topics.Radical;
 
-using Spark.Cameras.Motorization;
 using Spark.Utils.Extensions;
-using Spark.Membership.Presentation.ComponentModel;
-using Spark.Sdk.Negotiation;
 using Spark.UserControls.Presentation;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.InitializeParameters;

@@ -1,10 +1,8 @@
 namespace Spark.UserControls
 {
     using log4net;
-    using Spark.Client.Sdk.ServerIteraction;
     using Spark.Interop.MediaData;
     using Spark.Membership;
-    using Spark.Messaging;
     using Spark.UserControls.Messaging;
     using Spark.UserControls.Presentation.ComponentModel;
     using Spark.Utils.Extensions;

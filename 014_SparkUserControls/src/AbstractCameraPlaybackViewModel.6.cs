@@ -1,9 +1,6 @@
 using log4net;
 using Topics.Radical.Windows.Presentation;
 using Spark.Cameras;
-using Spark.Cameras.Motion;
-using Spark.Cameras.Ptz;
-using Spark.Cameras.Streams.Archive;
 using Spark.Client.Sdk;
 using Spark.DAL;
 using Spark.Directory.Cleaner;
@@ -12,22 +9,18 @@ using Spark.Interop.MediaData.Services;
 using Spark.Interop.MediaSources;
 using Spark.Localization;
 using Spark.Media;
-using Spark.Media.Extensions;
 using Spark.Utils;
 using Spark.Utils.Extensions;
 using Spark.UserControls.Messaging;
-using Spark.UserControls.InitializeParameters;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.InitializeParameters;
 using Spark.UserControls.Services;
-using Spark.UserControls.Utils;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
-using Spark.Utils.Security;
 
 namespace Spark.UserControls
 {

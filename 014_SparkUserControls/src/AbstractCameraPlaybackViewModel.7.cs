@@ -1,22 +1,14 @@
 using log4net;
-using Spark.Applications.Playout.ComponentModel;
 using Spark.Client.Sdk;
 using Spark.Interop.MediaData;
 using Spark.Interop.MediaSources;
 using Spark.Localization;
 using Spark.Membership;
 using Spark.Media;
-using Spark.Media.MediaSources;
-using Spark.Timeline;
 using Spark.UserControls.Behaviour;
-using Spark.UserControls.Management.Messaging;
 using Spark.UserControls.Messaging;
-using Spark.UserControls.Message;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Properties;
-using Spark.UserControls.Timeline.Skins.ControlTemplates;
-using Spark.UserControls.Utils;
-using Spark.Utils.Coordinates.Geometry.Interop.Messaging;
 using Spark.Utils.MVVM.Behaviour;
 using System;
 using System.IO;
@@ -31,9 +23,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Path = System.IO.Path;
 using Timer = System.Timers.Timer;
-using Timeline = Spark.Timeline.Timeline;
 using Spark.Cameras.Messaging;
-using Spark.Cameras.Listeners;
 
 namespace Spark.UserControls
 {

@@ -20,22 +20,15 @@ namespace Spark.UserControls
     using Spark.Cameras.Messaging;
     using Spark.Client.Sdk;
     using Spark.Localization;
-    using Spark.Media.Foundation;
-    using Spark.Media.Foundation.Messaging;
-    using Spark.Reporting;
-    using Spark.Reporting.Messaging;
     using Spark.Sdk;
     using Spark.Sdk.Cameras.Streams;
     using Spark.Sdk.Cameras.Streams.Archive;
     using Spark.UserControls.Messaging;
     using Spark.UserControls.Presentation.ComponentModel;
-    using Spark.UserControls.Presentation.WindowModel;
-    using Spark.UserControls.Presentation.WindowModel.Messaging;
     using Spark.Utils;
     using Spark.Utils.Extensions;
     using Spark.Utils.MVVM;
     using Spark.Utils.MVVM.Behaviour;
-    using Spark.Utils.Wpf;
 
     #endregion
 

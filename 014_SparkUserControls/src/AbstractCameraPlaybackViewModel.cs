@@ -14,9 +14,6 @@ using Spark.Localization;
 using Spark.DAL;
 using Spark.Interop.MediaData;
 using Spark.Interop.MediaData.Services;
-using Spark.Sdk.Client;
-using Spark.Sdk.MetadataModel;
-using Spark.Sdk.Queries;
 using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Services;
@@ -36,22 +33,6 @@ using Topics.Radical.Windows.Input;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Topics.Radical.Windows.Threading;
 using Cameras = Spark.Cameras;
-using Spark.Localization.ComponentModel;
-using Spark.Common;
-using Spark.Common.Locator;
-using Spark.DAL.Locator;
-using Spark.Common.Devices;
-using Spark.Common.LiveSource;
-using Spark.Media.Rendering;
-using Spark.Common.Async;
-using Spark.UserControls.Services.EntitiesMonitors;
-using Spark.Utils.Services.Timer;
-using Spark.Common.LiveMediaBlock;
-using Spark.Common.LiveMedia.IO;
-using Spark.Common.AudioVideo;
-using Spark.Common.MediaSource;
-using Spark.Utils.Services.Async.Timer;
-using Spark.Utils.Extensions.Strings;
 
 namespace Spark.UserControls
 {

@@ -10,7 +10,6 @@ namespace Spark.UserControls
     using System.Windows.Controls;
     using System.Windows.Threading;
     using log4net;
-    using Spark.Client.Studio;
     using Topics.Radical.Collections;
     using Topics.Radical.ComponentModel;
     using Topics.Radical.Linq;
@@ -19,26 +18,16 @@ namespace Spark.UserControls
     using Topics.Radical.Windows.Controls;
     using Topics.Radical.Windows.Input;
     using Topics.Radical.Windows.Presentation;
-    using Spark.Sdk.Client;
     using Spark.Cameras;
-    using Spark.Client.DAL;
-    using Spark.Client.Media;
-    using Spark.Communication.Protocol;
     using Spark.UserControls.Messaging;
     using Spark.Media;
     using Spark.Membership;
     using Spark.Client.Sdk;
     using Spark.Client.Sdk.ControlKeyboards;
-    using Spark.Client.Sdk.StorageCheck;
-    using Spark.Client.Sdk.PluginManagement;
     using Spark.Directory.Cleaner;
-    using Spark.Recording;
-    using Spark.Remoting;
     using Spark.Utils;
     using Spark.Utils.Extensions;
-    using Presentation.ComponentModel.Recording;
     using Spark.UserControls.Presentation.ComponentModel.Alarms;
-    using Spark.UserControls.Presentation.Helpers;
 
     public abstract partial class AbstractSingleVideoInputDevicePlaybackViewModel : AbstractSingleVideoInputDeviceViewModel
     {

@@ -10,7 +10,6 @@ namespace Spark.UserControls
 	using System.Windows;
 	using System.Windows.Media;
 	using System.Windows.Threading;
-	using ComponentModel;
 	using DAL;
 	using DAL.Properties;
 	using log4net;
@@ -18,32 +17,20 @@ namespace Spark.UserControls
 	using Presentation.ComponentModel;
 	using Presentation.ComponentModel.Alarms;
 	using Sdk;
-	using Sdk.Controls.Player;
-	using UserControls.ComponentModel;
 	using Topics.Radical.ComponentModel;
 	using Topics.Radical.ComponentModel.ValueConverters;
 	using Topics.Radical.Diagnostics;
 	using Topics.Radical.Linq;
 	using Topics.Radical.Windows.Input;
-	using Threading;
 	using Client.Sdk;
-	using Client.Sdk.Administration;
 	using Client.Sdk.Alarms;
-	using Client.Sdk.Controls;
-	using Client.Sdk.Controls.Player;
-	using Client.Sdk.Enums;
 	using Client.Sdk.Players;
-	using Client.Sdk.ViewItemManagement;
 	using Controls;
 	using Interop.MediaData;
 	using Messaging;
-	using Reporting.Analytics;
 	using Services;
-	using Spark.Media.Protection.Domain;
 	using Utils;
 	using Utils.Extensions;
-	using Utils.Extensions.VideoSourceExtensions;
-	using Utils.Synchronization;
 	using Spark.Localization;
 
 	#endregion

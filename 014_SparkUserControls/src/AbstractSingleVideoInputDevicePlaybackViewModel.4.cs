@@ -20,7 +20,6 @@ using Spark.Client.Sdk.Players;
 using Spark.Cameras;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Services;
-using Spark.UserControls.Utils;
 
 namespace Spark.UserControls
 {

@@ -25,18 +25,12 @@ namespace Spark.UserControls
     using Spark.Client.Sdk;
     using Spark.Client.Sdk.Players;
     using Spark.DAL.Properties;
-    using Spark.Interop.ControllerData;
     using Spark.Interop.MediaData;
     using Spark.Localization;
     using Spark.Media;
-    using Spark.Membership.Authentication;
     using Spark.Sdk;
     using Spark.UserControls.Messaging;
     using Spark.UserControls.Presentation.ComponentModel;
-    using Spark.UserControls.Utility;
-    using Spark.UserControls.WindowContents.Common;
-    using Spark.UserControls.Windows.Common;
-    using Spark.UserControls.DeviceContents.OnScreenDisplayAlarms.ComponentModel;
     using Spark.Utils.Extensions;
 
     using log4net;

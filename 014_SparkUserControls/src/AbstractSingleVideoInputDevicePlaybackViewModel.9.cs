@@ -7,17 +7,11 @@ using System.Threading;
 using System.Windows.Threading;
 using log4net;
 using Spark.Client.Sdk;
-using Spark.DAL.Datasets;
 using Spark.Localization;
 using Spark.Player;
-using Spark.ProfessionalPlayerTileControl;
 using Spark.UserControls.Presentation.ComponentModel;
-using Spark.UserControls.Presentation.ComponentModel.VideoDevice;
 using Spark.UserControls.Properties;
 using Spark.UserControls.Services;
-using Spark.UserControls.Services.FilesManager;
-using Spark.UserControls.TileProxyDataProvider.OemConvertedDataProvider;
-using Spark.Utils.Comparers;
 using Spark.Utils.Extensions;
 
 using Topics.Radical.ComponentModel.Messaging;

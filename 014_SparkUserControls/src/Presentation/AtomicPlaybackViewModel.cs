@@ -15,18 +15,13 @@ using Topics.Radical.Windows.Presentation.ComponentModel;
 using log4net;
 using Spark.UserControls.Presentation.ComponentModel;
 using System.Windows.Threading;
-using Spark.Interop.MediaData.Messaging;
 using System.Linq.Expressions;
 using Spark.Utils.Extensions;
-using Spark.Utils.Errors.ComponentModel;
 using Topics.Radical.Validation;
-using Spark.UserControls.EDILWizard.Presentation.ComponentModel;
 using Topics.Radical.Linq;
 using Spark.Utils.Settings;
 using System.Diagnostics.CodeAnalysis;
 using Spark.DAL;
-using Spark.DAL.Client;
-using Spark.UserControls.Presentation.Overlays.Presentation;
 
 namespace Spark.UserControls.Presentation
 {

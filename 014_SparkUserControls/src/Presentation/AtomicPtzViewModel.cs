@@ -3,7 +3,6 @@ using Microsoft.Wpf.Interop.DirectX;
 using Spark.Cameras;
 using Spark.Cameras.Services;
 using Spark.Client.Sdk;
-using Spark.Collections;
 using Spark.DAL;
 using Spark.Localization;
 using Spark.Membership;

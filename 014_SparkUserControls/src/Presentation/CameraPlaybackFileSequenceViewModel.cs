@@ -12,27 +12,21 @@ using Spark.Cameras.Export;
 using Spark.UserControls.Presentation.InitializeParameters;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.ComponentModel;
-using Spark.Interop.MediaData.Messaging;
 using Spark.Utils.Settings;
 using Spark.Utils.Extensions;
 using Device = SharpDX.Direct3D11.Device;
-using Spark.Utils.Errors.ComponentModel;
 using Topics.Radical.Validation;
 using System.Diagnostics.CodeAnalysis;
 using Spark.Media;
 using log4net;
 using System.Drawing.Imaging;
 using Topics.Radical;
-using Spark.UserControls.Utils;
 using Topics.Radical.Windows.Input;
 using System.Windows.Controls;
 using Topics.Radical.Windows.Media;
 using Topics.Radical.Linq;
-using Spark.Utils.Diagnostics;
 using System.ServiceModel;
 using Spark.DAL;
-using Spark.DAL.Client;
-using Spark.UserControls.VirtualPtz.Helpers;
 
 namespace Spark.UserControls.Presentation
 {

@@ -5,7 +5,6 @@ using Spark.Client.Sdk;
 using Spark.Client.Sdk.Players;
 using Spark.DAL;
 using Spark.Interop.MediaData;
-using Spark.Interop.MediaSources.Camera.VideoInput;
 using Spark.Localization;
 using Spark.Utils;
 using Spark.Utils.Entity;

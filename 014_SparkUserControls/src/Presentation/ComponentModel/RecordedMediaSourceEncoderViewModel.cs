@@ -2,14 +2,10 @@ using System.Linq.Expressions;
 using Topics.Radical.ComponentModel.Messaging;
 using Spark.DAL;
 using Spark.Client.Sdk;
-using Spark.Client.Sdk.Protocol.RawData.Video.Formats;
-using Spark.Client.Sdk.Services;
 using Spark.Utils;
 using Spark.Utils.Services;
 using Spark.UserControls.Presentation.ComponentModel;
-using Spark.UserControls.Presentation.ViewModel;
 using log4net;
-using Spark.Utils.Wpf;
 
 namespace Spark.UserControls.Presentation.ComponentModel
 {

@@ -2,29 +2,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Spark.Client.Sdk;
-using Spark.Client.Sdk.Logging;
-using Spark.Client.Sdk.Protocol.RawData.Fast;
-using Spark.Client.Sdk.Protocol.RawData.Video.Exceptions;
-using Spark.Client.Sdk.Protocol.RawData.Video.Formats;
-using Spark.Client.Sdk.Services;
 using log4net;
 using Spark.Client.Sdk.Players;
-using Spark.Client.Sdk.Players.Common;
 using System.Media;
 using System.Windows.Threading;
-using Spark.Client.Sdk.Services.Audio;
 using Topics.Radical;
-using Spark.Client.Sdk.Protocol.RawData.Video.Frames;
-using Spark.Client.Sdk.Protocol.RawData;
 using Topics.Radical.ComponentModel.Messaging;
-using Spark.UserControls.Presentation.ViewModel;
 using Spark.DAL;
 using Spark.Localization;
 using Spark.Utils;
 using Spark.Utils.Services;
 using Topics.Radical.Linq;
-using Spark.UserControls.Presentation.Support;
-using Spark.Utils.Wpf;
 
 namespace Spark.UserControls.Presentation.ComponentModel
 {

@@ -14,9 +14,6 @@ using Spark.Localization;
 using Spark.DAL;
 using Spark.Interop.MediaData;
 using Spark.Interop.MediaData.Services;
-using Spark.Sdk.Client;
-using Spark.Sdk.MetadataModel;
-using Spark.Sdk.Queries;
 using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Services;
@@ -36,22 +33,6 @@ using Topics.Radical.Windows.Input;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Topics.Radical.Windows.Threading;
 using Cameras = Spark.Cameras;
-using Spark.Localization.ComponentModel;
-using Spark.Common;
-using Spark.Common.Locator;
-using Spark.DAL.Locator;
-using Spark.Common.Devices;
-using Spark.Common.LiveSource;
-using Spark.Media.Rendering;
-using Spark.Common.Async;
-using Spark.UserControls.Services.EntitiesMonitors;
-using Spark.Utils.Services.Timer;
-using Spark.Common.LiveMediaBlock;
-using Spark.Common.LiveMedia.IO;
-using Spark.Common.AudioVideo;
-using Spark.Common.MediaSource;
-using Spark.Utils.Services.Async.Timer;
-using Spark.Utils.Extensions.Strings;
 
 namespace Spark.UserControls
 {
@@ -134,21 +115,9 @@ namespace Spark.UserControls
         protected ManualResetEvent eventNewPanWithSliderSpeed = new ManualResetEvent(false);
 
         protected ManualResetEvent waitForPauseEvent = new ManualResetEvent(false);
-        private DateTime DateTimeOnPauseCommand;
-
-        /// <summary>
-        /// This is to avoid to continously open the GenericPopup when the user presses the left button
-        /// while the IsGenericPopup is already open.
-        /// </summary>
-        private bool IsGenericPopupOpen = false;
         #endregion
 
         #region End of Range pin
-
-        /// <summary>
-        /// This stores if the Move time here is used as a pan with a slider speed or as a single movement
-        /// </summary>
-        public bool IsPan { get; set; }
         #endregion
 
         /// <summary>
@@ -173,13 +142,6 @@ namespace Spark.UserControls
 
         protected RecordingViewModel recordingViewModelInCurrentTime;
 
-        /// <summary>
-        /// This variable is used to store the last mouse position for the purpose to calculate the mouse distance in an interval.
-        /// </summary>
-        protected DateTime OldMouseMoveTime;
-
-        protected int TickBarZoomLevel = 1;
-
         protected uint fingerCount = 0;
 
         /// <summary>
@@ -192,8 +154,6 @@ namespace Spark.UserControls
         protected bool isNextPreviousFrameCommand = false;
 
         protected bool isExternalSetSliderValues = true;
-
-        protected bool IsPauseForEndOfStream = true;
 
         protected bool isResetBufferedRecordingCurrentTimeProperties;
 
@@ -276,6 +236,8 @@ namespace Spark.UserControls
             bufferingCommandsQueue = new Queue<IBufferingCommand>();
             bufferingCommandsQueueLock = new object();
 
+            SetInitialPropertyValue(() => TickBarZoomLevel, 1);
+            SetInitialPropertyValue(() => IsPauseForEndOfStream, true);
             SetInitialPropertyValue(() => CurrentTime, DateTime.MinValue);
             SetInitialPropertyValue(() => CurrentTimeUTC, DateTime.MinValue);
             SetInitialPropertyValue(() => OldCurrentTime, DateTime.MinValue);

@@ -1,6 +1,5 @@
 using Topics.Radical.Messaging;
 using Topics.Radical.ComponentModel.Messaging;
-using Topics.Radical.Node;
 using Spark.UserControls.Presentation;
 using Spark.UserControls.Services.Notifications;
 

@@ -1,0 +1,9 @@
+namespace Spark.UserControls.Services.Notifications
+{
+    public enum NotificationlLevel
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -23,6 +23,12 @@ namespace Topics.Radical.Design
         {
             this.values[this.name] = value;
         }
+
+        /// <summary>The value is computed for the designer's culture each time it is read.</summary>
+        public void WithDynamicValue(Func<System.Globalization.CultureInfo, TValue> valueFactory)
+        {
+            this.values[this.name] = new Func<object>(() => valueFactory(System.Globalization.CultureInfo.CurrentUICulture));
+        }
     }
 
     /// <summary>A data context for the designer: each property of T reads the value exposed for it, or its default.</summary>
@@ -76,7 +82,8 @@ namespace Topics.Radical.Design
                 object value;
                 if (this.values.TryGetValue(this.Name, out value))
                 {
-                    return value;
+                    var dynamicValue = value as Func<object>;
+                    return dynamicValue != null ? dynamicValue() : value;
                 }
 
                 return this.inner.PropertyType.IsValueType ? Activator.CreateInstance(this.inner.PropertyType) : null;

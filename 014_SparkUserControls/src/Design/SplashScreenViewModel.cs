@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Spark.UserControls.Presentation;
 using Topics.Radical.Design;
-using Topics.Radical.Windows.Presentation.Design;
-using Image = Spark.Localization.Images.Domain.Image;
 
 namespace Spark.UserControls.Design
 {

@@ -282,7 +282,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 IsExpiredRelatedResource = false;
                 IsForcedSensorType = relatedSensor.SensorType != relatedSensor.NativeSensorType;
 
-                if (AlarmMode == Client.Sdk.AlarmMode.HandlingAlarms)
+                if (AlarmMode == Client.Sdk.AlarmMode.Normal)
                 {
                     IsAlarmStatus = relatedSensor.IsAlarmed;
                     IsPreAlarmed = relatedSensor.IsPreAlarmed;

@@ -114,7 +114,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 this.IsExpiredRelatedResource = false;
                 this.IsConnected = this.RelatedSensor.IsConnected && this.RelatedSensor.IsSensorConnected;
 
-                if (this.AlarmMode == AlarmMode.None)
+                if (this.AlarmMode == AlarmMode.Normal)
                 {
                     this.IsAlarmStatus = this.RelatedSensor.IsAlarmed;
                     this.IsPreAlarmed = this.RelatedSensor.IsPreAlarmed;

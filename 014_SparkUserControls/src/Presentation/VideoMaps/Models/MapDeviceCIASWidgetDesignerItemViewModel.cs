@@ -103,7 +103,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
                 IsForcedSensorType = relatedSensor.SensorType != relatedSensor.NativeSensorType;
 
-                if (this.AlarmMode == AlarmMode.Core)
+                if (this.AlarmMode == AlarmMode.Normal)
                 {
                     IsAlarmStatus = relatedSensor.IsAlarmed;
                     IsPreAlarmed = relatedSensor.IsPreAlarmed;

@@ -104,7 +104,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 IsExpiredRelatedResource = false;
                 IsForcedSensorType = (relatedSensor.SensorType != relatedSensor.NativeSensorType);
 
-                if (this.AlarmMode == AlarmMode.ShowNormal)
+                if (this.AlarmMode == AlarmMode.Normal)
                 {
                     IsAlarmStatus = relatedSensor.IsAlarmed;
                     IsPreAlarmed = relatedSensor.IsPreAlarmed;

@@ -8,7 +8,7 @@ using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;
 using Spark.Utils.MVVM.Behaviour;
 using Topics.Radical.Model;
-using Microsoft.Expression.Drawing.Core;
+using Spark.Client.Sdk;
 using Spark.UserControls.Messaging;
 
 namespace Spark.UserControls.Presentation.VideoMaps.Models {

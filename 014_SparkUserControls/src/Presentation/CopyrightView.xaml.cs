@@ -1,0 +1,12 @@
+using Spark.UserControls.Controls;
+
+namespace Spark.UserControls.Presentation
+{
+    public partial class CopyrightView : SparkWindow
+    {
+        public CopyrightView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,5 +1,6 @@
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.InitializeParameters;
+using Spark.Utils;
 using Spark.Utils.MVVM;
 using Spark.Utils.Services;
 using System.Collections.Generic;

@@ -20,7 +20,6 @@ using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Folding;
 using ICSharpCode.AvalonEdit.Highlighting;
 using Spark.DAL;
-using Spark.UserControls.Views.Extensions;
 using Spark.Utils;
 using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;

@@ -4,7 +4,6 @@ using Topics.Radical;
 using Topics.Radical.ComponentModel;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Model;
-using Topics.Radical.Windows.ComponentModel;
 
 using Spark;
 using Spark.DAL;

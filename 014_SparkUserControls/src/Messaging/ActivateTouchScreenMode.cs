@@ -11,7 +11,7 @@ namespace Spark.UserControls.Messaging
         public ActivateTouchScreenMode(bool isTouchScreenActive)
         {
             IsTouchScreenActive = isTouchScreenActive;
-            IsTouchScreenActive.SetTouchState();
+            PropertiesExtensions.SetTouchState(IsTouchScreenActive);
         }
    
         public bool IsTouchScreenActive { get; set; }

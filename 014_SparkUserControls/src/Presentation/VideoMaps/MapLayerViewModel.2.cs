@@ -1214,7 +1214,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
                         {
                             var origImageRatio = (double)this.ResourceMapLayer.ImageWidth / (double)this.ResourceMapLayer.ImageHeight;
 
-                            this.bkr(this.ResourceMapLayer);
+                            base.Initialize(this.ResourceMapLayer);
 
                             if (this.imageRatio >= origImageRatio)
                             {

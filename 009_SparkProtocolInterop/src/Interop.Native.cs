@@ -200,9 +200,21 @@ namespace Spark.Protocol.Interop
             get { return Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetName(this.@_certificate); }
         }
 
-        public unsafe string Metadata
+        /// <summary>The certificate's metadata as name/value pairs (its only reader, 014's certificate details, lists them so); the native side reports them as "name=value" items separated by commas.</summary>
+        public unsafe System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>> Metadata
         {
-            get { return Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetMetadata(this.@_certificate); }
+            get
+            {
+                var metadata = Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetMetadata(this.@_certificate) ?? string.Empty;
+                var pairs = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>();
+                foreach (var item in metadata.Split(','))
+                {
+                    var pair = item.Split(new[] { '=' }, 2);
+                    if (pair.Length == 2) pairs.Add(new System.Collections.Generic.KeyValuePair<string, string>(pair[0].Trim(), pair[1].Trim()));
+                }
+
+                return pairs;
+            }
         }
     }
 }

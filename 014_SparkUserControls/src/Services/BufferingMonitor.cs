@@ -12,6 +12,7 @@ using System.IO;
 using System.Threading;
 using Topics.Radical.ComponentModel.Messaging;
 using log4net;
+using Spark.DAL;
 using Spark.DAL.ObjectModel;
 using Spark.Interop.MediaData;
 using Spark.Interop.MediaSources;
@@ -518,7 +519,7 @@ namespace Spark.UserControls.Services
                 {
                     // A missing folder skips the deletion without error, and the remount below
                     // still runs.
-                    if (Directory.Exists(bufferingPath))
+                    if (System.IO.Directory.Exists(bufferingPath))
                     {
                         log.InfoFormat(Strings.DirectoryCleanerStarting, "Buffering Archive");
                         // Wait blocks the worker until the cleaner finishes, so the remount never
@@ -526,9 +527,9 @@ namespace Spark.UserControls.Services
                         var op = directoryCleanerService.DeleteDirectory(bufferingPath, true);
                         op.Wait();
 
-                        // A status other than Finished is only logged; it does not set the error
+                        // A status other than Completed is only logged; it does not set the error
                         // flag.
-                        if (op.Status == CleanOperationStatus.Finished)
+                        if (op.Status == CleanOperationStatus.Completed)
                             log.InfoFormat(Strings.DirectoryCleanerStarted, "Buffering Archive");
                         else
                             log.ErrorFormat(Strings.DirectoryCleanerStartError, "Buffering Archive");

@@ -1,5 +1,5 @@
 using Spark.Cameras;
-using Spark.Cameras.SupportedCameras;
+using static Spark.Cameras.SupportedCameras;
 using Spark.DAL;
 using Spark.Localization;
 using Spark.Utils;

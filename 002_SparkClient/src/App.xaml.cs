@@ -131,12 +131,14 @@ namespace Spark.Client
                 // instance check or UI starts.
                 if (commandLineParser.ShowHelp)
                 {
+                    CommandLineUtilities.ShowUsage();
                     Current.Shutdown(ExitCodes.SUCCESS);
                     return;
                 }
 
                 if (commandLineParser.ShowCameraKinds)
                 {
+                    CommandLineUtilities.ShowCameraKinds();
                     Current.Shutdown(ExitCodes.SUCCESS);
                     return;
 

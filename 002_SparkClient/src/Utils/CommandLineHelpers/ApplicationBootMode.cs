@@ -5,6 +5,9 @@ namespace Spark.Client.Utils.CommandLineHelpers
         Full,
         SingleCamera,
         ExportPlayer,
-        Dashboard
+        Dashboard,
+        StepsControl,
+        QueueManagement,
+        None
     }
 }

@@ -1,65 +1,133 @@
 using System;
-using System.ComponentModel;
+using System.Linq;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
+using System.Windows.Media;
 using System.Windows.Threading;
 
 namespace Spark.UserControls.Presentation
 {
     /// <summary>
-    /// Splash screen shown by the client while it starts: product data, start-up progress and status.
-    /// Built on the splash's own UI thread and updated from the starting thread; disposing it ends the
-    /// splash thread's dispatcher, which closes the splash window.
+    /// The splash screen shown while the client starts: product, company and version texts, the
+    /// loading status and percentage, the logo and the background. It lives on the splash thread,
+    /// whose dispatcher is shut down (closing the splash) when the view model is disposed.
     /// </summary>
-    public class SplashScreenViewModel : INotifyPropertyChanged, IDisposable
+    public class SplashScreenViewModel : Topics.Radical.Windows.Presentation.AbstractViewModel
     {
-        private string productName;
-        private string productVersion;
-        private string companyName;
-        private string copyright;
-        private Image applicationLogo;
-        private BitmapImage backgroundImage;
-        private string statusText;
-        private int percentage;
+        private bool disposed;
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public string ProductName { get { return productName; } set { productName = value; OnPropertyChanged("ProductName"); } }
-
-        public string ProductVersion { get { return productVersion; } set { productVersion = value; OnPropertyChanged("ProductVersion"); } }
-
-        public string CompanyName { get { return companyName; } set { companyName = value; OnPropertyChanged("CompanyName"); } }
-
-        public string Copyright { get { return copyright; } set { copyright = value; OnPropertyChanged("Copyright"); } }
-
-        public Image ApplicationLogo { get { return applicationLogo; } set { applicationLogo = value; OnPropertyChanged("ApplicationLogo"); } }
-
-        public BitmapImage BackgroundImage { get { return backgroundImage; } set { backgroundImage = value; OnPropertyChanged("BackgroundImage"); } }
-
-        public string StatusText { get { return statusText; } set { statusText = value; OnPropertyChanged("StatusText"); } }
-
-        /// <summary>Start-up progress, 0 to 100.</summary>
-        public int Percentage { get { return percentage; } set { percentage = value; OnPropertyChanged("Percentage"); } }
-
-        /// <summary>Dispatcher of the splash thread.</summary>
-        public Dispatcher Dispatcher { get; set; }
-
-        public void Dispose()
+        public SplashScreenViewModel()
         {
-            if (Dispatcher != null && !Dispatcher.HasShutdownStarted)
-            {
-                Dispatcher.InvokeShutdown();
-            }
-            Dispatcher = null;
+            SetInitialPropertyValue(() => ProductName, string.Empty);
+            SetInitialPropertyValue(() => CompanyName, string.Empty);
+            SetInitialPropertyValue(() => ProductVersion, string.Empty);
+            SetInitialPropertyValue(() => Copyright, string.Empty);
+            SetInitialPropertyValue(() => StatusText, string.Empty);
+            SetInitialPropertyValue(() => Percentage, 0);
+
+            GetPropertyMetadata(() => ProductName)
+                .AddCascadeChangeNotifications(() => ProductNameLeftSide)
+                .AddCascadeChangeNotifications(() => ProductNameRightSide)
+                .AddCascadeChangeNotifications(() => ProductDescription);
+            GetPropertyMetadata(() => ProductVersion).AddCascadeChangeNotifications(() => ProductVersionShort);
         }
 
-        private void OnPropertyChanged(string propertyName)
+        public string ProductName
         {
-            var handler = PropertyChanged;
-            if (handler != null)
+            get { return GetPropertyValue(() => ProductName); }
+            set { SetPropertyValue(() => ProductName, value); }
+        }
+
+        /// <summary>The first word of the product name, shown apart from the rest.</summary>
+        public string ProductNameLeftSide
+        {
+            get
             {
-                handler(this, new PropertyChangedEventArgs(propertyName));
+                var name = (ProductName ?? string.Empty).Trim();
+                var space = name.IndexOf(' ');
+                return (space < 0 ? name : name.Substring(0, space)).ToLowerInvariant();
             }
+        }
+
+        /// <summary>The product name after its first word, with the space before it.</summary>
+        public string ProductNameRightSide
+        {
+            get
+            {
+                var name = (ProductName ?? string.Empty).Trim();
+                var space = name.IndexOf(' ');
+                return space < 0 ? string.Empty : name.Substring(space).ToLowerInvariant();
+            }
+        }
+
+        public string ProductDescription
+        {
+            get { return ProductName; }
+        }
+
+        public string CompanyName
+        {
+            get { return GetPropertyValue(() => CompanyName); }
+            set { SetPropertyValue(() => CompanyName, value); }
+        }
+
+        public string ProductVersion
+        {
+            get { return GetPropertyValue(() => ProductVersion); }
+            set { SetPropertyValue(() => ProductVersion, value); }
+        }
+
+        /// <summary>Major and minor of the product version ("10.10" of "10.10.40.99999").</summary>
+        public string ProductVersionShort
+        {
+            get { return string.Join(".", (ProductVersion ?? string.Empty).Split('.').Take(2)); }
+        }
+
+        public string Copyright
+        {
+            get { return GetPropertyValue(() => Copyright); }
+            set { SetPropertyValue(() => Copyright, value); }
+        }
+
+        public string StatusText
+        {
+            get { return GetPropertyValue(() => StatusText); }
+            set { SetPropertyValue(() => StatusText, value); }
+        }
+
+        public int Percentage
+        {
+            get { return GetPropertyValue(() => Percentage); }
+            set { SetPropertyValue(() => Percentage, value); }
+        }
+
+        public Image ApplicationLogo
+        {
+            get { return GetPropertyValue(() => ApplicationLogo); }
+            set { SetPropertyValue(() => ApplicationLogo, value); }
+        }
+
+        public ImageSource BackgroundImage
+        {
+            get { return GetPropertyValue(() => BackgroundImage); }
+            set { SetPropertyValue(() => BackgroundImage, value); }
+        }
+
+        /// <summary>The dispatcher of the splash thread that shows the view.</summary>
+        public Dispatcher Dispatcher { get; set; }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (!disposed)
+            {
+                if (disposing && Dispatcher != null && !Dispatcher.HasShutdownStarted)
+                {
+                    Dispatcher.InvokeShutdown();
+                }
+
+                disposed = true;
+            }
+
+            base.Dispose(disposing);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Spark.Client
             container.Register(
                 Component
                     .For<ICommonSettingsFactory>()
-                    .ImplementedBy<CommonSettingsFactory>()
+                    .ImplementedBy<Service.CommonSettingsFactory>()
                     .LifeStyle.Is(LifestyleType.Singleton),
                 Component
                     .For<ICommonSettings>()

@@ -36,6 +36,7 @@ namespace Xceed.Wpf.AvalonDock
         public bool IsActive { get { return (bool)GetValue(IsActiveProperty); } set { SetValue(IsActiveProperty, value); } }
     }
 
+    [System.Windows.Markup.ContentProperty("Layout")]
     public class DockingManager : Control
     {
         public static readonly DependencyProperty LayoutProperty = DependencyProperty.Register("Layout", typeof(LayoutRoot), typeof(DockingManager), new PropertyMetadata(null, (d, e) => ((DockingManager)d).OnLayoutChanged((LayoutRoot)e.OldValue, (LayoutRoot)e.NewValue)));

@@ -30,15 +30,15 @@ namespace Spark.Tests.Client
         }
 
         [Theory]
-        [InlineData("/m:Dashboard", ApplicationBootMode.Dashboard)]
-        [InlineData("/bootmode:exportplayer", ApplicationBootMode.ExportPlayer)]
-        [InlineData("/m:SingleCamera", ApplicationBootMode.SingleCamera)]
-        [InlineData("/m:Full /i:127.0.0.1 /e:LiveAuto", ApplicationBootMode.Full)]
-        public void Boot_mode_switches_are_accepted(string arguments, ApplicationBootMode mode)
+        [InlineData("/m:Dashboard", "Dashboard")]
+        [InlineData("/bootmode:exportplayer", "ExportPlayer")]
+        [InlineData("/m:SingleCamera", "SingleCamera")]
+        [InlineData("/m:Full /i:127.0.0.1 /e:LiveAuto", "Full")]
+        public void Boot_mode_switches_are_accepted(string arguments, string mode)
         {
             var parameters = Parse(arguments);
 
-            Assert.Equal(mode, parameters.BootMode);
+            Assert.Equal(mode, parameters.BootMode.ToString());
             Assert.True(CommandLineUtilities.ValidateParameters(parameters));
         }
 

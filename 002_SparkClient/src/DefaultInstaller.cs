@@ -134,6 +134,7 @@ namespace Spark.Client
                  Component
                      .For<IDockableWindowsManager>()
                      .ImplementedBy<DockableWindowsManager>()
+                     .Named("SetupDockableWindowsManager")
                      .LifeStyle.Is(LifestyleType.Singleton)
             );
 

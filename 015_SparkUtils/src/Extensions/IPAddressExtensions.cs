@@ -1,7 +1,9 @@
 /*
- * IPAddress helpers.
+ * IPAddress and PhysicalAddress helpers.
  */
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 
 namespace Spark.Utils.Extensions
@@ -19,6 +21,15 @@ namespace Spark.Utils.Extensions
             }
             var bytes = address.GetAddressBytes();
             return bytes[0] == 169 && bytes[1] == 254;
+        }
+
+        /// <summary>
+        /// The address as hexadecimal byte pairs joined by <paramref name="separator"/>, e.g.
+        /// 00-1A-2B-3C-4D-5E.
+        /// </summary>
+        public static string ToString(this PhysicalAddress address, char separator)
+        {
+            return string.Join(separator.ToString(), address.GetAddressBytes().Select(b => b.ToString("X2")));
         }
     }
 }

@@ -84,6 +84,8 @@ namespace Spark.Protocol.cppWrapper
         public static string Spark_Protocol_Certificate_GetName(Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null ? c.Name : null; }
         public static string Spark_Protocol_Certificate_GetMetadata(Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null ? c.Metadata : null; }
 
+        public static void Spark_Protocol_Packet_Ipc_Packet_SetField(Packet.Ipc.Packet* packet, string field, object value) { var p = NativePacket.Of(packet); if (p != null) p.Fields[field] = value; }
+
         private static NativeClient Of(Client.Client* client) { return NativeHeap.Get<NativeClient>(client); }
     }
 

@@ -205,7 +205,7 @@ namespace std
 namespace Spark.Protocol.Client
 {
     public enum authenticateresult_t { authenticated = 0, refused, failed, timeout }
-    public struct Client { public enum NetworkConnectionStatus { Disconnected = 0, Connecting, Connected } }
+    public struct Client { public enum NetworkConnectionStatus { Disconnected = 0, Connecting, Reconnecting, Connected, Disconnecting } }
 }
 namespace Spark.Protocol.Client.SDK
 {

@@ -94,9 +94,12 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid NodeUid = Guid.NewGuid();
         public readonly Guid ModuleUid = Guid.NewGuid();
         public readonly Guid ResourceUid = Guid.NewGuid();
+        public readonly string Privilege = "view";
+        public readonly string Status = "online";
         /// <summary>When the node's recordings begin; every stream is recorded in one-minute segments from then on.</summary>
         public readonly DateTime RecordingSince;
         public const long BytesPerSecond = 64 * 1024;
+        public static readonly TimeSpan RecordingGap = TimeSpan.FromSeconds(10);
 
         public int Port { get; private set; }
 
@@ -118,7 +121,7 @@ namespace Spark.Protocol.cppWrapper
         /// <summary>The configuration beside this assembly.</summary>
         public static string DefaultUsersFile
         {
-            get { return Path.Combine(Path.GetDirectoryName(typeof(SparkServer).Assembly.Location), "SparkServer.users"); }
+            get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(SparkServer).Assembly.CodeBase).LocalPath), "SparkServer.users"); }
         }
 
         private SparkServer(Dictionary<string, string> users)
@@ -164,22 +167,19 @@ namespace Spark.Protocol.cppWrapper
             NativeHeap.Set(requestBlock, request);
             try
             {
-                if (request.Type == Module1.fwb.g) // recording timestamps: the segment starts inside the asked range
+                if (request.Type == Module1.fwb.g) // recording timestamps: the recorded intervals inside the asked range
                 {
                     var min = DateTime.FromFileTimeUtc((long)(ulong)request["min"]);
                     var max = DateTime.FromFileTimeUtc((long)(ulong)request["max"]);
-                    var timestamps = new List<DateTime>();
-                    var t = RecordingSince > min ? RecordingSince : RecordingSince.AddMinutes(Math.Ceiling((min - RecordingSince).TotalMinutes));
-                    for (; t <= max && t <= DateTime.UtcNow && timestamps.Count < 10000; t = t.AddMinutes(1)) timestamps.Add(t);
-                    return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "timestamps", timestamps, "result", timestamps.Count > 0);
+                    var filter = request["filter"] != null ? TimeSpan.FromTicks((long)(ulong)request["filter"]) : TimeSpan.Zero;
+                    return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", RecordedIntervals(min, max, filter));
                 }
                 if (request.Type == Module1.fvx.g) // recording size: the bytes recorded inside the asked range
                 {
                     var min = DateTime.FromFileTimeUtc((long)(ulong)request["min"]);
                     var max = DateTime.FromFileTimeUtc((long)(ulong)request["max"]);
-                    if (min < RecordingSince) min = RecordingSince;
-                    if (max > DateTime.UtcNow) max = DateTime.UtcNow;
-                    long size = max > min ? (long)(max - min).TotalSeconds * BytesPerSecond : 0;
+                    long size = 0;
+                    foreach (var interval in RecordedIntervals(min, max, TimeSpan.Zero)) size += (long)(interval.Item2 - interval.Item1).TotalSeconds * BytesPerSecond;
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", size);
                 }
                 return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", true);
@@ -188,6 +188,31 @@ namespace Spark.Protocol.cppWrapper
             {
                 NativeHeap.Delete(requestBlock);
             }
+        }
+
+        /// <summary>
+        /// Every stream is recorded in one-minute segments followed by a gap of RecordingGap since
+        /// RecordingSince; intervals separated by a gap shorter than the filter are joined.
+        /// </summary>
+        public List<Tuple<DateTime, DateTime>> RecordedIntervals(DateTime min, DateTime max, TimeSpan filter)
+        {
+            var intervals = new List<Tuple<DateTime, DateTime>>();
+            if (min < RecordingSince) min = RecordingSince;
+            var now = DateTime.UtcNow;
+            if (max > now) max = now;
+            var period = TimeSpan.FromMinutes(1) + RecordingGap;
+            var start = RecordingSince.AddTicks((min - RecordingSince).Ticks / period.Ticks * period.Ticks);
+            for (; start < max && intervals.Count < 100000; start += period)
+            {
+                var b = start < min ? min : start;
+                var e = start.AddMinutes(1) > max ? max : start.AddMinutes(1);
+                if (e <= b) continue;
+                if (intervals.Count > 0 && b - intervals[intervals.Count - 1].Item2 < filter)
+                    intervals[intervals.Count - 1] = Tuple.Create(intervals[intervals.Count - 1].Item1, e);
+                else
+                    intervals.Add(Tuple.Create(b, e));
+            }
+            return intervals;
         }
 
         public void Dispose()
@@ -236,6 +261,21 @@ namespace Spark.Protocol.cppWrapper
             catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); return null; }
         }
 
+        private static object NativeString(string value)
+        {
+            var block = NativeHeap.New(32);
+            NativeHeap.Set(block, value);
+            return (IntPtr)block;
+        }
+
+        private static void RaiseOn(NativeModule module, string name, params object[] args)
+        {
+            Delegate callback;
+            if (!module.Callbacks.TryGetValue(name, out callback)) return;
+            try { callback.DynamicInvoke(args); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
+        }
+
         private void SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus status)
         {
             var old = Status;
@@ -275,7 +315,18 @@ namespace Spark.Protocol.cppWrapper
             Raise("connected", node);
             SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Connected);
             Raise("schema", node);
-            Raise("config", node);
+            var module = (Common.Module*)NativeHeap.New(24);
+            *(uuid*)module = new uuid { g = m_server.ModuleUid };
+            var state = new NativeModule();
+            NativeHeap.Set(module, state);
+            var modules = (Common.Module**)NativeHeap.New((ulong)sizeof(Common.Module*));
+            modules[0] = module;
+            Raise("config", node, (IntPtr)modules, 1);
+            NativeHeap.Delete(modules);
+            var owner = new uuid { g = m_server.ModuleUid };
+            RaiseOn(state, "resourceappear", owner, new uuid { g = m_server.ResourceUid });
+            RaiseOn(state, "privilegeappear", owner, NativeString(m_server.Privilege));
+            RaiseOn(state, "statusappear", owner, NativeString(m_server.Status));
             Raise("privileges", node);
             Raise("statuses", node);
         }
@@ -288,7 +339,7 @@ namespace Spark.Protocol.cppWrapper
             {
                 var answer = m_server.Answer(packet);
                 if (answer == null) return;
-                var handled = Raise("receivepacket", System.Reflection.Pointer.Box(answer, typeof(Record093*))) as bool? == true;
+                var handled = Raise("receivepacket", (IntPtr)answer) as bool? == true;
                 if (!handled) NativeHeap.Delete(answer);
             });
             return true;

@@ -22,12 +22,19 @@ namespace Spark.Protocol.Interop.Packets.Recording
           Spark.Protocol.Interop.Convert.ToUid(dst_module));
       }
     }
+    public RecordingSize(Guid stream, DateTime min, DateTime max) : this(stream, min, max, Guid.Empty, Guid.Empty) { }
     internal unsafe RecordingSize(cppWrapper.Packets.Recording.RecordingSize* packet) : base((cppWrapper.Packet.Ipc.InterModulePacket*)packet) { }
 
   }
 
   public class RecordingSizeAnswer : RecordingSize
   {
+    /// <summary>The bytes recorded inside the asked range.</summary>
+    public unsafe Int64 Result
+    {
+      get { var value = cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "result"); return value != null ? (Int64)value : 0; }
+    }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingSizeAnswer((cppWrapper.Packets.Recording.RecordingSizeAnswer*)packet); }
 
     public unsafe RecordingSizeAnswer(RecordingSize request, Int64 result) : base((cppWrapper.Packets.Recording.RecordingSize*)null)

@@ -31,6 +31,26 @@ namespace Spark.Protocol.Interop.Packets.Recording
       }
     }
 
+    public RecordingTimestamps(Guid stream, DateTime min, DateTime max)
+      : this(stream, min, max, Guid.Empty, Guid.Empty) { }
+
+    /// <summary>Gaps shorter than this between recordings are not reported.</summary>
+    public unsafe TimeSpan Filter
+    {
+      get { var value = cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "filter"); return value != null ? Spark.Protocol.Interop.Convert.ToTimeSpan((ulong)value) : TimeSpan.Zero; }
+      set { cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_SetField(m_packet, "filter", (ulong)value.Ticks); }
+    }
+
+    public unsafe DateTime Begin
+    {
+      get { return Spark.Protocol.Interop.Convert.ToDateTime((ulong)cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "min")); }
+    }
+
+    public unsafe DateTime End
+    {
+      get { return Spark.Protocol.Interop.Convert.ToDateTime((ulong)cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "max")); }
+    }
+
     #endregion
     
     #region Constructors for C# Wrapper
@@ -44,6 +64,12 @@ namespace Spark.Protocol.Interop.Packets.Recording
 
   public class RecordingTimestampsAnswer : RecordingTimestamps
   {
+    /// <summary>The recorded intervals inside the asked range.</summary>
+    public unsafe System.Collections.Generic.IEnumerable<Tuple<DateTime, DateTime>> Result
+    {
+      get { return cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "result") as System.Collections.Generic.IEnumerable<Tuple<DateTime, DateTime>> ?? new Tuple<DateTime, DateTime>[0]; }
+    }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingTimestampsAnswer((cppWrapper.Packets.Recording.RecordingTimestampsAnswer*)packet); }
 
     #region Constructors for C# Wrapper

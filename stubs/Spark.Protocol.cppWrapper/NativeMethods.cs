@@ -78,6 +78,23 @@ namespace Spark.Protocol.cppWrapper
         public static void Spark_Protocol_Common_Module_SetCallback(Common.Module* module, string name, Delegate callback) { var m = NativeHeap.Get<NativeModule>(module); if (m != null) m.Callbacks[name] = callback; }
         public static void Spark_Protocol_Packet_Ipc_Packet_SetCallback(Packet.Ipc.Packet* packet, string name, Delegate callback) { var p = NativePacket.Of(packet); if (p != null) p.Callbacks[name] = callback; }
 
+        // network configurations: identity at the block's start, authentication 64 bytes on; each part's other values kept beside it
+        public static network_configuration_t.authentication_t* Spark_Protocol_Common_NetworkConfiguration_Authentication(network_configuration_t* configuration) { return configuration == null ? null : (network_configuration_t.authentication_t*)((byte*)configuration + 64); }
+        public static object Spark_Protocol_Common_Configuration_GetField(void* part, string field) { var f = NativeHeap.Get<Dictionary<string, object>>(part); object v; return f != null && f.TryGetValue(field, out v) ? v : null; }
+        public static void Spark_Protocol_Common_Configuration_SetField(void* part, string field, object value)
+        {
+            var f = NativeHeap.Get<Dictionary<string, object>>(part);
+            if (f == null) NativeHeap.Set(part, f = new Dictionary<string, object>());
+            f[field] = value;
+        }
+        public static void Spark_Protocol_Common_Configuration_Copy(void* to, void* from, ulong size)
+        {
+            if (to == null || from == null) return;
+            for (ulong i = 0; i < size; i++) ((byte*)to)[i] = ((byte*)from)[i];
+            var f = NativeHeap.Get<Dictionary<string, object>>(from);
+            if (f != null) NativeHeap.Set(to, new Dictionary<string, object>(f));
+        }
+
         // certificates
         public static Certificate* Spark_Protocol_Certificate_Open(Certificate* block, string filename) { return (Certificate*)NativeHeap.Set(block, new NativeCertificate(filename)); }
         public static string Spark_Protocol_Certificate_GetFilename(Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null ? c.Filename : null; }

@@ -28,6 +28,12 @@ namespace Spark.Protocol.Interop.Client
 			s_clients_lookup_mtx.ReleaseMutex();
 		}
 
+		/// <summary>A client of the configuration's identity, authenticating with its credentials.</summary>
+		public Client(Spark.Protocol.Interop.Common.NetworkConfiguration configuration)
+			: this(configuration.Identity.Uid, configuration.Authentication.Username, configuration.Authentication.Password)
+		{
+		}
+
 		public System.Guid Uid
 		{
 			get { return m_uid; }

@@ -10,9 +10,9 @@ using System.Runtime.InteropServices;
 
 namespace Spark.Protocol.Interop.Common
 {
-    public class NetworkConfiguration : System.IDisposable
+    public partial class NetworkConfiguration : System.IDisposable
     {
-        public class IdentityCnfg
+        public partial class IdentityCnfg
         {
             internal unsafe network_configuration_t.identity_t* m_identity;
 
@@ -34,10 +34,17 @@ namespace Spark.Protocol.Interop.Common
                         return Convert.ToGuid(*(boost.uuids.uuid*)m_identity);
                     }
                 }
+                set
+                {
+                    unsafe
+                    {
+                        *(boost.uuids.uuid*)m_identity = Convert.ToUid(value);
+                    }
+                }
             }
         }
 
-        public class AuthenticationCnfg
+        public partial class AuthenticationCnfg
         {
             internal unsafe network_configuration_t.authentication_t* m_authentication;
 
@@ -150,6 +157,13 @@ namespace Spark.Protocol.Interop.Common
                 unsafe
                 {
                     return new IdentityCnfg((network_configuration_t.identity_t*)m_configuration);
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Common_Configuration_Copy(m_configuration, value.m_identity, PartSize);
                 }
             }
         }

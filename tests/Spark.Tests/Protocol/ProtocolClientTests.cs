@@ -72,6 +72,31 @@ namespace Spark.Tests.ProtocolInterop
         }
 
         [Fact]
+        public void ConfigurationCredentialsAuthenticate()
+        {
+            var uid = Guid.NewGuid();
+            using (var configuration = new Spark.Protocol.Interop.Common.NetworkConfiguration
+            {
+                Identity = new Spark.Protocol.Interop.Common.NetworkConfiguration.IdentityCnfg { Uid = uid, Name = "console" },
+                Authentication = new Spark.Protocol.Interop.Common.NetworkConfiguration.AuthenticationCnfg { Username = "admin", Password = "spark" }
+            })
+            {
+                var result = AuthenticateResult.Refused;
+                var done = new ManualResetEvent(false);
+                using (var client = new Client(configuration))
+                {
+                    client.OnAuthenticate += (s, node) => true;
+                    client.OnAuthenticateResult += (s, node, r) => { result = r; done.Set(); return true; };
+                    Assert.True(client.Start("localhost", (ushort)server.Port));
+                    Assert.True(done.WaitOne(Wait));
+                    Assert.Equal(uid, client.Uid);
+                    Assert.Equal("console", configuration.Identity.Name);
+                    Assert.Equal(AuthenticateResult.Authenticated, result);
+                }
+            }
+        }
+
+        [Fact]
         public void NoNodeOnThatPortDoesNotStart()
         {
             using (var client = new Client(Guid.NewGuid(), "admin", "spark"))

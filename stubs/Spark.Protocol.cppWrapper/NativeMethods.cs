@@ -55,6 +55,12 @@ namespace Spark.Protocol.cppWrapper
         public static bool Spark_Protocol_Client_Stdlib_Client_IsNodeStatusesAvailable(Client.Client* client, uuid node) { return Of(client).IsNode(node.g, true); }
         public static Spark.Protocol.Client.Client.NetworkConnectionStatus Spark_Protocol_Client_Stdlib_Client_NetworkGetStatus(Client.Client* client) { return Of(client).Status; }
 
+        // players
+        public static Client.Player* Spark_Protocol_Client_Player_Construct(Client.Player* block, Client.Client* client, uuid stream) { return (Client.Player*)NativeHeap.Set(block, new NativePlayer(Of(client), stream.g)); }
+        public static void Spark_Protocol_Client_Player_SetCallback(Client.Player* player, string name, Delegate callback) { NativeHeap.Get<NativePlayer>(player).Callbacks[name] = callback; }
+        public static bool Spark_Protocol_Client_Player_Play(Client.Player* player) { return NativeHeap.Get<NativePlayer>(player).Play(); }
+        public static bool Spark_Protocol_Client_Player_Stop(Client.Player* player) { var p = NativeHeap.Get<NativePlayer>(player); return p != null && p.Stop(); }
+
         // stored clients and keys
         public static bool Spark_Protocol_Client_Stdlib_Client_IsStored(uuid client) { lock (s_store_lock) return s_stored_clients.Contains(client.g); }
         public static bool Spark_Protocol_Client_Stdlib_Client_Unstore(uuid client) { lock (s_store_lock) return s_stored_clients.Remove(client.g); }

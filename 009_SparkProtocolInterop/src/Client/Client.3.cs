@@ -303,8 +303,41 @@ namespace Spark.Protocol.Interop.Client
 
 	public partial class Player
 	{
+		/// <summary>A player of the stream, fed by the client's connection.</summary>
+		public unsafe Player(Client client, System.Guid stream_uid)
+		{
+			m_client = client;
+			var block = (Spark.Protocol.cppWrapper.Client.Player*)Spark.Protocol.cppWrapper.NativeMethods.@new(24ul);
+			m_player = Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Player_Construct(block, client.m_client, Spark.Protocol.Interop.Convert.ToUid(stream_uid));
+			Install("rawmediabuffer", m_onrawmediabuffer_callback = new OnPlayerRawMediaBufferCallback(InternalOnRawMediaBufferCallback), ref m_onrawmediabuffer_callback_handle);
+			Install("videoframe", m_onvideoframe_callback = new OnPlayerVideoFrameCallback(InternalOnVideoFrameCallback), ref m_onvideoframe_callback_handle);
+			Install("decodeerror", m_ondecodeerror_callback = new OnPlayerDecodeErrorCallback(InternalOnDecodeErrorCallback), ref m_ondecodeerror_callback_handle);
+			Install("status", m_onstatus_callback = new OnPlayerStatusCallback(InternalOnStatusCallback), ref m_onstatus_callback_handle);
+			Install("error", m_onerror_callback = new OnPlayerErrorCallback(InternalOnErrorCallback), ref m_onerror_callback_handle);
+			Install("decimationstatus", m_ondecimationstatus_callback = new OnPlayerDecimationStatusCallback(InternalOnDecimationStatusCallback), ref m_ondecimationstatus_callback_handle);
+		}
+
+		private unsafe void Install(string name, System.Delegate callback, ref GCHandle handle)
+		{
+			handle = GCHandle.Alloc(callback);
+			Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Player_SetCallback(m_player, name, callback);
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool Play()
+		{
+			return m_player != null && Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Player_Play(m_player);
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool Stop()
+		{
+			return m_player != null && Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Player_Stop(m_player);
+		}
+
 		private unsafe void Inner_Dispose()
 		{
+			if (m_player != null) Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Player_Stop(m_player);
 			if (m_player != null) Module1.delete(m_player, 24ul);
 			m_player = null;
 			m_client = null;

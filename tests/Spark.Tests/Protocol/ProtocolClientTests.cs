@@ -10,6 +10,7 @@ using IpcPacket = Spark.Protocol.Interop.Packet.Ipc.Packet;
 namespace Spark.Tests.ProtocolInterop
 {
     using Client = Spark.Protocol.Interop.Client.Client;
+    using Player = Spark.Protocol.Interop.Client.Player;
     public class ProtocolClientTests : IDisposable
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
@@ -166,6 +167,30 @@ namespace Spark.Tests.ProtocolInterop
                 client.Send(request);
                 Assert.True(answered.WaitOne(Wait));
                 Assert.Single(answer.Result);
+            }
+        }
+
+        [Fact]
+        public void PlayerPlaysOnlyOverAConnectedClient()
+        {
+            using (var client = new Client(Guid.NewGuid(), "admin", "spark"))
+            using (var player = new Player(client, Guid.NewGuid()))
+                Assert.False(player.Play());
+
+            using (var client = Connected())
+            using (var player = new Player(client, Guid.NewGuid()))
+            {
+                var status = PlayerStatus.Stopped;
+                ushort width = 0;
+                var framed = new ManualResetEvent(false);
+                player.OnStatus += (s, old, now) => status = now;
+                player.OnVideoFrame += (s, t, data, size, stride, w, h, x, y, gw, gh) => { width = w; framed.Set(); };
+                Assert.True(player.Play());
+                Assert.True(framed.WaitOne(Wait));
+                Assert.Equal(PlayerStatus.Playing, status);
+                Assert.Equal(NativePlayer.Width, width);
+                player.Stop();
+                Assert.Equal(PlayerStatus.Stopped, status);
             }
         }
 

@@ -141,7 +141,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
     {
         private unsafe void DoDestroy()
         {
-            if (m_packet != null && !m_managed) Module1.delete(m_packet, 24ul);
+            if (m_packet != null) Module1.delete(m_packet, 24ul);
             m_packet = null;
         }
     }

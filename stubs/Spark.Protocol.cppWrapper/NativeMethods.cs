@@ -55,6 +55,12 @@ namespace Spark.Protocol.cppWrapper
         public static bool Spark_Protocol_Client_Stdlib_Client_IsNodeStatusesAvailable(Client.Client* client, uuid node) { return Of(client).IsNode(node.g, true); }
         public static Spark.Protocol.Client.Client.NetworkConnectionStatus Spark_Protocol_Client_Stdlib_Client_NetworkGetStatus(Client.Client* client) { return Of(client).Status; }
 
+        // players
+        public static Client.Player* Spark_Protocol_Client_Player_Construct(Client.Player* block, Client.Client* client, uuid stream) { return (Client.Player*)NativeHeap.Set(block, new NativePlayer(Of(client), stream.g)); }
+        public static void Spark_Protocol_Client_Player_SetCallback(Client.Player* player, string name, Delegate callback) { NativeHeap.Get<NativePlayer>(player).Callbacks[name] = callback; }
+        public static bool Spark_Protocol_Client_Player_Play(Client.Player* player) { return NativeHeap.Get<NativePlayer>(player).Play(); }
+        public static bool Spark_Protocol_Client_Player_Stop(Client.Player* player) { var p = NativeHeap.Get<NativePlayer>(player); return p != null && p.Stop(); }
+
         // stored clients and keys
         public static bool Spark_Protocol_Client_Stdlib_Client_IsStored(uuid client) { lock (s_store_lock) return s_stored_clients.Contains(client.g); }
         public static bool Spark_Protocol_Client_Stdlib_Client_Unstore(uuid client) { lock (s_store_lock) return s_stored_clients.Remove(client.g); }
@@ -78,11 +84,30 @@ namespace Spark.Protocol.cppWrapper
         public static void Spark_Protocol_Common_Module_SetCallback(Common.Module* module, string name, Delegate callback) { var m = NativeHeap.Get<NativeModule>(module); if (m != null) m.Callbacks[name] = callback; }
         public static void Spark_Protocol_Packet_Ipc_Packet_SetCallback(Packet.Ipc.Packet* packet, string name, Delegate callback) { var p = NativePacket.Of(packet); if (p != null) p.Callbacks[name] = callback; }
 
+        // network configurations: identity at the block's start, authentication 64 bytes on; each part's other values kept beside it
+        public static network_configuration_t.authentication_t* Spark_Protocol_Common_NetworkConfiguration_Authentication(network_configuration_t* configuration) { return configuration == null ? null : (network_configuration_t.authentication_t*)((byte*)configuration + 64); }
+        public static object Spark_Protocol_Common_Configuration_GetField(void* part, string field) { var f = NativeHeap.Get<Dictionary<string, object>>(part); object v; return f != null && f.TryGetValue(field, out v) ? v : null; }
+        public static void Spark_Protocol_Common_Configuration_SetField(void* part, string field, object value)
+        {
+            var f = NativeHeap.Get<Dictionary<string, object>>(part);
+            if (f == null) NativeHeap.Set(part, f = new Dictionary<string, object>());
+            f[field] = value;
+        }
+        public static void Spark_Protocol_Common_Configuration_Copy(void* to, void* from, ulong size)
+        {
+            if (to == null || from == null) return;
+            for (ulong i = 0; i < size; i++) ((byte*)to)[i] = ((byte*)from)[i];
+            var f = NativeHeap.Get<Dictionary<string, object>>(from);
+            if (f != null) NativeHeap.Set(to, new Dictionary<string, object>(f));
+        }
+
         // certificates
         public static Certificate* Spark_Protocol_Certificate_Open(Certificate* block, string filename) { return (Certificate*)NativeHeap.Set(block, new NativeCertificate(filename)); }
         public static string Spark_Protocol_Certificate_GetFilename(Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null ? c.Filename : null; }
         public static string Spark_Protocol_Certificate_GetName(Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null ? c.Name : null; }
         public static string Spark_Protocol_Certificate_GetMetadata(Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null ? c.Metadata : null; }
+
+        public static void Spark_Protocol_Packet_Ipc_Packet_SetField(Packet.Ipc.Packet* packet, string field, object value) { var p = NativePacket.Of(packet); if (p != null) p.Fields[field] = value; }
 
         private static NativeClient Of(Client.Client* client) { return NativeHeap.Get<NativeClient>(client); }
     }

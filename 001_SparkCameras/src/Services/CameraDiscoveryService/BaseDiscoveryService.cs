@@ -682,7 +682,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
         {
             var rnd = new Random(DateTime.UtcNow.Millisecond);
 
-            var ipAdressBytes = IPAddressExtension.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS.GetAddressBytes();
+            var ipAdressBytes = IPAddressExtensions.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS.GetAddressBytes();
             // Only the last two bytes are randomized, and the first two come from
             // LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS. Next(1, 5) gives 1 to 4 and Next(1, 10) gives 1
             // to 9; draws of 3 and 7 give the address x.y.3.7.
@@ -700,14 +700,14 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
                 throw new ArgumentNullException("startingIp");
 
             // Addresses outside the usable link-local range throw before any card is touched.
-            if (startingIp.IsLower(IPAddressExtension.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS) || 
-                startingIp.IsGreater(IPAddressExtension.LINK_LOCAL_MAX_USABLE_IPV4_ADDRESS))
+            if (startingIp.IsLower(IPAddressExtensions.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS) || 
+                startingIp.IsGreater(IPAddressExtensions.LINK_LOCAL_MAX_USABLE_IPV4_ADDRESS))
             {
                 throw new ArgumentOutOfRangeException("startingIp", startingIp, "");
             }
 
             //255.255.0.0 / 16
-            var netmaskInt = IPAddressExtension.LINK_LOCAL_SUBNET_IPV4_MASK_INT;
+            var netmaskInt = IPAddressExtensions.LINK_LOCAL_SUBNET_IPV4_MASK_INT;
 
             //foreach on every nic present on the host, excluding any link local address
             //present on the nic.
@@ -859,7 +859,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
         /// </summary>
         protected static IPAddress FindFirstFreeIpv4LinkLocalAddress()
         {
-            return FindFirstFreeIpv4LinkLocalAddress(IPAddressExtension.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS);
+            return FindFirstFreeIpv4LinkLocalAddress(IPAddressExtensions.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS);
         }
 
         /// <summary>
@@ -871,7 +871,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
             if (startingIp == null)
                 throw new ArgumentNullException("startingIp");
 
-            if (startingIp.IsLower(IPAddressExtension.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS) || startingIp.IsGreater(IPAddressExtension.LINK_LOCAL_MAX_USABLE_IPV4_ADDRESS))
+            if (startingIp.IsLower(IPAddressExtensions.LINK_LOCAL_MIN_USABLE_IPV4_ADDRESS) || startingIp.IsGreater(IPAddressExtensions.LINK_LOCAL_MAX_USABLE_IPV4_ADDRESS))
             {
                 throw new ArgumentOutOfRangeException("startingIp", startingIp, "");
             }
@@ -888,7 +888,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
 
             uint macInt = (UInt32)macAddr.Length;
 
-            while (ip.IsLowerOrEqual(IPAddressExtension.LINK_LOCAL_MAX_USABLE_IPV4_ADDRESS))
+            while (ip.IsLowerOrEqual(IPAddressExtensions.LINK_LOCAL_MAX_USABLE_IPV4_ADDRESS))
             {
                 var ipInt = BitConverter.ToUInt32(ip.GetAddressBytes(), 0);
 

@@ -451,6 +451,26 @@ namespace Spark.Cameras {
       return new Time();
     }
 
+    public virtual Spark.Sdk.Cameras.Streams.ArchiveState.Stream[] GetArchiveState() {
+      return internalArchiveCamera.GetArchiveState();
+    }
+
+    public virtual Spark.Sdk.Cameras.Streams.ArchiveState.Stream GetArchiveState(Guid encoderUid) {
+      return internalArchiveCamera.GetArchiveState(encoderUid);
+    }
+
+    public virtual Spark.Sdk.Cameras.Streams.RecordingControl.Stream[] GetRecordingControl() {
+      return internalArchiveCamera.GetRecordingControl();
+    }
+
+    public virtual Spark.Sdk.Cameras.Streams.RecordingControl.Stream GetRecordingControl(Guid encoderUid) {
+      return internalArchiveCamera.GetRecordingControl(encoderUid);
+    }
+
+    public virtual void DoRecordingControl(Guid encoderUid, Spark.Sdk.Cameras.Streams.RecordingControl.RecordingCommand recordingCommand, Spark.Sdk.Cameras.Streams.RecordingControl.RecordingContext recordingContext, TimeSpan delay) {
+      internalArchiveCamera.DoRecordingControl(encoderUid, recordingCommand, recordingContext, delay);
+    }
+
     internal override void ResolveBaseMediaSource(Guid encoderUid) {
     }
 

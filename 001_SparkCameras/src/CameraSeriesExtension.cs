@@ -6,7 +6,7 @@ namespace Spark.Cameras
 {
     public static class CameraSeriesExtension
     {
-        public static StreamGeometry GetCameraIcon(CameraSeries series)
+        public static StreamGeometry GetCameraIcon(this CameraSeries series)
         {
             string key;
             switch (series)

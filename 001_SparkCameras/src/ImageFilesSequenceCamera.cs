@@ -283,6 +283,21 @@ namespace Spark.Cameras
             return internalArchiveCamera.GetArchiveState(encoderUid);
         }
 
+        public virtual Spark.Sdk.Cameras.Streams.RecordingControl.Stream[] GetRecordingControl()
+        {
+            return internalArchiveCamera.GetRecordingControl();
+        }
+
+        public virtual Spark.Sdk.Cameras.Streams.RecordingControl.Stream GetRecordingControl(Guid encoderUid)
+        {
+            return internalArchiveCamera.GetRecordingControl(encoderUid);
+        }
+
+        public virtual void DoRecordingControl(Guid encoderUid, RecordingCommand recordingCommand, RecordingContext recordingContext, TimeSpan delay)
+        {
+            internalArchiveCamera.DoRecordingControl(encoderUid, recordingCommand, recordingContext, delay);
+        }
+
         #endregion
 
         #region Snapshot methods

@@ -316,7 +316,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
                             cameraDto.HttpPort = this.HttpPort;
                             // If NetworkParameters.Primary is null, this throws and the catch
                             // makes the whole property return null.
-                            cameraDto.RtspPort = this.NetworkParameters.Primary.RtspPort;
+                            cameraDto.RtspPort = (int)this.NetworkParameters.Primary.RtspPort;
 
                             // Each default encoder is cloned, so the new record does not share
                             // encoder objects with the model entry.
@@ -344,7 +344,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
                                 // least two.
                                 if (NetworkParameters.Secondary != null)
                                 {
-                                    sparkDevice.RtspPort4k = NetworkParameters.Secondary.RtspPort;
+                                    sparkDevice.RtspPort4k = (int)NetworkParameters.Secondary.RtspPort;
 
                                     IPAddress ip4k = IPAddress.None;
                                     if (LinkLocalAddresses.Length > 1)

@@ -392,9 +392,9 @@ namespace Spark.Cameras.Export
                             // deleted recursively with all frames already written. The saved
                             // offsets are then cleared, so progress restarts at zero for a full
                             // re-export.
-                            if (Directory.Exists(Parameters.DownloadParameters.FormatParameters.Filename))
+                            if (System.IO.Directory.Exists(Parameters.DownloadParameters.FormatParameters.Filename))
                             {
-                                Directory.Delete(Parameters.DownloadParameters.FormatParameters.Filename, true);
+                                System.IO.Directory.Delete(Parameters.DownloadParameters.FormatParameters.Filename, true);
                             }
 
                             percentageBeforeRetry = 0.0;

@@ -25,8 +25,8 @@ namespace Spark.Tests.Cameras
         public void Firmware_upgrade_process_goes_from_start_to_completed_with_progress_and_status_events()
         {
             using (var camera = new CameraServer(new CameraState { FirmwareVersion = "4.0.0" }))
-            using (var monitor = new FirmwareUpgradeProcessMonitor())
             {
+                var monitor = new FirmwareUpgradeProcessMonitor();
                 var process = new FirmwareUpgradeProcessFactory(monitor).Create(Mac, new LegacyV1Sdk(camera.Host, camera.Port));
                 var statuses = new List<FirmwareUpgradeStatus>();
                 var percentages = new List<int>();
@@ -53,8 +53,8 @@ namespace Spark.Tests.Cameras
         public void Firmware_upgrade_process_fails_when_the_camera_rejects_the_uploaded_file()
         {
             using (var camera = new CameraServer(new CameraState()))
-            using (var monitor = new FirmwareUpgradeProcessMonitor())
             {
+                var monitor = new FirmwareUpgradeProcessMonitor();
                 var process = new FirmwareUpgradeProcessFactory(monitor).Create(Mac, new LegacyV1Sdk(camera.Host, camera.Port));
                 FirmwareUpgradeProcessErrorEventArgs error = null;
                 FirmwareUpgradeProcessStoppedEventArgs stopped = null;
@@ -73,8 +73,8 @@ namespace Spark.Tests.Cameras
         [Fact]
         public void Firmware_upgrade_factory_refuses_a_camera_whose_sdk_cannot_upgrade()
         {
-            using (var monitor = new FirmwareUpgradeProcessMonitor())
             {
+                var monitor = new FirmwareUpgradeProcessMonitor();
                 Assert.Throws<NotSupportedException>(() => new FirmwareUpgradeProcessFactory(monitor).Create(Mac, new Spark.Sdk.Cameras.ImageFilesSequence.ImageFilesSequenceSdk()));
             }
         }
@@ -83,8 +83,8 @@ namespace Spark.Tests.Cameras
         public void Network_parameters_change_process_moves_the_sdk_to_the_new_http_port_and_completes()
         {
             using (var camera = new CameraServer(new CameraState()))
-            using (var monitor = new NetworkParametersChangeProcessMonitor())
             {
+                var monitor = new NetworkParametersChangeProcessMonitor();
                 var sdk = new AtomicSdk(camera.Host, camera.Port);
                 var process = new NetworkParametersChangeProcessFactory(monitor).Create(Mac, sdk);
                 NetworkParametersChangeProcessStoppedEventArgs stopped = null;

@@ -1,7 +1,8 @@
 /*
  * Named codes for Windows releases. Several members share a value: Windows_95 with Windows_NT,
- * Windows_Vista with Windows_2008, and Windows_7 with Windows_2008_R2. Such members compare equal,
- * and converting a shared value to text yields only one of the names.
+ * Windows_Vista with Windows_2008, Windows_7 with Windows_2008_R2 and Windows7_WindowsServer2008R2,
+ * and Windows_8 with Windows8_WindowsServer2012. Such members compare equal, and converting a
+ * shared value to text yields only one of the names.
  */
 namespace Spark.Utils
 {
@@ -54,5 +55,7 @@ namespace Spark.Utils
 		/// Windows 8 
 		/// </summary>
 		Windows_8 = 6002,
+		Windows7_WindowsServer2008R2 = Windows_7,
+		Windows8_WindowsServer2012 = Windows_8,
 	};
 }

@@ -60,5 +60,14 @@ namespace Spark.Utils.Exceptions {
                 return ResourceManager.GetString("FileNotFound", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Windows 7 or higher is required.
+        /// </summary>
+        public static string Windows7OrHigherRequired {
+            get {
+                return ResourceManager.GetString("Windows7OrHigherRequired", resourceCulture);
+            }
+        }
     }
 }

@@ -9,7 +9,6 @@
  */
 namespace Spark.Utils.ProcessPerformanceMonitor {
 
-    using Spark.Utils.Exceptions;
     using Spark.Utils.Extensions;
     using Spark.Utils.Win32;
     using System;

@@ -494,14 +494,16 @@ namespace Spark.Utils.ProcessPerformanceMonitor
 		{
 			if (IsRunning)
 			{
+				// Read before the signal: the thread sets the field to null as it exits.
+				Thread thread = monitorThread;
 				stopEvent.Set();
 
 				bool monitorThreadJoinResult = true;
 				// The join is skipped when Stop runs on the monitor thread itself, since a thread
 				// cannot wait for its own end. The join result stays true, so no abort follows.
-				if (Thread.CurrentThread.ManagedThreadId != monitorThread.ManagedThreadId)
+				if (Thread.CurrentThread.ManagedThreadId != thread.ManagedThreadId)
 				{
-					monitorThreadJoinResult = monitorThread.Join(1500);
+					monitorThreadJoinResult = thread.Join(1500);
 				}
 
 				if ((!monitorThreadJoinResult) && (monitorThread != null) && monitorThread.IsAlive)

@@ -32,7 +32,7 @@ namespace Spark.Client
             container.Register(
                 Component
                     .For<ICommonSettingsFactory>()
-                    .ImplementedBy<CommonSettingsFactory>()
+                    .ImplementedBy<Service.CommonSettingsFactory>()
                     .LifeStyle.Is(LifestyleType.Singleton),
                 Component
                     .For<ICommonSettings>()
@@ -134,6 +134,7 @@ namespace Spark.Client
                  Component
                      .For<IDockableWindowsManager>()
                      .ImplementedBy<DockableWindowsManager>()
+                     .Named("SetupDockableWindowsManager")
                      .LifeStyle.Is(LifestyleType.Singleton)
             );
 

@@ -9,9 +9,6 @@ using Spark.Client.Sdk;
 using Spark.Client.Sdk.Extensions;
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Export.Factories;
-using Spark.Client.Sdk.Network;
-using Spark.Client.Sdk.Network.Http;
-using Spark.Client.Sdk.Exceptions;
 
 namespace Spark.Client.Sdk.Export
 {
@@ -83,7 +80,7 @@ namespace Spark.Client.Sdk.Export
             throw new NotSupportedException();
         }
 
-        public Task<UploadLicenseResult> UploadLicenseFile(Stream srcfileContent, String dstFilename, Boolean overwriteExisting = false)
+        public Task<UploadLicenseResult> UploadLicenseFile(System.IO.Stream srcfileContent, String dstFilename, Boolean overwriteExisting = false)
         {
             throw new NotSupportedException();
         }

@@ -5,8 +5,6 @@ namespace Spark.Client.Sdk.Protocol
     using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
-    using Core;
-    using SDK;
     using Sdk.Attributes;
     using Sdk.Extensions;
     using Factories;
@@ -115,7 +113,7 @@ namespace Spark.Client.Sdk.Protocol
             }
         }
 
-        public Task<UploadLicenseResult> UploadLicenseFile(Stream srcfileContent, string dstFilename, bool overwriteExisting = false)
+        public Task<UploadLicenseResult> UploadLicenseFile(System.IO.Stream srcfileContent, string dstFilename, bool overwriteExisting = false)
         {
             if (srcfileContent == null)
             {

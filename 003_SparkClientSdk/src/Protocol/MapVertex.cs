@@ -7,10 +7,8 @@ using System.Linq.Expressions;
 
 using Spark.Client.Sdk.Attributes;
 using Spark.Client.Sdk.Extensions;
-using Spark.Protocol.Interop.PTZ;
 using Spark.Protocol.Interop.Common;
 
-using Resource = Spark.Client.Sdk.Localization.Resource;
 
 namespace Spark.Client.Sdk.Protocol
 {

@@ -35,5 +35,16 @@ namespace Spark.Tests.DAL
             Assert.IsType<SparkProtocolLoginParameters>(resolver.GetLoginParameters<SparkProtocolLoginParameters>());
             Assert.Throws<ArgumentException>(() => resolver.GetLoginParameters(typeof(string)));
         }
+
+        [Fact]
+        public void Certificate_is_placed_in_the_store_under_the_working_folder_by_login_id()
+        {
+            var id = Guid.NewGuid();
+
+            var filename = SparkProtocolLoginParameters.CreateCertificateStoreFilename("/work", "/certs/server.cer", id);
+
+            Assert.Equal(Path.Combine("/work", "Spark Certificates", "server.cer_" + id), filename);
+            Assert.Equal(260, SparkProtocolLoginParameters.CreateCertificateStoreFilename(new string('w', 300), "server.cer", id).Length);
+        }
     }
 }

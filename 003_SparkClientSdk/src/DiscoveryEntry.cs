@@ -25,7 +25,7 @@ namespace Spark.Client.Sdk
 
         public DiscoveryEntry(global::Spark.Protocol.Interop.Packets.Device.Discovery.DiscoveryEntry discoveryEntry) : this()
         {
-            Protocol = discoveryEntry.Protocol;
+            Protocol = (DiscoveryProtocol)discoveryEntry.Protocol;
             VendorName = discoveryEntry.VendorName;
             ModelName = discoveryEntry.ModelName;
             ModelNumber = discoveryEntry.ModelNumber;

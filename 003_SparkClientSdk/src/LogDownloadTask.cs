@@ -36,7 +36,7 @@ namespace Spark.Client.Sdk
             var from = new DateTime(datefrom.Year, datefrom.Month, datefrom.Day, 0, 0, 0, 0);
             var to = new DateTime(dateTo.Year, dateTo.Month, dateTo.Day, 23, 59, 59, 999);
 
-            logRequest = new LogDownload(nodeUid, logType, from, to);
+            logRequest = new LogDownload(nodeUid, (LogDownload.LogScope)logType, from, to);
 
             logRequest.OnInit += (object auditloginit_sender) =>
             {

@@ -13,11 +13,11 @@ namespace Spark.Client.Sdk.Alarms
         public IAlarmUser Operator { get; }
         public string Comment { get; }
 
-        public AlarmLog(IClientSdk clientSdk, AlarmsHistoryRecordType alarmsHistoryRecordType)
+        public AlarmLog(IClientSdk clientSdk, Spark.Protocol.Interop.Packets.Alarms.AlarmsHistoryRecordType alarmsHistoryRecordType)
         {
             Id = alarmsHistoryRecordType.AlarmRefKey;
             Uid = alarmsHistoryRecordType.Alarm.Key;
-            Status = alarmsHistoryRecordType.Status;
+            Status = (AlarmStatusType)alarmsHistoryRecordType.Status;
             Assignee = new AlarmUser(clientSdk, alarmsHistoryRecordType.Assignee);
             Timestamp = alarmsHistoryRecordType.Timestamp;
             Operator = new AlarmUser(clientSdk, alarmsHistoryRecordType.Operator);

@@ -30,6 +30,16 @@ namespace Spark.Protocol.Interop.Packets.Device.Discovery
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DiscoveryResult((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe DiscoveryResult(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
+
+        public unsafe DiscoveryResultType ResultType
+        {
+            get { var value = cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "result_type"); return value != null ? (DiscoveryResultType)System.Convert.ToInt32(value) : DiscoveryResultType.None; }
+        }
+
+        public unsafe System.Collections.Generic.IEnumerable<DiscoveryEntry> Entries
+        {
+            get { return cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "entries") as System.Collections.Generic.IEnumerable<DiscoveryEntry> ?? new DiscoveryEntry[0]; }
+        }
     }
 
     public class DiscoveryAbort : InterModulePacket

@@ -8,9 +8,8 @@ using Spark.Client.Sdk.Protocol;
 using Spark.Client.Sdk.Protocol.Extensions;
 using Spark.Protocol.Interop.Client;
 using Spark.Protocol.Interop.Common;
-using Spark.Protocol.Interop.Common.Status;
 using Spark.Protocol.Interop.Packets.Device;
-using StatusType = Spark.Client.Sdk.Protocol.StatusType;
+using StatusType = Spark.Client.Sdk.StatusType;
 
 namespace Spark.Client.Sdk.Protocol.Extensions {
     using Resource = Spark.Protocol.Interop.Common.Resource;
@@ -74,56 +73,56 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             return Assembly.GetCallingAssembly().GetTypesWithCustomAttribute<NodeTypeAttribute>(true).FirstOrDefault(t => t.GetNodeType() == node.Type && t.Namespace != null && t.Namespace.Contains("Protocol"));
         }
 
-        public static Sdk.Protocol.DeviceNetworkInterfaceInfo ToSdkDeviceNetworkInterfaceInfo(this DeviceNetworkInterfaceInfo deviceNetworkInterfaceInfo)
+        public static Sdk.DeviceNetworkInterfaceInfo ToSdkDeviceNetworkInterfaceInfo(this DeviceNetworkInterfaceInfo deviceNetworkInterfaceInfo)
         {
             if (deviceNetworkInterfaceInfo != null)
             {
-                return new Sdk.Protocol.DeviceNetworkInterfaceInfo(deviceNetworkInterfaceInfo.Hwaddress,
+                return new Sdk.DeviceNetworkInterfaceInfo(deviceNetworkInterfaceInfo.Hwaddress,
                     deviceNetworkInterfaceInfo.Name);
             }
-            return new Sdk.Protocol.DeviceNetworkInterfaceInfo(null, null);
+            return new Sdk.DeviceNetworkInterfaceInfo(null, null);
         }
 
-        public static Sdk.Protocol.DeviceNetworkIPV4Address ToSdkDeviceNetworkIpv4Address(
+        public static Sdk.DeviceNetworkIPV4Address ToSdkDeviceNetworkIpv4Address(
             this DeviceNetworkIPV4Address deviceNetworkIpv4Address)
         {
             if (deviceNetworkIpv4Address != null)
             {
-                return new Sdk.Protocol.DeviceNetworkIPV4Address(deviceNetworkIpv4Address.Address,
+                return new Sdk.DeviceNetworkIPV4Address(deviceNetworkIpv4Address.Address,
                     deviceNetworkIpv4Address.NetMask);
             }
-            return new Sdk.Protocol.DeviceNetworkIPV4Address(null, null);
+            return new Sdk.DeviceNetworkIPV4Address(null, null);
         }
 
-        public static Sdk.Protocol.DeviceNetworkInterfaceIPV4 ToSdkDeviceNetworkInterfaceIpv4(
+        public static Sdk.DeviceNetworkInterfaceIPV4 ToSdkDeviceNetworkInterfaceIpv4(
             this DeviceNetworkInterfaceIPV4 deviceNetworkInterfaceIpv4)
         {
             if (deviceNetworkInterfaceIpv4 != null)
             {
-                var manual = new List<Sdk.Protocol.DeviceNetworkIPV4Address>();
+                var manual = new List<Sdk.DeviceNetworkIPV4Address>();
                 deviceNetworkInterfaceIpv4.Manual.ForEach(element => manual.Add(element.ToSdkDeviceNetworkIpv4Address()));
-                return new Sdk.Protocol.DeviceNetworkInterfaceIPV4(deviceNetworkInterfaceIpv4.Enabled,
+                return new Sdk.DeviceNetworkInterfaceIPV4(deviceNetworkInterfaceIpv4.Enabled,
                     deviceNetworkInterfaceIpv4.DHCP, deviceNetworkInterfaceIpv4.Gateway, manual,
                     deviceNetworkInterfaceIpv4.LinkLocal.ToSdkDeviceNetworkIpv4Address(),
                     deviceNetworkInterfaceIpv4.FromDHCP.ToSdkDeviceNetworkIpv4Address());
             }
-            return new Sdk.Protocol.DeviceNetworkInterfaceIPV4(false, false, string.Empty, null, null, null);
+            return new Sdk.DeviceNetworkInterfaceIPV4(false, false, string.Empty, null, null, null);
         }
 
-        public static Sdk.Protocol.DeviceNetworkInterface ToSdkDeviceNetworkInterface(
+        public static Sdk.DeviceNetworkInterface ToSdkDeviceNetworkInterface(
             this DeviceNetworkInterface deviceNetworkInterface)
         {
             if (deviceNetworkInterface != null)
             {
-                return new Sdk.Protocol.DeviceNetworkInterface(deviceNetworkInterface.Enabled,
+                return new Sdk.DeviceNetworkInterface(deviceNetworkInterface.Enabled,
                     deviceNetworkInterface.Info.ToSdkDeviceNetworkInterfaceInfo(),
                     deviceNetworkInterface.IPV4.ToSdkDeviceNetworkInterfaceIpv4());
             }
-            return new Sdk.Protocol.DeviceNetworkInterface(false, null, null);
+            return new Sdk.DeviceNetworkInterface(false, null, null);
         }
 
         public static DeviceNetworkIPV4Address ToProtocolDeviceNetworkIpv4Address(
-            this Sdk.Protocol.DeviceNetworkIPV4Address deviceNetworkIpv4Address)
+            this Sdk.DeviceNetworkIPV4Address deviceNetworkIpv4Address)
         {
             if (deviceNetworkIpv4Address != null)
             {
@@ -137,7 +136,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
         }
 
         public static DeviceNetworkInterfaceIPV4 ToProtocolDeviceNetworkInterfaceIpv4Info(
-            this Sdk.Protocol.DeviceNetworkInterfaceIPV4 deviceNetworkInterfaceIpv4Info)
+            this Sdk.DeviceNetworkInterfaceIPV4 deviceNetworkInterfaceIpv4Info)
         {
             var manual = new List<DeviceNetworkIPV4Address>();
             if (deviceNetworkInterfaceIpv4Info != null)
@@ -166,7 +165,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
         }
 
         public static DeviceNetworkInterfaceInfo ToProtocolDeviceNetworkInterfaceInfo(
-            this Sdk.Protocol.DeviceNetworkInterfaceInfo deviceNetworkInterfaceInfo)
+            this Sdk.DeviceNetworkInterfaceInfo deviceNetworkInterfaceInfo)
         {
             if (deviceNetworkInterfaceInfo != null)
             {
@@ -180,7 +179,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
         }
 
         public static DeviceNetworkInterface ToProtocolDeviceNetworkInterface(
-            this Sdk.Protocol.DeviceNetworkInterface deviceNetworkInterface)
+            this Sdk.DeviceNetworkInterface deviceNetworkInterface)
         {
             if (deviceNetworkInterface != null)
             {
@@ -220,7 +219,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             }
         }
 
-        public static Spark.Protocol.Interop.Common.NetworkInvitationConfiguration ToProtocolNetworkInvitationConfiguration(this Spark.Client.Sdk.Protocol.NetworkInvitationConfiguration configuration)
+        public static Spark.Protocol.Interop.Common.NetworkInvitationConfiguration ToProtocolNetworkInvitationConfiguration(this Spark.Client.Sdk.NetworkInvitationConfiguration configuration)
         {
             return new Spark.Protocol.Interop.Common.NetworkInvitationConfiguration
             {
@@ -253,7 +252,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             return null;
         }
 
-        public static Spark.Protocol.Interop.Client.NetworkAuthority ToProtocolNetworkAuthority(this Spark.Client.Sdk.Protocol.NetworkAuthority networkAuthority)
+        public static Spark.Protocol.Interop.Client.NetworkAuthority ToProtocolNetworkAuthority(this Spark.Client.Sdk.NetworkAuthority networkAuthority)
         {
             return new Spark.Protocol.Interop.Client.NetworkAuthority
             {
@@ -277,7 +276,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             return null;
         }
 
-        public static Spark.Protocol.Interop.Client.BlacklistRule ToProtocolBlacklistRule(this Spark.Client.Sdk.Protocol.BlacklistRule blacklistRule)
+        public static Spark.Protocol.Interop.Client.BlacklistRule ToProtocolBlacklistRule(this Spark.Client.Sdk.BlacklistRule blacklistRule)
         {
             return new Spark.Protocol.Interop.Client.BlacklistRule
             {
@@ -314,7 +313,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             return null;
         }
 
-        public static Spark.Protocol.Interop.Client.NetworkEntity ToProtocolNetworkEntity(this Spark.Client.Sdk.Protocol.NetworkEntity networkEntity)
+        public static Spark.Protocol.Interop.Client.NetworkEntity ToProtocolNetworkEntity(this Spark.Client.Sdk.NetworkEntity networkEntity)
         {
             return new Spark.Protocol.Interop.Client.NetworkEntity
             {

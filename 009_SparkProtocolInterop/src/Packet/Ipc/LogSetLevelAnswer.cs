@@ -4,6 +4,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class LogSetLevelAnswer : LogSetLevel
     {
+        public unsafe bool Result
+        {
+            get { var value = cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, "result"); return value != null && System.Convert.ToBoolean(value); }
+        }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogSetLevelAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer*)packet); }
 
         // Methods

@@ -23,5 +23,6 @@ namespace Spark.Interop.MediaData
         LiveMediaSource = Live,
 
         PRERECORDED = Recorded,
+        Archive = Recorded,
     }
 }

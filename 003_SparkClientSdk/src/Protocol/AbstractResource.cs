@@ -151,7 +151,7 @@ namespace Spark.Client.Sdk.Protocol
         /// <param name="defaultValue">value to be returned if the status does not exist</param>
         /// <typeparam name="T">type of the status value</typeparam>
         /// <returns>the value of the requested status</returns>
-        internal bool GetBooleanStatusValue<T>(Expression<Func<T>> property, bool defaultValue)
+        internal bool GetBooleanStatusValue<T>(Expression<Func<T>> property, bool defaultValue = false)
         {
             var status = GetStatus(property);
             return status == null ? defaultValue : status.GetBooleanValue(defaultValue);
@@ -393,7 +393,7 @@ namespace Spark.Client.Sdk.Protocol
         /// <typeparam name="TResource">.NET type of the requested resource</typeparam>
         /// <param name="resourceInterceptor">optional callback used to populate any custom properties</param>
         /// <returns>new resource instance</returns>
-        public TResource CreateResource<TResource> (Action<TResource> resourceInterceptor) 
+        public TResource CreateResource<TResource> (Action<TResource> resourceInterceptor = null) 
             where TResource : Resource
         {
             string resourceType = typeof(TResource).GetResourceType();

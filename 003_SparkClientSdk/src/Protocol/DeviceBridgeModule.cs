@@ -60,7 +60,7 @@ namespace Spark.Client.Sdk.Protocol
                                         return result2 == value && (uint)result2 != 0;
                                     });
 
-                            return ProtocolsResult.FromAnswer(protocols.ToArray());
+                            return ProtocolsResult.FromAnswer(protocols.Select(it => (Spark.Client.Sdk.DiscoveryProtocol)it).ToArray());
                         }
 
                         return ProtocolsResult.NoAnswer(result.CommandSent);
@@ -89,7 +89,7 @@ namespace Spark.Client.Sdk.Protocol
                             var isManaged = result.PacketAnswer.ResultType == DiscoveryResultType.ManagedDevice || result.PacketAnswer.ResultType == DiscoveryResultType.NonManagedDevice;
                             result.PacketAnswer.Managed = isManaged;
 
-                            var devices = result.PacketAnswer.Entries.Select(it => new DiscoveryEntry(it));
+                            var devices = result.PacketAnswer.Entries.Select(it => new Spark.Client.Sdk.DiscoveryEntry(it));
                             return Spark.Client.Sdk.DiscoveryResult.FromAnswer(devices);
                         }
 

@@ -13,6 +13,7 @@ namespace Spark.Client.Sdk.Protocol
     using System.Linq.Expressions;
     using Attributes;
     using Extensions;
+    using Spark.Client.Sdk.Extensions;
 
     [ElementName("alarm")]
     internal class EventAlarm : ComplexElement, IEventAlarm

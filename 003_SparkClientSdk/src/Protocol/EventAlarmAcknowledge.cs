@@ -11,6 +11,7 @@ namespace Spark.Client.Sdk.Protocol
     using System.Linq.Expressions;
     using Attributes;
     using Extensions;
+    using Spark.Client.Sdk.Extensions;
 
     [ElementName("acknowledge")]
     internal class EventAlarmAcknowledge : ComplexElement, IEventAlarmAcknowledge

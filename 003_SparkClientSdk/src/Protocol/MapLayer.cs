@@ -12,6 +12,7 @@ namespace Spark.Client.Sdk.Protocol
 {
     using Attributes;
     using Extensions;
+    using Spark.Client.Sdk.Extensions;
     using Spark.Protocol.Interop.Common;
     using Protocol;
     using Protocol.Factories;

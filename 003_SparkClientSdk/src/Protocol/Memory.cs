@@ -6,6 +6,7 @@ namespace Spark.Client.Sdk.Protocol
     using Attributes;
 
     using Extensions;
+    using Spark.Client.Sdk.Extensions;
 
     using Factories;
 

@@ -216,7 +216,7 @@ namespace Spark.Client.Sdk.Protocol
             return GetElement(property.GetMemberName());
         }
 
-        protected string GetElementValue<T>(System.Linq.Expressions.Expression<Func<T>> property, string defaultValue)
+        protected string GetElementValue<T>(System.Linq.Expressions.Expression<Func<T>> property, string defaultValue = "")
         {
             return GetElementValue(property.GetMemberName(), defaultValue);
         }

@@ -825,7 +825,7 @@ namespace Spark.Client.Sdk.Protocol
 
         internal IEnumerable<IUser> GetInnerUsersForUsersGroup(Guid groupUid) { return GetInnerResources<User>().Where(u => u.GroupUid == groupUid).ToList(); }
         internal IEnumerable<IPtzController> GetInnerPtzControllersForVideoInput(Guid videoInputUid) { return GetInnerResources<PtzController>().Where(p => p.VideoInputUid == videoInputUid).ToList(); }
-        internal IEnumerable<IRecordedStream> GetInnerRecordedStreamsFor(Guid streamUid) { return GetInnerResources<RecordedStream>().Where(rs => rs.SourceStreams.Any(ss => ss.StreamUid == streamUid)).ToList(); }
+        internal IEnumerable<RecordedStream> GetInnerRecordedStreamsFor(Guid streamUid) { return GetInnerResources<RecordedStream>().Where(rs => rs.SourceStreams.Any(ss => ss.StreamUid == streamUid)).ToList(); }
         internal IEnumerable<IAnalyticsStreamPerimeter> GetInnerAnalyticsStreamPerimetersFor(Guid videoStreamUid) { return GetInnerResources<AnalyticsStreamPerimeter>().Where(p => p.SourceVideoStreamUid == videoStreamUid).ToList(); }
         internal IUser GetUser(string name) { return GetInnerResources<User>().FirstOrDefault(u => string.Equals(u.Name, name, StringComparison.InvariantCultureIgnoreCase)); }
 
@@ -841,15 +841,8 @@ namespace Spark.Client.Sdk.Protocol
         {
             var uids = new HashSet<Guid>(resourceUids);
             var inExpression = GetInnerEventsWithResourcesInExpression(uids);
-            var inAlarm = GetInnerResources<EventAlarmResource>().Where(r => uids.Contains(r.ResourceUid)).Select(r => GetEventOf(r)).Where(e => e != null);
+            var inAlarm = GetInnerResources<Event>().Where(e => e.Alarm != null && e.Alarm.Resources.Any(r => uids.Contains(r.Uid)));
             return inExpression.Concat(inAlarm).Distinct().ToList();
-        }
-
-        private IEvent GetEventOf(IResource resource)
-        {
-            while (resource != null && !(resource is IEvent))
-                resource = resource.Parent;
-            return resource as IEvent;
         }
 
         internal IEnumerable<IAction> GetInnerActionsWithRelatedResources(IEnumerable<Guid> resourceUids)

@@ -424,9 +424,9 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             {
                 return new AuthenticationConfigurationSection
                 {
-                    Joinability = cfg.Joinability,
-                    Authentication = cfg.Authentication,
-                    Mutual = cfg.Mutual,
+                    Joinability = (JoinabilityPolicy)cfg.Joinability,
+                    Authentication = (AuthenticationPolicy)cfg.Authentication,
+                    Mutual = (MutualAuthentication)cfg.Mutual,
                     Username = cfg.Username,
                     Password = cfg.Password,
                     PasswordEncryption = cfg.PasswordEncryption
@@ -485,9 +485,9 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
                     },
                     Authentication = new AuthenticationCnfg
                     {
-                        Joinability = cfg.Authentication.Joinability,
-                        Authentication = cfg.Authentication.Authentication,
-                        Mutual = cfg.Authentication.Mutual,
+                        Joinability = (Spark.Protocol.Interop.Common.JoinabilityPolicy)cfg.Authentication.Joinability,
+                        Authentication = (Spark.Protocol.Interop.Common.AuthenticationPolicy)cfg.Authentication.Authentication,
+                        Mutual = (Spark.Protocol.Interop.Common.MutualAuthentication)cfg.Authentication.Mutual,
                         Username = cfg.Authentication.Username,
                         Password = cfg.Authentication.Password,
                         PasswordEncryption = cfg.Authentication.PasswordEncryption

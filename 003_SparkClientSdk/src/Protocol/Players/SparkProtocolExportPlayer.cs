@@ -61,7 +61,7 @@ namespace Spark.Client.Sdk.Protocol.Players
             {
                 MainMediaSourceParameters = CreateMediaSourceParameters(mainSourceStream),
 
-                DecodedFramePixelFormat = PixelFormats.Bgr24,
+                DecodedFramePixelFormat = System.Windows.Media.PixelFormats.Bgr24,
                 DecodingLibrary = CodecsLibrary.IntelIPP,
                 GpuDecoding = typedParameters.GpuDecoding,
                 VideoDecodersNumber = 1,

@@ -34,7 +34,7 @@ namespace Spark.Client.Sdk.Protocol.Players
             var acquisitionParameters = new AcquisitionParameters
                                             {
                                                 MainMediaSourceParameters = CreateMediaSourceParameters(mainSourceStream),
-                                                DecodedFramePixelFormat = PixelFormats.Bgr24,
+                                                DecodedFramePixelFormat = System.Windows.Media.PixelFormats.Bgr24,
                                                 DecodingLibrary = CodecsLibrary.FFmbn,
                                                 GpuDecoding = castedParameters.GpuDecoding,
                                                 VideoDecodersNumber = 1,

@@ -20,6 +20,12 @@ namespace Spark.Client.Sdk
         {
             return new PtzCommandResult(commandSent, false, PtzOperationResult.Unknown);
         }
+
+        /// <summary>The device's answer as the protocol reports it (same values).</summary>
+        internal static PtzCommandResult FromAnswer(Spark.Protocol.Interop.Packets.PTZ.OperationResultType deviceAnswerDetails)
+        {
+            return FromAnswer((PtzOperationResult)deviceAnswerDetails);
+        }
     }
 
     public class PtzSyncCommandResult

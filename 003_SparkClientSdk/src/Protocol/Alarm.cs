@@ -106,10 +106,10 @@ namespace Spark.Client.Sdk.Protocol
                     {
                         completeStepDescription = StepsDescription.ToDictionary(it => it.Index, it => it.IsExecuted.Value);
                     }
-                    return new AlarmAckRequest(Uid, ackType, completeStepDescription, comment);
+                    return new AlarmAckRequest(Uid, (AlarmAckRequest.AcknowledgeType)ackType, completeStepDescription, comment);
                 },
                 result => result.PacketAnswer != null
-                    ? AlarmRequestDetailedResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details)
+                    ? AlarmRequestDetailedResult.FromAnswer(result.PacketAnswer.Result, (OpResultDetails)result.PacketAnswer.Details)
                     : AlarmRequestDetailedResult.NoAnswer(result.CommandSent));
         }
 
@@ -141,7 +141,7 @@ namespace Spark.Client.Sdk.Protocol
                 client,
                 () => new AlarmAssignRequest(Uid, currentUserSession.User.Uid, assigneeUid, comment),
                 result => result.PacketAnswer != null
-                    ? AlarmRequestDetailedResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details)
+                    ? AlarmRequestDetailedResult.FromAnswer(result.PacketAnswer.Result, (OpResultDetails)result.PacketAnswer.Details)
                     : AlarmRequestDetailedResult.NoAnswer(result.CommandSent));
         }
 
@@ -156,7 +156,7 @@ namespace Spark.Client.Sdk.Protocol
                 client,
                 () => new AlarmBeingManaged(Uid),
                 result => result.PacketAnswer != null
-                    ? AlarmRequestDetailedResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details)
+                    ? AlarmRequestDetailedResult.FromAnswer(result.PacketAnswer.Result, (OpResultDetails)result.PacketAnswer.Details)
                     : AlarmRequestDetailedResult.NoAnswer(result.CommandSent));
         }
 

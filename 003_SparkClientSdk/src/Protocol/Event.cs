@@ -260,7 +260,7 @@ namespace Spark.Client.Sdk.Protocol
                 if (result.PacketAnswer != null)
                 {
                     var opResultDetails = result.PacketAnswer.Details;
-                    return ActivateAlarmResult.FromAnswer(result.PacketAnswer.Result, opResultDetails);
+                    return ActivateAlarmResult.FromAnswer(result.PacketAnswer.Result, (OpResultDetails)opResultDetails);
                 }
                 else
                 {

@@ -225,7 +225,7 @@ namespace Spark.Client.Sdk.Protocol
         public Task<PtzCommandResult> Zoom(Spark.Client.Sdk.ZoomOperationType operationType, int speed)
         {
             return client.SendPacket<PtzCommandResult, Spark.Protocol.Interop.Packets.PTZ.OperationResult>(
-                () => new Spark.Protocol.Interop.Packets.PTZ.ZoomOperation(Uid, operationType, speed),
+                () => new Spark.Protocol.Interop.Packets.PTZ.ZoomOperation(Uid, (Spark.Protocol.Interop.Packets.PTZ.ZoomOperationType)operationType, speed),
                 result =>
                 {
                     if (result.PacketAnswer == null)
@@ -295,7 +295,7 @@ namespace Spark.Client.Sdk.Protocol
                 return result;
             }
             var packet = new Spark.Protocol.Interop.Packets.PTZ.ZoomOperation(
-                Uid, operationType, speed);
+                Uid, (Spark.Protocol.Interop.Packets.PTZ.ZoomOperationType)operationType, speed);
             packet.AnswerTimeouts = true;
             packet.AnswerTimeout = TimeSpan.FromSeconds(2);
             result.CommandSent = client.SendPacket(packet);
@@ -306,7 +306,7 @@ namespace Spark.Client.Sdk.Protocol
                     var answerPacket = e as Spark.Protocol.Interop.Packets.PTZ.OperationResult;
                     if (answerPacket != null)
                     {
-                        result.SetResult(true, answerPacket.Result);
+                        result.SetResult(true, (PtzOperationResult)answerPacket.Result);
                     }
                     else
                     {
@@ -349,7 +349,7 @@ namespace Spark.Client.Sdk.Protocol
                     var answerPacket = e as Spark.Protocol.Interop.Packets.PTZ.OperationResult;
                     if (answerPacket != null)
                     {
-                        result.SetResult(true, answerPacket.Result);
+                        result.SetResult(true, (PtzOperationResult)answerPacket.Result);
                     }
                     else
                     {
@@ -378,7 +378,7 @@ namespace Spark.Client.Sdk.Protocol
                     var answerPacket = e as Spark.Protocol.Interop.Packets.PTZ.OperationResult;
                     if (answerPacket != null)
                     {
-                        result.SetResult(true, answerPacket.Result);
+                        result.SetResult(true, (PtzOperationResult)answerPacket.Result);
                     }
                     else
                     {

@@ -5,6 +5,12 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmAckAnswer : AlarmAckRequest
     {
+
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmAckAnswer((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer*)packet); }
 
         unsafe internal AlarmAckAnswer(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) packet)

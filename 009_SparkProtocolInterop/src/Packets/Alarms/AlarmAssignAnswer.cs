@@ -5,6 +5,12 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class AlarmAssignAnswer : AlarmAssignRequest
     {
+
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new AlarmAssignAnswer((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer*)packet); }
 
         unsafe internal AlarmAssignAnswer(Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer* packet) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) packet)

@@ -41,6 +41,17 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class ActivateAlarmRequest : InterModulePacket
     {
+
+        public ActivateAlarmRequest(Guid evnt)
+
+            : base(WireIdOf(typeof(ActivateAlarmRequest)), Guid.Empty, Guid.Empty, Guid.Empty)
+
+        {
+
+            SetField("event", evnt);
+
+        }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ActivateAlarmRequest((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe ActivateAlarmRequest(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -48,6 +59,12 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class ActivateAlarmAnswer : ActivateAlarmRequest
     {
+
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ActivateAlarmAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe ActivateAlarmAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -62,6 +79,12 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
     public class NearbyAlarmForResourceAnswer : NearbyAlarmForResourceRequest
     {
+
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NearbyAlarmForResourceAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe NearbyAlarmForResourceAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }

@@ -6,6 +6,8 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 {
   public class OperationResult : InterModulePacket
   {
+      public OperationResultType Result { get { return GetFieldOr("result", OperationResultType.Unknown); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new OperationResult((cppWrapper.Packets.PTZ.OperationResult*)packet); }
 
     #region New C# Packet Constructor

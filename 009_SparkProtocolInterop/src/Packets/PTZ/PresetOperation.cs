@@ -9,6 +9,9 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 {
   public class PresetOperation : InterModulePacket
   {
+      public PresetOperation(Guid ptzcontroller, PresetOperationType type, uint index)
+        : this(ptzcontroller, type, index, Guid.Empty, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new PresetOperation((cppWrapper.Packets.PTZ.PresetOperation*)packet); }
 
     #region New C# Packet Constructor
@@ -39,6 +42,15 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class TourOperation : InterModulePacket
   {
+
+
+
+      public TourOperation(Guid ptzcontroller, TourOperationType type, uint index)
+
+
+
+        : this(ptzcontroller, type, index, Guid.Empty, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new TourOperation((cppWrapper.Packets.PTZ.TourOperation*)packet); }
 
     #region New C# Packet Constructor
@@ -125,6 +137,15 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class ZoomOperation : InterModulePacket
   {
+
+
+
+      public ZoomOperation(Guid ptzcontroller, ZoomOperationType type, int Speed)
+
+
+
+        : this(ptzcontroller, type, Speed, Guid.Empty, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ZoomOperation((cppWrapper.Packets.PTZ.ZoomOperation*)packet); }
 
     #region New C# Packet Constructor
@@ -154,6 +175,15 @@ namespace Spark.Protocol.Interop.Packets.PTZ
 
   public class MoveOperation : InterModulePacket
   {
+
+
+
+      public MoveOperation(Guid ptzcontroller, int pan_speed, int tilt_speed, int zoom_speed)
+
+
+
+        : this(ptzcontroller, pan_speed, tilt_speed, zoom_speed, Guid.Empty, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new MoveOperation((cppWrapper.Packets.PTZ.MoveOperation*)packet); }
 
     #region New C# Packet Constructor

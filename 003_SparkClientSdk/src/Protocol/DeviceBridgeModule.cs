@@ -74,7 +74,7 @@ namespace Spark.Client.Sdk.Protocol
                 () =>
                     {
                         var protocolsFlags = protocols.Select(it => (uint)it).Aggregate((total, next) => total | next);
-                        var iterationTypeCode = iterationType;
+                        var iterationTypeCode = (Spark.Protocol.Interop.Packets.Device.Discovery.DiscoveryIterationType)iterationType;
 
                         var command = new Discovery(protocolsFlags, iterationTypeCode, maxItemNumber, timeoutSecs, ClientUid, Uid)
                                           {

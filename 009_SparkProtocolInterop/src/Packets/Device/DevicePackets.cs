@@ -48,6 +48,11 @@ namespace Spark.Protocol.Interop.Packets.Device
 
     public class SupportedDevices : InterModulePacket
     {
+
+        public SupportedDevices(Guid src_module, Guid dst_module)
+
+            : base(WireIdOf(typeof(SupportedDevices)), src_module, dst_module, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SupportedDevices((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe SupportedDevices(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -55,6 +60,17 @@ namespace Spark.Protocol.Interop.Packets.Device
 
     public class SupportedDevicesAnswer : SupportedDevices
     {
+
+        /// <summary>Vendor and model pairs (a vendor with an empty model supports any of its models).</summary>
+
+        public System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>> Result
+
+        {
+
+            get { return GetFieldOr<System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>>>("result", null) ?? new System.Collections.Generic.KeyValuePair<string, string>[0]; }
+
+        }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SupportedDevicesAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe SupportedDevicesAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }

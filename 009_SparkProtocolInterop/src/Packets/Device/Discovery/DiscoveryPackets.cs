@@ -6,6 +6,9 @@ namespace Spark.Protocol.Interop.Packets.Device.Discovery
 {
     public class DiscoveryProtocols : InterModulePacket
     {
+        public DiscoveryProtocols(Guid src_module, Guid dst_module)
+            : base(WireIdOf(typeof(DiscoveryProtocols)), src_module, dst_module, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DiscoveryProtocols((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe DiscoveryProtocols(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -13,6 +16,11 @@ namespace Spark.Protocol.Interop.Packets.Device.Discovery
 
     public class DiscoveryProtocolsAnswer : DiscoveryProtocols
     {
+
+        /// <summary>The discovery protocols the module supports, as DiscoveryProtocol flags.</summary>
+
+        public uint Protocols { get { return GetFieldOr("protocols", 0u); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DiscoveryProtocolsAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe DiscoveryProtocolsAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -20,6 +28,23 @@ namespace Spark.Protocol.Interop.Packets.Device.Discovery
 
     public class Discovery : InterModulePacket
     {
+
+        public Discovery(uint protocols, DiscoveryIterationType iteration, uint max_items, uint timeout_secs, Guid src_module, Guid dst_module)
+
+            : base(WireIdOf(typeof(Discovery)), src_module, dst_module, Guid.Empty)
+
+        {
+
+            SetField("protocols", protocols);
+
+            SetField("iteration", iteration);
+
+            SetField("max_items", max_items);
+
+            SetField("timeout", timeout_secs);
+
+        }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Discovery((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe Discovery(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -44,6 +69,11 @@ namespace Spark.Protocol.Interop.Packets.Device.Discovery
 
     public class DiscoveryAbort : InterModulePacket
     {
+
+        public DiscoveryAbort(Guid src_module, Guid dst_module)
+
+            : base(WireIdOf(typeof(DiscoveryAbort)), src_module, dst_module, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DiscoveryAbort((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe DiscoveryAbort(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }

@@ -42,7 +42,7 @@ namespace Spark.Client.Sdk.Protocol
         private readonly Dictionary<Guid, Resource> innerResources = new Dictionary<Guid, Resource>();
         private readonly Dictionary<Guid, Resource> innerCreatedResources = new Dictionary<Guid, Resource>();
         private readonly Dictionary<Guid, Resource> innerRemovedResources = new Dictionary<Guid, Resource>();
-        private readonly Dictionary<Guid, Status> innerStatuses = new Dictionary<Guid, Status>();
+        private readonly Dictionary<KeyValuePair<Guid, string>, Status> innerStatuses = new Dictionary<KeyValuePair<Guid, string>, Status>();
         private readonly HashSet<KeyValuePair<Guid, string>> acquiredPrivileges = new HashSet<KeyValuePair<Guid, string>>();
         private readonly ReaderWriterLockSlim innerLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
@@ -322,8 +322,8 @@ namespace Spark.Client.Sdk.Protocol
             innerLock.EnterWriteLock();
             try
             {
-                removed?.ForEach(p => acquiredPrivileges.Remove(new KeyValuePair<Guid, string>(p.Owner, p.Name)));
-                added?.ForEach(p => acquiredPrivileges.Add(new KeyValuePair<Guid, string>(p.Owner, p.Name)));
+                removed?.ForEach(p => acquiredPrivileges.Remove(new KeyValuePair<Guid, string>(p.OwnerUid, p.Name)));
+                added?.ForEach(p => acquiredPrivileges.Add(new KeyValuePair<Guid, string>(p.OwnerUid, p.Name)));
             }
             finally
             {
@@ -337,8 +337,11 @@ namespace Spark.Client.Sdk.Protocol
         {
             foreach (var module in GetInnerModules(protocolNode.Uid))
             {
-                var results = result.Where(kvp => module.GetInnerModuleResourcesUids().Contains(kvp.Key) || kvp.Key == module.Uid)
-                                    .Select(kvp => kvp.Value.ToSdkCommitResult(kvp.Key)).ToList();
+                var uids = new HashSet<Guid>(GetInnerModuleResources(module.Uid).Select(kvp => kvp.Key)) { module.Uid };
+                var results = result.Where(kvp => uids.Contains(kvp.Key))
+                                    .Select(kvp => new { Result = kvp.Value, Resource = GetInnerResource(kvp.Key) ?? GetInnerRemovedResource(kvp.Key) })
+                                    .Where(it => it.Resource != null)
+                                    .Select(it => new CommitResult((OperationType)it.Result.Operation, (OperationResult)it.Result.Result, it.Resource, string.Empty, string.Empty)).ToList();
                 if (results.Count > 0)
                     module.SetCommitResults(results);
             }
@@ -621,7 +624,7 @@ namespace Spark.Client.Sdk.Protocol
 
         internal void AddInnerStatus(Status status)
         {
-            Write(() => innerStatuses[status.Uid] = status);
+            Write(() => innerStatuses[new KeyValuePair<Guid, string>(status.OwnerUid, status.Name)] = status);
         }
 
         internal void AddInnerStatuses(IEnumerable<Status> statuses)
@@ -631,7 +634,7 @@ namespace Spark.Client.Sdk.Protocol
 
         internal void RemoveInnerStatus(Status status)
         {
-            Write(() => innerStatuses.Remove(status.Uid));
+            Write(() => innerStatuses.Remove(new KeyValuePair<Guid, string>(status.OwnerUid, status.Name)));
         }
 
         internal void RemoveInnerStatuses(IEnumerable<Status> statuses)

@@ -10,6 +10,18 @@ namespace Spark.Protocol.Interop.Common
 {
     public class CommitResult : System.IDisposable
     {
+        /// <summary>How the operation ended (the second field of the native result, after the operation).</summary>
+        public CommitResult.OperationResult Result
+        {
+            get
+            {
+                unsafe
+                {
+                    return m_result != null ? (OperationResult)(*((int*)m_result + 1)) : OperationResult.None;
+                }
+            }
+        }
+
         public enum OperationType
         {
             None = 0,

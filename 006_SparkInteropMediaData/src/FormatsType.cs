@@ -1,3 +1,4 @@
+using System;
 using Spark.Interop.MediaData.Exceptions;
 
 namespace Spark.Interop.MediaData
@@ -94,5 +95,28 @@ namespace Spark.Interop.MediaData
         Ts = 250,
 
         Wmv = 260,
+    }
+
+    public static class FormatsTypeUtils
+    {
+        /// <summary>
+        /// Gives the file extension (without the dot) of a container format written through FFmpeg.
+        /// </summary>
+        public static string FFmpegFormatType2Extension(FormatsType formatType)
+        {
+            switch (formatType)
+            {
+                case FormatsType.Matroska: return "mkv";
+                case FormatsType.Mp4: return "mp4";
+                case FormatsType.Avi:
+                case FormatsType.AVIOne:
+                case FormatsType.AVIFour: return "avi";
+                case FormatsType.Mov: return "mov";
+                case FormatsType.Mov3Gp: return "3gp";
+                case FormatsType.Ts: return "ts";
+                case FormatsType.Wmv: return "wmv";
+            }
+            throw new NotSupportedException(string.Format("Format type '{0}' is not written through FFmpeg.", formatType));
+        }
     }
 }

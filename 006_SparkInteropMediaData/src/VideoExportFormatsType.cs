@@ -43,7 +43,7 @@ namespace Spark.Interop.MediaData
         /// </summary>
         /// <param name="videoExportFormat">Il <see cref="VideoExportFormatsType"/> da convertire.</param>
         /// <returns>Il <see cref="FormatsType"/> convertito.</returns>
-        public static FormatsType ConvertToFormatType(VideoExportFormatsType videoExportFormat)
+        public static FormatsType ConvertToFormatType(this VideoExportFormatsType videoExportFormat)
         {
             switch (videoExportFormat)
             {
@@ -57,7 +57,7 @@ namespace Spark.Interop.MediaData
         /// <summary>
         /// Converts a <see cref="FormatsType"/> into a <see cref="VideoExportFormatsType"/>.
         /// </summary>
-        public static VideoExportFormatsType ConvertToVideoExportFormatsType(FormatsType videoExportFormat)
+        public static VideoExportFormatsType ConvertToVideoExportFormatsType(this FormatsType videoExportFormat)
         {
             switch (videoExportFormat)
             {

@@ -172,7 +172,7 @@ namespace Spark.Media
     public class DownloadStatisticsArgs : StatisticsArgs
     {
         public DownloadStatisticsArgs(double bandwidth, double streamFps, double writeBandwidth, double percentage,
-            TimeSpan downloadedStreamDuration, TimeSpan remainingTime, uint lastDownloadedFrameIndex, DateTime lastDownloadedUtcFrameTime)
+            TimeSpan downloadedStreamDuration, TimeSpan? remainingTime, uint lastDownloadedFrameIndex, DateTime lastDownloadedUtcFrameTime)
             : base(bandwidth, streamFps)
         {
             WriteBandwidth = writeBandwidth;
@@ -189,7 +189,7 @@ namespace Spark.Media
 
         public TimeSpan DownloadedStreamDuration { get; private set; }
 
-        public TimeSpan RemainingTime { get; private set; }
+        public TimeSpan? RemainingTime { get; private set; }
 
         public uint LastDownloadedFrameIndex { get; private set; }
 

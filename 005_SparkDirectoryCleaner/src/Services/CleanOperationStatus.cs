@@ -17,6 +17,10 @@ namespace Spark.Directory.Cleaner.Services
         /// <summary>
         /// The clean operation has been aborted.
         /// </summary>
-        Aborted
+        Aborted,
+        /// <summary>
+        /// The clean operation has run to its end: the folder is gone (the same as <see cref="Completed"/>).
+        /// </summary>
+        Terminated = Completed
     }
 }

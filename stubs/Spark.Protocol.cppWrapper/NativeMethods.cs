@@ -53,6 +53,7 @@ namespace Spark.Protocol.cppWrapper
         public static bool Spark_Protocol_Client_Stdlib_Client_IsNodeConfigAvailable(Client.Client* client, uuid node) { return Of(client).IsNode(node.g, true); }
         public static bool Spark_Protocol_Client_Stdlib_Client_IsNodePrivilegesAvailable(Client.Client* client, uuid node) { return Of(client).IsNode(node.g, true); }
         public static bool Spark_Protocol_Client_Stdlib_Client_IsNodeStatusesAvailable(Client.Client* client, uuid node) { return Of(client).IsNode(node.g, true); }
+        public static object Spark_Protocol_Client_Stdlib_Client_GetNodeField(Client.Client* client, uuid node, string field) { var c = Of(client); return c != null ? c.NodeField(node.g, field) : null; }
         public static Spark.Protocol.Client.Client.NetworkConnectionStatus Spark_Protocol_Client_Stdlib_Client_NetworkGetStatus(Client.Client* client) { return Of(client).Status; }
 
         // stored clients and keys
@@ -115,13 +116,13 @@ namespace Spark.Protocol.cppWrapper
     }
 
     /// <summary>A module of a node: its uid in the block's first bytes, its callbacks here.</summary>
-    public sealed class NativeModule
+    public sealed class NativeModule : NativeObject
     {
         public readonly Dictionary<string, Delegate> Callbacks = new Dictionary<string, Delegate>();
     }
 
     /// <summary>An element's or resource's values.</summary>
-    public sealed class NativeElement
+    public sealed class NativeElement : NativeObject
     {
         public readonly List<string> Values = new List<string>();
     }

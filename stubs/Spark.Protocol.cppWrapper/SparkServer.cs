@@ -103,6 +103,9 @@ namespace Spark.Protocol.cppWrapper
 
         public int Port { get; private set; }
 
+        /// <summary>What the node tells about itself: name, type, addresses, ports, build.</summary>
+        public readonly Dictionary<string, object> NodeFields = new Dictionary<string, object>();
+
         public static bool Init() { s_initialized = true; return true; }
         public static bool Quit() { var was = s_initialized; s_initialized = false; return was; }
 
@@ -131,6 +134,16 @@ namespace Spark.Protocol.cppWrapper
             m_listener = new TcpListener(IPAddress.Loopback, 0);
             m_listener.Start();
             Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
+            NodeFields["name"] = "Recorder";
+            NodeFields["type"] = "Spark.Recorder";
+            NodeFields["address"] = "127.0.0.1";
+            NodeFields["ip"] = "127.0.0.1";
+            NodeFields["hostname"] = "localhost";
+            NodeFields["port"] = (ushort)Port;
+            NodeFields["streaming_port"] = (ushort)Port;
+            NodeFields["build"] = 200ul;
+            NodeFields["utc_offset"] = TimeSpan.Zero;
+            NodeFields["local_offset"] = TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow);
             m_listener.BeginAcceptTcpClient(Accept, null);
             lock (s_lock) s_servers[Port] = this;
         }
@@ -246,6 +259,14 @@ namespace Spark.Protocol.cppWrapper
             Uid = uid;
             m_username = username;
             m_password = password;
+        }
+
+        /// <summary>What the node tells about itself, once it is alive.</summary>
+        public object NodeField(Guid node, string field)
+        {
+            if (m_server == null || node != m_server.NodeUid || !Alive) return null;
+            object value;
+            return m_server.NodeFields.TryGetValue(field, out value) ? value : null;
         }
 
         public bool IsNode(Guid node, bool connected)

@@ -157,6 +157,7 @@ namespace Spark.Protocol.Interop.Client
 			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			var list = new System.Collections.Generic.List<Spark.Protocol.Interop.Client.Module>();
 			for (int i = 0; i < count; i++) list.Add(new Spark.Protocol.Interop.Client.Module(modules[i]));
+			if (nodeObject != null) nodeObject.m_modules = list;
 			if (nodeObject != null && OnNodeConfig != null) OnNodeConfig(this, nodeObject, list);
 			return true;
 		}

@@ -167,6 +167,9 @@ namespace Spark.Protocol.Interop.Common
             Ip= 13,
             Percentage= 14,
             Password= 15,
+            // names 003 gives the password kind (an encrypted value)
+            PASSWORD= Password,
+            Encrypted= Password,
             List= 3,
             Element= 2,
             Resource= 1,

@@ -49,7 +49,7 @@ namespace Spark.Client.Sdk.Protocol
             Id = alarmStatus.AlarmsKey;
             Uid = alarmStatus.Alarm;
             Category = alarmStatus.Category;
-            Status = alarmStatus.Status;
+            Status = (AlarmStatusType)alarmStatus.Status;
             SignaledTime = alarmStatus.SignaledTimestamp;
             AssignedTime = alarmStatus.AssignedTimestamp;
             ClosedTime = alarmStatus.AckTimestamp;

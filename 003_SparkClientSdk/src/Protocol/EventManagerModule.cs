@@ -558,7 +558,7 @@ namespace Spark.Client.Sdk.Protocol
             {
                 if (result.PacketAnswer != null)
                 {
-                    if (result.PacketAnswer.Details == OpResultDetails.OP_RESULT_NOT_FOUND)
+                    if (result.PacketAnswer.Details == Spark.Protocol.Interop.Packets.Alarms.OpResultDetails.NotFound)
                     {
                         return AlarmResult.NoAnswer(result.CommandSent);
                     }

@@ -141,6 +141,7 @@ namespace Spark.Client.Sdk.Protocol
             client.OnNodePrivileges += ProtocolClient_OnNodeRefresh;
             client.OnAcquiredPrivileges += ProtocolClient_OnAcquiredPrivileges;
             client.OnNodeCommitResult += ProtocolClient_OnNodeCommitResult;
+            client.OnReceivePacket += ProtocolClient_OnReceivePacket;
             protocolClient = client;
 
             SetConnectionStatus(ConnectionStatus.Connecting);
@@ -345,6 +346,22 @@ namespace Spark.Client.Sdk.Protocol
                 if (results.Count > 0)
                     module.SetCommitResults(results);
             }
+        }
+
+        /// <summary>
+        /// Packets a module sends on its own: an alarm's new status goes to the event manager module as
+        /// an alarm status change.
+        /// </summary>
+        private IpcPacket ProtocolClient_OnReceivePacket(object sender, IpcPacket packet)
+        {
+            var alarmStatus = packet as Spark.Protocol.Interop.Packets.Alarms.AlarmStatus;
+            if (alarmStatus != null)
+            {
+                foreach (var module in GetInnerModules().OfType<EventManagerModule>().ToList())
+                    module.FireOnAlarmStatusChanged(new AlarmStatusChangedArgs(new AlarmStatus(this, module, alarmStatus)));
+            }
+
+            return null;
         }
 
         /// <summary>

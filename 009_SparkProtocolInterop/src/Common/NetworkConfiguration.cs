@@ -77,7 +77,7 @@ namespace Spark.Protocol.Interop.Common
             }
         }
 
-        public class ModulesCnfg
+        public partial class ModulesCnfg
         {
             internal unsafe network_configuration_t.modules_t* m_modules;
 
@@ -87,7 +87,7 @@ namespace Spark.Protocol.Interop.Common
             }
         }
 
-        public class NetworkCnfg
+        public partial class NetworkCnfg
         {
             internal unsafe network_configuration_t.network_t* m_network;
 

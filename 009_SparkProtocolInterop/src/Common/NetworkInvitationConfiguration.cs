@@ -8,7 +8,7 @@ using System;
 
 namespace Spark.Protocol.Interop.Common
 {
-    public class NetworkInvitationConfiguration : System.IDisposable
+    public partial class NetworkInvitationConfiguration : System.IDisposable
     {
         /// <summary>
         /// Each constant is a single distinct bit. Leading zeros do not make octal literals in C#,

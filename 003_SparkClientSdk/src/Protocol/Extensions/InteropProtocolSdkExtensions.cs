@@ -223,10 +223,10 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
         {
             return new Spark.Protocol.Interop.Common.NetworkInvitationConfiguration
             {
-                Authentication = configuration.Authentication,
+                Authentication = (Spark.Protocol.Interop.Common.AuthenticationPolicy)configuration.Authentication,
                 Flags = (uint)configuration.Flags,
-                Joinability = configuration.Joinability,
-                Mutual = configuration.Mutual,
+                Joinability = (Spark.Protocol.Interop.Common.JoinabilityPolicy)configuration.Joinability,
+                Mutual = (Spark.Protocol.Interop.Common.MutualAuthentication)configuration.Mutual,
                 Name = configuration.Name,
                 Username = configuration.Username,
                 Password = configuration.Password,
@@ -245,7 +245,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
                 return new NetworkAuthority
                 {
                     Uid = networkAuthority.Uid,
-                    Purpose = networkAuthority.Purpose
+                    Purpose = (NetworkAuthorityPurpose)networkAuthority.Purpose
                 };
             }
 
@@ -257,7 +257,7 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             return new Spark.Protocol.Interop.Client.NetworkAuthority
             {
                 Uid = networkAuthority.Uid,
-                Purpose = networkAuthority.Purpose
+                Purpose = (Spark.Protocol.Interop.Client.NetworkAuthorityPurpose)networkAuthority.Purpose
             };
         }
 

@@ -10,6 +10,10 @@ using Spark.Protocol.Interop.Packets.Alarms;
 
 namespace Spark.Client.Sdk.Protocol.Factories
 {
+    // the protocol's records (the SDK has records of the same names)
+    using AlarmsRecordType = Spark.Protocol.Interop.Packets.Alarms.AlarmsRecordType;
+    using AlarmsHistoryRecordType = Spark.Protocol.Interop.Packets.Alarms.AlarmsHistoryRecordType;
+
     internal class AlarmFactory 
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(AlarmFactory));
@@ -65,7 +69,7 @@ namespace Spark.Client.Sdk.Protocol.Factories
                     pair => resources.Add(new AlarmResource(clientSdk, pair.Value)));
                 alarm.Resources = resources;
 
-                alarm.Status = alarmRecordType.Status;
+                alarm.Status = (AlarmStatusType)alarmRecordType.Status;
 
                 var stepsDescription = new List<IAlarmStep>();
                 alarmRecordType.StepsDescription.ForEach(pair =>
@@ -118,7 +122,7 @@ namespace Spark.Client.Sdk.Protocol.Factories
 
                 alarm.Assignee = new AlarmUser(clientSdk, alarmsHistoryRecordType.Assignee);
 
-                alarm.Status = alarmsHistoryRecordType.Status;
+                alarm.Status = (AlarmStatusType)alarmsHistoryRecordType.Status;
 
                 alarm.SignaledTime = alarmsHistoryRecordType.Timestamp;
             }

@@ -10,5 +10,10 @@ namespace Spark.Protocol.Interop.Packets.Alarms
         AutoAck = 48,
         FalseAlarm = 80,
         ForcedClosure = 144,
+        // names 003 queries with: no status, and the active ones (signaled, assigned, being managed)
+        None = 0,
+        for_approve = Signaled,
+        for_fix = Assigned,
+        for_processing = BeingManaged,
     }
 }

@@ -5,5 +5,7 @@ namespace Spark.Client.Sdk
 		NotSupported,
 		Success,
 		Error,
+		// members that callers use
+		Unresponsive,
 	}
 }

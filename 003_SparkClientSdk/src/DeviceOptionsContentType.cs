@@ -3,6 +3,8 @@ namespace Spark.Client.Sdk
 	public enum DeviceOptionsContentType
 	{
 		None,
-		XML
+		XML,
+		// members that callers use
+		DevicePTZControllerChannel
 	}
 }

@@ -20,7 +20,7 @@ namespace Spark.Client.Sdk.Extensions
             return (EnumExtensions.TryParse<TEnum>(value, false, out output));
         }
 
-        public static bool TryParse<TEnum>(string value, bool ignoreCase, out TEnum output)
+        public static bool TryParse<TEnum>(this string value, bool ignoreCase, out TEnum output)
             where TEnum : struct
         {
             bool result = false;

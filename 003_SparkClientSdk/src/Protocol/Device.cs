@@ -277,7 +277,7 @@ namespace Spark.Client.Sdk.Protocol
                     {
                         if (result.PacketAnswer != null)
                         {
-                            if (result.PacketAnswer.ContentType == DeviceOptionsContentType.DevicePTZControllerChannel)
+                            if ((DeviceOptionsContentType)result.PacketAnswer.ContentType == DeviceOptionsContentType.DevicePTZControllerChannel)
                             {
                                 var videoInputConfigurationsOptions = new List<VideoInputConfigurationOptions>();
 
@@ -925,7 +925,7 @@ namespace Spark.Client.Sdk.Protocol
                                 lastDeviceConfigurationOptions = null;
                             }
 
-                            return DeviceConfigurationOptionsResult.FromAnswer(result.PacketAnswer.Details, lastDeviceConfigurationOptions);
+                            return DeviceConfigurationOptionsResult.FromAnswer((DeviceResultDetails)result.PacketAnswer.Details, lastDeviceConfigurationOptions);
                         }
                         else
                         {
@@ -956,7 +956,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details);
+                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, (DeviceResultDetails)result.PacketAnswer.Details);
                     else
                         return DeviceCommandResult.NoAnswer(result.CommandSent);
                 });
@@ -966,11 +966,11 @@ namespace Spark.Client.Sdk.Protocol
         {
             return PacketsManager.SendPacket(
                 client,
-                () => { return new FactoryDefaults(Uid, factoryType); },
+                () => { return new FactoryDefaults(Uid, (Spark.Protocol.Interop.Packets.Device.DeviceFactoryDefaultsType)factoryType); },
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details);
+                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, (DeviceResultDetails)result.PacketAnswer.Details);
                     else
                         return DeviceCommandResult.NoAnswer(result.CommandSent);
                 });
@@ -1022,7 +1022,7 @@ namespace Spark.Client.Sdk.Protocol
                                         {
                                             fwMessage = fwUpgradeStatusAnswerResult.PacketAnswer.Message;
                                             fwProgress = fwUpgradeStatusAnswerResult.PacketAnswer.Progress;
-                                            fwStatus = fwUpgradeStatusAnswerResult.PacketAnswer.Status;
+                                            fwStatus = (FirmwareUpgradeStatus)fwUpgradeStatusAnswerResult.PacketAnswer.Status;
 
                                             switch (fwStatus)
                                             {
@@ -1093,7 +1093,7 @@ namespace Spark.Client.Sdk.Protocol
                         }
                         else
                         {
-                            return DeviceFirmwareUpgradeStatusCommandResult.FromAnswer(details, progress: 0, status: FirmwareUpgradeStatus.Error);
+                            return DeviceFirmwareUpgradeStatusCommandResult.FromAnswer(details, progress: 0, firmwareUpgradeStatusResult: FirmwareUpgradeStatus.Error);
                         }
                     }
                     else
@@ -1136,7 +1136,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceGetDateAndTimeResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.DateTime, result.PacketAnswer.SyncType);
+                        return DeviceGetDateAndTimeResult.FromAnswer((DeviceDateTimeResult)result.PacketAnswer.Result, result.PacketAnswer.DateTime, (SyncType)result.PacketAnswer.SyncType);
                     else
                         return DeviceGetDateAndTimeResult.NoAnswer(result.CommandSent);
                 });
@@ -1152,14 +1152,14 @@ namespace Spark.Client.Sdk.Protocol
                     var getDateAndTimePacket = new GetDateAndTime(Uid);
                     var getDateAndTimePacketResult = client.SendPacketAndWaitForAnswer<GetDateAndTimeAnswer>(getDateAndTimePacket);
 
-                    if (getDateAndTimePacketResult.PacketAnswer != null && getDateAndTimePacketResult.PacketAnswer.Result != DeviceDateTimeResult.Unresponsive)
+                    if (getDateAndTimePacketResult.PacketAnswer != null && (DeviceDateTimeResult)getDateAndTimePacketResult.PacketAnswer.Result != DeviceDateTimeResult.Unresponsive)
                     {
-                        if (getDateAndTimePacketResult.PacketAnswer.Result == DeviceDateTimeResult.Success)
+                        if ((DeviceDateTimeResult)getDateAndTimePacketResult.PacketAnswer.Result == DeviceDateTimeResult.Success)
                         {
                             timezone = getDateAndTimePacketResult.PacketAnswer.TimeZone;
                         }
 
-                        return new SetDateAndTime(Uid, dateTime, timezone, syncType);
+                        return new SetDateAndTime(Uid, dateTime, timezone, (Spark.Protocol.Interop.Packets.Device.DeviceDateTimeSyncType)syncType);
                     }
                     else
                     {
@@ -1169,7 +1169,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                     {
                         if (result.PacketAnswer != null)
-                            return DeviceSetDateAndTimeResult.FromAnswer(result.PacketAnswer.Result);
+                            return DeviceSetDateAndTimeResult.FromAnswer((DeviceDateTimeResult)result.PacketAnswer.Result);
                         else
                             return DeviceSetDateAndTimeResult.NoAnswer(result.CommandSent);
                     });
@@ -1189,7 +1189,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceGetNtpSettingsResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.ManualServers);
+                        return DeviceGetNtpSettingsResult.FromAnswer((DeviceNtpResult)result.PacketAnswer.Result, result.PacketAnswer.ManualServers);
                     else
                         return DeviceGetNtpSettingsResult.NoAnswer(result.CommandSent);
                 });
@@ -1203,7 +1203,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceSetNtpSettingsResult.FromAnswer(result.PacketAnswer.Result);
+                        return DeviceSetNtpSettingsResult.FromAnswer((DeviceNtpResult)result.PacketAnswer.Result);
                     else
                         return DeviceSetNtpSettingsResult.NoAnswer(result.CommandSent);
                 });
@@ -1222,13 +1222,13 @@ namespace Spark.Client.Sdk.Protocol
                 {
                     if (result.PacketAnswer != null)
                     {
-                        var deviceNetworkInterfaces = new Dictionary<string, Client.Sdk.Protocol.DeviceNetworkInterface>();
+                        var deviceNetworkInterfaces = new Dictionary<string, Client.Sdk.DeviceNetworkInterface>();
                         result.PacketAnswer.Result
                          .ForEach(netInterface =>
                                         {
                                             deviceNetworkInterfaces.Add(netInterface.Key, netInterface.Value.ToSdkDeviceNetworkInterface());
                                         });
-                        return DeviceGetNetworkSettingsResult.FromAnswer(result.PacketAnswer.Details, deviceNetworkInterfaces);
+                        return DeviceGetNetworkSettingsResult.FromAnswer((DeviceResultDetails)result.PacketAnswer.Details, deviceNetworkInterfaces);
                     }
                     else
                         return DeviceGetNetworkSettingsResult.NoAnswer(result.CommandSent);
@@ -1243,7 +1243,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceResult.FromAnswer(result.PacketAnswer.Details);
+                        return DeviceResult.FromAnswer((DeviceResultDetails)result.PacketAnswer.Details);
                     else
                         return DeviceResult.NoAnswer(result.CommandSent);
                 });
@@ -1261,7 +1261,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceGetDnsSettingsResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.UseDhcp, result.PacketAnswer.DhcpServers, result.PacketAnswer.ManualServers);
+                        return DeviceGetDnsSettingsResult.FromAnswer((DeviceDnsResult)result.PacketAnswer.Result, result.PacketAnswer.UseDhcp, result.PacketAnswer.DhcpServers, result.PacketAnswer.ManualServers);
                     else
                         return DeviceGetDnsSettingsResult.NoAnswer(result.CommandSent);
                 });
@@ -1275,7 +1275,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceSetDnsSettingsResult.FromAnswer(result.PacketAnswer.Result);
+                        return DeviceSetDnsSettingsResult.FromAnswer((DeviceDnsResult)result.PacketAnswer.Result);
                     else
                         return DeviceSetDnsSettingsResult.NoAnswer(result.CommandSent);
                 });
@@ -1299,9 +1299,9 @@ namespace Spark.Client.Sdk.Protocol
                             .ForEach(element =>
                             {
                                 var networkProtocolInfo = new DeviceNetworkProtocolInfo(element.Value.Enabled, element.Value.Port);
-                                values.Add(element.Key, networkProtocolInfo);
+                                values.Add((DeviceNetworkProtocolName)element.Key, networkProtocolInfo);
                             });
-                        return DeviceGetNetworkProtocolsSettingsResult.FromAnswer(result.PacketAnswer.Details, values);
+                        return DeviceGetNetworkProtocolsSettingsResult.FromAnswer((DeviceResultDetails)result.PacketAnswer.Details, values);
                     }
                     else
                         return DeviceGetNetworkProtocolsSettingsResult.NoAnswer(result.CommandSent);
@@ -1319,14 +1319,14 @@ namespace Spark.Client.Sdk.Protocol
                     values.ForEach(element =>
                                                     {
                                                         var networkProtocolInfo = new Spark.Protocol.Interop.Packets.Device.DeviceNetworkProtocolInfo(element.Value.Enabled, element.Value.Port);
-                                                        newvalues.Add(element.Key, networkProtocolInfo);
+                                                        newvalues.Add((Spark.Protocol.Interop.Packets.Device.DeviceNetworkProtocolName)element.Key, networkProtocolInfo);
                                                     });
                     return new SetNetworkProtocols(Uid, newvalues, ClientUid, ModuleUid);
                 },
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details);
+                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, (DeviceResultDetails)result.PacketAnswer.Details);
                     else
                         return DeviceCommandResult.NoAnswer(result.CommandSent);
                 });
@@ -1356,7 +1356,7 @@ namespace Spark.Client.Sdk.Protocol
                             result.PacketAnswer.GetData(data);
                         }
 
-                        return DeviceBackupConfigurationResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details, (uint)dataLength, data);
+                        return DeviceBackupConfigurationResult.FromAnswer(result.PacketAnswer.Result, (DeviceResultDetails)result.PacketAnswer.Details, (uint)dataLength, data);
                     }
                     else
                         return DeviceBackupConfigurationResult.NoAnswer(result.CommandSent);
@@ -1376,7 +1376,7 @@ namespace Spark.Client.Sdk.Protocol
                 (result) =>
                 {
                     if (result.PacketAnswer != null)
-                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details);
+                        return DeviceCommandResult.FromAnswer(result.PacketAnswer.Result, (DeviceResultDetails)result.PacketAnswer.Details);
                     else
                         return DeviceCommandResult.NoAnswer(result.CommandSent);
                 });

@@ -46,6 +46,22 @@ namespace Spark.Client.Sdk.Protocol
             });
         }
 
+        /// <summary>
+        /// The same, for a request whose answer is read through the request's own type (the answer
+        /// packet derives from it).
+        /// </summary>
+        public static Task<TSdkPacketAnswer> SendPacket<TSdkPacketAnswer, TProtocolPacket>(
+                SparkProtocolClientSdk client,
+                Func<TProtocolPacket> packetToSendCreatFunc,
+                Func<SendPacketResult<TProtocolPacket>, TSdkPacketAnswer> responseFunc
+            )
+            where TSdkPacketAnswer : Result
+            where TProtocolPacket : Spark.Protocol.Interop.Packet.Ipc.Packet
+        {
+            EnsureNotNull(packetToSendCreatFunc, () => packetToSendCreatFunc);
+            return SendPacket<TSdkPacketAnswer, TProtocolPacket>(client, () => (Spark.Protocol.Interop.Packet.Ipc.Packet)packetToSendCreatFunc(), responseFunc);
+        }
+
         public static void EnsureNotNull<T>(object obj, Expression<Func<T>> source)
         {
             if (obj == null)

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packets.Device
     {
         NotSupported = 0,
         Success = 1,
-        Error = 2
+        Error = 2,
+        // the device did not answer
+        Unresponsive = 3
     }
 }

@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packets.Device
     {
         Success = 0,
         Disconnected = 1,
-        Failure = 2
+        Failure = 2,
+        // the upgrade was handed to the device
+        Sent = 3
     }
 }

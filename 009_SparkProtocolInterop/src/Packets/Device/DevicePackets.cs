@@ -6,6 +6,16 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
     public class Reboot : InterModulePacket
     {
+        public Reboot(Guid device)
+            : base(WireIdOf(typeof(Reboot)), Guid.Empty, Guid.Empty, Guid.Empty)
+        {
+            SetField("device", device);
+        }
+
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Reboot((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe Reboot(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -34,6 +44,17 @@ namespace Spark.Protocol.Interop.Packets.Device
 
     public class FactoryDefaults : InterModulePacket
     {
+        public FactoryDefaults(Guid device, DeviceFactoryDefaultsType type)
+            : base(WireIdOf(typeof(FactoryDefaults)), Guid.Empty, Guid.Empty, Guid.Empty)
+        {
+            SetField("device", device);
+            SetField("type", type);
+        }
+
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FactoryDefaults((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe FactoryDefaults(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }
@@ -78,6 +99,19 @@ namespace Spark.Protocol.Interop.Packets.Device
 
     public class ConfigurationOptions : InterModulePacket
     {
+        public ConfigurationOptions(Guid device)
+            : base(WireIdOf(typeof(ConfigurationOptions)), Guid.Empty, Guid.Empty, Guid.Empty)
+        {
+            SetField("device", device);
+        }
+
+        public DeviceOptionsContentType ContentType { get { return GetFieldOr("content_type", DeviceOptionsContentType.None); } }
+
+        /// <summary>The device's options as an XML document.</summary>
+        public string Content { get { return GetFieldOr("content", string.Empty); } }
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ConfigurationOptions((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)packet); }
 
         internal unsafe ConfigurationOptions(Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet) : base(packet) { }

@@ -9,6 +9,18 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class ExportConfiguration : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+	    /// <summary>Copies the exported configuration into the buffer (when given and large enough); returns its size.</summary>
+	    public uint GetData(byte[] buffer)
+	    {
+	        var data = GetFieldOr<byte[]>("data", null) ?? new byte[0];
+	        if (buffer != null) System.Array.Copy(data, buffer, System.Math.Min(buffer.Length, data.Length));
+	        return (uint)data.Length;
+	    }
+
+	    public bool Result { get { return GetFieldOr("result", false); } }
+
+	    public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ExportConfiguration((Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration*)packet); }
 
 		public unsafe ExportConfiguration(System.Guid device_uid, System.Guid src_module, System.Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)

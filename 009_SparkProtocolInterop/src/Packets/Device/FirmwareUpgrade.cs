@@ -4,6 +4,20 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public partial class FirmwareUpgrade : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+	    public FirmwareUpgrade(System.Collections.Generic.List<System.Guid> devices, string filename, System.Guid src_module, System.Collections.Generic.List<System.Guid> dst_modules)
+	        : base(WireIdOf(typeof(FirmwareUpgrade)), src_module, dst_modules != null && dst_modules.Count > 0 ? dst_modules[0] : System.Guid.Empty, System.Guid.Empty)
+	    {
+	        SetField("devices", devices);
+	        SetField("filename", filename);
+	        SetField("dst_modules", dst_modules);
+	    }
+
+	    /// <summary>Each device's answer to the upgrade request.</summary>
+	    public System.Collections.Generic.Dictionary<System.Guid, FirmwareUpgradeAnswer.DeviceAnswer> Result
+	    {
+	        get { return GetFieldOr<System.Collections.Generic.Dictionary<System.Guid, FirmwareUpgradeAnswer.DeviceAnswer>>("result", null) ?? new System.Collections.Generic.Dictionary<System.Guid, FirmwareUpgradeAnswer.DeviceAnswer>(); }
+	    }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FirmwareUpgrade((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgrade*)packet); }
 
 		public delegate void OnStartedHandler(System.Object sender);

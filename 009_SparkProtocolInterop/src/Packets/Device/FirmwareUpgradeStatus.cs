@@ -4,6 +4,8 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class FirmwareUpgradeStatus : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+	    public FirmwareUpgradeStatus(System.Guid device) : this(device, System.Guid.Empty, System.Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FirmwareUpgradeStatus((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgradeStatus*)packet); }
 
 		public unsafe FirmwareUpgradeStatus(System.Guid device, System.Guid src_module, System.Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)

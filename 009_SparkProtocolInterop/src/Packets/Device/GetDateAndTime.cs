@@ -8,6 +8,14 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
     public class GetDateAndTime : InterModulePacket
     {
+        public GetDateAndTime(Guid device) : this(device, Guid.Empty, Guid.Empty) { }
+
+        public DeviceDateTimeResult Result { get { return GetFieldOr("result", DeviceDateTimeResult.Unresponsive); } }
+
+        public DateTime DateTime { get { return GetFieldOr("datetime", DateTime.MinValue); } }
+
+        public DeviceDateTimeSyncType SyncType { get { return GetFieldOr("sync", default(DeviceDateTimeSyncType)); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetDateAndTime((Spark.Protocol.cppWrapper.Packets.Device.GetDateAndTime*)packet); }
 
         public unsafe GetDateAndTime(Guid device, Guid src_module, Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)

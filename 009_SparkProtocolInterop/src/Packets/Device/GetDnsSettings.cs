@@ -5,6 +5,16 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class GetDnsSettings : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+	    public GetDnsSettings(System.Guid device) : this(device, System.Guid.Empty, System.Guid.Empty) { }
+
+	    public DeviceDnsResult Result { get { return GetFieldOr("result", DeviceDnsResult.Error); } }
+
+	    public bool UseDhcp { get { return GetFieldOr("use_dhcp", false); } }
+
+	    public System.Collections.Generic.List<string> DhcpServers { get { return GetFieldOr<System.Collections.Generic.List<string>>("dhcp_servers", null) ?? new System.Collections.Generic.List<string>(); } }
+
+	    public System.Collections.Generic.List<string> ManualServers { get { return GetFieldOr<System.Collections.Generic.List<string>>("manual_servers", null) ?? new System.Collections.Generic.List<string>(); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetDnsSettings((Spark.Protocol.cppWrapper.Packets.Device.GetDnsSettings*)packet); }
 
 		public unsafe GetDnsSettings(System.Guid device, System.Guid src_module, System.Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)

@@ -9,6 +9,11 @@ namespace Spark.Protocol.Interop.Packets.Device
     // request
     public class GetNetworkInterfaces : InterModulePacket
     {
+        /// <summary>The device's network interfaces by their id.</summary>
+        public System.Collections.Generic.Dictionary<string, DeviceNetworkInterface> Result { get { return GetFieldOr<System.Collections.Generic.Dictionary<string, DeviceNetworkInterface>>("result", null) ?? new System.Collections.Generic.Dictionary<string, DeviceNetworkInterface>(); } }
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetNetworkInterfaces((global::Spark.Protocol.cppWrapper.Packets.Device.GetNetworkInterfaces*)packet); }
 
         unsafe public GetNetworkInterfaces(Guid device_uid, Guid src_module, Guid dst_module)

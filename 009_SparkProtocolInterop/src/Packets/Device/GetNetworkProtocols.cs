@@ -5,6 +5,10 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class GetNetworkProtocols : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+	    public System.Collections.Generic.Dictionary<DeviceNetworkProtocolName, DeviceNetworkProtocolInfo> Result { get { return GetFieldOr<System.Collections.Generic.Dictionary<DeviceNetworkProtocolName, DeviceNetworkProtocolInfo>>("result", null) ?? new System.Collections.Generic.Dictionary<DeviceNetworkProtocolName, DeviceNetworkProtocolInfo>(); } }
+
+	    public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetNetworkProtocols((Spark.Protocol.cppWrapper.Packets.Device.GetNetworkProtocols*)packet); }
 
 		public unsafe GetNetworkProtocols(System.Guid device_uid, System.Guid src_module, System.Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)

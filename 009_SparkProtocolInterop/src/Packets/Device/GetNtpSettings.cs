@@ -5,6 +5,12 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class GetNtpSettings : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+	    public GetNtpSettings(System.Guid device) : this(device, System.Guid.Empty, System.Guid.Empty) { }
+
+	    public DeviceNtpResult Result { get { return GetFieldOr("result", DeviceNtpResult.Error); } }
+
+	    public System.Collections.Generic.List<string> ManualServers { get { return GetFieldOr<System.Collections.Generic.List<string>>("manual_servers", null) ?? new System.Collections.Generic.List<string>(); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new GetNtpSettings((Spark.Protocol.cppWrapper.Packets.Device.GetNtpSettings*)packet); }
 
 		public unsafe GetNtpSettings(System.Guid device, System.Guid src_module, System.Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)

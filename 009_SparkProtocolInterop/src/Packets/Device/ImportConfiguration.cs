@@ -8,6 +8,10 @@ namespace Spark.Protocol.Interop.Packets.Device
 {
 	public class ImportConfiguration : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
+	    public bool Result { get { return GetFieldOr("result", false); } }
+
+	    public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new ImportConfiguration((Spark.Protocol.cppWrapper.Packets.Device.ImportConfiguration*)packet); }
 
 		public unsafe ImportConfiguration(System.Guid device_uid, byte[] data, uint size, System.Guid src_module, System.Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*)null)

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using Spark.Protocol.Packets.Device;
 using Spark.Protocol.cppWrapper.Packets.Device;
@@ -8,6 +9,16 @@ namespace Spark.Protocol.Interop.Packets.Device
     // packet
     public class SetNetworkInterface : InterModulePacket
     {
+        public SetNetworkInterface(Guid device, string interface_id, DeviceNetworkInterface network_interface, Guid src_module, Guid dst_module)
+            : base(WireIdOf(typeof(SetNetworkInterface)), src_module, dst_module, Guid.Empty)
+        {
+            SetField("device", device);
+            SetField("interface", interface_id);
+            SetField("settings", network_interface);
+        }
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetNetworkInterface((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface*)packet); }
 
         // ctor

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using Spark.Protocol.Packets.Device;
 using Spark.Protocol.cppWrapper.Packets.Device;
@@ -8,6 +9,17 @@ namespace Spark.Protocol.Interop.Packets.Device
     // packet
     public class SetNetworkProtocols : InterModulePacket
     {
+        public SetNetworkProtocols(Guid device, System.Collections.Generic.Dictionary<DeviceNetworkProtocolName, DeviceNetworkProtocolInfo> protocols, Guid src_module, Guid dst_module)
+            : base(WireIdOf(typeof(SetNetworkProtocols)), src_module, dst_module, Guid.Empty)
+        {
+            SetField("device", device);
+            SetField("protocols", protocols);
+        }
+
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+        public OpResultDetails Details { get { return GetFieldOr("details", OpResultDetails.None); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new SetNetworkProtocols((global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols*)packet); }
 
         // ctor

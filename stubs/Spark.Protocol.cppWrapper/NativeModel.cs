@@ -96,6 +96,14 @@ namespace Spark.Protocol.cppWrapper
             MarkChanged(Owner(element, "resource_block"));
         }
 
+        /// <summary>Renames a resource; a change of its module until committed.</summary>
+        public static void SetName(void* resource, string name)
+        {
+            if (Equals(Get(resource, "name") as string ?? "", name ?? "")) return;
+            Set(resource, "name", name);
+            MarkChanged(resource);
+        }
+
         private static void MarkChanged(void* resource)
         {
             var module = Owner(resource, "module_block");

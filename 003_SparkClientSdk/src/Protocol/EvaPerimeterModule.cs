@@ -134,7 +134,7 @@ namespace Spark.Client.Sdk.Protocol
                         return DownloadLicenseResult.FromAnswer(
                             result.PacketAnswer.Result,
                             data,
-                            result.PacketAnswer.Details);
+                            (DownloadLicenseDetails)result.PacketAnswer.Details);
                     }
 
                     return DownloadLicenseResult.NoAnswer(result.CommandSent);
@@ -286,7 +286,7 @@ namespace Spark.Client.Sdk.Protocol
                     {
                         return UploadLicenseResult.FromAnswer(
                             result.PacketAnswer.Result,
-                            result.PacketAnswer.Details);
+                            (UploadLicenseDetails)result.PacketAnswer.Details);
                     }
 
                     return UploadLicenseResult.NoAnswer(result.CommandSent);

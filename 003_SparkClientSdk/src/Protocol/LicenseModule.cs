@@ -75,7 +75,7 @@ namespace Spark.Client.Sdk.Protocol
                                    result.PacketAnswer.GetData(buffer);
                                }
                            }
-                           return DownloadLicenseResult.FromAnswer(result.PacketAnswer.Result, buffer, result.PacketAnswer.Details);
+                           return DownloadLicenseResult.FromAnswer(result.PacketAnswer.Result, buffer, (DownloadLicenseDetails)result.PacketAnswer.Details);
                        }
                        else
                        {
@@ -211,7 +211,7 @@ namespace Spark.Client.Sdk.Protocol
                        }
                        else
                        {
-                           return UploadLicenseResult.FromAnswer(result.PacketAnswer.Result, result.PacketAnswer.Details);                           
+                           return UploadLicenseResult.FromAnswer(result.PacketAnswer.Result, (UploadLicenseDetails)result.PacketAnswer.Details);                           
                        }
                    });
         }

@@ -759,7 +759,7 @@ namespace Spark.Client.Sdk.Protocol
         public Task<ConfigurationResult> SetNodeConfiguration(NetworkConfiguration configuration, NetworkConfigurationType configurationType, NetworkConfigurationFlags flags, string username, string password)
         {
             Func<Spark.Protocol.Interop.Packet.Ipc.Packet> packetToSendCreatFunc = () =>
-                new NetConfigure(Uid, NetConfigure.RequestTypeValues.Set, configurationType, (uint)flags, configuration.ToProtocolNetworkConfiguration())
+                new NetConfigure(Uid, NetConfigure.RequestTypeValues.Set, (NetConfigure.WriteTypeValues)configurationType, (uint)flags, configuration.ToProtocolNetworkConfiguration())
                 {
                     Username = username,
                     Password = password,

@@ -573,7 +573,7 @@ namespace Spark.Client.Sdk.Protocol
 		public Task<CommandResult> SetManualRecordingAction (RecordingActions action)
 		{
 			return PacketsManager.SendPacket<CommandResult, Spark.Protocol.Interop.Packets.Recording.RecordingActionAnswer> (client,
-				() => new Spark.Protocol.Interop.Packets.Recording.RecordingAction (Uid, action),
+				() => new Spark.Protocol.Interop.Packets.Recording.RecordingAction (Uid, (Spark.Protocol.Interop.Packets.Recording.RecordingAction.ActionType)action),
 				(result) => result.PacketAnswer == null ? CommandResult.NoAnswer (result.CommandSent) :
 																CommandResult.FromAnswer (result.PacketAnswer.Result));
 		}

@@ -58,7 +58,11 @@ namespace Spark.Protocol.Interop.Common
     {
         public unsafe Guid Uid { get { return Model.Get(m_resource, "uid") as Guid? ?? Guid.Empty; } }
 
-        public unsafe string Name { get { return Model.Get(m_resource, "name") as string ?? string.Empty; } }
+        public unsafe string Name
+        {
+            get { return Model.Get(m_resource, "name") as string ?? string.Empty; }
+            set { Model.SetName(m_resource, value); }
+        }
 
         public unsafe string Type { get { return Model.Get(m_resource, "type") as string ?? string.Empty; } }
 

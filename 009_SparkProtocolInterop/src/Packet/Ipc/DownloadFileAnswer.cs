@@ -5,6 +5,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class DownloadFileAnswer : DownloadFile
     {
+        public string Filename { get { return GetFieldOr("filename", string.Empty); } }
+
+        /// <summary>Copies the file's content into the buffer (when given); returns its size.</summary>
+        public uint GetData(byte[] buffer) { return CopyData(buffer); }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DownloadFileAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFileAnswer*)packet); }
 
         // Methods

@@ -5,6 +5,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class LogDownloadFileAnswer : LogDownloadFile
     {
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+        /// <summary>Copies the log file's content into the buffer (when given); returns its size.</summary>
+        public uint GetData(byte[] buffer) { return CopyData(buffer); }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogDownloadFileAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFileAnswer*)packet); }
 
         // Methods

@@ -50,6 +50,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
 	public class LogEnumFilesAnswer : LogEnumFiles
 	{
+	    public bool Result { get { return GetFieldOr("result", false); } }
+
+	    /// <summary>The node's log files and their sizes.</summary>
+	    public System.Collections.Generic.Dictionary<string, uint> Files { get { return GetFieldOr<System.Collections.Generic.Dictionary<string, uint>>("files", null) ?? new System.Collections.Generic.Dictionary<string, uint>(); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new LogEnumFilesAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFilesAnswer*)packet); }
 
 		internal unsafe LogEnumFilesAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFilesAnswer* packet) : base(

@@ -5,6 +5,17 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetConfigure : Spark.Protocol.Interop.Packet.Ipc.Packet
 	{
+	    /// <summary>Asks the node for its configuration.</summary>
+	    public unsafe NetConfigure(Guid receiver) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
+	    {
+	        NewNative(typeof(NetConfigure), "receiver", receiver, "request_type", RequestTypeValues.Read);
+	    }
+
+	    /// <summary>The node's administrator credentials the request is made with.</summary>
+	    public string Username { get { return GetFieldOr<string>("username", null); } set { SetField("username", value); } }
+
+	    public string Password { get { return GetFieldOr<string>("password", null); } set { SetField("password", value); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetConfigure((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)packet); }
 
 		[Flags]
@@ -25,7 +36,9 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			None            = 0,
 			Write           = 1,
 			Read            = 2,
-			WriteThenRead   = 3
+			WriteThenRead   = 3,
+			// the name 003 writes a configuration with
+			Set             = Write
 		}
 
 		public enum WriteTypeValues: int

@@ -4,6 +4,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 {
 	public class NetConfigureAnswer : NetConfigure
 	{
+	    public bool Result { get { return GetFieldOr("result", false); } }
+
+	    /// <summary>The node's configuration after the request.</summary>
+	    public NetworkConfiguration Configuration { get { return GetFieldOr<NetworkConfiguration>("configuration", null); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new NetConfigureAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigureAnswer*)packet); }
 
 		internal unsafe NetConfigureAnswer(Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigureAnswer* packet) : base(

@@ -4,6 +4,9 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
     public class UploadFileAnswer : UploadFile
     {
+        /// <summary>The name the node stored the file under.</summary>
+        public string Filename { get { return GetFieldOr("filename", string.Empty); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new UploadFileAnswer((Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*)packet); }
 
         // Methods

@@ -55,6 +55,13 @@ namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
     // answer
     public class DownloadAnswer : Download
     {
+        public bool Result { get { return GetFieldOr("result", false); } }
+        public ulong supported_encoding { get { return GetFieldOr("supported_encoding", 0ul); } }
+        public Tuple<ulong, ulong> optimalResolution_min { get { return Tuple.Create(GetFieldOr("optimalResolution_min_w", 0ul), GetFieldOr("optimalResolution_min_h", 0ul)); } }
+        public Tuple<ulong, ulong> optimalResolution_max { get { return Tuple.Create(GetFieldOr("optimalResolution_max_w", 0ul), GetFieldOr("optimalResolution_max_h", 0ul)); } }
+        public Tuple<ulong, ulong> lowResolution_min { get { return Tuple.Create(GetFieldOr("lowResolution_min_w", 0ul), GetFieldOr("lowResolution_min_h", 0ul)); } }
+        public ulong raccomanded_fps { get { return GetFieldOr("raccomanded_fps", 0ul); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new DownloadAnswer((global::Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.DownloadAnswer*)packet); }
 
         unsafe public DownloadAnswer(Download request, UInt64 optimalResolution_max_w,

@@ -9,6 +9,12 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
     // packet
     public class Download : InterModulePacket
     {
+        public Download(string filename, Guid src_module, Guid dst_module)
+            : base(WireIdOf(typeof(Download)), src_module, dst_module, Guid.Empty)
+        {
+            SetField("filename", filename);
+        }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Download((global::Spark.Protocol.cppWrapper.Packets.FileTransfer.Download*)packet); }
 
         // ctor

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using Spark.Protocol.Packets.FileTransfer;
 using Spark.Protocol.cppWrapper.Packets.FileTransfer;
@@ -7,6 +8,22 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
 {
     public class Upload  : InterModulePacket
     {
+        public Upload(string filename, byte[] data, uint size, Guid src_module, Guid dst_module)
+            : base(WireIdOf(typeof(Upload)), src_module, dst_module, Guid.Empty)
+        {
+            SetField("filename", filename);
+            SetField("data", data);
+            SetField("size", size);
+        }
+
+        /// <summary>Copies the packet's data into the buffer (when given); returns the data's size.</summary>
+        public uint GetData(byte[] buffer)
+        {
+            var data = GetFieldOr<byte[]>("data", null) ?? new byte[0];
+            if (buffer != null) System.Array.Copy(data, buffer, System.Math.Min(buffer.Length, data.Length));
+            return (uint)data.Length;
+        }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Upload((Spark.Protocol.cppWrapper.Packets.FileTransfer.Upload*)packet); }
 
         // ctor
@@ -20,6 +37,10 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
     // answer
     public class UploadAnswer : Upload
     {
+        public bool Result { get { return GetFieldOr("result", false); } }
+
+        public UploadDetails Details { get { return GetFieldOr("details", default(UploadDetails)); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new UploadAnswer((Spark.Protocol.cppWrapper.Packets.FileTransfer.UploadAnswer*)packet); }
 
         unsafe public UploadAnswer(Upload request, [MarshalAs(UnmanagedType.U1)] bool result, UploadDetails details)

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 using Spark.Protocol.Interop.Packet.Ipc;
@@ -6,6 +7,15 @@ namespace Spark.Protocol.Interop.Packets.License
 {
   public class Upload : InterModulePacket
   {
+      public Upload(string filename, byte[] data, uint size, bool overwrite, Guid src_module, Guid dst_module)
+          : base(WireIdOf(typeof(Upload)), src_module, dst_module, Guid.Empty)
+      {
+          SetField("filename", filename);
+          SetField("data", data);
+          SetField("size", size);
+          SetField("overwrite", overwrite);
+      }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Upload((cppWrapper.Packets.License.Upload*)packet); }
 
   #region Constructors for C++ Wrapper
@@ -17,6 +27,10 @@ namespace Spark.Protocol.Interop.Packets.License
 
   public class UploadAnswer : Upload
   {
+      public bool Result { get { return GetFieldOr("result", false); } }
+
+      public UploadDetails Details { get { return GetFieldOr("details", default(UploadDetails)); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new UploadAnswer((cppWrapper.Packets.License.UploadAnswer*)packet); }
 
     #region New C# Packet Constructors

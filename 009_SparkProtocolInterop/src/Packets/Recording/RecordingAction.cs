@@ -8,6 +8,8 @@ namespace Spark.Protocol.Interop.Packets.Recording
 {
   public class RecordingAction : InterModulePacket
   {
+      public RecordingAction(Guid stream, ActionType action) : this(stream, action, Guid.Empty, Guid.Empty) { }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingAction((cppWrapper.Packets.Recording.RecordingAction*)packet); }
 
     public enum ActionType
@@ -35,6 +37,8 @@ namespace Spark.Protocol.Interop.Packets.Recording
 
   public class RecordingActionAnswer : RecordingAction
   {
+      public bool Result { get { return GetFieldOr("result", false); } }
+
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new RecordingActionAnswer((cppWrapper.Packets.Recording.RecordingActionAnswer*)packet); }
 
     public unsafe RecordingActionAnswer(RecordingAction request, [MarshalAs(UnmanagedType.U1)] bool result)

@@ -86,6 +86,13 @@ namespace Spark.Protocol.cppWrapper
             { Module1.fpc.g, Module1.fpa.g }, // HostIdRequest
             { Module1.foy.g, Module1.fow.g }, // Upload
             { Module1.fpm.g, Module1.fpk.g }, // Discovery
+            { Module1.fqj.g, Module1.fql.g }, // PresetOperation
+            { Module1.fqh.g, Module1.fql.g }, // TourOperation
+            { Module1.fqf.g, Module1.fql.g }, // FocusOperation
+            { Module1.fqd.g, Module1.fql.g }, // IrisOperation
+            { Module1.fqb.g, Module1.fql.g }, // ZoomOperation
+            { Module1.fpz.g, Module1.fql.g }, // StopOperation
+            { Module1.fpx.g, Module1.fql.g }, // MoveOperation
         };
 
         private readonly TcpListener m_listener;
@@ -94,6 +101,15 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid NodeUid = Guid.NewGuid();
         public readonly Guid ModuleUid = Guid.NewGuid();
         public readonly Guid ResourceUid = Guid.NewGuid();
+        public readonly Guid VideoInputUid = Guid.NewGuid();
+        public readonly Guid PtzControllerUid = Guid.NewGuid();
+        public readonly Guid RecorderModuleUid = Guid.NewGuid();
+        public readonly Guid RecordedStreamUid = Guid.NewGuid();
+        public readonly Guid EventsModuleUid = Guid.NewGuid();
+        public readonly Guid EventUid = Guid.NewGuid();
+        /// <summary>The requests the node received, in order.</summary>
+        public readonly List<NativePacket> Received = new List<NativePacket>();
+        private readonly List<NativeClient> m_clients = new List<NativeClient>();
         public readonly string Privilege = "view";
         public readonly string Status = "online";
         /// <summary>When the node's recordings begin; every stream is recorded in one-minute segments from then on.</summary>
@@ -174,6 +190,7 @@ namespace Spark.Protocol.cppWrapper
         internal void* Answer(NativePacket request)
         {
             Guid answerType;
+            if (request != null) lock (Received) Received.Add(request);
             if (request == null || !AnswerOf.TryGetValue(request.Type, out answerType)) return null;
             var type = new uuid { g = answerType };
             void* requestBlock = NativeHeap.New(24);
@@ -195,11 +212,69 @@ namespace Spark.Protocol.cppWrapper
                     foreach (var interval in RecordedIntervals(min, max, TimeSpan.Zero)) size += (long)(interval.Item2 - interval.Item1).TotalSeconds * BytesPerSecond;
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", size);
                 }
+                if (answerType == Module1.fql.g) // PTZ operations: done
+                    return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", 1);
                 return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", true);
             }
             finally
             {
                 NativeHeap.Delete(requestBlock);
+            }
+        }
+
+        internal void Attach(NativeClient client) { lock (m_clients) m_clients.Add(client); }
+
+        /// <summary>
+        /// The node's modules as a client sees them: a device bridge with a camera (its video input and
+        /// PTZ controller), a recorder with the camera's recorded stream and an events manager with an
+        /// alarm event. The device bridge also holds the node's privilege and status.
+        /// </summary>
+        internal List<IntPtr> BuildModules()
+        {
+            var bridge = NewModule(ModuleUid, "Spark.Module.DeviceBridge");
+            var device = NewResource(bridge, ResourceUid, "device", "Camera 1", ModuleUid, "id", "1", "vendor", "Spark", "model", "Dome");
+            NewResource(bridge, VideoInputUid, "videoinput", "Video input 1", ResourceUid, "id", "1");
+            NewResource(bridge, PtzControllerUid, "ptzcontroller", "PTZ 1", ResourceUid, "videoinput", VideoInputUid.ToString("D"));
+            NativeModel.Add(bridge, "privileges", NativeModel.New(Guid.NewGuid(), "name", Privilege, "owner", ModuleUid, "module", ModuleUid));
+            NativeModel.Add(bridge, "statuses", NativeModel.New(Guid.NewGuid(), "name", Status, "owner", ModuleUid, "module", ModuleUid, "type", 6, "value", "true"));
+            var recorder = NewModule(RecorderModuleUid, "Spark.Module.Recorder");
+            NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid);
+            var events = NewModule(EventsModuleUid, "Spark.Module.EventsManager");
+            NewResource(events, EventUid, "event", "Motion alarm", EventsModuleUid);
+            return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events };
+        }
+
+        private static Common.Module* NewModule(Guid uid, string name)
+        {
+            var module = (Common.Module*)NativeHeap.New(24);
+            *(uuid*)module = new uuid { g = uid };
+            var state = new NativeModule();
+            state["name"] = name;
+            state["description"] = name;
+            NativeHeap.Set(module, state);
+            return module;
+        }
+
+        private static void* NewResource(Common.Module* module, Guid uid, string type, string name, Guid parent, params string[] elements)
+        {
+            var resource = NativeModel.New(uid, "type", type, "name", name, "parent", parent, "module", ((uuid*)module)->g, "enabled", true);
+            for (int i = 0; i + 1 < elements.Length; i += 2) NativeModel.Add(resource, "elements", NativeModel.NewElement(elements[i], 7, elements[i + 1]));
+            NativeModel.Add(module, "resources", resource);
+            NativeModel.Adopt(resource, module);
+            return resource;
+        }
+
+        /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 16: acknowledged), about the camera.</summary>
+        public void SignalAlarm(long key, int status)
+        {
+            List<NativeClient> clients;
+            lock (m_clients) clients = new List<NativeClient>(m_clients);
+            foreach (var client in clients)
+            {
+                var packet = NativePacket.Request(NativeHeap.New(24), Module1.frt, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
+                    "key", key, "alarm", EventUid, "category", "Motion", "status", status, "signaled", DateTime.UtcNow,
+                    "resources", new Dictionary<Guid, string> { { ResourceUid, "Camera 1" } });
+                client.Receive(packet);
             }
         }
 
@@ -336,20 +411,38 @@ namespace Spark.Protocol.cppWrapper
             Raise("connected", node);
             SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Connected);
             Raise("schema", node);
-            var module = (Common.Module*)NativeHeap.New(24);
-            *(uuid*)module = new uuid { g = m_server.ModuleUid };
-            var state = new NativeModule();
-            NativeHeap.Set(module, state);
-            var modules = (Common.Module**)NativeHeap.New((ulong)sizeof(Common.Module*));
-            modules[0] = module;
-            Raise("config", node, (IntPtr)modules, 1);
+            m_server.Attach(this);
+            var built = m_server.BuildModules();
+            var modules = (Common.Module**)NativeHeap.New((ulong)(sizeof(Common.Module*) * built.Count));
+            for (int i = 0; i < built.Count; i++) modules[i] = (Common.Module*)built[i];
+            Raise("config", node, (IntPtr)modules, built.Count);
             NativeHeap.Delete(modules);
+            foreach (var block in built)
+            {
+                var each = NativeHeap.Get<NativeModule>((void*)block);
+                foreach (var resource in each.Children("resources"))
+                {
+                    var parent = NativeModel.Get((void*)resource, "parent");
+                    RaiseOn(each, "resourceappear", new uuid { g = (Guid)parent }, new uuid { g = ((uuid*)resource)->g });
+                }
+            }
+            var state = NativeHeap.Get<NativeModule>((void*)built[0]);
             var owner = new uuid { g = m_server.ModuleUid };
-            RaiseOn(state, "resourceappear", owner, new uuid { g = m_server.ResourceUid });
             RaiseOn(state, "privilegeappear", owner, NativeString(m_server.Privilege));
             RaiseOn(state, "statusappear", owner, NativeString(m_server.Status));
             Raise("privileges", node);
             Raise("statuses", node);
+        }
+
+        /// <summary>A packet the node sends on its own (not an answer).</summary>
+        internal void Receive(void* packet)
+        {
+            if (!Connected) { NativeHeap.Delete(packet); return; }
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                var handled = Raise("receivepacket", (IntPtr)packet) as bool? == true;
+                if (!handled) NativeHeap.Delete(packet);
+            });
         }
 
         /// <summary>Hands the packet to the node; its answer, if the node has one, comes back through the receive callback.</summary>

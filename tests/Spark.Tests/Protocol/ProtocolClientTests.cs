@@ -113,9 +113,9 @@ namespace Spark.Tests.ProtocolInterop
             {
                 c.OnNodeConfig += (s, node, modules) =>
                 {
-                    var m = modules.Single();
+                    var m = modules.Single(x => x.Uid == server.ModuleUid);
                     module = m.Uid;
-                    m.ResourceAppear += (o, e) => resource = e.Resource;
+                    m.ResourceAppear += (o, e) => { if (e.Resource == server.ResourceUid) resource = e.Resource; };
                     m.PrivilegeAppear += (o, e) => privilege = e.Privilege;
                     m.StatusAppear += (o, e) => status = e.Status;
                 };

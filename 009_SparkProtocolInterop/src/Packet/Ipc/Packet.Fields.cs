@@ -13,7 +13,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             if (value == null) return fallback;
             if (value is T) return (T)value;
             if (typeof(T).IsEnum) return (T)System.Enum.ToObject(typeof(T), value);
-            return (T)System.Convert.ChangeType(value, typeof(T));
+            if (value is System.IConvertible && typeof(System.IConvertible).IsAssignableFrom(typeof(T))) return (T)System.Convert.ChangeType(value, typeof(T));
+            return fallback;
         }
 
         internal unsafe void SetField(string name, object value)

@@ -1,0 +1,183 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Spark.Client.Sdk;
+using Spark.Client.Sdk.Alarms;
+using Spark.Client.Sdk.Installers;
+using Spark.Client.Sdk.Protocol;
+using Spark.Protocol.cppWrapper;
+using Xunit;
+
+namespace Spark.Tests.ClientSdk
+{
+    /// <summary>
+    /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
+    /// log in, browse the camera, read a recorded stream's timeline, move the PTZ, acknowledge an
+    /// alarm, and count alarms from the events manager's status changes.
+    /// </summary>
+    public class ProtocolClientSdkTests : IDisposable
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+        private readonly SparkServer server = SparkServer.Start(SparkServer.DefaultUsersFile);
+        private readonly WindsorContainer container = new WindsorContainer();
+        private readonly IClientSdk client;
+
+        /// <summary>
+        /// The client's own installers (ClientSdkFactory also runs the control keyboards installer,
+        /// whose manager holds a WPF HwndSource that Mono cannot load).
+        /// </summary>
+        public ProtocolClientSdkTests()
+        {
+            container.Register(Component.For<IWindsorContainer>().Instance(container));
+            container.Install(new FactoriesInstaller(), new ClientInstaller());
+            client = container.Resolve<SparkProtocolClientSdk>();
+            client.Identify(Guid.NewGuid(), System.IO.Path.GetTempPath(), "tests");
+        }
+
+        public void Dispose()
+        {
+            client.Dispose();
+            container.Dispose();
+            server.Dispose();
+        }
+
+        /// <summary>Hands the test's client to the alarms manager.</summary>
+        private sealed class OneClientFactory : IClientSdkFactory
+        {
+            private readonly IClientSdk client;
+            public OneClientFactory(IClientSdk client) { this.client = client; }
+            public IClientSdk Create() { return client; }
+            public IClientSdk Create(Guid clientUid) { return client; }
+            public System.Collections.Generic.IEnumerable<IClientSdk> All() { return new[] { client }; }
+            public void Dispose() { }
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            var until = DateTime.UtcNow + Wait;
+            while (!condition() && DateTime.UtcNow < until) Thread.Sleep(20);
+            Assert.True(condition());
+        }
+
+        private void ConnectAndWaitForModules()
+        {
+            client.Connect("127.0.0.1", (ushort)server.Port, "admin", "spark");
+            WaitFor(() => client.IsConnected && client.GetResource<IDevice>(server.ResourceUid) != null && client.GetActiveEventManagerModule() != null);
+        }
+
+        [Fact]
+        public void LogsInAndSeesTheNode()
+        {
+            ConnectAndWaitForModules();
+
+            var node = client.GetNode(server.NodeUid);
+            Assert.NotNull(node);
+            Assert.IsAssignableFrom<IRecorderNode>(node);
+            Assert.Equal("Recorder", node.Name);
+        }
+
+        [Fact]
+        public void WrongPasswordIsReportedAsWrongCredentials()
+        {
+            var error = ConnectionError.None;
+            client.OnConnectionError += (s, e) => error = e.ConnectionError;
+            client.Connect("127.0.0.1", (ushort)server.Port, "admin", "wrong");
+
+            WaitFor(() => error != ConnectionError.None);
+            Assert.Equal(ConnectionError.AuthenticationWrongCredentials, error);
+            Assert.False(client.IsConnected);
+        }
+
+        [Fact]
+        public void BrowsesTheCameraWithItsVideoInputAndPtz()
+        {
+            ConnectAndWaitForModules();
+
+            var device = client.GetResources<IDevice>().Single();
+            Assert.Equal("Camera 1", device.Name);
+            Assert.Equal("Spark", device.Vendor);
+            Assert.IsAssignableFrom<IDeviceBridgeModule>(device.Module);
+            var videoInput = device.VideoInputs.Single();
+            Assert.Equal(server.VideoInputUid, videoInput.Uid);
+            Assert.Equal(server.PtzControllerUid, videoInput.PtzControllers.Single().Uid);
+        }
+
+        [Fact]
+        public void RecordingTimestampsLieInsideTheAskedRange()
+        {
+            ConnectAndWaitForModules();
+            var recordedStream = client.GetResource<IRecordedStream>(server.RecordedStreamUid);
+            var end = DateTime.UtcNow.AddMinutes(-30);
+            var begin = end.AddMinutes(-10);
+
+            var result = recordedStream.GetRecordingTimestamps(begin, end, TimeSpan.FromSeconds(5)).Result;
+
+            Assert.True(result.AnswerReceived);
+            Assert.InRange(result.Timestamps.Length, 9, 11);
+            Assert.All(result.Timestamps, t => Assert.True(t.StartTimeUTC >= begin.AddSeconds(-1) && t.StopTimeUTC <= end.AddSeconds(1) && t.StartTimeUTC < t.StopTimeUTC));
+        }
+
+        [Fact]
+        public void PtzMoveReachesTheControllerAndSucceeds()
+        {
+            ConnectAndWaitForModules();
+            var ptz = client.GetResource<IDevice>(server.ResourceUid).VideoInputs.Single().PtzControllers.Single();
+
+            var result = ptz.Move(10, 5, 0).Result;
+
+            Assert.True(result.AnswerReceived);
+            Assert.Equal(PtzOperationResult.Success, result.AnswerDetails);
+            NativePacket move;
+            lock (server.Received) move = server.Received.Last(p => p["pan_speed"] != null);
+            Assert.Equal(server.PtzControllerUid, ((boost.uuids.uuid)move["ptz"]).g);
+            Assert.Equal(10, move["pan_speed"]);
+            Assert.Equal(-5, move["tilt_speed"]);
+        }
+
+        [Fact]
+        public void SignaledAlarmIsAcknowledged()
+        {
+            ConnectAndWaitForModules();
+            var eventManager = client.GetActiveEventManagerModule();
+            IAlarmStatus status = null;
+            eventManager.OnAlarmStatusChanged += (s, e) => status = e.AlarmStatus;
+
+            server.SignalAlarm(7, 2);
+            WaitFor(() => status != null);
+            Assert.Equal(AlarmStatusType.Signaled, status.Status);
+            Assert.Equal(server.EventUid, status.Uid);
+
+            var alarm = eventManager.GetAlarmFromAlarmStatus(status);
+            var result = alarm.Ack(AcknowledgeType.Acknowledge, "checked").Result;
+
+            Assert.True(result.AnswerReceived);
+            Assert.True(result.Result);
+            NativePacket ack;
+            lock (server.Received) ack = server.Received.Last(p => p["comment"] != null);
+            Assert.Equal(server.EventUid, (Guid)ack["alarm"]);
+            Assert.Equal("checked", ack["comment"]);
+        }
+
+        [Fact]
+        public void AlarmsManagerCountsTheAlarmsTheEventsManagerSignals()
+        {
+            using (var manager = new AlarmsManager(new OneClientFactory(client)))
+            {
+                ConnectAndWaitForModules();
+                // the manager first loads the user's active alarms; its (empty) answer must not clear later ones
+                WaitFor(() => { lock (server.Received) return server.Received.Any(p => p.Type == Module1.frf.g); });
+                Thread.Sleep(300);
+
+                server.SignalAlarm(7, 2);
+                WaitFor(() => manager.GetAlarmedAlarmsCount() == 1);
+                Assert.Equal(1u, manager.GetAlarmedAlarmResourcesCount());
+
+                server.SignalAlarm(7, 16);
+                WaitFor(() => manager.GetAlarmedAlarmsCount() == 0);
+            }
+        }
+    }
+}

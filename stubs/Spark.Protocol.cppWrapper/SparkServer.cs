@@ -240,7 +240,16 @@ namespace Spark.Protocol.cppWrapper
             var recorder = NewModule(RecorderModuleUid, "Spark.Module.Recorder");
             NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid);
             var events = NewModule(EventsModuleUid, "Spark.Module.EventsManager");
-            NewResource(events, EventUid, "event", "Motion alarm", EventsModuleUid);
+            var evnt = NewResource(events, EventUid, "event", "Motion alarm", EventsModuleUid);
+            var alarm = NativeModel.NewElement("alarm", 2, "");
+            NativeModel.Add(alarm, "elements", NativeModel.NewElement("priority", 5, "1"));
+            NativeModel.Add(alarm, "elements", NativeModel.NewElement("category", 7, "Motion"));
+            NativeModel.Add(alarm, "elements", NativeModel.NewElement("acoustic_feedback", 6, "false"));
+            var acknowledge = NativeModel.NewElement("acknowledge", 2, "");
+            NativeModel.Add(acknowledge, "elements", NativeModel.NewElement("steps", 3, ""));
+            NativeModel.Add(alarm, "elements", acknowledge);
+            NativeModel.Add(evnt, "elements", alarm);
+            NativeModel.Adopt(evnt, events);
             return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events };
         }
 
@@ -264,7 +273,7 @@ namespace Spark.Protocol.cppWrapper
             return resource;
         }
 
-        /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 16: acknowledged), about the camera.</summary>
+        /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 16: acknowledged), about the camera (described as the node describes an alarm's resource).</summary>
         public void SignalAlarm(long key, int status)
         {
             List<NativeClient> clients;
@@ -273,7 +282,7 @@ namespace Spark.Protocol.cppWrapper
             {
                 var packet = NativePacket.Request(NativeHeap.New(24), Module1.frt, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
                     "key", key, "alarm", EventUid, "category", "Motion", "status", status, "signaled", DateTime.UtcNow,
-                    "resources", new Dictionary<Guid, string> { { ResourceUid, "Camera 1" } });
+                    "resources", new Dictionary<Guid, string> { { ResourceUid, "<resource uid=\"" + ResourceUid.ToString("D") + "\" name=\"Camera 1\"/>" } });
                 client.Receive(packet);
             }
         }

@@ -10,12 +10,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 	public class ExportConfiguration : Spark.Protocol.Interop.Packet.Ipc.InterModulePacket
 	{
 	    /// <summary>Copies the exported configuration into the buffer (when given and large enough); returns its size.</summary>
-	    public uint GetData(byte[] buffer)
-	    {
-	        var data = GetFieldOr<byte[]>("data", null) ?? new byte[0];
-	        if (buffer != null) System.Array.Copy(data, buffer, System.Math.Min(buffer.Length, data.Length));
-	        return (uint)data.Length;
-	    }
+	    public uint GetData(byte[] buffer) { return CopyData(buffer); }
 
 	    public bool Result { get { return GetFieldOr("result", false); } }
 

@@ -17,12 +17,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
         }
 
         /// <summary>Copies the packet's data into the buffer (when given); returns the data's size.</summary>
-        public uint GetData(byte[] buffer)
-        {
-            var data = GetFieldOr<byte[]>("data", null) ?? new byte[0];
-            if (buffer != null) System.Array.Copy(data, buffer, System.Math.Min(buffer.Length, data.Length));
-            return (uint)data.Length;
-        }
+        public uint GetData(byte[] buffer) { return CopyData(buffer); }
 
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new Upload((Spark.Protocol.cppWrapper.Packets.FileTransfer.Upload*)packet); }
 

@@ -2,7 +2,6 @@ using System;
 using Spark.Client.Sdk;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.InitializeParameters;
-using Spark.UserControls.Presentation.MapLayer;
 using Spark.UserControls.Presentation.VideoMaps.Models;
 using Spark.Utils.MVVM.Behaviour;
 using System.Windows;

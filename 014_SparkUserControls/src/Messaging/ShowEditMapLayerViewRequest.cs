@@ -1,6 +1,5 @@
 using System;
 using Spark.Client.Sdk;
-using Spark.UserControls.Presentation.MapLayer;
 
 namespace Spark.UserControls.Messaging
 {

@@ -3,7 +3,6 @@ namespace Spark.UserControls.Presentation
     #region Using directives
 
     using Spark.Client.Sdk;
-    using Spark.Interop.Protocol;
     using Spark.Membership;
     using Spark.UserControls.Messaging;
     using Spark.UserControls.Services;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using Spark.DAL;
-using Spark.UserControls.Presentation.Messaging.Messages;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Model;
 using Spark.Client.Sdk;

@@ -11,7 +11,6 @@ using Spark.Utils;
 using Spark.Utils.Extensions;
 using Spark.Utils.Services;
 using Topics.Radical;
-using Topics.Radical.Collections;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.ComponentModel.Validation;
 using Topics.Radical.Linq;

@@ -8,13 +8,9 @@ namespace Spark.UserControls.Presentation.VideoMaps
     using System.Threading;
     using System.Windows.Controls;
     using Spark.Client.Sdk;
-    using Spark.DAL.Features;
-    using Spark.Interop.Protocol;
     using Spark.UserControls.Presentation.VideoMaps.Models;
     using Spark.Utils.Extensions;
-    using Spark.Utils.Logging;
     using Spark.Utils.MVVM;
-    using Spark.Utils.Protocol;
     using Topics.Radical;
     using Topics.Radical.Linq;
     using Topics.Radical.Model;

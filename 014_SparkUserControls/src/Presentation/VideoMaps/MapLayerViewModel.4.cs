@@ -8,51 +8,30 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
-using Application.Common.Utils;
 
 using Topics.Radical;
 using Topics.Radical.ComponentModel.Messaging;
-using Radical.Configuration;
 using Topics.Radical.ComponentModel;
-using Radical.AOP;
 using Topics.Radical.Windows;
 using Topics.Radical.Linq;
 using Topics.Radical.Validation;
-using Radical.Helpers;
 
-using Spark.DAL.Services;
 using Spark.Localization;
-using Spark.MediaContracts;
-using Spark.MediaContracts.MediaData;
-using Spark.MediaHelpers;
-using Spark.Security.ApplicationData;
 
-using Spark.Cameras.SDK.Proxies;
-using Spark.Controls.Reporting.SDK;
-using Spark.Media.Graph.ContextManagers;
-using Spark.Reports.SDK.Proxies;
 using Spark.UserControls.Messaging;
-using Spark.Media.Engine;
 
 using Spark.Client.Sdk;
-using Spark.Client.Sdk.PagedWriters;
-using Spark.Client.Sdk.V3;
 using Spark.Interop.MediaData;
 using Topics.Radical.Windows.Presentation.ComponentModel;
-using Spark.UserControls.Local;
 using Spark.UserControls.Presentation.VideoMaps.Models;
-using Projection = Radical.Linq.Projection;
 
 using Spark.Utils;
 using Spark.Utils.MVVM.Behaviour;
-using ICSharpCode.AvalonEdit.Utils;
 using System.ServiceModel;
 
 using Point = System.Windows.Point;
 using System.Reflection;
-using Spark.Client.Sdk.Rules;
 using Spark.UserControls.Presentation.ComponentModel;
-using Spark.Utils.WPF;
 
 namespace Spark.UserControls.Presentation.VideoMaps
 {

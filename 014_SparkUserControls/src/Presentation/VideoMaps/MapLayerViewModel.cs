@@ -6,22 +6,17 @@ using Topics.Radical.Windows.Presentation;
 using log4net;
 using System.Windows;
 using System.Collections;
-using Spark.Utils.Image;
 using Topics.Radical.Linq;
 using System.Windows.Controls;
 using Topics.Radical.ComponentModel;
-using Spark.UserControls.Presentation.VideoMaps.Commands;
 using System.Windows.Media;
 using Spark.Client.Sdk;
 using Spark.Directory.Cleaner;
 using Spark.Interop.MediaData;
-using Spark.UserControls.Presentation.VideoMaps.Packages;
-using Spark.UserControls.Presentation.VideoMaps.Services;
 using System.Windows.Threading;
 using Spark.Utils.Extensions;
 using System.Windows.Media.Media3D;
 using System.Windows.Automation.Peers;
-using Topics.Radical.Diagnostics;
 
 namespace Spark.UserControls.Presentation.VideoMaps {
 	public partial class MapLayerViewModel : AbstractMapLayerViewModel, IMapLayerViewModel, IExpectViewLoadedCallback {

@@ -10,11 +10,9 @@ namespace Spark.UserControls.Presentation.VideoMaps
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
 
-    using Topics.Radical.Diagnostics;
     using Topics.Radical.Linq;
     using Topics.Radical.Messaging;
     using Topics.Radical.Windows.Input;
-    using Topics.Radical.Windows.Model;
     using Topics.Radical.Model;
     using Topics.Radical.ComponentModel.Messaging;
     using Topics.Radical.Windows.Presentation.ComponentModel;
@@ -25,7 +23,6 @@ namespace Spark.UserControls.Presentation.VideoMaps
     using Spark.Client.Sdk;
     using Spark.Localization;
     using Spark.UserControls.Behaviour;
-    using Spark.UserControls.Interactivity;
     using Spark.UserControls.Messaging;
     using Spark.UserControls.Modularity.Events;
     using Spark.UserControls.Presentation.ComponentModel;

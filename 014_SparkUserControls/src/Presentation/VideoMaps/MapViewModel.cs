@@ -24,7 +24,6 @@ namespace Spark.UserControls.Presentation.VideoMaps
     using Spark.Localization;
     using Spark.UserControls.Behaviour;
     using Spark.UserControls.Messaging;
-    using Spark.UserControls.Modularity.Events;
     using Spark.UserControls.Presentation.ComponentModel;
     using Spark.UserControls.Presentation.VideoMaps.Models;
     using Spark.Utils;

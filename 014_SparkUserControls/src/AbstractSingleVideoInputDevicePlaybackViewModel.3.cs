@@ -593,7 +593,23 @@ namespace Spark.UserControls
             /// <summary>
             /// Query sia di registrazioni che di allarmi
             /// </summary>
-            RecordingsAndAlarms = Recordings | Alarms
+            RecordingsAndAlarms = Recordings | Alarms,
+
+            CameraRecordings = Recordings,
+
+            BufferedRecordings = 0x00000004,
+
+            AllRecordings = CameraRecordings | BufferedRecordings,
+
+            AllRecordingsAndAlarms = AllRecordings | Alarms,
+
+            Thumbnails = 0x00000008,
+
+            LastRecording = 0x00000010,
+
+            DesiredUsableRangeBorders = 0x00000020,
+
+            AllRecordingsAndAlarmsWithDesiredUsableRangeBorders = AllRecordingsAndAlarms | DesiredUsableRangeBorders
         }
 
         protected class RecordingQueryParameters
@@ -605,6 +621,11 @@ namespace Spark.UserControls
             public DateTime? StopTime { get; set; }
 
             public Boolean DeleteThumbnailsList { get; set; }
+
+            public Boolean ContainsQueryType(RecordingsQueryType queryType)
+            {
+                return (QueryType & queryType) == queryType;
+            }
         }
 
         #endregion

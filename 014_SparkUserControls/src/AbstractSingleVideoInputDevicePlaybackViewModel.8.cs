@@ -159,7 +159,7 @@ namespace Spark.UserControls
                     AutoResetEvent waitForDispatcher = new AutoResetEvent(false);
                     this.dispatcher.SafeAccessAsync(DispatcherPriority.ContextIdle, () =>
                     {
-                        base.CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc ? timestamp.ToUtcFromSpecifiedTimeZone(this.TimeZoneInfo) : timestamp;
+                        this.CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc ? timestamp.ToUtcFromSpecifiedTimeZone(this.TimeZoneInfo) : timestamp;
                         this.IsPauseForEndOfStream = false;
                         this.waitForPauseEvent.Reset();
                         waitForDispatcher.Set();
@@ -182,7 +182,7 @@ namespace Spark.UserControls
                 AutoResetEvent waitForDispatcher = new AutoResetEvent(false);
                 this.dispatcher.SafeAccessAsync(DispatcherPriority.ContextIdle, () =>
                 {
-                    base.CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc ? timestamp.ToUtcFromSpecifiedTimeZone(this.TimeZoneInfo) : timestamp;
+                    this.CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc ? timestamp.ToUtcFromSpecifiedTimeZone(this.TimeZoneInfo) : timestamp;
                     this.IsPauseForEndOfStream = false;
                     waitForDispatcher.Set();
                 },
@@ -716,7 +716,7 @@ namespace Spark.UserControls
                 {
                     this.previousRecordingsViewModelUpdateGetFrameTimestamp = this.parameters.StartTimeUTC;
                     this.isFirstAccessForAutoplay = false;
-                    base.PlayPause();
+                    this.PlayPause();
                 }
                 else
                 {
@@ -726,7 +726,7 @@ namespace Spark.UserControls
                             try
                             {
                                 this.previousRecordingsViewModelUpdateGetFrameTimestamp = this.CurrentTimeUTC;
-                                base.GetFrame(this.CurrentTimeUTC);
+                                this.GetFrame(this.CurrentTimeUTC);
                             }
                             catch (Exception ex)
                             {
@@ -744,7 +744,7 @@ namespace Spark.UserControls
             if (this.parameters.ShouldAutoplay && this.isFirstAccessForAutoplay)
             {
                 this.isFirstAccessForAutoplay = false;
-                base.PlayPause();
+                this.PlayPause();
             }
             else
             {

@@ -11,6 +11,7 @@ using System.Windows.Input;
 using log4net;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Spark.Cameras.Export;
+using Spark.DAL;
 using Spark.Utils.Settings;
 using Topics.Radical.ComponentModel.Messaging;
 

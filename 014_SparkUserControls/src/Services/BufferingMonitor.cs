@@ -17,6 +17,7 @@ using Spark.Interop.MediaData;
 using Spark.Interop.MediaSources;
 using Spark.Localization;
 using Spark.UserControls.Messaging;
+using Spark.DAL;
 using Spark.Utils.Settings;
 using System;
 using System.Collections.Generic;

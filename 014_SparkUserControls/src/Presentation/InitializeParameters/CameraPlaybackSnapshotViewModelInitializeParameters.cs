@@ -1,4 +1,5 @@
 using System;
+using Spark.DAL;
 using Spark.Utils.Settings;
 
 namespace Spark.UserControls.Presentation.InitializeParameters

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Spark.UserControls.Presentation.InitializeParameters.InitializeParametersResolver;
+using Spark.DAL;
 using Spark.Utils.Settings;
 
 namespace Spark.UserControls.Presentation.InitializeParameters

@@ -1,5 +1,6 @@
 using System;
 using Spark.UserControls.Presentation.InitializeParameters.InitializeParametersResolver;
+using Spark.DAL;
 using Spark.Utils.Settings;
 
 namespace Spark.UserControls.Presentation.InitializeParameters

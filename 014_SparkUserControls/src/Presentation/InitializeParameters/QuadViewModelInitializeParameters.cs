@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Spark.Client.Sdk;
 using Spark.UserControls.Presentation.InitializeParameters.InitializeParametersResolver;
 using Spark.Utils.Extensions;
+using Spark.DAL;
 using Spark.Utils.Settings;
 
 namespace Spark.UserControls.Presentation.InitializeParameters

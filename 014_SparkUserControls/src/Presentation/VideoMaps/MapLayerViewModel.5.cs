@@ -33,7 +33,6 @@ using Path = System.IO.Path;
 using System.IO;
 using System.Drawing;
 using Rect = System.Windows.Rect;
-using ResourceBase = Spark.Client.Sdk.ResourceBase;
 using System.Windows.Shapes;
 using Spark.Utils.Extensions;
 using Spark.DAL;

@@ -1,5 +1,4 @@
 using System;
-using Spark.UserControls.Presentation.VideoMaps.Interfaces;
 using Spark.Utils;
 using Spark.Utils.MVVM;
 using Spark.Client.Sdk;

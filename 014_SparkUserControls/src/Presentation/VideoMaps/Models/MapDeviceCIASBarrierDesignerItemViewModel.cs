@@ -10,7 +10,6 @@ using Spark.Utils;
 using Spark.Utils.Services;
 using Spark.DAL;
 using Spark.UserControls.Messaging;
-using Spark.UserControls.Presentation.VideoMaps.Behaviour;
 using Spark.Utils.MVVM.Behaviour;
 using Spark.Localization;
 

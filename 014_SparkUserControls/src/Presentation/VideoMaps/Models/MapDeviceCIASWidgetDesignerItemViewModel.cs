@@ -365,7 +365,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             get { return !IsSelectable; }
         }
 
-        public void DeviceStatusView(Behaviour.PreviewMouseLeftButtonDownBehaviourArgs args)
+        public void DeviceStatusView(Spark.Utils.MVVM.Behaviour.PreviewMouseLeftButtonDownBehaviourArgs args)
         {
             if (IsExpiredRelatedResource)
             {

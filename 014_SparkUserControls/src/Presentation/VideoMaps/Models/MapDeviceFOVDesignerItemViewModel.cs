@@ -7,7 +7,6 @@ using Topics.Radical.Linq;
 using Topics.Radical.Model;
 using Topics.Radical.Observers;
 using global::Spark.Client.Sdk;
-using global::Spark.Client.Sdk.Messaging;
 using global::Spark.DAL;
 using global::Spark.Utils;
 using global::Spark.Utils.MVVM;

@@ -5,18 +5,14 @@ using Spark.DAL;
 using Spark.Localization;
 using Spark.Utils;
 using Spark.UserControls.Messaging;
-using Spark.UserControls.Presentation.DataTemplateSelectorModels;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Model;
-using Spark.UserControls.Presentation.MapDevices.Models;
 using System.Windows.Input;
 using Spark.Utils.MVVM;
 using System.Windows.Forms;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.InitializeParameters;
 using Spark.Utils.MVVM.Behaviour;
-using Spark.Client.Sdk.CameraVideoQuality;
-using Spark.Client.Sdk.Security.Authorization;
 
 
 namespace Spark.UserControls.Presentation.VideoMaps.Models

@@ -18,7 +18,6 @@ using Spark.Client.Sdk;
 using Spark.Utils;
 using Spark.Utils.MVVM;
 using Spark.Utils.MVVM.Behaviour;
-using Spark.Utils.MVVM.Converter;
 
 using Spark.Utils.Services;
 

@@ -5,7 +5,6 @@ using Spark.Client.Sdk;
 using Spark.Client.Sdk.Alarms;
 using Spark.DAL;
 using Spark.UserControls.Presentation.ComponentModel;
-using Spark.UserControls.Presentation.MapDevices.Models;
 using Spark.Utils;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Linq;

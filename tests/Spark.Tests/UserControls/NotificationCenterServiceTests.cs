@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using Castle.Facilities.TypedFactory;
+using Castle.MicroKernel.Registration;
+using Castle.Windsor;
+using Spark.Client.Sdk;
+using Spark.Client.Sdk.Export.Factories;
+using Spark.Client.Sdk.Factories;
+using Spark.UserControls.Services.Notifications;
+using Spark.Utils.CryptoService;
+using Topics.Radical.Messaging;
+using Xunit;
+
+namespace Spark.Tests.UserControls
+{
+    /// <summary>
+    /// The notification center over the client SDK's offline client (the factory builds it as 003's
+    /// ClientSdkFactory builds its export clients).
+    /// </summary>
+    public class NotificationCenterServiceTests
+    {
+        private class OfflineClientSdkFactory : AbstractClientSdkFactory
+        {
+            private readonly WindsorContainer container = new WindsorContainer();
+
+            public OfflineClientSdkFactory()
+            {
+                container.Kernel.AddFacility<TypedFactoryFacility>();
+                container.Register(
+                    Component.For<IWindsorContainer>().Instance(container),
+                    Component.For<ISimmetricCryptoService>().ImplementedBy<AesCryptoService>(),
+                    Component.For<ResourcesFactory>().LifestyleSingleton(),
+                    Component.For<ModulesFactory>().LifestyleSingleton(),
+                    Component.For<NodesFactory>().LifestyleSingleton(),
+                    Component.For<PlayersFactory>().LifestyleSingleton(),
+                    Component.For<ClientFactory>().LifestyleSingleton());
+            }
+
+            protected override IClientSdk CreateCore()
+            {
+                var client = container.Resolve<ClientFactory>().Create();
+                clients.Add(client);
+                return client;
+            }
+
+            protected override IClientSdk CreateProtocolCore()
+            {
+                return CreateCore();
+            }
+
+            protected override IClientSdk CreateExportCore()
+            {
+                return CreateCore();
+            }
+
+            protected override void ReleaseCore()
+            {
+                container.Dispose();
+            }
+        }
+
+        [Fact]
+        public void A_notification_is_signaled_once_and_dismissed_once()
+        {
+            var signaled = new List<Notification>();
+            var dismissed = new List<Notification>();
+            var notification = new Notification(NotificationlLevel.Warning, "Disk almost full");
+
+            using (var factory = new OfflineClientSdkFactory())
+            using (var center = new NotificationCenterService(factory, new MessageBroker(null)))
+            {
+                center.OnNotificationSignaled += (s, e) => signaled.Add(e.NotificationSignaled);
+                center.OnNotificationDismissed += (s, e) => dismissed.Add(e.NotificationSignaled);
+
+                center.SignalNotification(notification);
+                center.SignalNotification(notification);
+
+                Assert.Equal(new[] { notification }, signaled);
+                Assert.Equal(new[] { notification }, center.TotalNotifications);
+
+                center.DismissNotification(notification);
+                center.DismissNotification(notification);
+
+                Assert.Equal(new[] { notification }, dismissed);
+                Assert.Empty(center.TotalNotifications);
+            }
+        }
+
+        [Fact]
+        public void A_missing_notification_is_not_signaled()
+        {
+            var signaled = 0;
+
+            using (var factory = new OfflineClientSdkFactory())
+            using (var center = new NotificationCenterService(factory, new MessageBroker(null)))
+            {
+                center.OnNotificationSignaled += (s, e) => signaled++;
+
+                center.SignalNotification(null);
+
+                Assert.Equal(0, signaled);
+                Assert.Empty(center.TotalNotifications);
+            }
+        }
+    }
+}

@@ -381,10 +381,10 @@ namespace Spark.UserControls.Presentation.VideoMaps
                             Settings.Default.Save();
                         }
 
-                        if (!Directory.Exists(path))
+                        if (!System.IO.Directory.Exists(path))
                         {
                             log.Debug(Strings.CreatingDirectory);
-                            Directory.CreateDirectory(path);
+                            System.IO.Directory.CreateDirectory(path);
                             log.Debug(Strings.DirectoryCreated);
                         }
 
@@ -392,27 +392,27 @@ namespace Spark.UserControls.Presentation.VideoMaps
                         BitmapEncoder encoder = null;
                         switch (Settings.Default.SnapshotSaveFormat)
                         {
-                            case ImageFileFormat.bmp:
+                            case ImageFileFormat.Bitmap:
                                 extension = "bmp";
                                 encoder = new BmpBitmapEncoder();
                                 break;
-                            case ImageFileFormat.jpg:
+                            case ImageFileFormat.Jpeg:
                                 extension = "jpg";
                                 encoder = new JpegBitmapEncoder { QualityLevel = 100 };
                                 break;
-                            case ImageFileFormat.png:
+                            case ImageFileFormat.Png:
                                 extension = "png";
                                 encoder = new PngBitmapEncoder();
                                 break;
-                            case ImageFileFormat.gif:
+                            case ImageFileFormat.Gif:
                                 extension = "gif";
                                 encoder = new GifBitmapEncoder();
                                 break;
-                            case ImageFileFormat.tiff:
+                            case ImageFileFormat.Tiff:
                                 extension = "tiff";
                                 encoder = new TiffBitmapEncoder();
                                 break;
-                            case ImageFileFormat.wdp:
+                            case ImageFileFormat.Wmp:
                                 extension = "wdp";
                                 encoder = new WmpBitmapEncoder { QualityLevel = 1, ImageQualityLevel = 1f };
                                 break;
@@ -437,27 +437,27 @@ namespace Spark.UserControls.Presentation.VideoMaps
                                 BitmapEncoder encoderCropped = null;
                                 switch (Settings.Default.SnapshotSaveFormat)
                                 {
-                                    case ImageFileFormat.bmp:
+                                    case ImageFileFormat.Bitmap:
                                         extension = "bmp";
                                         encoderCropped = new BmpBitmapEncoder();
                                         break;
-                                    case ImageFileFormat.jpg:
+                                    case ImageFileFormat.Jpeg:
                                         extension = "jpg";
                                         encoderCropped = new JpegBitmapEncoder { QualityLevel = 100 };
                                         break;
-                                    case ImageFileFormat.png:
+                                    case ImageFileFormat.Png:
                                         extension = "png";
                                         encoderCropped = new PngBitmapEncoder();
                                         break;
-                                    case ImageFileFormat.gif:
+                                    case ImageFileFormat.Gif:
                                         extension = "gif";
                                         encoderCropped = new GifBitmapEncoder();
                                         break;
-                                    case ImageFileFormat.tiff:
+                                    case ImageFileFormat.Tiff:
                                         extension = "tiff";
                                         encoderCropped = new TiffBitmapEncoder();
                                         break;
-                                    case ImageFileFormat.wdp:
+                                    case ImageFileFormat.Wmp:
                                         extension = "wdp";
                                         encoderCropped = new WmpBitmapEncoder { QualityLevel = 1, ImageQualityLevel = 1f };
                                         break;

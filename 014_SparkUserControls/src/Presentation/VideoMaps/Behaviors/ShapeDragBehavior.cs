@@ -39,7 +39,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Behaviors
             {
                 if (!(item.DataContext is MapItemSelectableDesignerBaseViewModel)) return;
                 if ((item.DataContext as MapItemSelectableDesignerBaseViewModel).ParentObjectViewModel != null) return;
-                item.Cursor = Cursors.Hand;
+                item.Cursor = System.Windows.Input.Cursors.Hand;
                 if (AssociatedObject.IsMouseCaptured && item.DataContext is MapShapeDesignerItemViewModel &&
                     (item.DataContext as MapShapeDesignerItemViewModel).IsSelectable)
                 {

@@ -73,7 +73,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
         {
             this.ShapeVM.IsAlarmed = this.IsAlarmed;
 
-            if (this.AlarmMode == Models.AlarmMode.Normal)
+            if (this.AlarmMode == AlarmMode.Normal)
             {
                 this.IsNumAlarmsVisible = this.IsAlarmed;
 

@@ -19,6 +19,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             SetInitialPropertyValue(() => EntityUid, Guid.Empty);
             SetInitialPropertyValue(() => Children, new ObservableCollection<MapHierarchicalTreeViewItemViewModel>());
             SetInitialPropertyValue(() => IsExpanded, false);
+            SetInitialPropertyValue(() => IsSelected, false);
         }
 
         public Guid EntityUid
@@ -42,6 +43,12 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
         {
             get { return GetPropertyValue(() => IsExpanded); }
             set { SetPropertyValue(() => IsExpanded, value); }
+        }
+
+        public bool IsSelected
+        {
+            get { return GetPropertyValue(() => IsSelected); }
+            set { SetPropertyValue(() => IsSelected, value); }
         }
 
         protected override void Dispose(bool disposing)

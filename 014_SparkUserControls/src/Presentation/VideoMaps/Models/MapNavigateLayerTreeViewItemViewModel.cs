@@ -20,7 +20,6 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             : base(broker, dispatcher, systemTouchSupported, commonSettingsFactory)
         {
             this.commonSettingsFactory = commonSettingsFactory;
-            SetInitialPropertyValue(() => IsSelected, false);
             SetInitialPropertyValue(() => IsSelectable, true);
             SetInitialPropertyValue(() => IsMapObjectEnabled, true);
         }
@@ -62,12 +61,6 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
         {
             get { return GetPropertyValue(() => ParentObjectViewModel); }
             private set { SetPropertyValue(() => ParentObjectViewModel, value); }
-        }
-
-        public bool IsSelected
-        {
-            get { return GetPropertyValue(() => IsSelected); }
-            set { SetPropertyValue(() => IsSelected, value); }
         }
 
         public bool IsSelectable

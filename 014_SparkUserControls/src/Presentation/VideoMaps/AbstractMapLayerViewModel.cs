@@ -29,6 +29,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
             SetInitialPropertyValue(() => RoiImage, Rect.Empty);
             SetInitialPropertyValue(() => IsPinToolbar, false);
 
+            GetPropertyMetadata(() => MapLayer).AddCascadeChangeNotifications(() => MapLayerName);
             GetPropertyMetadata(() => IsToolbarVisible).OnChanged(pvc => CascadeNotificationToolBarVisibleChanged(this, EventArgs.Empty));
         }
 
@@ -44,6 +45,12 @@ namespace Spark.UserControls.Presentation.VideoMaps
         {
             get { return GetPropertyValue(() => MapLayer); }
             set { SetPropertyValue(() => MapLayer, value); }
+        }
+
+        /// <summary>The name of the layer shown.</summary>
+        public string MapLayerName
+        {
+            get { return MapLayer != null ? MapLayer.Name : string.Empty; }
         }
 
         /// <summary>The layer's background image, at its full size.</summary>

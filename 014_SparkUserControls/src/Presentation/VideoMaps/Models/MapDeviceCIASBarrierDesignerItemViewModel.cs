@@ -468,7 +468,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
         private void RelatedSensor_OnSensorStatusChanged(object sender, EnumStatusEventArgs<CIASSensorStatus> e)
         {
-            var bsea = new BooleanStatusEventArgs(e.Status);
+            var bsea = new BooleanStatusEventArgs(e.Status, false, false);
 
             dispatcher.SafeAccessAsync(() =>
             {

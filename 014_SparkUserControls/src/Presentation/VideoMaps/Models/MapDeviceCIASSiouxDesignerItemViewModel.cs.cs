@@ -91,6 +91,26 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 };
         }
 
+        /// <summary>
+        /// Shows a Sioux perimeter: its shape, its label and the state of the sensor it belongs to.
+        /// </summary>
+        public void Initialize(IMapCIASSioux sioux, IMapLayerViewModel parent, AlarmMode alarmMode = AlarmMode.Normal)
+        {
+            if (this.RelatedSensor != null)
+            {
+                this.RelatedSensor.OnIsConnectedChanged -= this.RelatedSensor_OnIsConnectedChanged;
+                this.RelatedSensor.OnSensorStatusChanged -= this.RelatedSensor_OnSensorStatusChanged;
+                this.RelatedSensor.Module.OnAvailableStatusChanged -= this.Module_OnAvailableStatusChanged;
+            }
+
+            this.Resource = sioux;
+            this.AlarmMode = alarmMode;
+            this.RelatedSensor = this.clientSdk.GetResource<ICIASSensor>(sioux.SensorID);
+
+            base.Initialize(sioux.Shape, parent);
+            this.Initialize();
+        }
+
         private void Initialize()
         {
             var mapLayerViewModel = this.ParentLayerViewModel as MapLayerViewModel;

@@ -207,7 +207,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
         private void RelatedSensor_OnSensorStatusChanged(object sender, EnumStatusEventArgs<CIASSensorStatus> e)
         {
-            BooleanStatusEventArgs status = new BooleanStatusEventArgs(e.Status);
+            BooleanStatusEventArgs status = new BooleanStatusEventArgs(e.Status, false, false);
 
             dispatcher.SafeAccessAsync(() =>
             {

@@ -294,7 +294,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
         /// <param name="label">The label.</param>
         /// <param name="parent">The parent.</param>
         /// <param name="parentObjectvm">The parentobjectvm.</param>
-        public void Initialize(IMapLabel label, IMapLayerViewModel parent, MapItemSelectableDesignerBaseViewModel parentObjectvm)
+        public void Initialize(IMapLabel label, IMapLayerViewModel parent, MapItemSelectableDesignerBaseViewModel parentObjectvm = null)
         {
             Initialize(parent, parentObjectvm);
             Resource = label;

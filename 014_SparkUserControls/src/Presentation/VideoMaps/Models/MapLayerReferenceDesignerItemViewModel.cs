@@ -107,6 +107,38 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             dispatcher.SafeAccessAsync(() => this.IsAlarmed = e.IsAlarmed, () => !this.disposed);
         }
 
+        /// <summary>
+        /// Shows a map layer reference: its shape, the layer it links and its alarm state as the alarm mode asks
+        /// (as the map devices do).
+        /// </summary>
+        public void Initialize(IMapLayerReference mapLayerReference, IMapLayerViewModel parent, AlarmMode alarmMode)
+        {
+            if (this.ResourceMapLayerReference != null)
+            {
+                this.ResourceMapLayerReference.OnSetAlarmStatus -= ResourceMapLayerReference_OnSetAlarmStatus;
+            }
+
+            this.ResourceMapLayerReference = mapLayerReference;
+            this.AlarmMode = alarmMode;
+
+            switch (alarmMode)
+            {
+                case AlarmMode.Normal:
+                    this.SetInitialPropertyValue(() => IsAlarmed, mapLayerReference.IsAlarmed);
+                    mapLayerReference.OnSetAlarmStatus += ResourceMapLayerReference_OnSetAlarmStatus;
+                    break;
+                case AlarmMode.AlwaysNotAlarmed:
+                    this.SetInitialPropertyValue(() => IsAlarmed, false);
+                    break;
+                case AlarmMode.AlwaysAlarmed:
+                    this.SetInitialPropertyValue(() => IsAlarmed, true);
+                    break;
+            }
+
+            base.Initialize(mapLayerReference.Shape, parent);
+            this.Initialize();
+        }
+
         private void Initialize()
         {
             var mapLayerVM = this.ParentLayerViewModel as MapLayerViewModel;

@@ -208,7 +208,7 @@ namespace Spark.UserControls.Presentation
             var dialog = new OpenFileDialog();
             dialog.Multiselect = false;
             var certificateDir = System.IO.Path.Combine(this.appConfiguration.WorkingFolder, Constants.CERTIFICATE_DIRECTORY_NAME);
-            dialog.InitialDirectory = Directory.Exists(certificateDir) ? certificateDir : System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            dialog.InitialDirectory = System.IO.Directory.Exists(certificateDir) ? certificateDir : System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             dialog.Filter = string.Format(Strings.DialogsDocumentFilter, "certificate".ToUpper(),
                                           ".certificate");
 
@@ -259,7 +259,7 @@ namespace Spark.UserControls.Presentation
                         storedParameters.CertificateFilename.Contains(SparkProtocolLoginParameters.GetCertificateStoreDirectory(this.appConfiguration.WorkingFolder)))
                     {
                         if (storedParameters.CertificateFilename.Contains(storedParameters.Id.ToString()) &&
-                            Certificate.AreEqual(storedParameters.CertificateFilename, loginParameters.CertificateFilename))
+                            AreEqualCertificates(storedParameters.CertificateFilename, loginParameters.CertificateFilename))
                         {
                             // the new cert is the same as previous one, avoid copy
                             canImportCertificate = false;
@@ -304,9 +304,9 @@ namespace Spark.UserControls.Presentation
                             try
                             {
                                 var certificateDirName = System.IO.Path.GetDirectoryName(certificateNameToSave);
-                                if (!Directory.Exists(certificateDirName))
+                                if (!System.IO.Directory.Exists(certificateDirName))
                                 {
-                                    Directory.CreateDirectory(certificateDirName);
+                                    System.IO.Directory.CreateDirectory(certificateDirName);
                                 }
 
                                 File.Copy(loginParameters.CertificateFilename, certificateNameToSave, true);
@@ -481,6 +481,16 @@ namespace Spark.UserControls.Presentation
             {
                 this.CertificateName = string.Empty;
                 this.IsCertificateValid = false;
+            }
+        }
+
+        /// <summary>Whether two certificate files hold the same certificate (009's Certificate compares two open certificates).</summary>
+        private static bool AreEqualCertificates(string certificateFilename, string otherCertificateFilename)
+        {
+            using (var certificate = new Certificate(certificateFilename))
+            using (var otherCertificate = new Certificate(otherCertificateFilename))
+            {
+                return certificate.IsOpen && otherCertificate.IsOpen && certificate.AreEqual(otherCertificate);
             }
         }
     }

@@ -5,7 +5,6 @@ using Topics.Radical.ComponentModel;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Linq;
 using Topics.Radical.Model;
-using Topics.Radical.Reflection;
 
 using Spark;
 using Spark.Client.Sdk;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.Players;
 using Spark.DAL;
+using Spark.Utils;
 using Spark.Utils.Services;
 using Topics.Radical;
 using Topics.Radical.ComponentModel.Messaging;

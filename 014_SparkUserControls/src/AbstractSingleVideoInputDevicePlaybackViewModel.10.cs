@@ -10,12 +10,10 @@ namespace Spark.UserControls
     using System.Windows.Controls;
     using System.Windows.Threading;
     using log4net;
-    using Topics.Radical.Collections;
     using Topics.Radical.ComponentModel;
     using Topics.Radical.Linq;
     using Topics.Radical.Model;
     using Topics.Radical.Windows;
-    using Topics.Radical.Windows.Controls;
     using Topics.Radical.Windows.Input;
     using Topics.Radical.Windows.Presentation;
     using Spark.Cameras;

@@ -18,14 +18,11 @@ namespace Spark.UserControls
 	using Presentation.ComponentModel.Alarms;
 	using Sdk;
 	using Topics.Radical.ComponentModel;
-	using Topics.Radical.ComponentModel.ValueConverters;
-	using Topics.Radical.Diagnostics;
 	using Topics.Radical.Linq;
 	using Topics.Radical.Windows.Input;
 	using Client.Sdk;
 	using Client.Sdk.Alarms;
 	using Client.Sdk.Players;
-	using Controls;
 	using Interop.MediaData;
 	using Messaging;
 	using Services;

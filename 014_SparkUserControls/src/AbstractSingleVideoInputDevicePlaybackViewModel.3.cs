@@ -262,7 +262,7 @@ namespace Spark.UserControls
         /// <summary>
         /// Gets recordings and alarms asynchronously.
         /// </summary>
-        protected virtual void GetRecordingsAndAlarms(RecordingsQueryType queryType, DateTime? startTime, DateTime? stopTime, Boolean deleteThumnails = true)
+        protected virtual void GetRecordingsAndAlarms(RecordingsQueryType queryType, DateTime? startTime = null, DateTime? stopTime = null, Boolean deleteThumnails = true)
         {
             if ((queryType & RecordingsQueryType.Alarms) == RecordingsQueryType.Alarms)
             {

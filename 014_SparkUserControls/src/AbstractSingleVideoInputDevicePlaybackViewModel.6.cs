@@ -10,7 +10,6 @@ using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Services;
 using Spark.Utils.MVVM;
 using log4net;
-using Topics.Radical.ComponentModel.ValueSupport;
 using Topics.Radical.Windows.Presentation;
 using Spark.Media;
 using Spark.UserControls.Presentation;

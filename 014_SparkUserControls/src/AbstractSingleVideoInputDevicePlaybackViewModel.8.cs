@@ -11,6 +11,7 @@ using System.Globalization;
 using Spark.Utils.Extensions;
 using System.Windows.Input;
 using Spark.Utils;
+using Spark.Interop.MediaData;
 using Spark.Media;
 using Spark.Utils.MVVM;
 using System.Windows.Media;
@@ -19,12 +20,10 @@ using Spark.Localization;
 using System.Xml.Serialization;
 using Spark.Utils.MVVM.Behaviour;
 using System.Windows;
-using Spark.Interop.Protocol;
 using Spark.Cameras.Messaging;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Spark.UserControls.Converters;
-using Radical.Windows.Presentation.Controls;
 
 namespace Spark.UserControls
 {
@@ -104,20 +103,20 @@ namespace Spark.UserControls
             
             if (!this.IsTouchControlEnable)
             {
-                bool mouseLeftButton = args.MouseLeftButton;
+                bool mouseLeftButton = args.MouseLeftButton == MouseButtonState.Pressed;
             }
         }
 
         public void PreviewMouseLeftButtonDownPopupDateTime(PreviewMouseLeftButtonDownBehaviourArgs args)
         {
             if (this.IsPlaying)
-                base.PauseCommandSelf();
+                this.PauseCommandSelf();
         }
 
         public void PreviewMouseLeftButtonUpCalendar(PreviewMouseLeftButtonUpBehaviourArgs args)
         {
-            if (Mouse.Captured is System.Windows.Controls.Primitives.CalendarItem)
-                Mouse.Capture(null);
+            if (System.Windows.Input.Mouse.Captured is System.Windows.Controls.Primitives.CalendarItem)
+                System.Windows.Input.Mouse.Capture(null);
         }
 
         public void MouseWheelCalendar(MouseWheelBehaviourArgs args)
@@ -146,11 +145,11 @@ namespace Spark.UserControls
         protected void MoveCurrentTimeTo(DateTime timestamp, Action onOperationTerminated = null)
         {
             if (IsBufferingEnabled && this.CanStopBuffering)
-                base.StopBuffering();
+                this.StopBuffering();
 
             if (IsPlaying)
             {
-                base.PauseCommandSelf();
+                this.PauseCommandSelf();
 
                 ThreadPool.QueueUserWorkItem(o =>
                 {
@@ -323,7 +322,7 @@ namespace Spark.UserControls
                             this.IsPan = true;
 
                             if (this.MediaSourceStatus == MediaSourceStatus.Seeking)
-                                base.PauseCommandSelf();
+                                this.PauseCommandSelf();
 
                             if (this.AreThumbnailsActive && this.IsThumbnailsPreviewEnabled && this.ThumbnailsPreviewPopupViewModel != null && this.thumbnailsViewModel != null)
                             {
@@ -450,7 +449,7 @@ namespace Spark.UserControls
                 DateTime endTime = DateTime.MinValue;
                 try
                 {
-                    this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, out startTime, out endTime);
+                    this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, ref startTime, ref endTime);
 
                     this.GetRecordingsAndAlarms(RecordingsQueryType.AllRecordingsAndAlarms, startTime, endTime, true);
                 }
@@ -483,7 +482,7 @@ namespace Spark.UserControls
                     {
                         DateTime startTime = DateTime.MinValue;
                         DateTime endTime = DateTime.MinValue;
-                        this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, out startTime, out endTime);
+                        this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, ref startTime, ref endTime);
 
                         this.timeUTCToReferenceForNewSdkRequest = this.CurrentTimeUTC;
                         this.GetRecordingsAndAlarms(RecordingsQueryType.AllRecordingsAndAlarms, startTime, endTime, true);
@@ -531,7 +530,7 @@ namespace Spark.UserControls
                 DateTime endTime = DateTime.MinValue;
                 try
                 {
-                    this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, out startTime, out endTime);
+                    this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, ref startTime, ref endTime);
                     this.GetRecordingsAndAlarms(RecordingsQueryType.AllRecordings, startTime, endTime, false);
                 }
                 catch (Exception ex)
@@ -594,7 +593,7 @@ namespace Spark.UserControls
                     {
                         DateTime startTime = DateTime.MinValue;
                         DateTime endTime = DateTime.MinValue;
-                        this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, out startTime, out endTime);
+                        this.CalculateTickbarRecordingsQueryTimeSpanValues(this.CurrentTimeUTC, ref startTime, ref endTime);
 
                         this.timeUTCToReferenceForNewSdkRequest = this.CurrentTimeUTC;
                         this.GetRecordingsAndAlarms(RecordingsQueryType.AllRecordingsAndAlarms, startTime, endTime, true);
@@ -644,8 +643,8 @@ namespace Spark.UserControls
 
             if (this.IsBufferedCameraThePlaybackSource && base.CanStop)
                 base.WaitForStop();
-            if (base.CanInternalStopBuffering)
-                base.InternalWaitForStopBuffering();
+            if (this.CanInternalStopBuffering)
+                this.InternalWaitForStopBuffering();
 
             this.dispatcher.SafeAccess(() =>
             {
@@ -658,7 +657,7 @@ namespace Spark.UserControls
             );
 
             this.StopRecordingsQueryThread(true);
-            base.ClearCameraRecordings();
+            this.ClearCameraRecordings();
             this.ClearBufferedRecordings();
             this.startBufferingAlreadySent = false;
 

@@ -8,9 +8,7 @@ using System.Windows.Threading;
 using log4net;
 using Spark.Client.Sdk;
 using Spark.Localization;
-using Spark.Player;
 using Spark.UserControls.Presentation.ComponentModel;
-using Spark.UserControls.Properties;
 using Spark.UserControls.Services;
 using Spark.Utils.Extensions;
 

@@ -28,6 +28,18 @@ namespace Spark.UserControls
     {
         #region fields
 
+        /// <summary>Lowest value of the range slider thumbs, and the margin kept around the current time text.</summary>
+        protected const double FLUSH_MIN_VALUE = 10.0;
+
+        /// <summary>Width of a thumbnail in the thumbnails popup of the timeline.</summary>
+        protected const double THUMBNAILS_IMAGE_WIDTH = 160.0;
+
+        /// <summary>Width of a thumbnail in the preview popup (its frames are laid side by side).</summary>
+        protected const double PREVIEW_THUMBNAILS_IMAGE_WIDTH = 161.0;
+
+        /// <summary>Height of the thumbnails preview popup.</summary>
+        protected const double PREVIEW_POPUP_HEIGHT = 120.0;
+
         protected IDisposable archiveCamera;
 
         protected IDisposable bufferedCamera;
@@ -168,7 +180,7 @@ namespace Spark.UserControls
 
         protected bool isResumingBufferingOfAnOlderBufferedRecording;
 
-        protected BufferingStatisticsArgs lastBufferingStatisticsArgs;
+        protected DownloadStatisticsArgs lastBufferingStatisticsArgs;
 
         protected DateTime? lastBufferingFirstMediaBufferWrittenTimestamp;
 
@@ -367,6 +379,20 @@ namespace Spark.UserControls
             set { SetPropertyValue(() => IsPan, value); }
         }
 
+
+        /// <summary>The recording being buffered.</summary>
+        public RecordingTimeRange CurrentCameraBufferingRecording
+        {
+            get { return GetPropertyValue(() => CurrentCameraBufferingRecording); }
+            protected set { SetPropertyValue(() => CurrentCameraBufferingRecording, value); }
+        }
+
+        /// <summary>Whether a recording holds the current time.</summary>
+        public bool IsRecordingAvailable
+        {
+            get { return GetPropertyValue(() => IsRecordingAvailable); }
+            set { SetPropertyValue(() => IsRecordingAvailable, value); }
+        }
 
         public bool IsPauseForEndOfStream
         {

@@ -191,7 +191,7 @@ namespace Spark.UserControls
             this.SetInitialPropertyValue(() => PlayStartTime, () => { return null; });
             this.SetInitialPropertyValue(() => PlayStopTime, () => { return null; });
             this.SetInitialPropertyValue(() => PercentageBeforeAutoPlayStarting, 0);
-            this.SetInitialPropertyValue(() => PlayScaleValues, Constants.SCALES);
+            this.SetInitialPropertyValue(() => PlayScaleValues, Spark.Utils.Constants.SCALES);
             this.SetInitialPropertyValue(() => SliderScaleValue, Array.IndexOf(this.PlayScaleValues, 1f));
             this.SetInitialPropertyValue(() => MaximumScaleFactor, (double)(this.PlayScaleValues.Length - 1));
             this.SetInitialPropertyValue(() => MinimumScaleFactor, 0.0);
@@ -676,7 +676,7 @@ namespace Spark.UserControls
                                      }
                                      catch (Exception ex)
                                      {
-                                         this.log.Error(String.Format("Cannot get thumbnails. Details: {0}", ex.Message), ex);
+                                         log.Error(String.Format("Cannot get thumbnails. Details: {0}", ex.Message), ex);
                                      }
 
                                  }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
@@ -37,6 +38,9 @@ namespace Spark.UserControls
 
         /// <summary>The stream the initialize parameters ask for; the first one when empty.</summary>
         protected Guid streamUidToSelect;
+
+        /// <summary>The recorded streams of this video input whose recording status makes <see cref="IsInRecording"/>.</summary>
+        private readonly Dictionary<Guid, IRecordedStream> recordedStreamsForIsInRecordingEvaluation = new Dictionary<Guid, IRecordedStream>();
 
         protected AbstractSingleVideoInputDeviceViewModel(
             IMessageBroker broker,
@@ -190,6 +194,11 @@ namespace Spark.UserControls
         public bool IsPaused
         {
             get { return Player != null && Player.IsPaused; }
+        }
+
+        public bool IsPausing
+        {
+            get { return Player != null && Player.IsPausing; }
         }
 
         public bool IsStopped
@@ -584,8 +593,66 @@ namespace Spark.UserControls
         {
         }
 
+        /// <summary>The tile is in recording when one of the recorded streams of its video input records.</summary>
         protected virtual void EvaluateIsInRecording()
         {
+            lock (this.recordedStreamsForIsInRecordingEvaluation)
+            {
+                IsInRecording = this.recordedStreamsForIsInRecordingEvaluation.Values.Any(rs => rs.IsRecording);
+            }
+        }
+
+        /// <summary>Whether <paramref name="recordedStream"/> records a video stream of this tile's video input.</summary>
+        protected bool IsOneOfMyRecordedStreamsForIsInRecordingEvaluation(IRecordedStream recordedStream)
+        {
+            return recordedStream != null && VideoInput != null &&
+                   recordedStream.SourceVideoStreams.Any(vs => vs != null && vs.ParentVideoInput != null && vs.ParentVideoInput.Uid == VideoInput.Uid);
+        }
+
+        protected bool AddRecordedStreamForIsInRecordingEvaluation(IRecordedStream recordedStream)
+        {
+            lock (this.recordedStreamsForIsInRecordingEvaluation)
+            {
+                if (recordedStream == null || this.recordedStreamsForIsInRecordingEvaluation.ContainsKey(recordedStream.Uid))
+                {
+                    return false;
+                }
+                this.recordedStreamsForIsInRecordingEvaluation.Add(recordedStream.Uid, recordedStream);
+            }
+            recordedStream.OnRecordingStatusChanged += RecordedStream_OnRecordingStatusChanged;
+            return true;
+        }
+
+        protected bool RemoveRecordedStreamForIsInRecordingEvaluation(Guid recordedStreamUid)
+        {
+            IRecordedStream recordedStream;
+            lock (this.recordedStreamsForIsInRecordingEvaluation)
+            {
+                if (!this.recordedStreamsForIsInRecordingEvaluation.TryGetValue(recordedStreamUid, out recordedStream))
+                {
+                    return false;
+                }
+                this.recordedStreamsForIsInRecordingEvaluation.Remove(recordedStreamUid);
+            }
+            recordedStream.OnRecordingStatusChanged -= RecordedStream_OnRecordingStatusChanged;
+            return true;
+        }
+
+        private void RecordedStream_OnRecordingStatusChanged(object sender, BooleanStatusEventArgs e)
+        {
+            this.dispatcher.SafeAccessAsync(() => EvaluateIsInRecording(), () => !this.disposed);
+        }
+
+        /// <summary>
+        /// A stream stopped being connected: the analytics configurations and frames it sent are dropped, by binding
+        /// its view models to no player until it comes back.
+        /// </summary>
+        protected void ClearConfigurationsAndFramesFromStreamUid(Guid streamUid)
+        {
+            foreach (var vm in AvailableAnalyticsStreams.Where(vm => vm.Uid == streamUid).ToList())
+            {
+                vm.Initialize(vm.Stream, null);
+            }
         }
 
         #endregion
@@ -774,6 +841,15 @@ namespace Spark.UserControls
 
                 ClearAvailableStreamsList();
                 ClearAvailableAnalyticsStreamsList();
+
+                lock (this.recordedStreamsForIsInRecordingEvaluation)
+                {
+                    foreach (var recordedStream in this.recordedStreamsForIsInRecordingEvaluation.Values)
+                    {
+                        recordedStream.OnRecordingStatusChanged -= RecordedStream_OnRecordingStatusChanged;
+                    }
+                    this.recordedStreamsForIsInRecordingEvaluation.Clear();
+                }
             }
             base.Dispose(disposing);
         }

@@ -39,7 +39,7 @@ namespace Spark.UserControls
             SetInitialPropertyValue(() => SelectedCulture, string.IsNullOrEmpty(culture) ? ENGLISH_US : culture);
             SetInitialPropertyValue(() => IsTouchControlEnable, systemTouchSupported != null && systemTouchSupported.GetSystemTouchSupported());
             SetInitialPropertyValue(() => QuadContainerId, Guid.Empty);
-            SetInitialPropertyValue(() => TilePositionInQuadContainer, 0);
+            SetInitialPropertyValue(() => TilePositionInQuadContainer, (ushort)0);
             SetInitialPropertyValue(() => IsFullScreen, false);
             SetInitialPropertyValue(() => SetupMode, false);
             SetInitialPropertyValue(() => OnFlyChange, false);
@@ -85,7 +85,7 @@ namespace Spark.UserControls
         }
 
         /// <summary>Index of the tile holding this view model in its quad.</summary>
-        public int TilePositionInQuadContainer
+        public ushort TilePositionInQuadContainer
         {
             get { return GetPropertyValue(() => TilePositionInQuadContainer); }
             set { SetPropertyValue(() => TilePositionInQuadContainer, value); }

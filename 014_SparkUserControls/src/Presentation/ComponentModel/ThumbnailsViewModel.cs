@@ -17,6 +17,7 @@ using Spark.Utils.Services;
 using Spark.DAL;
 using Topics.Radical.Linq;
 using log4net;
+using PixelFormats = System.Windows.Media.PixelFormats;
 
 namespace Spark.UserControls.Presentation.ComponentModel
 {

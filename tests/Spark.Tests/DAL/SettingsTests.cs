@@ -22,7 +22,7 @@ namespace Spark.Tests.DAL
         [Fact]
         public void Value_saved_under_one_key_is_read_back_under_it_and_not_under_another()
         {
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "spark-settings-" + Guid.NewGuid().ToString("N")));
+            var dir = System.IO.Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "spark-settings-" + Guid.NewGuid().ToString("N")));
             try
             {
                 var file = Path.Combine(dir.FullName, "Spark.DAL.config");

@@ -28,11 +28,8 @@ using Castle.Core;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
 using Spark.Localization;
-using Spark.Utils.Castle;
 using Spark.DAL;
-using Spark.Client.Presentation.Configuration;
 using Spark.Client.Presentation;
-using Spark.Client.Presentation.SystemMonitors.Dashboard;
 using Spark.Cameras;
 using System.Diagnostics;
 using Spark.Client.Utils.CommandLineHelpers;
@@ -131,12 +128,14 @@ namespace Spark.Client
                 // instance check or UI starts.
                 if (commandLineParser.ShowHelp)
                 {
+                    CommandLineUtilities.ShowUsage();
                     Current.Shutdown(ExitCodes.SUCCESS);
                     return;
                 }
 
                 if (commandLineParser.ShowCameraKinds)
                 {
+                    CommandLineUtilities.ShowCameraKinds();
                     Current.Shutdown(ExitCodes.SUCCESS);
                     return;
 

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.ControlKeyboards;
 using Spark.Client.Sdk.Players;
-using Spark.Cameras.Messaging;
 using Spark.DAL;
 using Spark.Interop.MediaData;
 using Spark.Localization;
@@ -31,7 +30,7 @@ namespace Spark.UserControls
     /// from, the player of the selected stream with its events, statuses and errors, the analytics streams and
     /// the reactions to the input and its streams appearing, changing or expiring on the server.
     /// </summary>
-    public abstract class AbstractSingleVideoInputDeviceViewModel : AbstractDeviceViewModel
+    public abstract partial class AbstractSingleVideoInputDeviceViewModel : AbstractDeviceViewModel
     {
         protected readonly IRenderingPerfomanceMonitor renderingPerformanceMonitor;
         protected readonly IBlinkingService blinkingService;
@@ -116,7 +115,7 @@ namespace Spark.UserControls
                 this.broker.Subscribe<UseHardwareRenderingChanged>(this, InvocationModel.Safe, (s, m) => UseHardwareRendering = m.UseHardwareRendering);
                 this.broker.Subscribe<OpenRendering>(this, InvocationModel.Safe, (s, m) => OnOpenRendering());
                 this.broker.Subscribe<CloseRendering>(this, InvocationModel.Safe, (s, m) => OnCloseRendering());
-                this.broker.Subscribe<ExportProcessDisconnectFromCameraHighQualityEncoders>(this, InvocationModel.Safe, (s, m) => ExportProcessDisconnectFromCameraHighQualityEncodersHandler(m));
+                SubscribeExportProcessMessages();
             }
         }
 
@@ -805,9 +804,8 @@ namespace Spark.UserControls
         {
         }
 
-        protected virtual void ExportProcessDisconnectFromCameraHighQualityEncodersHandler(ExportProcessDisconnectFromCameraHighQualityEncoders message)
-        {
-        }
+        /// <summary>Subscribes the messages of 001's export processes (in the .Export piece).</summary>
+        partial void SubscribeExportProcessMessages();
 
         #endregion
 

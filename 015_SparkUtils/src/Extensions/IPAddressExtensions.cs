@@ -1,6 +1,6 @@
 /*
- * IPAddress and PhysicalAddress helpers: the IPv4 link-local range and its usable addresses, stepping
- * to the next IPv4 address and ordering IPv4 addresses.
+ * IPAddress and PhysicalAddress helpers: the IPv4 link-local range and its usable addresses,
+ * stepping to the next IPv4 address and ordering IPv4 addresses.
  */
 using System;
 using System.Linq;

@@ -5,11 +5,8 @@ using Spark.Utils;
 
 namespace Spark.Tests.UserControls
 {
-    /// <summary>
-    /// Runs each action on the calling thread, as the client's dispatcher does when called from its own thread
-    /// (Mono's DispatcherObject has no dispatcher).
-    /// </summary>
-    public class InlineDispatcher : ISmartDispatcher
+    /// <summary>Test dispatcher: runs every action at once on the calling thread (Mono has no WPF dispatcher loop).</summary>
+    internal class InlineDispatcher : ISmartDispatcher
     {
         public void SafeAccess(Action action) { action(); }
         public void SafeAccess(Action action, Func<bool> evaluator) { if (evaluator()) action(); }
@@ -20,13 +17,13 @@ namespace Spark.Tests.UserControls
         public void SafeAccess<T>(T arg, Action<T> action) { action(arg); }
         public void SafeAccess<T>(T arg, Action<T> action, Func<bool> evaluator) { if (evaluator()) action(arg); }
         public DispatcherOperation SafeAccessAsync(Action action) { action(); return null; }
-        public DispatcherOperation SafeAccessAsync(Action action, Func<bool> evaluator) { SafeAccess(action, evaluator); return null; }
+        public DispatcherOperation SafeAccessAsync(Action action, Func<bool> evaluator) { if (evaluator()) action(); return null; }
         public DispatcherOperation SafeAccessAsync(DispatcherPriority priority, Action action) { action(); return null; }
-        public DispatcherOperation SafeAccessAsync(DispatcherPriority priority, Action action, Func<bool> evaluator) { SafeAccess(action, evaluator); return null; }
+        public DispatcherOperation SafeAccessAsync(DispatcherPriority priority, Action action, Func<bool> evaluator) { if (evaluator()) action(); return null; }
         public DispatcherOperation SafeAccessAsync<T>(DispatcherPriority priority, T arg, Action<T> action) { action(arg); return null; }
-        public DispatcherOperation SafeAccessAsync<T>(DispatcherPriority priority, T arg, Action<T> action, Func<bool> evaluator) { SafeAccess(arg, action, evaluator); return null; }
+        public DispatcherOperation SafeAccessAsync<T>(DispatcherPriority priority, T arg, Action<T> action, Func<bool> evaluator) { if (evaluator()) action(arg); return null; }
         public DispatcherOperation SafeAccessAsync<T>(T arg, Action<T> action) { action(arg); return null; }
-        public DispatcherOperation SafeAccessAsync<T>(T arg, Action<T> action, Func<bool> evaluator) { SafeAccess(arg, action, evaluator); return null; }
+        public DispatcherOperation SafeAccessAsync<T>(T arg, Action<T> action, Func<bool> evaluator) { if (evaluator()) action(arg); return null; }
         public bool IsSafe { get { return true; } }
         public Thread Thread { get { return Thread.CurrentThread; } }
         public Dispatcher InnerDispatcher { get { return null; } }

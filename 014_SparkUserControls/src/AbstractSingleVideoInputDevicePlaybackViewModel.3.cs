@@ -262,7 +262,7 @@ namespace Spark.UserControls
         /// <summary>
         /// Gets recordings and alarms asynchronously.
         /// </summary>
-        protected virtual void GetRecordingsAndAlarms(RecordingsQueryType queryType, DateTime? startTime, DateTime? stopTime, Boolean deleteThumnails = true)
+        protected virtual void GetRecordingsAndAlarms(RecordingsQueryType queryType, DateTime? startTime = null, DateTime? stopTime = null, Boolean deleteThumnails = true)
         {
             if ((queryType & RecordingsQueryType.Alarms) == RecordingsQueryType.Alarms)
             {
@@ -593,7 +593,23 @@ namespace Spark.UserControls
             /// <summary>
             /// Query sia di registrazioni che di allarmi
             /// </summary>
-            RecordingsAndAlarms = Recordings | Alarms
+            RecordingsAndAlarms = Recordings | Alarms,
+
+            CameraRecordings = Recordings,
+
+            BufferedRecordings = 0x00000004,
+
+            AllRecordings = CameraRecordings | BufferedRecordings,
+
+            AllRecordingsAndAlarms = AllRecordings | Alarms,
+
+            Thumbnails = 0x00000008,
+
+            LastRecording = 0x00000010,
+
+            DesiredUsableRangeBorders = 0x00000020,
+
+            AllRecordingsAndAlarmsWithDesiredUsableRangeBorders = AllRecordingsAndAlarms | DesiredUsableRangeBorders
         }
 
         protected class RecordingQueryParameters
@@ -605,6 +621,11 @@ namespace Spark.UserControls
             public DateTime? StopTime { get; set; }
 
             public Boolean DeleteThumbnailsList { get; set; }
+
+            public Boolean ContainsQueryType(RecordingsQueryType queryType)
+            {
+                return (QueryType & queryType) == queryType;
+            }
         }
 
         #endregion

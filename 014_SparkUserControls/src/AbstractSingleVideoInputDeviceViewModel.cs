@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
@@ -7,7 +8,6 @@ using System.Windows.Threading;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.ControlKeyboards;
 using Spark.Client.Sdk.Players;
-using Spark.Cameras.Messaging;
 using Spark.DAL;
 using Spark.Interop.MediaData;
 using Spark.Localization;
@@ -30,13 +30,16 @@ namespace Spark.UserControls
     /// from, the player of the selected stream with its events, statuses and errors, the analytics streams and
     /// the reactions to the input and its streams appearing, changing or expiring on the server.
     /// </summary>
-    public abstract class AbstractSingleVideoInputDeviceViewModel : AbstractDeviceViewModel
+    public abstract partial class AbstractSingleVideoInputDeviceViewModel : AbstractDeviceViewModel
     {
         protected readonly IRenderingPerfomanceMonitor renderingPerformanceMonitor;
         protected readonly IBlinkingService blinkingService;
 
         /// <summary>The stream the initialize parameters ask for; the first one when empty.</summary>
         protected Guid streamUidToSelect;
+
+        /// <summary>The recorded streams of this video input whose recording status makes <see cref="IsInRecording"/>.</summary>
+        private readonly Dictionary<Guid, IRecordedStream> recordedStreamsForIsInRecordingEvaluation = new Dictionary<Guid, IRecordedStream>();
 
         protected AbstractSingleVideoInputDeviceViewModel(
             IMessageBroker broker,
@@ -112,7 +115,7 @@ namespace Spark.UserControls
                 this.broker.Subscribe<UseHardwareRenderingChanged>(this, InvocationModel.Safe, (s, m) => UseHardwareRendering = m.UseHardwareRendering);
                 this.broker.Subscribe<OpenRendering>(this, InvocationModel.Safe, (s, m) => OnOpenRendering());
                 this.broker.Subscribe<CloseRendering>(this, InvocationModel.Safe, (s, m) => OnCloseRendering());
-                this.broker.Subscribe<ExportProcessDisconnectFromCameraHighQualityEncoders>(this, InvocationModel.Safe, (s, m) => ExportProcessDisconnectFromCameraHighQualityEncodersHandler(m));
+                SubscribeExportProcessMessages();
             }
         }
 
@@ -190,6 +193,11 @@ namespace Spark.UserControls
         public bool IsPaused
         {
             get { return Player != null && Player.IsPaused; }
+        }
+
+        public bool IsPausing
+        {
+            get { return Player != null && Player.IsPausing; }
         }
 
         public bool IsStopped
@@ -584,8 +592,66 @@ namespace Spark.UserControls
         {
         }
 
+        /// <summary>The tile is in recording when one of the recorded streams of its video input records.</summary>
         protected virtual void EvaluateIsInRecording()
         {
+            lock (this.recordedStreamsForIsInRecordingEvaluation)
+            {
+                IsInRecording = this.recordedStreamsForIsInRecordingEvaluation.Values.Any(rs => rs.IsRecording);
+            }
+        }
+
+        /// <summary>Whether <paramref name="recordedStream"/> records a video stream of this tile's video input.</summary>
+        protected bool IsOneOfMyRecordedStreamsForIsInRecordingEvaluation(IRecordedStream recordedStream)
+        {
+            return recordedStream != null && VideoInput != null &&
+                   recordedStream.SourceVideoStreams.Any(vs => vs != null && vs.ParentVideoInput != null && vs.ParentVideoInput.Uid == VideoInput.Uid);
+        }
+
+        protected bool AddRecordedStreamForIsInRecordingEvaluation(IRecordedStream recordedStream)
+        {
+            lock (this.recordedStreamsForIsInRecordingEvaluation)
+            {
+                if (recordedStream == null || this.recordedStreamsForIsInRecordingEvaluation.ContainsKey(recordedStream.Uid))
+                {
+                    return false;
+                }
+                this.recordedStreamsForIsInRecordingEvaluation.Add(recordedStream.Uid, recordedStream);
+            }
+            recordedStream.OnRecordingStatusChanged += RecordedStream_OnRecordingStatusChanged;
+            return true;
+        }
+
+        protected bool RemoveRecordedStreamForIsInRecordingEvaluation(Guid recordedStreamUid)
+        {
+            IRecordedStream recordedStream;
+            lock (this.recordedStreamsForIsInRecordingEvaluation)
+            {
+                if (!this.recordedStreamsForIsInRecordingEvaluation.TryGetValue(recordedStreamUid, out recordedStream))
+                {
+                    return false;
+                }
+                this.recordedStreamsForIsInRecordingEvaluation.Remove(recordedStreamUid);
+            }
+            recordedStream.OnRecordingStatusChanged -= RecordedStream_OnRecordingStatusChanged;
+            return true;
+        }
+
+        private void RecordedStream_OnRecordingStatusChanged(object sender, BooleanStatusEventArgs e)
+        {
+            this.dispatcher.SafeAccessAsync(() => EvaluateIsInRecording(), () => !this.disposed);
+        }
+
+        /// <summary>
+        /// A stream stopped being connected: the analytics configurations and frames it sent are dropped, by binding
+        /// its view models to no player until it comes back.
+        /// </summary>
+        protected void ClearConfigurationsAndFramesFromStreamUid(Guid streamUid)
+        {
+            foreach (var vm in AvailableAnalyticsStreams.Where(vm => vm.Uid == streamUid).ToList())
+            {
+                vm.Initialize(vm.Stream, null);
+            }
         }
 
         #endregion
@@ -738,9 +804,8 @@ namespace Spark.UserControls
         {
         }
 
-        protected virtual void ExportProcessDisconnectFromCameraHighQualityEncodersHandler(ExportProcessDisconnectFromCameraHighQualityEncoders message)
-        {
-        }
+        /// <summary>Subscribes the messages of 001's export processes (in the .Export piece).</summary>
+        partial void SubscribeExportProcessMessages();
 
         #endregion
 
@@ -774,6 +839,15 @@ namespace Spark.UserControls
 
                 ClearAvailableStreamsList();
                 ClearAvailableAnalyticsStreamsList();
+
+                lock (this.recordedStreamsForIsInRecordingEvaluation)
+                {
+                    foreach (var recordedStream in this.recordedStreamsForIsInRecordingEvaluation.Values)
+                    {
+                        recordedStream.OnRecordingStatusChanged -= RecordedStream_OnRecordingStatusChanged;
+                    }
+                    this.recordedStreamsForIsInRecordingEvaluation.Clear();
+                }
             }
             base.Dispose(disposing);
         }

@@ -10,7 +10,6 @@ using Spark.Utils;
 using Spark.Utils.Services;
 using Spark.DAL;
 using Spark.UserControls.Messaging;
-using Spark.UserControls.Presentation.VideoMaps.Behaviour;
 using Spark.Utils.MVVM.Behaviour;
 using Spark.Localization;
 
@@ -469,7 +468,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
         private void RelatedSensor_OnSensorStatusChanged(object sender, EnumStatusEventArgs<CIASSensorStatus> e)
         {
-            var bsea = new BooleanStatusEventArgs(e.Status);
+            var bsea = new BooleanStatusEventArgs(e.Status, false, false);
 
             dispatcher.SafeAccessAsync(() =>
             {

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Castle.DynamicProxy;
+using Spark.Cameras.Export;
+using Spark.Client.Sdk;
+using Spark.DAL;
+using Spark.UserControls.Presentation;
+using Spark.UserControls.Presentation.ComponentModel;
+using Spark.Utils.MVVM;
+using Topics.Radical.Messaging;
+using Xunit;
+
+namespace Spark.Tests.UserControls
+{
+    public class VideoExportOptionsTests
+    {
+        /// <summary>Answers an interface's members from a table (member name → value); the others return their default.</summary>
+        private class Answers : IInterceptor
+        {
+            private readonly Dictionary<string, Func<object[], object>> answers;
+            public Answers(Dictionary<string, Func<object[], object>> answers) { this.answers = answers; }
+            public void Intercept(IInvocation invocation)
+            {
+                Func<object[], object> answer;
+                if (this.answers.TryGetValue(invocation.Method.Name, out answer))
+                    invocation.ReturnValue = answer(invocation.Arguments);
+                else if (invocation.Method.ReturnType.IsValueType && invocation.Method.ReturnType != typeof(void))
+                    invocation.ReturnValue = Activator.CreateInstance(invocation.Method.ReturnType);
+            }
+        }
+
+        private static readonly ProxyGenerator proxies = new ProxyGenerator();
+
+        private static T Fake<T>(Dictionary<string, Func<object[], object>> answers) where T : class
+        {
+            return proxies.CreateInterfaceProxyWithoutTarget<T>(new Answers(answers));
+        }
+
+        private class Resolver : IViewModelResolver
+        {
+            private readonly Func<object> create;
+            public Resolver(Func<object> create) { this.create = create; }
+            public T GetViewModel<T>() where T : ICanBeResolvedByViewModelResolver { return (T)create(); }
+            public T GetViewModel<T>(Action<T> viewModelInterceptor) where T : ICanBeResolvedByViewModelResolver { var vm = GetViewModel<T>(); viewModelInterceptor(vm); return vm; }
+            public object GetViewModel(Type viewModelType) { return create(); }
+            public void Release(object viewModel) { }
+        }
+
+        private readonly List<ExportProcessParameters> enqueued = new List<ExportProcessParameters>();
+        private readonly IDevice device;
+        private readonly IRecordedStream recordedStream;
+        private readonly VideoExportOptionsViewModel options;
+
+        public VideoExportOptionsTests()
+        {
+            var broker = new MessageBroker(null);
+            var dispatcher = new InlineDispatcher();
+            var streamUid = Guid.NewGuid();
+            this.device = Fake<IDevice>(new Dictionary<string, Func<object[], object>> { { "get_Name", a => "Entrance" } });
+            this.recordedStream = Fake<IRecordedStream>(new Dictionary<string, Func<object[], object>>
+            {
+                { "get_Uid", a => streamUid },
+                { "get_Name", a => "Entrance HD" },
+                { "get_IsExportPrivilegeAcquired", a => true },
+                { "GetRecordingTimestamps", a => Task.FromResult(RecordingTimeStampsResult.FromAnswer(TimeSpan.Zero, (DateTime)a[0], (DateTime)a[1],
+                    new[] { Tuple.Create((DateTime)a[0], (DateTime)a[1]) })) },
+            });
+            var manager = Fake<IExportProcessManager>(new Dictionary<string, Func<object[], object>>
+            {
+                { "EnqueueExportProcess", a => { this.enqueued.Add((ExportProcessParameters)a[0]); return null; } },
+                { "get_ExportProcesses", a => new ExportProcess[0] },
+            });
+            var configuration = Fake<IAppConfiguration>(new Dictionary<string, Func<object[], object>> { { "get_BlitterFontCacheFilePath", a => "fonts.cache" } });
+            var resolver = new Resolver(() => new VideoExportOptionsRecordedStreamViewModel(broker, dispatcher, null, null));
+
+            this.options = new VideoExportOptionsViewModel(broker, dispatcher, null, null, manager, configuration, resolver);
+        }
+
+        // Starting the export (StartExport) cannot run here: the method names the in-window message box's WPF
+        // MessageBoxButton/MessageBoxImage, and Mono has no PresentationFramework to load them from.
+
+        [Fact]
+        public void Export_needs_a_non_empty_range_and_a_destination()
+        {
+            var start = new DateTime(2026, 12, 18, 10, 0, 0, DateTimeKind.Utc);
+            options.Initialize(device, null, recordedStream, start, start.AddMinutes(5));
+
+            Assert.Same(recordedStream, options.SelectedRecordedStream.RecordedStream);
+            // the recordings of the range are asked to the stream in the background
+            System.Threading.SpinWait.SpinUntil(() => options.SelectedRecordedStream.Status != VideoExportOptionsRecordedStreamStatus.Unknown, 5000);
+            Assert.Equal(VideoExportOptionsRecordedStreamStatus.RecordingsAvailable, options.SelectedRecordedStream.Status);
+            Assert.False(options.CanStartExport);
+
+            options.DestinationFolder = Path.GetTempPath();
+            Assert.True(options.CanStartExport);
+
+            options.Initialize(device, null, recordedStream, start, start);
+            Assert.False(options.CanStartExport);
+            Assert.Empty(enqueued);
+        }
+    }
+}

@@ -13,7 +13,6 @@ using Spark.Client.Sdk;
 using Spark.Localization;
 using Spark.Utils.MVVM;
 using Topics.Radical.ComponentModel.Messaging;
-using Topics.Radical.Diagnostics;
 using Topics.Radical.Linq;
 using Topics.Radical.Model;
 using Topics.Radical.Windows.Presentation;

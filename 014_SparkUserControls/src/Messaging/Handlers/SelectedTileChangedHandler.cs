@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using Spark.Client.Sdk;
 using Topics.Radical.ComponentModel.Messaging;
-using Topics.Radical.Diagnostics;
 using Topics.Radical.Messaging;
 
 namespace Spark.UserControls.Messaging.Handlers

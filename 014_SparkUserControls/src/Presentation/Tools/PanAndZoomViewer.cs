@@ -27,6 +27,7 @@ using Spark.Utils.MVVM;
 using Spark.Utils.MVVM.Adorners;
 using Spark.Utils.MVVM.Behaviour;
 using Spark.UserControls.Behaviour;
+using Cursors = System.Windows.Input.Cursors;
 using Topics.Radical.Windows.Input;
 
 namespace Spark.UserControls.Presentation.Tools

@@ -1,5 +1,5 @@
 /*
- * Visual-tree lookups on a DependencyObject, such as the element under the mouse.
+ * Visual-tree lookups on a DependencyObject, such as the element under the mouse or a named child.
  */
 using System.Windows;
 using System.Windows.Media;
@@ -21,6 +21,37 @@ namespace Spark.Utils.Extensions
             }
 
             return current as T;
+        }
+
+        /// <summary>
+        /// Walks the VisualTreeHelper children, depth first, and returns the first one of type T
+        /// whose Name is childName (any child of type T when childName is empty), or null.
+        /// </summary>
+        public static T FindChild<T>(this DependencyObject parent, string childName) where T : DependencyObject
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+
+            int count = VisualTreeHelper.GetChildrenCount(parent);
+            for (int i = 0; i < count; i++)
+            {
+                var child = VisualTreeHelper.GetChild(parent, i);
+                var element = child as FrameworkElement;
+                if (child is T && (string.IsNullOrEmpty(childName) || (element != null && element.Name == childName)))
+                {
+                    return (T)child;
+                }
+
+                var found = FindChild<T>(child, childName);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Spark.UserControls.Presentation.VideoMaps;
 using Spark.UserControls.Presentation.VideoMaps.Models;
 
 namespace Spark.UserControls.Presentation.TemplateSelectors

@@ -1,11 +1,11 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using Microsoft.Win32;
 using Spark.Client.Utils;
 using Spark.UserControls.Controls;
 using Spark.UserControls.Messaging;
-using Spark.UserControls.Services.MetroMessageBoxService;
 using Spark.Localization;
 using Spark.Utils;
 using Spark.Utils.Exceptions;

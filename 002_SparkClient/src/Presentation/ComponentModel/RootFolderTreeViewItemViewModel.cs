@@ -1,4 +1,5 @@
 using Spark.DAL;
+using Spark.Utils;
 using Spark.Utils.MVVM;
 using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;

@@ -1,6 +1,5 @@
 using System;
 using Topics.Radical;
-using Spark.Common.CommonViewModels;
 using Spark.Localization;
 
 namespace Spark.Client.Presentation.Docking

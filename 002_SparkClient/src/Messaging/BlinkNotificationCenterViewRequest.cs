@@ -7,7 +7,6 @@ using Spark.Utils.MVVM;
 using Spark.Client.Presentation;
 using Spark.Client.Messaging.Handlers;
 using Spark.Client.Service;
-using Spark.Client.Service.Utils;
 
 
 namespace Spark.Client.Messaging

@@ -10,7 +10,6 @@ using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.ComponentModel.Validation;
 using Topics.Radical.ComponentModel.Windows.Input;
 using Topics.Radical.Linq;
-using Topics.Radical.Model.Validation;
 using Topics.Radical.Validation;
 
 using Topics.Radical.Windows.Input;
@@ -28,7 +27,6 @@ using Spark.Utils;
 using Spark.Utils.Extensions;
 using Spark.Utils.Services;
 
-using Spark.Client.Presentation.Properties;
 
 using Spark.Localization;
 

@@ -36,7 +36,6 @@ using Topics.Radical.Model.PropertyMetadata;
 using Topics.Radical.Validation;
 using Topics.Radical.Windows;
 using Topics.Radical.Windows.Presentation.ComponentModel;
-using Topics.Radical.Windows.Presentation.Extensions;
 using Topics.Radical.Windows.Presentation.Messaging;
 using Topics.Radical.Windows.Presentation.Services.Validation;
 using Strings = Spark.Localization.Strings;

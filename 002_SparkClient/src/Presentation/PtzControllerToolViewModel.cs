@@ -24,7 +24,6 @@ using Spark.Cameras.Messaging;
 using Spark.Cameras.Export;
 
 using Spark.Client.Sdk;
-using Spark.Client.Sdk.SdkExtensionMethods;
 
 using Spark.Client.Presentation.ComponentModel;
 

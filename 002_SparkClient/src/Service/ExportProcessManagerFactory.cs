@@ -3,7 +3,6 @@ namespace Spark.Client.Service
     using Castle.MicroKernel;
 
     using Spark.Cameras.Export;
-    using Spark.Client.Properties;
     using Spark.Client.Utils.CommandLineHelpers;
     using Spark.Utils;
     using System;

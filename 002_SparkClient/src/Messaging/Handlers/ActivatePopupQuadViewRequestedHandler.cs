@@ -1,5 +1,4 @@
 using log4net;
-using Spark.Client.Presentation.LiveView;
 using Spark.UserControls.Messaging;
 using Spark.Utils.MVVM;
 using Spark.Utils.Settings;
@@ -11,7 +10,6 @@ using Spark.Client.Service;
 namespace Spark.Client.Messaging.Handlers
 {
     using System.Windows;
-    using Spark.Utils.Log;
 
     internal class ActivatePopupQuadViewRequestedHandler : AbstractMessageHandler<ActivatePopupQuadViewRequested>
     {

@@ -5,7 +5,6 @@ namespace Spark.Client.Messaging.Handlers
 {
     using Spark.Client.Sdk;
     using Spark.Client.Service;
-    using Spark.Utils.Log;
 
     internal class CloseQuadViewRequestedHandler : AbstractMessageHandler<CloseQuadViewRequested>, INeedSafeSubscription
     {

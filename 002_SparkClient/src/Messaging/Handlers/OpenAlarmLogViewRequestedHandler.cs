@@ -5,7 +5,6 @@ using Spark.Utils.MVVM;
 using Spark.Client.Presentation;
 using Spark.Client.Presentation.Alarms;
 using Spark.UserControls.Messaging;
-using Spark.Client.Service.Utils;
 
 namespace Spark.Client.Messaging.Handlers
 {

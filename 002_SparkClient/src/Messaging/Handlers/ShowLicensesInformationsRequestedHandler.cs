@@ -5,7 +5,6 @@ using Spark.UserControls.Presentation;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Spark.Utils.MVVM;
 using System.Windows;
-using Spark.Client.Service.Utils;
 
 namespace Spark.Client.Messaging.Handlers
 {

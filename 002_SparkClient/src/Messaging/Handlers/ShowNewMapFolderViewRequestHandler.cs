@@ -4,7 +4,6 @@ using Spark.UserControls.Presentation;
 using Spark.Utils.MVVM;
 using Spark.Client.Presentation.VideoMaps;
 using Spark.UserControls.Messaging;
-using Spark.Client.Service.Utils;
 
 namespace Spark.Client.Messaging.Handlers
 {

@@ -18,7 +18,6 @@ using Spark.UserControls.Presentation;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.InitializeParameters.InitializeParametersResolver;
 using Spark.UserControls.Services;
-using Spark.UserControls.Services.Enums;
 using Spark.Utils;
 using Spark.Utils.Extensions;
 using Spark.Utils.MVVM;
@@ -31,7 +30,6 @@ using Topics.Radical.Model;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Topics.Radical.Windows.Presentation.Services.Validation;
 using System.Windows.Controls;
-using Topics.Radical.Windows.Presentation.Services.Requests;
 
 namespace Spark.Client.Presentation.Alarms
 {

@@ -1,9 +1,7 @@
 using System;
-using Spark.Common.CommonViewModels.Messages;
 using Spark.DAL;
 using Spark.UserControls;
 using Topics.Radical.ComponentModel.Messaging;
-using Spark.Common.CommonViewModels;
 using Spark.Utils;
 using Spark.Utils.Services;
 

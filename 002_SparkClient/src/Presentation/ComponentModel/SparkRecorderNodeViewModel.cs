@@ -6,9 +6,7 @@ using System.Windows;
 using System.Windows.Media;
 
 using Topics.Radical.ComponentModel.Messaging;
-using Topics.Radical.ComponentModel.ViewModel;
 using Topics.Radical.Linq;
-using Topics.Radical.Windows.ComponentModel;
 
 using Spark.Interop.MediaData;
 using Spark.Interop.MediaSources;

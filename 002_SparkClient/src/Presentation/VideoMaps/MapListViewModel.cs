@@ -26,7 +26,6 @@ using Topics.Radical.Observers;
 using Topics.Radical.Windows.Input;
 using Spark.UserControls;
 using Spark.UserControls.Messaging;
-using Spark.Client.Infra.Exceptions;
 using Spark.Localization;
 
 

@@ -17,8 +17,7 @@ namespace Spark.Client.Presentation
   using System.Windows;
   using UserControls;
   using UserControls.Messaging;
-  using Utils.Extensions;
-  using ViewModel;
+  using Spark.Utils.Extensions;
   using RC.ComponentModel.Messaging;
   using RC.ComponentModel.Windows.Input;
   using Spark.Utils;

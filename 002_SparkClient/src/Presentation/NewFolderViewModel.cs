@@ -16,8 +16,7 @@ namespace Spark.Client.Presentation
   using System.Windows;
   using UserControls;
   using UserControls.Messaging;
-  using Utils.Extensions;
-  using ViewModel;
+  using Spark.Utils.Extensions;
   using RC.ComponentModel.Messaging;
   using System;
   using RC.ComponentModel.Windows.Input;

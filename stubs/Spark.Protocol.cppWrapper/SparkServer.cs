@@ -107,6 +107,8 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid RecordedStreamUid = Guid.NewGuid();
         public readonly Guid EventsModuleUid = Guid.NewGuid();
         public readonly Guid EventUid = Guid.NewGuid();
+        public readonly Guid AuthenticationModuleUid = Guid.NewGuid();
+        public readonly Guid DirectoryServiceModuleUid = Guid.NewGuid();
         /// <summary>The requests the node received, in order.</summary>
         public readonly List<NativePacket> Received = new List<NativePacket>();
         private readonly List<NativeClient> m_clients = new List<NativeClient>();
@@ -227,9 +229,11 @@ namespace Spark.Protocol.cppWrapper
         /// <summary>
         /// The node's modules as a client sees them: a device bridge with a camera (its video input and
         /// PTZ controller), a recorder with the camera's recorded stream and an events manager with an
-        /// alarm event. The device bridge also holds the node's privilege and status.
+        /// alarm event. The device bridge also holds the node's privilege and status. An authentication
+        /// module lists the client's user and the session its login opened; a directory service module
+        /// stands beside it.
         /// </summary>
-        internal List<IntPtr> BuildModules()
+        internal List<IntPtr> BuildModules(Guid clientUid, string username)
         {
             var bridge = NewModule(ModuleUid, "Spark.Module.DeviceBridge");
             var device = NewResource(bridge, ResourceUid, "device", "Camera 1", ModuleUid, "id", "1", "vendor", "Spark", "model", "Dome");
@@ -250,7 +254,12 @@ namespace Spark.Protocol.cppWrapper
             NativeModel.Add(alarm, "elements", acknowledge);
             NativeModel.Add(evnt, "elements", alarm);
             NativeModel.Adopt(evnt, events);
-            return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events };
+            var authentication = NewModule(AuthenticationModuleUid, "Spark.Module.Authentication");
+            var user = Guid.NewGuid();
+            NewResource(authentication, user, "user", username, AuthenticationModuleUid);
+            NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"));
+            var directory = NewModule(DirectoryServiceModuleUid, "Spark.Module.DirectoryService");
+            return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory };
         }
 
         private static Common.Module* NewModule(Guid uid, string name)
@@ -421,7 +430,7 @@ namespace Spark.Protocol.cppWrapper
             SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Connected);
             Raise("schema", node);
             m_server.Attach(this);
-            var built = m_server.BuildModules();
+            var built = m_server.BuildModules(Uid, m_username);
             var modules = (Common.Module**)NativeHeap.New((ulong)(sizeof(Common.Module*) * built.Count));
             for (int i = 0; i < built.Count; i++) modules[i] = (Common.Module*)built[i];
             Raise("config", node, (IntPtr)modules, built.Count);

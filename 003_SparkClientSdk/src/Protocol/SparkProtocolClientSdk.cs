@@ -151,8 +151,8 @@ namespace Spark.Client.Sdk.Protocol
                 log.WarnFormat("No node answers on {0}:{1}.", ip, port);
                 isFaulted = true;
                 ReleaseProtocolClient();
-                FireOnConnectionError(new ConnectionErrorArgs(singleton ? ConnectionError.ConfigClientSingletonFailure : ConnectionError.ClientConnectMethodFailed));
                 SetConnectionStatus(ConnectionStatus.Disconnected);
+                FireOnConnectionError(new ConnectionErrorArgs(singleton ? ConnectionError.ConfigClientSingletonFailure : ConnectionError.NodeNotAvailable));
             }
         }
 
@@ -209,6 +209,7 @@ namespace Spark.Client.Sdk.Protocol
 
         private bool ProtocolClient_OnAuthenticateResult(object sender, Guid nodeUid, Spark.Protocol.Interop.Client.AuthenticateResult result)
         {
+            isFaulted = result != Spark.Protocol.Interop.Client.AuthenticateResult.Authenticated;
             switch (result)
             {
                 case Spark.Protocol.Interop.Client.AuthenticateResult.Authenticated:
@@ -236,7 +237,7 @@ namespace Spark.Client.Sdk.Protocol
                     SetConnectionStatus(ConnectionStatus.Reconnecting);
                     break;
                 case Spark.Protocol.Interop.Client.ConnectionStatus.Disconnected:
-                    if (!IsDisconnecting && !IsDisconnected)
+                    if (!IsDisconnecting && !IsDisconnected && !isFaulted)
                     {
                         GetInnerNodes().ForEach(n => n.SetConnectionStatus(false));
                         SetConnectionStatus(ConnectionStatus.Disconnected);

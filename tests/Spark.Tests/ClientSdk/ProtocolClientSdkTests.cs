@@ -92,6 +92,24 @@ namespace Spark.Tests.ClientSdk
         }
 
         [Fact]
+        public void NodeNobodyListensForIsReportedAsNotAvailableOnceDisconnected()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = (ushort)((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var error = ConnectionError.None;
+            var disconnectedFirst = false;
+            // the membership clears the error it stored when the client reports Disconnected
+            client.OnConnectionError += (s, e) => { error = e.ConnectionError; disconnectedFirst = client.IsDisconnected; };
+
+            client.Connect("127.0.0.1", port, "admin", "spark");
+
+            Assert.Equal(ConnectionError.NodeNotAvailable, error);
+            Assert.True(disconnectedFirst);
+        }
+
+        [Fact]
         public void BrowsesTheCameraWithItsVideoInputAndPtz()
         {
             ConnectAndWaitForModules();

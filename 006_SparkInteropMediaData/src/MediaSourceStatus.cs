@@ -86,5 +86,17 @@ namespace Spark.Interop.MediaData
         EndOfStream = 1048576,
 
         PausedEndOfStream = Paused + 2097152,
+
+        OK = Playing,
+
+        /// <summary>
+        /// The source is open but no frames are coming in.
+        /// </summary>
+        NO_FRAMES = 4194304,
+
+        /// <summary>
+        /// The stream has nothing to give at this time.
+        /// </summary>
+        STREAM_NOT_AVAILABLE = 8388608,
     }
 }

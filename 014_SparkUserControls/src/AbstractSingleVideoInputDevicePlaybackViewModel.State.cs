@@ -650,6 +650,21 @@ namespace Spark.UserControls
             get { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "x{0}", PlayScale); }
         }
 
+
+        /// <summary>Whether the tile offers manual recording (an instant replay does not).</summary>
+        public bool IsManualRecordingSupported
+        {
+            get { return GetPropertyValue(() => IsManualRecordingSupported); }
+            set { SetPropertyValue(() => IsManualRecordingSupported, value); }
+        }
+
+        /// <summary>The top left corner of the zoomed part of the image (pan and zoom).</summary>
+        public Point TopLeftZoommedSource
+        {
+            get { return GetPropertyValue(() => TopLeftZoommedSource); }
+            set { SetPropertyValue(() => TopLeftZoommedSource, value); }
+        }
+
         #endregion
     }
 

@@ -121,6 +121,14 @@ namespace Spark.Media
         /// The decoded frame; the receiver owns it (a clone of the pool's buffer).
         /// </summary>
         public VideoFrameBuffer Buffer { get; private set; }
+
+        /// <summary>
+        /// The frame's width and height in pixels.
+        /// </summary>
+        public System.Windows.Size Size
+        {
+            get { return Buffer == null ? System.Windows.Size.Empty : new System.Windows.Size(Buffer.Width, Buffer.Height); }
+        }
     }
 
     public class HwVideoFrameArgs : EventArgs
@@ -194,6 +202,12 @@ namespace Spark.Media
         public uint LastDownloadedFrameIndex { get; private set; }
 
         public DateTime LastDownloadedUtcFrameTime { get; private set; }
+
+        // the download runs forward from its start: the last frame's time less the duration downloaded
+        public DateTime DownloadUtcStartTime
+        {
+            get { return LastDownloadedUtcFrameTime - DownloadedStreamDuration; }
+        }
     }
 
     public class MediaStreamInfoArgs : EventArgs

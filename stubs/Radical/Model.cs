@@ -20,6 +20,7 @@ namespace Topics.Radical.ComponentModel
         new int Count { get; }
         void ApplyFilter(Predicate<T> filter);
         void ApplySort(IComparer<IEntityItemView<T>> comparer);
+        void Refresh();
     }
 
     /// <summary>One item shown by an entity view (non generic face).</summary>
@@ -115,7 +116,7 @@ namespace Topics.Radical.Model
             this.Refresh();
         }
 
-        private void Refresh()
+        public void Refresh()
         {
             this.items.Clear();
             foreach (var item in this.source.ToList())

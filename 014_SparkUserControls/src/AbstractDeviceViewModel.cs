@@ -169,6 +169,12 @@ namespace Spark.UserControls
             }
         }
 
+        /// <summary>Shows this tile full screen (the quad's full-screen command on the selected tile).</summary>
+        public void GoToFullScreen()
+        {
+            SwitchToFullScreenView(new FullScreenBehaviorArgs());
+        }
+
         /// <summary>A tile of this quad went full screen: this one may stop meanwhile.</summary>
         protected virtual void HandleNewFullscreenIdAppearedAndShouldStop()
         {

@@ -927,6 +927,33 @@ namespace Spark.UserControls.Presentation
             private set { SetPropertyValue(() => VerticalScrollBarVisibility, value); }
         }
 
+        public DelegateCommand SwitchToLiveCommand
+        {
+            get { return GetPropertyValue(() => SwitchToLiveCommand); }
+            private set { SetPropertyValue(() => SwitchToLiveCommand, value); }
+        }
+
+        public DelegateCommand SwitchToPlaybackCommand
+        {
+            get { return GetPropertyValue(() => SwitchToPlaybackCommand); }
+            private set { SetPropertyValue(() => SwitchToPlaybackCommand, value); }
+        }
+
+        /// <summary>
+        /// Gets the text telling whether the quad shows live or playback.
+        /// </summary>
+        public string StatusQuadString
+        {
+            get { return GetPropertyValue(() => StatusQuadString); }
+            private set { SetPropertyValue(() => StatusQuadString, value); }
+        }
+
+        public bool IsStatusQuadStringVisible
+        {
+            get { return GetPropertyValue(() => IsStatusQuadStringVisible); }
+            private set { SetPropertyValue(() => IsStatusQuadStringVisible, value); }
+        }
+
         #endregion [ Properties ]
 
         #region [ ICanBeBusy Implementation ]

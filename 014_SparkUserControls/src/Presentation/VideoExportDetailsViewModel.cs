@@ -181,7 +181,7 @@ namespace Spark.UserControls.Presentation
             SetInitialPropertyValue(() => VideoExportStartTime, DateTime.MinValue);
             SetInitialPropertyValue(() => VideoExportEndTime, DateTime.MinValue);
             SetInitialPropertyValue(() => VideoExportFormat, VideoExportFormatsType.H264);
-            SetInitialPropertyValue(() => Status, ExportStatus.New);
+            SetInitialPropertyValue(() => Status, ExportStatus.Scheduled);
             SetInitialPropertyValue(() => ErrorMessages, new ObservableCollection<ExportMessage>());
             SetInitialPropertyValue(() => WarningMessages, new ObservableCollection<ExportMessage>());
             SetInitialPropertyValue(() => ErrorsLabelString, String.Format(Strings.ThereAreErrorsMoreDetails, 0));
@@ -310,7 +310,7 @@ namespace Spark.UserControls.Presentation
 
             Status = exportProcess.Status;
 
-            if (exportProcess.Status == ExportStatus.Failure)
+            if (exportProcess.Status == ExportStatus.Failed)
             {
                 if (exportProcess.Statistics.RetryingTime >= TimeSpan.Zero)
                 {
@@ -339,14 +339,14 @@ namespace Spark.UserControls.Presentation
 
         public bool CanOpenDirectory
         {
-            get { return Status != ExportStatus.Cancelling && Status != ExportStatus.Cancelled && Status != ExportStatus.Completed; }
+            get { return Status != ExportStatus.Aborting && Status != ExportStatus.Aborted && Status != ExportStatus.Completed; }
         }
 
         public void OpenDirectory()
         {
             try
             {
-                if (Directory.Exists(VideoExportLocation))
+                if (System.IO.Directory.Exists(VideoExportLocation))
                 {
                     ProcessStartInfo startInfo = new ProcessStartInfo();
                     startInfo.FileName = "explorer.exe";

@@ -1,5 +1,4 @@
 using Spark.Sdk.Cameras.VirtualPtz;
-using Spark.UserControls.Presentation.ViewModels;
 using Spark.Utils;
 using Spark.Utils.MVVM;
 using System;
@@ -331,7 +330,7 @@ namespace Spark.UserControls.Presentation.Tools.Ptz
                 PtzThumbHeight = Math.Round(ptzPosition.Size.Height * PtzImageOverviewSize.Height / FullFrameImageSize.Height); ;
                 PtzThumbLeft = Math.Round(ptzPosition.Position.X * PtzImageOverviewSize.Width / FullFrameImageSize.Width);
                 PtzThumbTop = Math.Round(ptzPosition.Position.Y * PtzImageOverviewSize.Height / FullFrameImageSize.Height);
-                if (ptzPosition.Position.Reference == Reference.Relative)
+                if (ptzPosition.Position.Reference == Reference.Center)
                 {
                     PtzThumbLeft -= (PtzThumbWidth / 2);
                     PtzThumbTop -= (PtzThumbHeight / 2);

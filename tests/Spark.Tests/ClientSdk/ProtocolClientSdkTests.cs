@@ -190,8 +190,7 @@ namespace Spark.Tests.ClientSdk
                 Thread.Sleep(300);
 
                 server.SignalAlarm(7, 2);
-                WaitFor(() => manager.GetAlarmedAlarmsCount() == 1);
-                Assert.Equal(1u, manager.GetAlarmedAlarmResourcesCount());
+                WaitFor(() => manager.GetAlarmedAlarmsCount() == 1 && manager.GetAlarmedAlarmResourcesCount() == 1);
 
                 server.SignalAlarm(7, 16);
                 WaitFor(() => manager.GetAlarmedAlarmsCount() == 0);

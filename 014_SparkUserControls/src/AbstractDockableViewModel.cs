@@ -25,6 +25,7 @@ namespace Spark.UserControls
             SetInitialPropertyValue(() => IsFloating, false);
             SetInitialPropertyValue(() => IsLockedFromOpenMessage, false);
             SetInitialPropertyValue(() => DockingItemCategory, DockingItemCategory.Document);
+            SetInitialPropertyValue(() => DockingRegion, DockingRegions.Docs);
             SetInitialPropertyValue(() => MinWidth, 0d);
             SetInitialPropertyValue(() => MinHeight, 0d);
 
@@ -84,6 +85,12 @@ namespace Spark.UserControls
         {
             get { return GetPropertyValue(() => DockingItemCategory); }
             set { SetPropertyValue(() => DockingItemCategory, value); }
+        }
+
+        public DockingRegions DockingRegion
+        {
+            get { return GetPropertyValue(() => DockingRegion); }
+            set { SetPropertyValue(() => DockingRegion, value); }
         }
 
         public double MinWidth

@@ -1,6 +1,7 @@
 using Spark.Client.Service;
 using Spark.Client.Messaging.Handlers;
 using Topics.Radical.ComponentModel.Messaging;
+using Topics.Radical.Messaging;
 
 namespace Spark.Client.Messaging.Handlers
 {

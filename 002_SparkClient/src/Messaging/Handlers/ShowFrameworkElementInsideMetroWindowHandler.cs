@@ -12,6 +12,7 @@ namespace Spark.Client.Messaging.Handlers
     using Spark.Utils.MVVM;
 
     using Topics.Radical.ComponentModel.Messaging;
+    using Topics.Radical.Messaging;
 
     internal class ShowFrameworkElementInsideMetroWindowHandler :
         AbstractMessageHandler<ShowFrameworkElementInsideMetroWindow>, INeedSafeSubscription

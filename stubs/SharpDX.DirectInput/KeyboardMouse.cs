@@ -8,6 +8,11 @@ namespace SharpDX.DirectInput
     {
         Unknown = 0,
         Escape = 1,
+        F5 = 63,
+        F6 = 64,
+        F7 = 65,
+        F8 = 66,
+        F9 = 67,
     }
 
     public static class SystemGuid

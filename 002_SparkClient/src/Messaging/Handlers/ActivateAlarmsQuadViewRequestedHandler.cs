@@ -1,4 +1,5 @@
 using log4net;
+using Spark.DAL;
 using Spark.Client.Presentation.Alarms;
 using Spark.UserControls.Messaging;
 using Topics.Radical.ComponentModel.Messaging;

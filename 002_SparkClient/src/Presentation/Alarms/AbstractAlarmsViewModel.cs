@@ -39,7 +39,6 @@ using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Model;
 using Topics.Radical.Observers;
-using PropertyMetadata = Topics.Radical.ComponentModel.PropertyMetadata;
 
 namespace Spark.Client.Presentation.Alarms
 {

@@ -71,7 +71,7 @@ namespace Spark.Client.Presentation.Alarms
 
         #region Constructors
 
-        public AlarmsHistoryViewModel(IMessageBroker broker, ISmartDispatcher dispatcher, Utils.Services.ISystemTouchSupported systemTouchSupported, IClientSdkFactory clientSdkFactory, IUserControlResolver userControlResolver, IViewModelResolver viewModelResolver, IInitializeParametersResolver initializeParametersResolver, IKeyboard keyboard, IMouse mouse, ICommonSettingsFactory commonSettingsFactory)
+        public AlarmsHistoryViewModel(IMessageBroker broker, ISmartDispatcher dispatcher, ISystemTouchSupported systemTouchSupported, IClientSdkFactory clientSdkFactory, IUserControlResolver userControlResolver, IViewModelResolver viewModelResolver, IInitializeParametersResolver initializeParametersResolver, IKeyboard keyboard, IMouse mouse, ICommonSettingsFactory commonSettingsFactory)
             : base(broker, dispatcher, systemTouchSupported, clientSdkFactory, userControlResolver, initializeParametersResolver, keyboard, mouse, commonSettingsFactory)
         {
             if (clientSdkFactory == null)

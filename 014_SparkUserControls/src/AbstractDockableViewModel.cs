@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using System.Windows.Threading;
 using Spark.DAL;
 using Spark.Utils;
 using Spark.Utils.Messaging;
@@ -23,6 +24,7 @@ namespace Spark.UserControls
             SetInitialPropertyValue(() => IsActive, false);
             SetInitialPropertyValue(() => IsDocumentActive, false);
             SetInitialPropertyValue(() => IsFloating, false);
+            SetInitialPropertyValue(() => IsSelected, false);
             SetInitialPropertyValue(() => IsLockedFromOpenMessage, false);
             SetInitialPropertyValue(() => DockingItemCategory, DockingItemCategory.Document);
             SetInitialPropertyValue(() => DockingRegion, DockingRegions.Docs);
@@ -31,6 +33,8 @@ namespace Spark.UserControls
 
             SetInitialPropertyValue(() => HideCommand, (ICommand)DelegateCommand.Create()
                 .OnExecute(o => this.broker.Broadcast(this, new HideToolRequested(ContentId))));
+            SetInitialPropertyValue(() => FloatCommand, (ICommand)DelegateCommand.Create()
+                .OnExecute(o => this.broker.Broadcast(this, new FloatRequested(ContentId, o is DispatcherPriority ? (DispatcherPriority)o : DispatcherPriority.Normal))));
             SetInitialPropertyValue(() => CloseCommand, (ICommand)DelegateCommand.Create()
                 .OnExecute(o =>
                 {
@@ -74,6 +78,12 @@ namespace Spark.UserControls
             set { SetPropertyValue(() => IsFloating, value); }
         }
 
+        public bool IsSelected
+        {
+            get { return GetPropertyValue(() => IsSelected); }
+            set { SetPropertyValue(() => IsSelected, value); }
+        }
+
         /// <summary>When set, open requests broadcast by other documents are not taken by this one.</summary>
         public bool IsLockedFromOpenMessage
         {
@@ -109,6 +119,13 @@ namespace Spark.UserControls
         {
             get { return GetPropertyValue(() => HideCommand); }
             set { SetPropertyValue(() => HideCommand, value); }
+        }
+
+        /// <summary>Asks the docking manager to float this content (the parameter may give the dispatcher priority).</summary>
+        public ICommand FloatCommand
+        {
+            get { return GetPropertyValue(() => FloatCommand); }
+            set { SetPropertyValue(() => FloatCommand, value); }
         }
 
         public ICommand CloseCommand

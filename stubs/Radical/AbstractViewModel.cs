@@ -58,6 +58,9 @@ namespace Topics.Radical.Windows.Presentation
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>The view the view resolver built for this view model.</summary>
+        public System.Windows.DependencyObject View { get; internal set; }
+
         /// <summary>Raised after each Validate.</summary>
         public event EventHandler Validated;
 

@@ -124,6 +124,11 @@ namespace Topics.Radical.Windows.Presentation.ComponentModel
         {
             this.views.Remove(viewModel);
             this.views.Add(viewModel, new WeakReference(view));
+            var model = viewModel as AbstractViewModel;
+            if (model != null)
+            {
+                model.View = view;
+            }
         }
 
         public DependencyObject GetViewOfViewModel(object viewModel)

@@ -1,5 +1,6 @@
 /*
- * Lists three modes: live, playback, or both at once.
+ * Lists the alarm quad's modes: live, playback, or both at once; cameras, or cameras and maps, in turn;
+ * None when no mode is chosen.
  */
 namespace Spark.DAL.Types
 {
@@ -7,6 +8,9 @@ namespace Spark.DAL.Types
     {
         Live,
         Playback,
-        LiveAndPlayback
+        LiveAndPlayback,
+        CamerasAlternating,
+        CamerasAndMapsAlternating,
+        None
     }
 }

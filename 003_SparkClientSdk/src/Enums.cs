@@ -44,6 +44,7 @@ namespace Spark.Client.Sdk
         NoManualTrigger,
         SomethingNotCompleted,
         GenericFailure,        
+        AlarmOwnerAlreadyChanged
     }
 
     [FlagsAttribute]

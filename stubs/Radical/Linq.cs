@@ -1,4 +1,4 @@
-// Stand-in for Topics.Radical's Linq helpers: ForEach, None, AsReadOnly, MinBy and the member name of a property expression.
+// Stand-in for Topics.Radical's Linq helpers: ForEach, None, AsReadOnly, MinBy, MaxBy and the member name of a property expression.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -35,6 +35,32 @@ namespace Topics.Radical.Linq
         /// <summary>
         /// The first item whose key is the smallest; an empty source throws.
         /// </summary>
+        public static T MaxBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            var comparer = Comparer<TKey>.Default;
+            return source.MinBy(keySelector, (a, b) => comparer.Compare(b, a));
+        }
+
+        private static T MinBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector, Comparison<TKey> compare)
+        {
+            using (var e = source.GetEnumerator())
+            {
+                if (!e.MoveNext()) throw new InvalidOperationException("Sequence contains no elements");
+                T min = e.Current;
+                TKey minKey = keySelector(min);
+                while (e.MoveNext())
+                {
+                    TKey key = keySelector(e.Current);
+                    if (compare(key, minKey) < 0)
+                    {
+                        min = e.Current;
+                        minKey = key;
+                    }
+                }
+                return min;
+            }
+        }
+
         public static T MinBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
         {
             var comparer = Comparer<TKey>.Default;

@@ -23,6 +23,10 @@ namespace Spark.Cameras.Export
 
         AbortFailed,
 
-        Retrying
+        Retrying,
+
+        RunningFinalize,
+
+        ReRunningFinalize
     }
 }

@@ -34,10 +34,10 @@ namespace Spark.UserControls.Messaging
             CloseTimeoutInSeconds = closeTimeoutInSeconds;
         }
 
-        public ShowMetroMessageBoxInsideWindow(string message, string caption, MessageBoxButton buttons, MessageBoxImage image, uint closeTimeoutInSeconds = 0)
+        public ShowMetroMessageBoxInsideWindow(string message, string title, MessageBoxButton buttons, MessageBoxImage image, uint closeTimeoutInSeconds = 0)
         {
             Message = message;
-            Title = caption;
+            Title = title;
             Buttons = buttons;
             Image = image;
             Result = MessageBoxResult.OK;

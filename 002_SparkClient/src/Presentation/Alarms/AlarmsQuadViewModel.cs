@@ -155,6 +155,20 @@ namespace Spark.Client.Presentation.Alarms
 			}
 		}
 
+		public Topics.Radical.Windows.Input.DelegateCommand SwitchToLiveCommand { get; private set; }
+
+		public Topics.Radical.Windows.Input.DelegateCommand SwitchToPlaybackCommand { get; private set; }
+
+		public string StatusQuadString {
+			get { return GetPropertyValue(() => StatusQuadString); }
+			private set { SetPropertyValue(() => StatusQuadString, value); }
+		}
+
+		public bool IsStatusQuadStringVisible {
+			get { return GetPropertyValue(() => IsStatusQuadStringVisible); }
+			private set { SetPropertyValue(() => IsStatusQuadStringVisible, value); }
+		}
+
 		public bool IsInLiveMode {
 			get{
 				return GetPropertyValue(() => IsInLiveMode);

@@ -92,7 +92,7 @@ namespace Spark.Client.Presentation.ComponentModel
       // Only Assignee is re-raised, because it is the only property whose text comes from Strings
       // at read time; Description, Category and the other strings hold text fixed when they were
       // set, so they keep the earlier language.
-      this.broker.Subscribe<Utils.Messaging.CultureChanged>(this, InvocationModel.Default, (s, m) =>
+      this.broker.Subscribe<Spark.Utils.Messaging.CultureChanged>(this, InvocationModel.Default, (s, m) =>
       {
         // The second delegate returns false once Dispose has run, and is handed to the dispatcher
         // together with the notification.

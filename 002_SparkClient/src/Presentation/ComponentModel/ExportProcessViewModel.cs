@@ -202,7 +202,7 @@ namespace Spark.Client.Presentation.ComponentModel
 		{
 			try
 			{
-				if (Directory.Exists(ExportProcess.DestinationFolder))
+				if (System.IO.Directory.Exists(ExportProcess.DestinationFolder))
 				{
 					Process.Start(
 						new ProcessStartInfo

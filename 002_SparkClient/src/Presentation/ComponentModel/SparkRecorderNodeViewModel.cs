@@ -12,6 +12,7 @@ using Spark.Interop.MediaData;
 using Spark.Interop.MediaSources;
 using Spark.Client.Sdk;
 using Spark.DAL;
+using Spark.UserControls;
 using Spark.Utils;
 using Spark.Utils.Extensions;
 using Spark.Utils.MVVM;

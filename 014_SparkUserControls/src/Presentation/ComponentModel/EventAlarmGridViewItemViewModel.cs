@@ -122,6 +122,11 @@ namespace Spark.UserControls.Presentation.ComponentModel
 		/// </summary>
 		/// <param name="alarm">The alarm event to be presented.</param>
 		/// <param name="isSelected">Indicates whether or not this item is selected.</param>
+		public void Initialize(IEvent alarm)
+		{
+			Initialize(alarm, false);
+		}
+
 		public void Initialize(IEvent alarm, bool isSelected)
 		{
 			this.Event = alarm;

@@ -8,6 +8,7 @@ using Spark.Membership;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Messaging;
 using Topics.Radical.Windows.Presentation.ComponentModel;
+using CommandLineHelpers = Spark.Client.Utils.CommandLineHelpers;
 
 namespace Spark.Client.Messaging.Handlers
 {

@@ -4,6 +4,7 @@ namespace Spark.Client.Messaging.Handlers
     using Spark.UserControls.Messaging;
 
     using Topics.Radical.ComponentModel.Messaging;
+    using Topics.Radical.Messaging;
 
     internal class ShowFrameworkElementInsideFlyoutControlHandler :
         AbstractMessageHandler<ShowFrameworkElementInsideFlyoutControl>, INeedSafeSubscription

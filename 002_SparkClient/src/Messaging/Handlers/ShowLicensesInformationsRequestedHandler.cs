@@ -13,7 +13,7 @@ namespace Spark.Client.Messaging.Handlers
         #region private members
 
         private readonly IViewResolver resolver;
-        private readonly Utils.ISmartDispatcher dispatcher;
+        private readonly Spark.Utils.ISmartDispatcher dispatcher;
 
 
         #endregion
@@ -22,7 +22,7 @@ namespace Spark.Client.Messaging.Handlers
 
         public ShowLicensesInformationsRequestedHandler(
             IViewResolver resolver,
-            Utils.ISmartDispatcher dispatcher)
+            Spark.Utils.ISmartDispatcher dispatcher)
         {
             this.resolver = resolver;
             this.dispatcher = dispatcher;

@@ -3,6 +3,7 @@ namespace Spark.Client.Messaging.Handlers
     using Spark.Client.Presentation.Docking;
     using Spark.Client.Service;
     using Spark.UserControls.Messaging;
+    using Topics.Radical.Messaging;
 
     public class ShowVideoExportSummaryRequestedHandler : AbstractMessageHandler<ShowVideoExportSummaryRequested>
     {

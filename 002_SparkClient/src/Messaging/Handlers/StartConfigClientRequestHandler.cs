@@ -14,6 +14,7 @@ using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Messaging;
 using log4net;
 using ShowMetroMessageBoxInsideWindow = Spark.UserControls.Messaging.ShowMetroMessageBoxInsideWindow;
+using CommandLineHelpers = Spark.Client.Utils.CommandLineHelpers;
 
 namespace Spark.Client.Messaging.Handlers
 {

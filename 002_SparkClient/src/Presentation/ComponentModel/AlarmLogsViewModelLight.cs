@@ -82,7 +82,7 @@ namespace Spark.Client.Presentation.ComponentModel
 
       // Both derived names are raised because both read Strings.None at read time; Comment and
       // other text set from Strings.NotAvailable keep the language they had when set.
-      this.broker.Subscribe<Utils.Messaging.CultureChanged>(this, InvocationModel.Default, (s, m) =>
+      this.broker.Subscribe<Spark.Utils.Messaging.CultureChanged>(this, InvocationModel.Default, (s, m) =>
       {
         // The second delegate reports whether the row is still undisposed and is passed to the
         // dispatcher with the notification.

@@ -37,6 +37,7 @@ namespace Topics.Radical.ComponentModel.Validation
     public interface IValidator<T>
     {
         IValidator<T> AddRule<TProperty>(Expression<Func<T, TProperty>> property, Func<ValidationContext<T>, RuleEvaluation> rule, string message);
+        IValidator<T> AddRule<TProperty>(Expression<Func<T, TProperty>> property, Func<ValidationContext<T>, RuleEvaluation> rule, Func<ValidationContext<T>, string> message);
 
         /// <summary>Runs the rules (of one property when propertyName is given) and returns the failures.</summary>
         IEnumerable<ValidationError> Validate(T entity, string ruleSet, string propertyName);
@@ -73,9 +74,14 @@ namespace Topics.Radical.Validation
 
         private class RuleValidator<T> : IValidator<T>
         {
-            private readonly List<Tuple<string, Func<ValidationContext<T>, RuleEvaluation>, string>> rules = new List<Tuple<string, Func<ValidationContext<T>, RuleEvaluation>, string>>();
+            private readonly List<Tuple<string, Func<ValidationContext<T>, RuleEvaluation>, Func<ValidationContext<T>, string>>> rules = new List<Tuple<string, Func<ValidationContext<T>, RuleEvaluation>, Func<ValidationContext<T>, string>>>();
 
             public IValidator<T> AddRule<TProperty>(Expression<Func<T, TProperty>> property, Func<ValidationContext<T>, RuleEvaluation> rule, string message)
+            {
+                return this.AddRule(property, rule, ctx => message);
+            }
+
+            public IValidator<T> AddRule<TProperty>(Expression<Func<T, TProperty>> property, Func<ValidationContext<T>, RuleEvaluation> rule, Func<ValidationContext<T>, string> message)
             {
                 this.rules.Add(Tuple.Create(property.GetMemberName(), rule, message));
                 return this;
@@ -88,7 +94,7 @@ namespace Topics.Radical.Validation
                     .Where(r => propertyName == null || r.Item1 == propertyName)
                     .Where(r => r.Item2(context) == RuleEvaluation.Invalid)
                     .GroupBy(r => r.Item1)
-                    .Select(g => new ValidationError(g.Key, g.Select(r => r.Item3)))
+                    .Select(g => new ValidationError(g.Key, g.Select(r => r.Item3(context)).ToList()))
                     .ToList();
             }
         }

@@ -6,7 +6,6 @@ namespace Spark.Client.Presentation.Alarms
     using System.Linq;
     using System.Windows;
     using Topics.Radical.ComponentModel.Messaging;
-    using Topics.Radical.Linq;
     using Topics.Radical.Windows.Presentation.Messaging;
     using Sdk;
     using Spark.UserControls;

@@ -1,4 +1,4 @@
-// Stand-in for Topics.Radical's Linq helpers: ForEach, None, AsReadOnly, MinBy, MaxBy and the member name of a property expression.
+// Stand-in for Topics.Radical's Linq helpers: ForEach, Distinct by key, None, AsReadOnly, MinBy, MaxBy and the member name of a property expression.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -15,6 +15,14 @@ namespace Topics.Radical.Linq
             {
                 action(item);
             }
+        }
+
+        /// <summary>
+        /// The first item of each key, in source order.
+        /// </summary>
+        public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            return source.GroupBy(keySelector).Select(g => g.First());
         }
 
         public static bool None<T>(this IEnumerable<T> source)

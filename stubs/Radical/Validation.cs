@@ -229,17 +229,20 @@ namespace Topics.Radical.Windows.Presentation.Services.Validation
     public class EntityValidationService<T> : AbstractValidationService
     {
         private readonly T entity;
-        private readonly IValidator<T> validator;
+        private readonly IValidator<T>[] validators;
 
-        public EntityValidationService(T entity, IValidator<T> validator)
+        public EntityValidationService(T entity, params IValidator<T>[] validators)
         {
             this.entity = entity;
-            this.validator = validator;
+            this.validators = validators;
         }
 
         protected override IEnumerable<ValidationError> OnValidate(string ruleSet, string propertyName)
         {
-            return this.validator.Validate(this.entity, ruleSet, propertyName);
+            return this.validators.SelectMany(v => v.Validate(this.entity, ruleSet, propertyName))
+                .GroupBy(e => e.Key)
+                .Select(g => new ValidationError(g.Key, g.SelectMany(e => e.DetectedProblems)))
+                .ToList();
         }
     }
 

@@ -24,11 +24,12 @@ using Topics.Radical.Windows.Presentation;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Topics.Radical.Windows.Presentation.Services.Validation;
 using Topics.Radical.Windows.Presentation.Messaging;
+using Topics.Radical.ComponentModel.Validation;
 using Topics.Radical.Validation;
 
 namespace Spark.Client.Presentation.Alarms
 {
-    internal class AlarmsForwardViewModel: AbstractViewModel, ICanBeValidated
+    internal class AlarmsForwardViewModel: UserControls.AbstractViewModel, ICanBeValidated
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(AlarmsForwardViewModel));
 

@@ -32,7 +32,6 @@ using Spark.Utils.Settings;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.ComponentModel.Validation;
 using Topics.Radical.Linq;
-using Topics.Radical.Model.PropertyMetadata;
 using Topics.Radical.Validation;
 using Topics.Radical.Windows;
 using Topics.Radical.Windows.Presentation.ComponentModel;
@@ -852,7 +851,7 @@ namespace Spark.Client.Presentation
                                                                      deviceExportViewModel.Name,
                                                                      deviceExportViewModel.Ip);
 
-                if (Directory.Exists(exportDestinationPath) && !string.IsNullOrEmpty(ExportName))
+                if (System.IO.Directory.Exists(exportDestinationPath) && !string.IsNullOrEmpty(ExportName))
                 {
                     return true;
                 }

@@ -58,7 +58,7 @@ namespace Spark.Utils.Extensions
         /// Returns false for a null or empty path, or when building the DirectoryInfo throws (for
         /// example on invalid path characters). Otherwise it defers to the DirectoryInfo overload.
         /// </summary>
-        public static bool RecursiveDelete(string baseDir)
+        public static bool RecursiveDelete(this string baseDir)
         {
             if (string.IsNullOrEmpty(baseDir))
             {

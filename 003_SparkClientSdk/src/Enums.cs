@@ -44,7 +44,8 @@ namespace Spark.Client.Sdk
         NoManualTrigger,
         SomethingNotCompleted,
         GenericFailure,        
-        AlarmOwnerAlreadyChanged
+        AlarmOwnerAlreadyChanged,
+        OpSrvrAckAFNFD
     }
 
     [FlagsAttribute]

@@ -17,39 +17,8 @@ namespace Spark.Tests.Membership
     /// <summary>
     /// ExportMembership logging in to an exported package (written as in the client SDK tests).
     /// </summary>
-    public class ExportMembershipTests : IDisposable
+    public class ExportMembershipTests : ClientSdk.ExportPackageTests
     {
-        private const string PlayerUser = "exportplayer";
-        private const string PlayerPassword = "s3cret";
-
-        private readonly WindsorContainer container;
-        private readonly string folder;
-        private readonly string configFile;
-
-        public ExportMembershipTests()
-        {
-            container = new WindsorContainer();
-            container.Kernel.AddFacility<TypedFactoryFacility>();
-            container.Register(
-                Component.For<IWindsorContainer>().Instance(container),
-                Component.For<ISimmetricCryptoService>().ImplementedBy<AesCryptoService>(),
-                Component.For<ResourcesFactory>().LifestyleSingleton(),
-                Component.For<ModulesFactory>().LifestyleSingleton(),
-                Component.For<NodesFactory>().LifestyleSingleton(),
-                Component.For<PlayersFactory>().LifestyleSingleton(),
-                Component.For<ClientFactory>().LifestyleSingleton());
-
-            folder = Path.Combine(Path.GetTempPath(), "spark-export-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(folder);
-            configFile = Path.Combine(folder, "config.xml");
-        }
-
-        public void Dispose()
-        {
-            container.Dispose();
-            System.IO.Directory.Delete(folder, true);
-        }
-
         /// <summary>
         /// A recorder node with a device bridge (one camera with one video input) and an
         /// authentication module, as the online model would hand them to the export.

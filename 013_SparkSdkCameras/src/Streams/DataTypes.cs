@@ -7,17 +7,20 @@ namespace Spark.Sdk.Cameras.Streams
         [XmlEnum("mjpeg")]      Mjpeg,
         [XmlEnum("h264")]       H264,
         [XmlEnum("none")]       None,
+        [XmlEnum("mpeg4")]      Mpeg4,
     }
 
     public enum Render
     {
         [XmlEnum("stretch")]    Stretch,
         [XmlEnum("crop")]       Crop,
+        [XmlEnum("normal")]     Normal,
     }
 
     public enum AudioEncoder
     {
         [XmlEnum("aac")]        Aac,
         [XmlEnum("none")]       None,
+        [XmlEnum("pcmu")]       PCMU,
     }
 }

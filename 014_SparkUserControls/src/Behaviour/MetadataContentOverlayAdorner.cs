@@ -21,6 +21,8 @@ namespace Spark.UserControls.Behaviour
     }
   }
 
+  public delegate void OnRenderHandler(object sender, RenderEventArgs e);
+
   public class RenderEventArgs : EventArgs
   {
     public DrawingContext DrawingContext { get; private set; }

@@ -3,6 +3,7 @@ using Spark.Localization;
 using Spark.Sdk.Cameras.Streams.Archive;
 using Spark.Client.Sdk;
 using Spark.Sdk.Cameras.Streams;
+using Spark.Sdk.Cameras.Sys.Info;
 using Spark.Utils.Extensions;
 
 

@@ -8,6 +8,7 @@ namespace SharpDX.DirectInput
     {
         Unknown = 0,
         Escape = 1,
+        Return = 28,
         F5 = 63,
         F6 = 64,
         F7 = 65,

@@ -5,6 +5,7 @@ namespace Spark.Client.Messaging.Handlers
     using System.Windows.Controls;
     using Spark.Client.Presentation.Docking;
     using Spark.Client.Service;
+    using Spark.UserControls;
     using Spark.UserControls.Messaging;
     using Spark.UserControls.Presentation;
     using Spark.UserControls.Services;

@@ -9,6 +9,7 @@ using Spark.Utils.MVVM;
 using Spark.Utils.Services;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Windows.Input;
+using Topics.Radical.Windows.Presentation.Messaging;
 
 namespace Spark.UserControls.Presentation
 {
@@ -148,7 +149,7 @@ namespace Spark.UserControls.Presentation
             }
 
             Result = result;
-            broker.Broadcast(this, new PopupCloseAllCommand());
+            broker.Broadcast(this, new CloseViewRequest(this));
         }
 
         protected override void Dispose(bool disposing)

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using SharpDX.DirectInput;
 using Spark.UserControls.Controls;
-using Spark.UserControls.Messaging;
 using Spark.UserControls.Services;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Windows.Presentation.Messaging;
@@ -10,9 +9,9 @@ using Topics.Radical.Windows.Presentation.Messaging;
 namespace Spark.UserControls.Presentation
 {
     /// <summary>
-    /// Shows a framework element over its owner window until the content's view model asks to close
-    /// (CloseViewRequest) or a popup closes all (PopupCloseAllCommand); Enter and Escape from the keyboard
-    /// run the enter and escape callbacks when they are allowed.
+    /// Shows a framework element over its owner window until the content or its view model asks to close
+    /// (CloseViewRequest); Enter and Escape from the keyboard run the enter and escape callbacks when they
+    /// are allowed.
     /// </summary>
     public partial class MetroMessagePopupView : SparkWindow
     {
@@ -46,7 +45,6 @@ namespace Spark.UserControls.Presentation
                     ClosePopup();
                 }
             });
-            broker.Subscribe<PopupCloseAllCommand>(this, InvocationModel.Safe, (s, m) => ClosePopup());
             keyboard.OnKeyDown += Keyboard_OnKeyDown;
 
             Closed += MetroMessagePopupView_Closed;

@@ -606,6 +606,11 @@ namespace Spark.Cameras
 
         #endregion
 
+        public string Name
+        {
+            get { return Camera.Name; }
+        }
+
         public override string ToString()
         {
             return Camera.Name;

@@ -12,6 +12,12 @@ namespace Spark.Cameras
 
     public interface ICamera : IMediaSource, IDisposable
     {
+        /// <summary>The camera device's name.</summary>
+        string Name
+        {
+            get;
+        }
+
         IStream PreviousEncoder
         {
             get;

@@ -45,6 +45,10 @@ namespace Spark.Utils {
         /// <summary>
         /// Windows Media Photo (WMP) format.
         /// </summary>
-        Wmp
+        Wmp,
+        // the same formats under the names the PTZ tile's snapshot uses
+        Bmp = Bitmap,
+        Jpg = Jpeg,
+        HdPhoto = Wmp
     }
 }

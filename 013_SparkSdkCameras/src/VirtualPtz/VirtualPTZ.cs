@@ -5,6 +5,7 @@ namespace Spark.Sdk.Cameras.VirtualPtz
     {
         [XmlEnum("topleft")]    TopLeft,
         [XmlEnum("center")]     Center,
+        [XmlEnum("relativetostream")] RelativeToStream,
     }
     public enum MoveToMethod
     {

@@ -11,5 +11,7 @@ namespace Spark.UserControls.Behaviour
         public Point MousePosition { get; set; }
 
         public MouseButtonState ButtonPressed { get; set; }
+
+        public object OriginalSource { get; set; }
     }
 }

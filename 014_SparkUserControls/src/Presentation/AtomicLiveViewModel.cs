@@ -4,7 +4,6 @@ namespace Spark.UserControls.Presentation
     #region Using directives
 
     using Spark.Cameras.Services;
-    using Spark.Interop.Protocol;
     using Spark.Membership;
     using Spark.Utils;
     using Spark.Utils.MVVM;

@@ -35,6 +35,9 @@ using System.Windows.Controls;
 using Spark.Media;
 using Spark.UserControls.Presentation.InitializeParameters;
 using Spark.UserControls.Presentation.InitializeParameters.InitializeParametersResolver;
+using Spark.UserControls.Presentation.Tools.Ptz;
+using Size = System.Windows.Size;
+using Mouse = System.Windows.Input.Mouse;
 
 namespace Spark.UserControls.Presentation
 {
@@ -1386,10 +1389,10 @@ namespace Spark.UserControls.Presentation
                         Spark.DAL.Properties.Settings.Default.SnapshotSaveFolder = folderPath;
                         Spark.DAL.Properties.Settings.Default.Save();
                     }
-                    if (!Directory.Exists(folderPath))
+                    if (!System.IO.Directory.Exists(folderPath))
                     {
                         log.Debug(Strings.CreatingDirectory);
-                        Directory.CreateDirectory(folderPath);
+                        System.IO.Directory.CreateDirectory(folderPath);
                         log.Debug(Strings.DirectoryCreated);
                     }
                     #endregion

@@ -35,7 +35,6 @@ using System.Windows.Controls;
 using Spark.Media;
 using Spark.UserControls.Presentation.InitializeParameters;
 using Spark.UserControls.Presentation.InitializeParameters.InitializeParametersResolver;
-using Spark.UserControls.Presentation.Tools.Ptz;
 using Size = System.Windows.Size;
 using Mouse = System.Windows.Input.Mouse;
 

@@ -15,6 +15,7 @@ using Spark.Localization;
 using Spark.UserControls;
 using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation;
+using Spark.UserControls.Services;
 using Spark.UserControls.Types;
 using Spark.Utils;
 using Spark.Utils.Extensions;
@@ -38,7 +39,8 @@ namespace Spark.Client.Presentation
         private readonly IClientSdkFactory clientSdkFactory;
 
         public MainViewModel(IMessageBroker broker, ISmartDispatcher dispatcher, ISystemTouchSupported systemTouchSupported, ICommonSettingsFactory commonSettingsFactory,
-            IDockableWindowsManager dockableWindowsManager, IClientSdkFactory clientSdkFactory, IUserControlResolver userControlResolver, IConventionsHandler conventions)
+            IDockableWindowsManager dockableWindowsManager, IClientSdkFactory clientSdkFactory, IUserControlResolver userControlResolver, IConventionsHandler conventions,
+            IKeyboard keyboard, IMouse mouse)
             : base(broker, dispatcher, systemTouchSupported, commonSettingsFactory)
         {
             this.DockableWindowsManager = dockableWindowsManager;
@@ -75,6 +77,15 @@ namespace Spark.Client.Presentation
             AboutCommand = new DelegateCommand(o => broker.Broadcast(this, new OpenAboutView()));
             LogoutCommand = new DelegateCommand(o => broker.Broadcast(this, new LogoutRequested()));
             ToggleMainMenuCommand = new DelegateCommand(o => broker.Broadcast(this, new ToggleMainMenuOpenedState()));
+
+            // the keyboard and mouse that the menu pages, popups and tiles listen to start with the main window
+            foreach (IControllerDevice device in new IControllerDevice[] { keyboard, mouse })
+            {
+                if (device.IsAvailable && device.Status == ConnectionStatus.Disconnected)
+                {
+                    device.Connect();
+                }
+            }
 
             broker.Subscribe<UserLoggedIn>(this, InvocationModel.Safe, (s, m) =>
             {

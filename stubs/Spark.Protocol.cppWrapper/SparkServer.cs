@@ -425,9 +425,9 @@ namespace Spark.Protocol.cppWrapper
                 SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Disconnected);
                 return;
             }
+            SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Connected);
             Connected = true;
             Raise("connected", node);
-            SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Connected);
             Raise("schema", node);
             m_server.Attach(this);
             var built = m_server.BuildModules(Uid, m_username);

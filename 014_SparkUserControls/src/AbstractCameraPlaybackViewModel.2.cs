@@ -50,7 +50,7 @@ namespace Spark.UserControls
             if (archiveCamera != null)
             {
                 // check if thumbnails are supported
-                this.IsThumbnailsSupported = archiveCamera.VideoInputs.SelectMany(vi => vi.VideoStreams).Any(vs => vs.Tags.Contains(VideoStreamTags.Main));
+                this.IsThumbnailsSupported = archiveCamera.Camera.VideoInputs.SelectMany(vi => vi.VideoStreams).Any(vs => vs.Tags.Contains(VideoStreamTags.Main));
             }
 
             this.CurrentTimeUTC = this.timeUTCToReferenceForNewSdkRequest = parameters.StartTimeUTC;

@@ -225,7 +225,7 @@ namespace Spark.UserControls
         {
             get
             {
-                return MediaSourceStatus.eReady;
+                return MediaSourceStatus.Buffering;
             }
         }
 

@@ -191,7 +191,7 @@ namespace Spark.UserControls
         /// The method called to obtain the recordings, published in async
         /// on an event.
         /// </summary>
-        protected virtual void GetRecordings(RecordingsQueryType queryType, DateTime? startTime, DateTime? stopTime, bool deleteThumbnailsList = true, Action<Recording[], RecordingQueryParameters> recordingsInterceptor = null)
+        protected virtual void GetRecordings(RecordingsQueryType queryType, DateTime? startTime = null, DateTime? stopTime = null, bool deleteThumbnailsList = true, Action<Recording[], RecordingQueryParameters> recordingsInterceptor = null)
         {
             if (IsCameraUnreachable)
             {
@@ -487,12 +487,12 @@ namespace Spark.UserControls
                 recordingsQueryThread.Start();
             }
         }
-        private void StopRecordingsQueryThread(bool join = true)
+        private void StopRecordingsQueryThread(bool waitForTerminated = true)
         {
             if (IsRecordingsQueryThreadRunning)
             {
                 stopRecordingsQueryThreadEvent.Set();
-                if (join)
+                if (waitForTerminated)
                 {
                     recordingsQueryThread.Join();
                 }

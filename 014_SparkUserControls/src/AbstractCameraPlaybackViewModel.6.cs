@@ -41,7 +41,7 @@ namespace Spark.UserControls
             base.mediaSource_OnStatusChanged(sender, e);
 
             dispatcher.SafeAccessAsync(DispatcherPriority.Render,
-                delegate
+                delegate ()
                 {
                     OnPropertyChanged(() => CanPlayPause);
                 },
@@ -54,7 +54,7 @@ namespace Spark.UserControls
                     break;
                 case MediaSourceStatus.PausedEndOfStream:
                     dispatcher.SafeAccessAsync(DispatcherPriority.Render,
-                        delegate
+                        delegate ()
                         {
                             //Cannot go to recording stop time 
                             //only if we are at the end of stream because, due to the step merging how data is buffered, arriving to the end of stream 
@@ -73,7 +73,7 @@ namespace Spark.UserControls
                         CheckAndAutoStartBufferingOnPlaybackReachingBufferedRecordingEnd();
                     }
                     dispatcher.SafeAccessAsync(DispatcherPriority.Render,
-                       delegate
+                       delegate ()
                        {
                            if (e.OldStatus != MediaSourceStatus.Seeking)
                            {
@@ -169,7 +169,7 @@ namespace Spark.UserControls
                                         ThreadPool.QueueUserWorkItem(delegate
                                         {
                                             // Move on to the next recording keeping the current play scale.
-                                            Playback(recNext, playScale: PlayScale);
+                                            Playback(recNext, scale: PlayScale);
                                             log.InfoFormat(
                                                             "mediaSource_OnStatusChanged() - Camera {0} - new status is paused, and we are at the end of the stream. We found that the next recording to be playied is recording id = {1}. Try to play it from the beginning.",
                                                             Device.Name, recNext.Id
@@ -204,7 +204,7 @@ namespace Spark.UserControls
                                     {
                                         ThreadPool.QueueUserWorkItem(delegate
                                         {
-                                            Playback(recNext, playScale: PlayScale);
+                                            Playback(recNext, scale: PlayScale);
                                             log.InfoFormat(
                                                             "mediaSource_OnStatusChanged() - Camera {0} - new status is paused, and we are at the end of the stream. We found that the next recording to be playied is recording id = {1}. Try to play it from the beginning.",
                                                             Device.Name, recNext.Id
@@ -257,7 +257,7 @@ namespace Spark.UserControls
                                     var newRec = CameraRecordings.FirstOrDefault(rec => rec.StartTimeUTC > CurrentRecording.StopTimeUTC.Value);
                                     if (newRec != null)
                                     {
-                                        Playback(newRec, playScale: PlayScale);
+                                        Playback(newRec, scale: PlayScale);
                                     }
                                 }
                                 catch (Exception)
@@ -899,7 +899,7 @@ namespace Spark.UserControls
                 bufferingDownloadParameters.FormatParameters.MinFreeBytesToLeaveOnDisk = parameters.BufferingMinFreeBytesToLeaveOnDisk;
 
                 bufferingDownloadParameters.VideoEncoderParameters.VideoEncodersNumber = (byte)1;
-                if (SupportedCameras.GetCameraModelIdByVendorAndModel(archiveCamera.Vendor, archiveCamera.Model) == SupportedCameras.CameraModelIds.SPARK_ATOMIC)
+                if (SupportedCameras.GetCameraModelIdByVendorAndModel(archiveCamera.Camera.Vendor, archiveCamera.Camera.Model) == SupportedCameras.CameraModelIds.SPARK_ATOMIC)
                 {
                     bufferingDownloadParameters.FormatParameters.FormatQueueSize = 40;
                 }
@@ -962,7 +962,7 @@ namespace Spark.UserControls
         {
             IsBuffering = false;
 
-            dispatcher.SafeAccessAsync(DispatcherPriority.Render, delegate
+            dispatcher.SafeAccessAsync(DispatcherPriority.Render, delegate ()
             {
                 ResetBufferedRecordingCurrentTimeProperties();
                 IsPauseForEndOfStream = this.PlayScale > 0.0f;
@@ -977,7 +977,7 @@ namespace Spark.UserControls
         {
             if (disposed) return;
             ClearBufferedRecordings();
-            dispatcher.SafeAccessAsync(DispatcherPriority.Render, delegate
+            dispatcher.SafeAccessAsync(DispatcherPriority.Render, delegate ()
             {
                 OnPropertyChanged(() => BufferedRecordings);
             }, () => !disposed);
@@ -1040,7 +1040,7 @@ namespace Spark.UserControls
                 currentRecordingsLock.ExitWriteLock();
             }
 
-            dispatcher.SafeAccessAsync(DispatcherPriority.Render, delegate
+            dispatcher.SafeAccessAsync(DispatcherPriority.Render, delegate ()
             {
                 ResetMediaSourceError();
                 ResetSdkError();

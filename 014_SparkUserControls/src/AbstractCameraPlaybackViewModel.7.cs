@@ -477,7 +477,7 @@ namespace Spark.UserControls
             }
             else
             {
-                log.Info("Play command not send to " + archiveCamera.Name + " because encoder " + SelectedEncoder.Name + " is not available in current time: " + CurrentTime);
+                log.Info("Play command not send to " + archiveCamera.Camera.Name + " because encoder " + SelectedEncoder.Name + " is not available in current time: " + CurrentTime);
             }
         }
 
@@ -812,7 +812,7 @@ namespace Spark.UserControls
 
             if (!IsTouchControlEnable)
             {
-                bool isMouseLeftButtonPressed = args.MouseLeftButton;
+                bool isMouseLeftButtonPressed = args.MouseLeftButton == MouseButtonState.Pressed;
             }
         }
 

@@ -543,7 +543,7 @@ namespace Spark.UserControls
         public virtual void GetHighQualityRecordingSnapshot()
         {
             var snapshotCamera = this.FindCameraRecording(this.SelectedEncoder.Uid, this.CurrentTimeUTC);
-            broker.Broadcast(this, new ActivateCameraPlaybackSnapshot(this.archiveCamera, this.SelectedEncoder.Uid, this.CurrentTimeUTC, snapshotCamera, this.TopLeftZoommedSource, this.ZoomLevel, this.CameraRecordings));
+            broker.Broadcast(this, new ActivateCameraPlaybackSnapshot(this.archiveCamera.Camera, this.SelectedEncoder.Uid, this.CurrentTimeUTC, snapshotCamera, this.TopLeftZoommedSource, this.ZoomLevel, this.CameraRecordings));
         }
 
         #endregion

@@ -19,17 +19,13 @@ using Spark.UserControls.Presentation.ComponentModel;
 using Spark.Utils.Extensions;
 using log4net;
 using Topics.Radical;
-using Topics.Radical.Collections;
 using Topics.Radical.ComponentModel;
-using Topics.Radical.Collections.Generic;
 using Topics.Radical.Linq;
 using Stream = Spark.Sdk.Cameras.Streams.Archive.Stream;
 using System.Collections.Concurrent;
 using Topics.Radical.Windows.Input;
 using System.Windows;
 using static Spark.Client.Sdk.Extensions.TypeExtensions;
-using Topics.Radical.Windows.Threading.TimeSensitive;
-using Topics.Radical.Collections.Generic.Parallel;
 using System.Windows.Interop;
 using Microsoft.Win32.SafeHandles;
 using System.Windows.Threading;
@@ -223,7 +219,7 @@ namespace Spark.UserControls
                                 }
                                 catch (SparkSdkException ex)
                                 {
-                                    var errorMessage = string.Format(Strings.SdkCommandSparkSdkException, camera.Name, "GetArchive", ex.NativeErrorCode, ex.ErrorCode, ex.Message);
+                                    var errorMessage = string.Format(Strings.SdkCommandSparkSdkException, camera.Camera.Name, "GetArchive", ex.NativeErrorCode, ex.ErrorCode, ex.Message);
                                     log.Error(errorMessage, ex);
 
                                     ManageSdkSparkSdkException(ex, false);
@@ -237,7 +233,7 @@ namespace Spark.UserControls
                                 }
                                 catch (WebException ex)
                                 {
-                                    var errorMessage = string.Format(Strings.SdkCommandWebException, camera.Name, "GetArchive", ex.Status, ex.Message);
+                                    var errorMessage = string.Format(Strings.SdkCommandWebException, camera.Camera.Name, "GetArchive", ex.Status, ex.Message);
                                     log.Error(errorMessage, ex);
 
                                     ManageSdkWebException(ex, false);
@@ -251,7 +247,7 @@ namespace Spark.UserControls
                                 }
                                 catch (Exception ex)
                                 {
-                                    var errorMessage = string.Format(Strings.SdkCommandException, camera.Name, "GetArchive", ex.Message);
+                                    var errorMessage = string.Format(Strings.SdkCommandException, camera.Camera.Name, "GetArchive", ex.Message);
                                     log.Error(errorMessage, ex);
 
                                     if (isTheFirstRecordingsRequest)
@@ -276,7 +272,7 @@ namespace Spark.UserControls
                                 {
                                     if (queryParameters.ContainsQueryType(RecordingsQueryType.Thumbnails))
                                     {
-                                        if (archiveCamera.VideoInputs.SelectMany(vi => vi.VideoStreams)
+                                        if (archiveCamera.Camera.VideoInputs.SelectMany(vi => vi.VideoStreams)
                                                          .Where(vs => vs.Tags.Contains(VideoStreamTags.Archive))
                                                          .Any())
                                         {
@@ -405,7 +401,7 @@ namespace Spark.UserControls
                             }
                             catch (Exception ex)
                             {
-                                log.Error(string.Format(Strings.RecordingsQueryThreadError, camera.Name), ex);
+                                log.Error(string.Format(Strings.RecordingsQueryThreadError, camera.Camera.Name), ex);
                             }
                         }
 
@@ -440,7 +436,7 @@ namespace Spark.UserControls
                                 }
                                 catch (Exception ex)
                                 {
-                                    log.Error(string.Format(Strings.RecordingsQueryThreadErrorWhileGettingBufferedRecordings, this.camera.Name), ex);
+                                    log.Error(string.Format(Strings.RecordingsQueryThreadErrorWhileGettingBufferedRecordings, this.camera.Camera.Name), ex);
                                     continue;
                                 }
 
@@ -555,7 +551,7 @@ namespace Spark.UserControls
                             }
                             catch (Exception ex)
                             {
-                                log.Error(string.Format(Strings.RecordingsQueryThreadErrorWhileGettingBufferedRecordings, this.camera.Name), ex);
+                                log.Error(string.Format(Strings.RecordingsQueryThreadErrorWhileGettingBufferedRecordings, this.camera.Camera.Name), ex);
                             }
                         }
 

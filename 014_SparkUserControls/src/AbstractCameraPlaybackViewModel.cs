@@ -16,6 +16,8 @@ using Spark.Interop.MediaData;
 using Spark.Interop.MediaData.Services;
 using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation.ComponentModel;
+using Spark.UserControls.Presentation.InitializeParameters;
+using Spark.Media;
 using Spark.UserControls.Services;
 using Spark.Utils.Settings;
 using Spark.Interop.MediaSources;
@@ -23,15 +25,12 @@ using Spark.Utils.Extensions;
 using Spark.Utils.MVVM;
 using Spark.Utils.Services;
 using Spark.Utils;
-using SparkProtocol = Spark.Interop.Protocol;
 using Topics.Radical.ComponentModel.Messaging;
-using Topics.Radical.Diagnostics;
 using Topics.Radical.Linq;
 using Topics.Radical.Model;
 using Topics.Radical.Observers;
 using Topics.Radical.Windows.Input;
 using Topics.Radical.Windows.Presentation.ComponentModel;
-using Topics.Radical.Windows.Threading;
 using Cameras = Spark.Cameras;
 
 namespace Spark.UserControls
@@ -161,9 +160,9 @@ namespace Spark.UserControls
         private bool canSwitchToLiveView = true;
 
         /// <summary>
-        /// it stores the last playing sdk parameters before buffering starts, in order to restore them even after a seek to single frame operation while buffering
-        /// </summary>         
-        private DownloadParameters parameters;
+        /// The parameters the tile was initialized with (camera, start time, buffering path and options).
+        /// </summary>
+        private CameraPlaybackViewModelInitializeParameters parameters;
 
         /// <summary>
         /// Custom reader-writer lock for the actualRecording (read-write) locking.
@@ -201,7 +200,7 @@ namespace Spark.UserControls
         /// </summary>
         private bool isResumingBufferingOfAnOlderBufferedRecording;
 
-        private BufferingStatisticsArgs lastBufferingStatisticsArgs;
+        private DownloadStatisticsArgs lastBufferingStatisticsArgs;
         private DateTime? lastBufferingFirstMediaBufferWrittenTimestamp;
 
         private DateTime previousRecordingsViewModelUpdateGetFrameTimestamp;

@@ -8,6 +8,7 @@ namespace Spark.Sdk.Cameras.Streams
         [XmlEnum("h264")]       H264,
         [XmlEnum("none")]       None,
         [XmlEnum("mpeg4")]      Mpeg4,
+        MasterEncoder,
     }
 
     public enum Render

@@ -8,7 +8,6 @@ using Spark.Media;
 using Spark.Client.Sdk;
 using Spark.UserControls.Presentation.ComponentModel;
 using Topics.Radical.ComponentModel.Messaging;
-using Topics.Radical.Windows.ComponentModel;
 using Topics.Radical.Windows.Presentation;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Topics.Radical.Linq;
@@ -62,7 +61,7 @@ namespace Spark.UserControls.Presentation
             ZoomLevel = parameters.ZoomLevel;
             TopLeftZoommedSource = parameters.TopLeftZoommed;
 
-            Guid cameraModelId = SupportedCameras.GetCameraModelIdByProductCode(SupportedCameras.GetProductCode(archiveCamera.Vendor, archiveCamera.Model));
+            Guid cameraModelId = SupportedCameras.GetCameraModelIdByProductCode(SupportedCameras.GetProductCode(archiveCamera.Camera.Vendor, archiveCamera.Camera.Model));
             if (cameraModelId == SupportedCameras.CameraModelIds.SPARK_ATOMIC || cameraModelId == SupportedCameras.CameraModelIds.SPARK_ATOMIC_RTSP)
             {
                 StartPollingToCheckIfAtomicInRecording();

@@ -400,8 +400,24 @@ namespace Spark.UserControls
         {
         }
 
+        /// <summary>Sums up the camera's errors: unreachable or SDK errors are critical, media source errors are not.</summary>
         protected virtual void EvaluateErrors()
         {
+            if (IsCameraUnreachable)
+            {
+                CriticalErrorMessage = string.Format(Strings.CameraIsUnreachable, Device != null ? Device.Name : string.Empty);
+            }
+            else if (IsSdkInError)
+            {
+                CriticalErrorMessage = SdkErrorMessage;
+            }
+            else if (IsMediaSourceInError)
+            {
+                ErrorMessage = MediaSourceErrorMessage;
+            }
+
+            IsInCriticalError = IsCameraUnreachable || IsSdkInError;
+            IsInError = IsMediaSourceInError;
         }
 
         protected virtual void ExportProcessDisconnectFromCameraHighQualityEncodersHandler(ExportProcessDisconnectFromCameraHighQualityEncoders message)

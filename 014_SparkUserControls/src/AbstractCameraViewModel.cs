@@ -1,13 +1,19 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
-using System.Net;
 using System.Windows;
 using System.Windows.Media;
-using Spark.Cameras;
+using System.Windows.Threading;
 using Spark.Client.Sdk;
-using Spark.Sdk;
+using Spark.Localization;
 using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation.InitializeParameters;
+using Spark.Utils.Extensions;
+using System.Net;
+using Spark.Cameras.Messaging;
+using Spark.Sdk;
+using Spark.UserControls.Presentation.ComponentModel;
+using Spark.Cameras;
 using Spark.Cameras.Services;
 using Spark.DAL;
 using Spark.Interop.MediaData;
@@ -51,25 +57,88 @@ namespace Spark.UserControls
 
             SetInitialPropertyValue(() => MediaSourceStatus, MediaSourceStatus.Uninitialized);
             SetInitialPropertyValue(() => Device, () => null);
-            SetInitialPropertyValue(() => CurrentStream, () => null);
-            SetInitialPropertyValue(() => FullFrame, () => null);
-            SetInitialPropertyValue(() => FrameTime, DateTime.MinValue);
-            SetInitialPropertyValue(() => IsSdkInError, false);
+            SetInitialPropertyValue(() => Encoders, new ObservableCollection<MediaSourceEncoderViewModel>());
+            SetInitialPropertyValue(() => SelectedEncoder, () => null);
+            SetInitialPropertyValue(() => TimeZoneInfo, TimeZoneInfo.Local);
+            SetInitialPropertyValue(() => ZoomLevel, 1d);
+            SetInitialPropertyValue(() => TopLeftZoommedSource, new Point(0d, 0d));
+            SetInitialPropertyValue(() => IsInRecording, false);
+            SetInitialPropertyValue(() => ErrorMessage, string.Empty);
+            SetInitialPropertyValue(() => CriticalErrorMessage, string.Empty);
+            SetInitialPropertyValue(() => MediaSourceErrorMessage, string.Empty);
             SetInitialPropertyValue(() => SdkErrorMessage, string.Empty);
+            SetInitialPropertyValue(() => FullFrame, () => null);
+
+            GetPropertyMetadata(() => SelectedEncoder).OnChanged(pvc => CascadeNotificationSelectedEncoderChanged(pvc.OldValue, pvc.NewValue));
+            GetPropertyMetadata(() => IsInRecording).OnChanged(pvc => CascadeNotificationIsInRecording(pvc.OldValue));
+            GetPropertyMetadata(() => IsToolbarVisible).OnChanged(pvc => IsToolBarVisibleChanged(this, EventArgs.Empty));
+
+            if (this.broker != null)
+            {
+                this.broker.Subscribe<ExportProcessDisconnectFromCameraHighQualityEncoders>(this, InvocationModel.Safe, (s, m) => ExportProcessDisconnectFromCameraHighQualityEncodersHandler(m));
+            }
         }
 
-        /// <summary>The camera device the tile shows.</summary>
+        #region properties
+
+        /// <summary>The camera device of the tile (client SDK).</summary>
         public IDevice Device
         {
             get { return GetPropertyValue(() => Device); }
             protected set { SetPropertyValue(() => Device, value); }
         }
 
-        /// <summary>The camera's stream (encoder) the tile shows.</summary>
+        /// <summary>The encoders of the camera the tile can show.</summary>
+        public ObservableCollection<MediaSourceEncoderViewModel> Encoders
+        {
+            get { return GetPropertyValue(() => Encoders); }
+            protected set { SetPropertyValue(() => Encoders, value); }
+        }
+
+        public MediaSourceEncoderViewModel SelectedEncoder
+        {
+            get { return GetPropertyValue(() => SelectedEncoder); }
+            set { SetPropertyValue(() => SelectedEncoder, value); }
+        }
+
+        /// <summary>The stream of the selected encoder.</summary>
         public IStream CurrentStream
         {
-            get { return GetPropertyValue(() => CurrentStream); }
-            protected set { SetPropertyValue(() => CurrentStream, value); }
+            get { return SelectedEncoder != null ? SelectedEncoder.Stream : null; }
+        }
+
+        /// <summary>Whether the camera is a supported model of the Spark brand.</summary>
+        public bool IsSparkCamera
+        {
+            get
+            {
+                if (Device == null || string.IsNullOrWhiteSpace(Device.ProductCode))
+                {
+                    return false;
+                }
+
+                var cameraModelId = SupportedCameras.GetCameraModelIdByProductCode(Device.ProductCode);
+                return cameraModelId != Guid.Empty && SupportedCameras.GetCameraBrandByCameraModelId(cameraModelId).CameraBrandId == SupportedCameras.CameraBrandIds.SPARK;
+            }
+        }
+
+        public TimeZoneInfo TimeZoneInfo
+        {
+            get { return GetPropertyValue(() => TimeZoneInfo); }
+            protected set { SetPropertyValue(() => TimeZoneInfo, value); }
+        }
+
+        public double ZoomLevel
+        {
+            get { return GetPropertyValue(() => ZoomLevel); }
+            set { SetPropertyValue(() => ZoomLevel, value); }
+        }
+
+        /// <summary>The top left corner of the zoomed part of the image (pan and zoom).</summary>
+        public Point TopLeftZoommedSource
+        {
+            get { return GetPropertyValue(() => TopLeftZoommedSource); }
+            set { SetPropertyValue(() => TopLeftZoommedSource, value); }
         }
 
         /// <summary>The frame shown last.</summary>
@@ -79,11 +148,112 @@ namespace Spark.UserControls
             set { SetPropertyValue(() => FullFrame, value); }
         }
 
-        /// <summary>The time of the frame shown last.</summary>
+        /// <summary>Time of the last frame shown, in the camera's time zone.</summary>
         public DateTime FrameTime
         {
             get { return GetPropertyValue(() => FrameTime); }
             protected set { SetPropertyValue(() => FrameTime, value); }
+        }
+
+        /// <summary>Time of the last frame shown.</summary>
+        public DateTime UtcFrameTime
+        {
+            get { return GetPropertyValue(() => UtcFrameTime); }
+            protected set { SetPropertyValue(() => UtcFrameTime, value); }
+        }
+
+        public bool IsInRecording
+        {
+            get { return GetPropertyValue(() => IsInRecording); }
+            protected set { SetPropertyValue(() => IsInRecording, value); }
+        }
+
+        public bool ArePlaybackPerformancesCritical
+        {
+            get { return GetPropertyValue(() => ArePlaybackPerformancesCritical); }
+            protected set { SetPropertyValue(() => ArePlaybackPerformancesCritical, value); }
+        }
+
+        public bool IsPlaying
+        {
+            get { return this.camera != null && this.camera.IsPlaying; }
+        }
+
+        public bool IsPaused
+        {
+            get { return this.camera != null && this.camera.IsPaused; }
+        }
+
+        public bool IsPausing
+        {
+            get { return this.camera != null && this.camera.IsPausing; }
+        }
+
+        public bool IsStopped
+        {
+            get { return this.camera == null || this.camera.IsStopped; }
+        }
+
+        public bool IsStoppedEndStream
+        {
+            get { return this.camera != null && this.camera.IsStoppedEndStream; }
+        }
+
+        public bool IsEndOfStream
+        {
+            get { return this.camera != null && this.camera.IsEndOfStream; }
+        }
+
+        #endregion
+
+        #region errors
+
+        public string ErrorMessage
+        {
+            get { return GetPropertyValue(() => ErrorMessage); }
+            protected set { SetPropertyValue(() => ErrorMessage, value); }
+        }
+
+        public bool IsInError
+        {
+            get { return GetPropertyValue(() => IsInError); }
+            protected set { SetPropertyValue(() => IsInError, value); }
+        }
+
+        public bool IsInCriticalError
+        {
+            get { return GetPropertyValue(() => IsInCriticalError); }
+            protected set { SetPropertyValue(() => IsInCriticalError, value); }
+        }
+
+        public string CriticalErrorMessage
+        {
+            get { return GetPropertyValue(() => CriticalErrorMessage); }
+            protected set { SetPropertyValue(() => CriticalErrorMessage, value); }
+        }
+
+        public bool IsCameraUnreachable
+        {
+            get { return GetPropertyValue(() => IsCameraUnreachable); }
+            protected set { SetPropertyValue(() => IsCameraUnreachable, value); }
+        }
+
+        public bool IsMediaSourceInError
+        {
+            get { return GetPropertyValue(() => IsMediaSourceInError); }
+            protected set { SetPropertyValue(() => IsMediaSourceInError, value); }
+        }
+
+        public uint MediaSourceErrorCode
+        {
+            get { return GetPropertyValue(() => MediaSourceErrorCode); }
+            protected set { SetPropertyValue(() => MediaSourceErrorCode, value); }
+        }
+
+        public string MediaSourceErrorMessage
+        {
+            get { return GetPropertyValue(() => MediaSourceErrorMessage); }
+            protected set { SetPropertyValue(() => MediaSourceErrorMessage, value); }
         }
 
         public bool IsSdkInError
@@ -98,6 +268,59 @@ namespace Spark.UserControls
             protected set { SetPropertyValue(() => SdkErrorMessage, value); }
         }
 
+        /// <summary>Records an error of a client SDK command; shows it in a message box when asked.</summary>
+        protected virtual void SetSdkError(string message, bool signalErrorWithMessageBox = false)
+        {
+            SdkErrorMessage = message;
+            IsSdkInError = true;
+            EvaluateErrors();
+
+            if (signalErrorWithMessageBox)
+            {
+                this.broker.Dispatch(this, new ShowMetroMessageBoxInsideWindow(message, Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error, 0u));
+            }
+        }
+
+        protected virtual void ResetSdkError()
+        {
+            IsSdkInError = false;
+            SdkErrorMessage = string.Empty;
+            EvaluateErrors();
+        }
+
+        protected virtual void ResetMediaSourceError()
+        {
+            IsMediaSourceInError = false;
+            MediaSourceErrorCode = 0u;
+            MediaSourceErrorMessage = string.Empty;
+            EvaluateErrors();
+        }
+
+        #endregion
+
+        #region initialization
+
+        /// <summary>Shows the camera of the parameters with the encoder they name (or the first one).</summary>
+        public virtual void Initialize(CameraViewModelInitializeParameters parameters)
+        {
+            Device = parameters.Camera;
+
+            Encoders.Clear();
+            if (Device != null)
+            {
+                FillEncodersList();
+            }
+
+            SelectedEncoder = Encoders.FirstOrDefault(e => e.Uid == parameters.EncoderUid) ?? Encoders.FirstOrDefault();
+        }
+
+        protected bool IsEncoderSupported(Guid encoderUid)
+        {
+            return Encoders.Any(e => e.Uid == encoderUid);
+        }
+
+        #endregion
+
         /// <summary>The status of the camera's media source, as its status events report it.</summary>
         public MediaSourceStatus MediaSourceStatus
         {
@@ -105,57 +328,16 @@ namespace Spark.UserControls
             protected set { SetPropertyValue(() => MediaSourceStatus, value); }
         }
 
-        /// <summary>Takes the camera device and the stream (encoder) the tile shows.</summary>
-        public virtual void Initialize(CameraViewModelInitializeParameters parameters)
-        {
-            Device = parameters.Camera;
-            CurrentStream = Device == null ? null
-                : Device.VideoInputs.SelectMany(vi => vi.VideoStreams).FirstOrDefault(vs => vs.Uid == parameters.EncoderUid);
-        }
-
-        /// <summary>A camera SDK command failed: the tile shows the error, and a message box when asked.</summary>
-        protected virtual void ManageSdkSparkSdkException(SparkSdkException exception, bool signalErrorWithMessageBox = false)
-        {
-            if (exception == null)
-            {
-                return;
-            }
-            this.dispatcher.SafeAccess(() => SetSdkError(exception.Message, signalErrorWithMessageBox));
-        }
-
-        /// <summary>A camera SDK request failed on the network: the tile shows the error, and a message box when asked.</summary>
-        protected virtual void ManageSdkWebException(WebException exception, bool signalErrorWithMessageBox = false)
-        {
-            if (exception == null)
-            {
-                return;
-            }
-            this.dispatcher.SafeAccess(() => SetSdkError(exception.Message, signalErrorWithMessageBox));
-        }
-
-        protected virtual void SetSdkError(string message, bool signalErrorWithMessageBox)
-        {
-            SdkErrorMessage = message;
-            IsSdkInError = true;
-            if (signalErrorWithMessageBox)
-            {
-                this.broker.Broadcast(this, new ShowMetroMessageBoxInsideWindow(message, Spark.Localization.Strings.Error, MessageBoxButton.OK, MessageBoxImage.Error));
-            }
-        }
-
         /// <summary>Sets the camera the tile plays and follows its status.</summary>
         protected virtual void SetCamera(ICamera newCamera)
         {
-            if (this.camera != null)
-            {
-                this.camera.OnStatusChanged -= mediaSource_OnStatusChanged;
-            }
+            DetachMediaSourceEventHandlers();
 
             this.camera = newCamera;
 
             if (this.camera != null)
             {
-                this.camera.OnStatusChanged += mediaSource_OnStatusChanged;
+                AttachMediaSourceEventHandlers();
                 MediaSourceStatus = this.camera.Status;
             }
             else
@@ -164,10 +346,165 @@ namespace Spark.UserControls
             }
         }
 
+        protected virtual void AttachMediaSourceEventHandlers()
+        {
+            this.camera.OnStatusChanged += mediaSource_OnStatusChanged;
+            this.camera.OnStart += mediaSource_OnStart;
+            this.camera.OnStop += mediaSource_OnStop;
+            this.camera.OnError += mediaSource_OnError;
+            this.camera.OnNewVideoFrameBuffer += mediaSource_OnNewVideoFrameBuffer;
+            this.camera.OnPlaybackCriticalPerformances += mediaSource_OnPlaybackCriticalPerformances;
+        }
+
+        protected virtual void DetachMediaSourceEventHandlers()
+        {
+            if (this.camera == null)
+            {
+                return;
+            }
+
+            this.camera.OnStatusChanged -= mediaSource_OnStatusChanged;
+            this.camera.OnStart -= mediaSource_OnStart;
+            this.camera.OnStop -= mediaSource_OnStop;
+            this.camera.OnError -= mediaSource_OnError;
+            this.camera.OnNewVideoFrameBuffer -= mediaSource_OnNewVideoFrameBuffer;
+            this.camera.OnPlaybackCriticalPerformances -= mediaSource_OnPlaybackCriticalPerformances;
+        }
+
         protected virtual void mediaSource_OnStatusChanged(object sender, StatusArgs e)
         {
-            this.dispatcher.SafeAccess(() => MediaSourceStatus = e.NewStatus);
+            this.dispatcher.SafeAccess(() =>
+            {
+                MediaSourceStatus = e.NewStatus;
+                OnPropertyChanged(() => IsPlaying);
+                OnPropertyChanged(() => IsPaused);
+                OnPropertyChanged(() => IsPausing);
+                OnPropertyChanged(() => IsStopped);
+                OnPropertyChanged(() => CanPause);
+                OnPropertyChanged(() => CanStop);
+            });
         }
+
+        public virtual bool CanRecordingControls
+        {
+            get { return false; }
+        }
+
+        #region virtuals the camera tiles override
+
+        /// <summary>Fills <see cref="Encoders"/> with the encoders of the camera.</summary>
+        protected virtual void FillEncodersList()
+        {
+        }
+
+        protected virtual void CascadeNotificationSelectedEncoderChanged(MediaSourceEncoderViewModel oldValue, MediaSourceEncoderViewModel newValue)
+        {
+        }
+
+        protected virtual void CascadeNotificationIsInRecording(bool oldValue)
+        {
+        }
+
+        protected virtual void IsToolBarVisibleChanged(object sender, EventArgs e)
+        {
+        }
+
+        /// <summary>Sums up the camera's errors: unreachable or SDK errors are critical, media source errors are not.</summary>
+        protected virtual void EvaluateErrors()
+        {
+            if (IsCameraUnreachable)
+            {
+                CriticalErrorMessage = string.Format(Strings.CameraIsUnreachable, Device != null ? Device.Name : string.Empty);
+            }
+            else if (IsSdkInError)
+            {
+                CriticalErrorMessage = SdkErrorMessage;
+            }
+            else if (IsMediaSourceInError)
+            {
+                ErrorMessage = MediaSourceErrorMessage;
+            }
+
+            IsInCriticalError = IsCameraUnreachable || IsSdkInError;
+            IsInError = IsMediaSourceInError;
+        }
+
+        protected virtual void ExportProcessDisconnectFromCameraHighQualityEncodersHandler(ExportProcessDisconnectFromCameraHighQualityEncoders message)
+        {
+        }
+
+        protected virtual void CameraReady()
+        {
+            IsCameraUnreachable = false;
+            EvaluateErrors();
+        }
+
+        protected virtual void CameraUnreachable()
+        {
+            IsCameraUnreachable = true;
+            EvaluateErrors();
+        }
+
+        protected virtual void ManageSdkSparkSdkException(SparkSdkException exception, bool signalErrorWithMessageBox = false)
+        {
+            if (exception != null)
+            {
+                SetSdkError(exception.Message, signalErrorWithMessageBox);
+            }
+        }
+
+        protected virtual void ManageSdkWebException(WebException exception, bool signalErrorWithMessageBox = false)
+        {
+            if (exception != null)
+            {
+                SetSdkError(exception.Message, signalErrorWithMessageBox);
+            }
+        }
+
+        protected virtual void mediaSource_OnStart(object sender, EventArgs e)
+        {
+            this.dispatcher.SafeAccessAsync(DispatcherPriority.Render, () => ResetMediaSourceError(), () => true);
+        }
+
+        protected virtual void mediaSource_OnStop(object sender, EventArgs e)
+        {
+        }
+
+        protected virtual void mediaSource_OnError(object sender, MediaSourceErrorArgs e)
+        {
+            this.dispatcher.SafeAccessAsync(DispatcherPriority.Render, () =>
+            {
+                MediaSourceErrorCode = e.ErrorCode;
+                MediaSourceErrorMessage = StringsResource.GetErrorMessage(e.ErrorCode, e.ErrorDescription);
+                IsMediaSourceInError = true;
+                EvaluateErrors();
+            }, () => true);
+        }
+
+        protected virtual void mediaSource_OnNewVideoFrameBuffer(object sender, VideoFrameBufferArgs e)
+        {
+            var utcFrameTime = e.Buffer.UtcFrameTime;
+            this.dispatcher.SafeAccessAsync(DispatcherPriority.Render, () =>
+            {
+                UtcFrameTime = utcFrameTime;
+                FrameTime = utcFrameTime.SpecifyTimeZone(TimeZoneInfo);
+            }, () => true);
+        }
+
+        protected virtual void mediaSource_OnPlaybackCriticalPerformances(object sender, PlaybackCriticalPerformancesArgs e)
+        {
+            this.dispatcher.SafeAccessAsync(DispatcherPriority.Render, () => ArePlaybackPerformancesCritical = true, () => true);
+        }
+
+        protected virtual void ResetPlaybackCriticalPerformances()
+        {
+            if (this.camera != null)
+            {
+                this.camera.ResetPlaybackCriticalPerformances();
+            }
+        }
+
+        #endregion
 
         public virtual bool CanStop
         {
@@ -182,6 +519,19 @@ namespace Spark.UserControls
             }
         }
 
+        public virtual bool CanPause
+        {
+            get { return this.camera != null && this.camera.IsPauseSupported && this.camera.IsPlaying; }
+        }
+
+        public virtual void Pause()
+        {
+            if (this.camera != null)
+            {
+                this.camera.Pause();
+            }
+        }
+
         public virtual void WaitForStop()
         {
             if (this.camera != null)
@@ -192,9 +542,9 @@ namespace Spark.UserControls
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && this.camera != null)
+            if (disposing)
             {
-                this.camera.OnStatusChanged -= mediaSource_OnStatusChanged;
+                DetachMediaSourceEventHandlers();
             }
             base.Dispose(disposing);
         }

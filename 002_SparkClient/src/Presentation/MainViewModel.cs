@@ -70,7 +70,7 @@ namespace Spark.Client.Presentation
             NewMapLayerCommand = new DelegateCommand(o => broker.Broadcast(this, new ShowNewMapLayerViewRequest(Guid.Empty)));
             MultipleExportCommand = new DelegateCommand(o => broker.Broadcast(this, new OpenMultipleExportViewRequest()));
             AlarmsQuadCommand = new DelegateCommand(o => broker.Broadcast(this, new ActivateAlarmsQuadViewRequested(AlarmsQuadViewVisualizationMode.Recepit)));
-            WindowsPageCommand = new DelegateCommand(o => broker.Broadcast(this, new OpenNewMenuPage(userControlResolver.GetUserControl<WindowsPageView>())));
+            WindowsPageCommand = new DelegateCommand(o => broker.Broadcast(this, new OpenNewMenuPage(userControlResolver.GetUserControl<WindowsPageView, WindowsPageViewModel>(vm => vm.Initialize()))));
             OptionsPageCommand = new DelegateCommand(o => broker.Broadcast(this, new OpenNewMenuPage(userControlResolver.GetUserControl<OptionsPageView>())));
             ConfigurationClientCommand = new DelegateCommand(o => broker.Broadcast(this, new StartConfigClientRequest()));
             SetupCommand = new DelegateCommand(o => broker.Broadcast(this, new OpenSetupViewRequest()));

@@ -45,10 +45,6 @@ namespace Spark.Utils {
         /// <summary>
         /// Windows Media Photo (WMP) format.
         /// </summary>
-        Wmp,
-        // the same formats under the names the PTZ tile's snapshot uses
-        Bmp = Bitmap,
-        Jpg = Jpeg,
-        HdPhoto = Wmp
+        Wmp
     }
 }

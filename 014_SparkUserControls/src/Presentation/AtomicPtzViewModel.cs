@@ -1402,11 +1402,11 @@ namespace Spark.UserControls.Presentation
                     ImageFileFormat format = Spark.DAL.Properties.Settings.Default.SnapshotSaveFormat;
                     switch (format)
                     {
-                        case ImageFileFormat.Bmp:
+                        case ImageFileFormat.Bitmap:
                             fileType = "bmp";
                             encoder = new BmpBitmapEncoder();
                             break;
-                        case ImageFileFormat.Jpg:
+                        case ImageFileFormat.Jpeg:
                             fileType = "jpg";
                             encoder = new JpegBitmapEncoder()
                             {
@@ -1425,7 +1425,7 @@ namespace Spark.UserControls.Presentation
                             fileType = "tiff";
                             encoder = new TiffBitmapEncoder();
                             break;
-                        case ImageFileFormat.HdPhoto:
+                        case ImageFileFormat.Wmp:
                             fileType = "wdp";
                             encoder = new WmpBitmapEncoder()
                             {
@@ -1462,11 +1462,11 @@ namespace Spark.UserControls.Presentation
                             format = Spark.DAL.Properties.Settings.Default.SnapshotSaveFormat;
                             switch (format)
                             {
-                                case ImageFileFormat.Bmp:
+                                case ImageFileFormat.Bitmap:
                                     fileType = "bmp";
                                     encoderCrop = new BmpBitmapEncoder();
                                     break;
-                                case ImageFileFormat.Jpg:
+                                case ImageFileFormat.Jpeg:
                                     fileType = "jpg";
                                     encoderCrop = new JpegBitmapEncoder()
                                     {
@@ -1485,7 +1485,7 @@ namespace Spark.UserControls.Presentation
                                     fileType = "tiff";
                                     encoderCrop = new TiffBitmapEncoder();
                                     break;
-                                case ImageFileFormat.HdPhoto:
+                                case ImageFileFormat.Wmp:
                                     fileType = "wdp";
                                     encoderCrop = new WmpBitmapEncoder()
                                     {

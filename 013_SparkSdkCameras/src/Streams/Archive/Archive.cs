@@ -65,6 +65,8 @@ namespace Spark.Sdk.Cameras.Streams.Archive
     /// </summary>
     public class Stream
     {
+        private Recording[] recordings;
+
         public Stream()
         {
             Recordings = new Recording[0];
@@ -73,8 +75,16 @@ namespace Spark.Sdk.Cameras.Streams.Archive
         [XmlAttribute("id")]
         public string Id { get; set; }
 
+        /// <summary>
+        /// The stream's recordings; empty, never null, when it has none (the serializer sets null for a stream
+        /// without a recording element).
+        /// </summary>
         [XmlElement("recording")]
-        public Recording[] Recordings { get; set; }
+        public Recording[] Recordings
+        {
+            get { return recordings; }
+            set { recordings = value ?? new Recording[0]; }
+        }
     }
 
     /// <summary>

@@ -24,6 +24,41 @@ namespace Spark.Sdk.Cameras.Sys.Network
         {
             return string.Format("Primary: [{0}] Secondary: [{1}]", Primary, Secondary);
         }
+
+        public static bool operator ==(Network a, Network b)
+        {
+            if (ReferenceEquals(a, b))
+            {
+                return true;
+            }
+
+            if (((object)a == null) || ((object)b == null))
+            {
+                return false;
+            }
+
+            return a.Primary == b.Primary && a.Secondary == b.Secondary;
+        }
+
+        public static bool operator !=(Network a, Network b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null || GetType() != obj.GetType())
+            {
+                return false;
+            }
+
+            return this == (Network)obj;
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCodeHelper.GetHashCode(Primary, Secondary);
+        }
     }
 
     /// <summary>
@@ -58,6 +93,37 @@ namespace Spark.Sdk.Cameras.Sys.Network
         public override string ToString()
         {
             return string.Format("Hostname: {0} Dhcp: {1} Ip: {2} Mask: {3} Gateway: {4} Dns: {5} HttpPort: {6} RtspPort: {7}", Hostname, Dhcp, Ip, Mask, Gateway, Dns, HttpPort, RtspPort);
+        }
+
+        public static bool operator ==(NetworkAdapterConfiguration a, NetworkAdapterConfiguration b)
+        {
+            if (ReferenceEquals(a, b))
+            {
+                return true;
+            }
+
+            if (((object)a == null) || ((object)b == null))
+            {
+                return false;
+            }
+
+            return a.GetType() == b.GetType() && a.Hostname == b.Hostname && a.Dhcp == b.Dhcp && a.Ip == b.Ip && a.Mask == b.Mask &&
+                   a.Gateway == b.Gateway && a.Dns == b.Dns && a.HttpPort == b.HttpPort && a.RtspPort == b.RtspPort;
+        }
+
+        public static bool operator !=(NetworkAdapterConfiguration a, NetworkAdapterConfiguration b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is NetworkAdapterConfiguration && this == (NetworkAdapterConfiguration)obj;
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCodeHelper.GetHashCode(Hostname, Dhcp, Ip, Mask, Gateway, Dns, HttpPort, RtspPort);
         }
     }
 

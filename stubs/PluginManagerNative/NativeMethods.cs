@@ -66,14 +66,14 @@ namespace Spark.Interop.PluginManager.Wrapper
         /// <summary>
         /// Starts a search and returns at once. On a worker thread every configured device of the requested
         /// protocols is reported once (they are on this machine, so each binding reaches them), until
-        /// maxResults (0: no limit) devices are reported, the duration (ms) has passed or the callback is cleared.
+        /// maxResults (0: no limit) devices are reported, the duration (ms; 0: until stopped) has passed or the callback is cleared.
         /// </summary>
         public static void Find(DiscoveryClientWrapper* client, string[] bindings, string[] protocols, uint duration, uint maxResults)
         {
             var state = State(client);
             PluginManagerConfiguration.Load(out _, out var devices);
             var found = devices.Where(d => protocols.Contains(d.Protocol, StringComparer.OrdinalIgnoreCase)).ToList();
-            var deadline = DateTime.UtcNow.AddMilliseconds(duration);
+            var deadline = duration == 0 ? DateTime.MaxValue : DateTime.UtcNow.AddMilliseconds(duration);
 
             var worker = new Thread(() =>
             {

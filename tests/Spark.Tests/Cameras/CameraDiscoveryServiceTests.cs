@@ -57,6 +57,24 @@ namespace Spark.Tests.Cameras
         }
 
         [Fact]
+        public void Discovery_WithoutDurationListsTheDeviceUntilStopped()
+        {
+            using (var found = new ManualResetEventSlim())
+            using (var service = new LoopbackDiscoveryService())
+            {
+                service.NewDiscoveredDeviceReceived += (s, e) => found.Set();
+
+                service.StartDiscovery(new[] { IPAddress.Loopback }, new[] { "Onvif" },
+                    new DiscoveryCriteria { Duration = 0, VendorNames = new List<string> { "Spark" } });
+
+                Assert.True(found.Wait(10000));
+                Assert.True(service.IsRunning);
+                service.StopDiscovery();
+                Assert.False(service.IsRunning);
+            }
+        }
+
+        [Fact]
         public void Discovery_DropsDevicesOfVendorsOutsideTheCriteria()
         {
             var devices = new List<DiscoveredDevice>();

@@ -36,7 +36,7 @@ namespace Spark.Tests.Cameras
                 process.OnFirmwareUpgradeProcessProgress += (s, e) => percentages.Add(e.Progress.Percentage);
                 process.OnFirmwareUpgradeProcessStopped += (s, e) => { stopped = e; done.Set(); };
 
-                process.Start(CameraFiles.Temp(CameraFiles.LegacyFirmware("4.1.0", "SR-S2-1")), new LegacyV1FirmwareUpgradeSettings());
+                process.Start(CameraFiles.Temp(CameraFiles.LegacyFirmware("4.1.0", "SR-S2-1")), new LegacyV1FirmwareUpgradeSettings { ResetNetwork = true });
 
                 Assert.True(done.Wait(Limit));
                 Assert.Equal(FirmwareUpgradeStatus.Completed, stopped.Status);
@@ -45,6 +45,7 @@ namespace Spark.Tests.Cameras
                 Assert.Equal(new List<int> { 75, 99, 100 }, percentages);
                 Assert.Equal("4.0.0", stopped.OldFirmwareInfo.FirmwareVersion);
                 Assert.Equal("4.1.0", stopped.NewFirmwareInfo.FirmwareVersion);
+                Assert.False(stopped.NetworkParametersChanged);
                 Assert.Contains(process, monitor.FirmwareUpgradeProcesses);
             }
         }

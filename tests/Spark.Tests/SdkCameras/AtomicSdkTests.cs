@@ -78,6 +78,18 @@ namespace Spark.Tests.SdkCameras
         }
 
         [Fact]
+        public void First_and_last_of_a_stream_without_recordings_are_empty()
+        {
+            using (var camera = new CameraServer(new CameraState()))
+            {
+                var sdk = new AtomicSdk(camera.Host, camera.Port);
+
+                Assert.Empty(sdk.GetArchiveFirst("4", 1).Recordings);
+                Assert.Empty(sdk.GetArchiveLast(1).Single(s => s.Id == "4").Recordings);
+            }
+        }
+
+        [Fact]
         public void Firmware_upgrade_reports_the_uploaded_version_after_the_reboot()
         {
             using (var camera = new CameraServer(new CameraState { FirmwareVersion = "01.00.00" }))

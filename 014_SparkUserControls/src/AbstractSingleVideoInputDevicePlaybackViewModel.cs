@@ -14,6 +14,7 @@ using Spark.Localization;
 using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.UserControls.Presentation.ComponentModel.Alarms;
+using Spark.UserControls.Presentation.InitializeParameters;
 using Spark.UserControls.Services;
 using Spark.Utils;
 using Spark.Utils.Collections;
@@ -961,6 +962,55 @@ namespace Spark.UserControls
             );
             #endregion
         }
+        #endregion
+
+        #region Initialization
+
+        /// <summary>
+        /// Keeps the parameters of the tile and applies them before the video input is set, because setting it selects
+        /// the recorded stream whose playback player is then created (and that reads these parameters).
+        /// </summary>
+        public virtual void Initialize(SingleVideoInputDevicePlaybackViewModelInitializeParameters parameters)
+        {
+            this.parameters = parameters;
+
+            log.DebugFormat("Initialize parameters: {0}", parameters);
+
+            this.canSwitchToLiveView = !parameters.PlaybackOnly;
+            this.AreAlarmsSupported = parameters.AreAlarmsSupported;
+            this.IsManualRecordingSupported = parameters.IsManualRecordingSupported;
+
+            this.CurrentTimeUTC = this.timeUTCToReferenceForNewSdkRequest = parameters.StartTimeUTC;
+            this.isTheFirstRecordingsRequest = true;
+
+            this.IsBufferingEnabled = parameters.IsBufferingEnabled;
+            if (this.IsBufferingEnabled)
+            {
+                try
+                {
+                    this.BufferingDownloadPath = parameters.BufferingPath.TrimEnd('\\');
+                    this.bufferedCamera = CreateBufferedCamera();
+                    if (this.bufferedCamera == null)
+                    {
+                        log.ErrorFormat("Initialize() - Cannot create the bufferedCamera object for {0}. CreateBufferedCamera() returned null.", parameters.VideoInput != null ? parameters.VideoInput.Name : null);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    this.bufferedCamera = null;
+                    log.Error(string.Format("Initialize() - {0}.", ex.Message), ex);
+                }
+            }
+
+            if (!this.IsBufferingEnabled || this.bufferedCamera == null)
+            {
+                this.IsBufferingEnabled = false;
+                this.BufferingDownloadPath = string.Empty;
+            }
+
+            base.Initialize(parameters);
+        }
+
         #endregion
     }
 }

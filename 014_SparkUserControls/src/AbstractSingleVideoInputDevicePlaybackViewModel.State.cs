@@ -536,11 +536,13 @@ namespace Spark.UserControls
         }
 
 
-        /// <summary>Whether a time range is being selected (export or delete).</summary>
+        /// <summary>
+        /// Whether a time range is being selected (export or delete): the constructor raises its change with those of
+        /// <see cref="ShowRangeTimeForDownload"/> and <see cref="ShowRangeTimeForRightToBeForgotten"/>.
+        /// </summary>
         public bool ShowRangeTime
         {
-            get { return GetPropertyValue(() => ShowRangeTime); }
-            set { SetPropertyValue(() => ShowRangeTime, value); }
+            get { return ShowRangeTimeForDownload || ShowRangeTimeForRightToBeForgotten; }
         }
 
 

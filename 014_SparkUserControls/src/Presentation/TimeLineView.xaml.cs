@@ -134,6 +134,15 @@ namespace Spark.UserControls.Presentation
             base.OnPreviewMouseLeftButtonUp(e);
         }
 
+        // The tick bar turns the double-clicked point into its current time, which its binding hands to the view model.
+        protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
+        {
+            if (this.sparkTickbar.IsLoaded)
+                this.sparkTickbar.MousePositionOnDoubleClick = e.MouseDevice.GetPosition(this.sparkTickbar);
+
+            base.OnMouseDoubleClick(e);
+        }
+
         
 
         #endregion

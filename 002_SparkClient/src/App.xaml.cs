@@ -41,6 +41,7 @@ using Spark.Interop.MediaSources;
 using System.Security.Principal;
 using System.Security.AccessControl;
 using Spark.Utils.Helpers;
+using Spark.Client.Sdk.ControlKeyboards;
 
 
 namespace Spark.Client
@@ -627,6 +628,9 @@ namespace Spark.Client
                     splashScreenViewModel = null;
                     Current.MainWindow.Activate();
                     Current.MainWindow.Focus();
+
+                    // The control keyboards are listed from now on (the manager hooks the main window's device changes).
+                    ((IControlKeyboardManager)s.GetService(typeof(IControlKeyboardManager))).StartAutoScan();
                 })
                 .OnUnhandledException((e) =>
                 {

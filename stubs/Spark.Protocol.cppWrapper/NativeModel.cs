@@ -142,6 +142,13 @@ namespace Spark.Protocol.cppWrapper
         {
             var moduleUid = ((uuid*)module)->g;
             var resource = New(Guid.NewGuid(), "type", type, "name", "", "module", moduleUid, "parent", parent != null ? ((uuid*)parent)->g : moduleUid, "enabled", true);
+            if (type == "quad")
+            {
+                // a quad's layout elements, as the node's quad type declares them (its tiles list is not declared here)
+                Add(resource, "elements", NewElement("rows", 5, "1"));
+                Add(resource, "elements", NewElement("columns", 5, "1"));
+                Add(resource, "elements", NewElement("format", 7, ""));
+            }
             Add(module, "resources", resource);
             Adopt(resource, module);
             lock (Of(module).Fields) Marks(module, "created").Add(((uuid*)resource)->g);

@@ -228,7 +228,7 @@ namespace Spark.Protocol.cppWrapper
 
         /// <summary>
         /// The node's modules as a client sees them: a device bridge with a camera (its video input and
-        /// PTZ controller), a recorder with the camera's recorded stream and an events manager with an
+        /// PTZ controller), a recorder with the camera's recorded stream (recording the video input) and an events manager with an
         /// alarm event. The device bridge also holds the node's privilege and status. An authentication
         /// module lists the client's user and the session its login opened; a directory service module
         /// stands beside it.
@@ -242,7 +242,14 @@ namespace Spark.Protocol.cppWrapper
             NativeModel.Add(bridge, "privileges", NativeModel.New(Guid.NewGuid(), "name", Privilege, "owner", ModuleUid, "module", ModuleUid));
             NativeModel.Add(bridge, "statuses", NativeModel.New(Guid.NewGuid(), "name", Status, "owner", ModuleUid, "module", ModuleUid, "type", 6, "value", "true"));
             var recorder = NewModule(RecorderModuleUid, "Spark.Module.Recorder");
-            NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid);
+            var recordedStream = NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid);
+            // the recording's source stream: the camera's video input (the stand-in has no video stream resources)
+            var streams = NativeModel.NewElement("streams", 3, "");
+            var stream = NativeModel.NewElement("stream", 2, "");
+            NativeModel.Add(stream, "elements", NativeModel.NewElement("uid", 4, VideoInputUid.ToString("D")));
+            NativeModel.Add(streams, "elements", stream);
+            NativeModel.Add(recordedStream, "elements", streams);
+            NativeModel.Adopt(recordedStream, recorder);
             var events = NewModule(EventsModuleUid, "Spark.Module.EventsManager");
             var evnt = NewResource(events, EventUid, "event", "Motion alarm", EventsModuleUid);
             var alarm = NativeModel.NewElement("alarm", 2, "");

@@ -762,6 +762,9 @@ namespace Spark.Client.Sdk.Protocol
                 if (added)
                     innerRemovedResources.Remove(resource.Uid);
             });
+            // a resource the module holds directly is one of the module's own resources (its Devices, Folders, Quads, ...)
+            if (added && resource.ParentUid == resource.ModuleUid)
+                (resource.Module as Module)?.AddInnerResource(resource);
             return added;
         }
 
@@ -779,7 +782,15 @@ namespace Spark.Client.Sdk.Protocol
                     removed = true;
                 }
             });
+            RemoveFromModule(uid);
             return removed;
+        }
+
+        /// <summary>Takes a resource the module holds directly out of the module's own resources.</summary>
+        private void RemoveFromModule(Guid uid)
+        {
+            foreach (var module in GetInnerModules())
+                module.RemoveInnerResource(uid);
         }
 
         internal bool RemoveInnerResourceDefinitely(Guid uid)
@@ -791,6 +802,7 @@ namespace Spark.Client.Sdk.Protocol
                 innerRemovedResources.Remove(uid);
                 innerCreatedResources.Remove(uid);
             });
+            RemoveFromModule(uid);
             return removed;
         }
 

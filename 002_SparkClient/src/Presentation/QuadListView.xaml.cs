@@ -1,3 +1,5 @@
+using System.Windows;
+
 namespace Spark.Client.Presentation
 {
     /// <summary>
@@ -8,6 +10,15 @@ namespace Spark.Client.Presentation
         public QuadListView()
         {
             InitializeComponent();
+        }
+
+        private void QuadTree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            var viewModel = DataContext as QuadListViewModel;
+            if (viewModel != null)
+            {
+                viewModel.SelectedTreeViewItemChanged.Execute(e);
+            }
         }
     }
 }

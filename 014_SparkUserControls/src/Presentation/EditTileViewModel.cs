@@ -205,7 +205,7 @@ namespace Spark.UserControls.Presentation {
 		}
 
 		public void UndoContent(Boolean disposePreviousTileContentViewModel) {
-			broker.Broadcast(this, new UndoTileRequest(this.TilePositionInQuadContainer));
+			broker.Broadcast(this.TileContentViewModel, new UndoTileRequest(this.TilePositionInQuadContainer));
 		}
 		#endregion
 

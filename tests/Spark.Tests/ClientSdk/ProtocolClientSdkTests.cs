@@ -14,8 +14,9 @@ namespace Spark.Tests.ClientSdk
 {
     /// <summary>
     /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
-    /// log in, browse the camera, read a recorded stream's timeline, move the PTZ, acknowledge an
-    /// alarm, and count alarms from the events manager's status changes.
+    /// log in, browse the camera, find the recorder's camera (device list), list new folders and quads
+    /// (quad list), read a recorded stream's timeline, move the PTZ, acknowledge an alarm, and count
+    /// alarms from the events manager's status changes.
     /// </summary>
     public class ProtocolClientSdkTests : IDisposable
     {
@@ -77,6 +78,39 @@ namespace Spark.Tests.ClientSdk
             Assert.NotNull(node);
             Assert.IsAssignableFrom<IRecorderNode>(node);
             Assert.Equal("Recorder", node.Name);
+        }
+
+        [Fact]
+        public void RecorderNodeListsItsCameraForTheDeviceList()
+        {
+            ConnectAndWaitForModules();
+
+            // the device list's recorder node item takes its children from FindRelatedDevices
+            var recorder = client.GetNodes<IRecorderNode>().Single();
+            Assert.Equal("Camera 1", recorder.FindRelatedDevices().Single().Name);
+        }
+
+        [Fact]
+        public void DirectoryServiceListsNewFoldersAndQuadsWithTheirLayoutForTheQuadList()
+        {
+            ConnectAndWaitForModules();
+            WaitFor(() => client.GetActiveDirectoryServiceModule() != null);
+            var directory = client.GetActiveDirectoryServiceModule();
+
+            // the quad list's tree is built from the module's Folders and Quads and each folder's Folders and Quads
+            var folder = directory.CreateFolder("Folder");
+            var quad = folder.CreateQuad("Quad 2x2", 2, 2, QuadFormats.MatrixFitSquare);
+            Assert.Same(folder, directory.Folders.Single());
+            Assert.Same(quad, folder.Quads.Single());
+            Assert.Equal(2, quad.Rows);
+            Assert.Equal(2, quad.Columns);
+
+            var rootQuad = directory.CreateQuad("Root quad", 1, 3, QuadFormats.MatrixFitSquare);
+            Assert.Same(rootQuad, directory.Quads.Single());
+
+            // as the quad editor saves it
+            quad.Rows = 3;
+            Assert.Equal(3, folder.Quads.Single().Rows);
         }
 
         [Fact]

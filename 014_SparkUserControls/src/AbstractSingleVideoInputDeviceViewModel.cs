@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Threading;
+using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.ControlKeyboards;
@@ -30,7 +33,7 @@ namespace Spark.UserControls
     /// from, the player of the selected stream with its events, statuses and errors, the analytics streams and
     /// the reactions to the input and its streams appearing, changing or expiring on the server.
     /// </summary>
-    public abstract partial class AbstractSingleVideoInputDeviceViewModel : AbstractDeviceViewModel
+    public abstract partial class AbstractSingleVideoInputDeviceViewModel : AbstractDeviceViewModel, IStreamStatistics
     {
         protected readonly IRenderingPerfomanceMonitor renderingPerformanceMonitor;
         protected readonly IBlinkingService blinkingService;
@@ -103,6 +106,8 @@ namespace Spark.UserControls
                 .AddCascadeChangeNotifications(() => IsPaused)
                 .AddCascadeChangeNotifications(() => IsStopped)
                 .AddCascadeChangeNotifications(() => CanStop);
+            GetPropertyMetadata(() => SelectedStream).OnChanged(pvc => OnCurrentStreamChanged(pvc.OldValue, pvc.NewValue));
+            GetPropertyMetadata(() => Player).OnChanged(pvc => OnPlayerChanged(pvc.OldValue, pvc.NewValue));
 
             if (this.clientSdk != null)
             {
@@ -303,6 +308,12 @@ namespace Spark.UserControls
             set { SetPropertyValue(() => FullFrame, value); }
         }
 
+        /// <summary>A snapshot saves or prints the frame the tile shows.</summary>
+        protected override ImageSource SnapshotFrame
+        {
+            get { return FullFrame; }
+        }
+
         public bool ArePlaybackPerformancesCritical
         {
             get { return GetPropertyValue(() => ArePlaybackPerformancesCritical); }
@@ -396,6 +407,7 @@ namespace Spark.UserControls
             player.OnStatusChanged += Player_OnStatusChanged;
             player.OnError += Player_OnError;
             player.OnNewVideoFrameBuffer += Player_OnNewVideoFrameBuffer;
+            player.OnStatisticsUpdated += Player_OnStatisticsUpdated;
         }
 
         protected virtual void DetachPlayerEventHandlers(IFrameBufferPlayer player)
@@ -405,6 +417,7 @@ namespace Spark.UserControls
             player.OnStatusChanged -= Player_OnStatusChanged;
             player.OnError -= Player_OnError;
             player.OnNewVideoFrameBuffer -= Player_OnNewVideoFrameBuffer;
+            player.OnStatisticsUpdated -= Player_OnStatisticsUpdated;
         }
 
         protected virtual void Player_OnStart(object sender, EventArgs e)
@@ -445,10 +458,39 @@ namespace Spark.UserControls
             }, () => !this.disposed);
         }
 
+        /// <summary>Writes the frame into <see cref="FullFrame"/> (the image the tile views show) on the dispatcher.</summary>
         protected virtual void Player_OnNewVideoFrameBuffer(object sender, VideoFrameBufferArgs e)
         {
-            var utcFrameTime = e.Buffer.UtcFrameTime;
-            this.dispatcher.SafeAccessAsync(DispatcherPriority.Render, () => UtcFrameTime = utcFrameTime, () => !this.disposed);
+            var buffer = e.Buffer;
+            if (buffer == null)
+            {
+                return;
+            }
+            Interlocked.Increment(ref this.framesSinceLastStatistics);
+            var utcFrameTime = buffer.UtcFrameTime;
+            this.dispatcher.SafeAccessAsync(DispatcherPriority.Render, () =>
+            {
+                UtcFrameTime = utcFrameTime;
+                if (!CanRenderFrame(utcFrameTime))
+                {
+                    return;
+                }
+                var rect = new Int32Rect(0, 0, (int)buffer.Width, (int)buffer.Height);
+                var fullFrame = FullFrame as WriteableBitmap;
+                if (fullFrame == null || fullFrame.PixelWidth != rect.Width || fullFrame.PixelHeight != rect.Height || fullFrame.Format != buffer.PixelFormat)
+                {
+                    fullFrame = new WriteableBitmap(rect.Width, rect.Height, 96, 96, buffer.PixelFormat, null);
+                    FullFrame = fullFrame;
+                    FrameSize = new Size(rect.Width, rect.Height);
+                }
+                using (var md = buffer.LockRead(500))
+                {
+                    if (md != null)
+                    {
+                        fullFrame.WritePixels(rect, md.Value.Scan0Ptr, (int)buffer.Size, (int)buffer.Stride);
+                    }
+                }
+            }, () => !this.disposed);
         }
 
         protected virtual void CascadeNotificationPlayer(IFrameBufferPlayer oldValue)

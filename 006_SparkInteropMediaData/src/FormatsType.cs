@@ -84,7 +84,7 @@ namespace Spark.Interop.MediaData
 
         Sim = 200,
 
-        Spark = 210,
+        Spark = SparkArchive,
 
         SubFstrmFormat = 220,
 

@@ -50,6 +50,11 @@ namespace Spark.Interop.MediaData
                 case VideoExportFormatsType.SparkFormat: return FormatsType.SparkArchive;
                 case VideoExportFormatsType.StillFrames: return FormatsType.SparkSingleImageFile;
                 case VideoExportFormatsType.StandardFormat: return FormatsType.Mp4;
+                case VideoExportFormatsType.AVI: return FormatsType.AVIOne;
+                case VideoExportFormatsType.H264: return FormatsType.MP4;
+                case VideoExportFormatsType.Images: return FormatsType.SparkSingleImageFiles;
+                case VideoExportFormatsType.MOV: return FormatsType.QuicktimeMov;
+                case VideoExportFormatsType.MP4: return FormatsType.MP4;
                 default: return FormatsType.SparkArchive;
             }
         }

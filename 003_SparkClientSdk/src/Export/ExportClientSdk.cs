@@ -340,7 +340,24 @@ namespace Spark.Client.Sdk.Export
 
         public IExportData CreateExportData()
         {
-            return clientFactory.Create();
+            return CreateExportData(clientFactory, this);
+        }
+
+        /// <summary>
+        /// A new export description that holds the source client's active authentication and directory
+        /// service modules (with their nodes): the export fills them with its player user and group and
+        /// with the quads the player opens.
+        /// </summary>
+        internal static IExportData CreateExportData(ClientFactory clientFactory, IClientSdk source)
+        {
+            IExportData exportData = clientFactory.Create();
+            var authenticationModule = source.GetActiveAuthenticationModule();
+            if (authenticationModule != null)
+                exportData.AddModuleFromExistingOne(authenticationModule);
+            var directoryServiceModule = source.GetActiveDirectoryServiceModule();
+            if (directoryServiceModule != null)
+                exportData.AddModuleFromExistingOne(directoryServiceModule);
+            return exportData;
         }
 
         #endregion

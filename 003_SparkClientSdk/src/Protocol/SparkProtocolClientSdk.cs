@@ -690,10 +690,10 @@ namespace Spark.Client.Sdk.Protocol
             throw new NotSupportedException("Changing a node's connection is not available from this client.");
         }
 
-        /// <summary>An empty export description that entities of this client are copied into.</summary>
+        /// <summary>An export description that entities of this client are copied into.</summary>
         public IExportData CreateExportData()
         {
-            return exportClientFactory.Create();
+            return Export.ExportClientSdk.CreateExportData(exportClientFactory, this);
         }
 
         #endregion
@@ -762,6 +762,10 @@ namespace Spark.Client.Sdk.Protocol
                 if (added)
                     innerRemovedResources.Remove(resource.Uid);
             });
+            // a resource right under its module is one of the module's own (its users, devices, archives ...),
+            // as a resource's children are its own
+            if (added && resource.ParentUid == resource.ModuleUid)
+                (resource.Module as Module)?.AddInnerResource(resource);
             return added;
         }
 
@@ -777,6 +781,7 @@ namespace Spark.Client.Sdk.Protocol
                     innerResources.Remove(uid);
                     innerRemovedResources[uid] = resource;
                     removed = true;
+                    (resource.Module as Module)?.RemoveInnerResource(uid);
                 }
             });
             return removed;
@@ -787,6 +792,9 @@ namespace Spark.Client.Sdk.Protocol
             var removed = false;
             Write(() =>
             {
+                Resource resource;
+                if (innerResources.TryGetValue(uid, out resource))
+                    (resource.Module as Module)?.RemoveInnerResource(uid);
                 removed = innerResources.Remove(uid);
                 innerRemovedResources.Remove(uid);
                 innerCreatedResources.Remove(uid);

@@ -107,8 +107,18 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid RecordedStreamUid = Guid.NewGuid();
         public readonly Guid EventsModuleUid = Guid.NewGuid();
         public readonly Guid EventUid = Guid.NewGuid();
+        public readonly Guid ArchiveUid = Guid.NewGuid();
+        public readonly Guid VolumeUid = Guid.NewGuid();
         public readonly Guid AuthenticationModuleUid = Guid.NewGuid();
+        public readonly Guid UsersGroupUid = Guid.NewGuid();
         public readonly Guid DirectoryServiceModuleUid = Guid.NewGuid();
+        /// <summary>Where the node reaches its camera, and the account it uses there.</summary>
+        public readonly string CameraAddress = "127.0.0.1";
+        public readonly ushort CameraPort = 80;
+        public readonly string CameraUsername = "admin";
+        public readonly string CameraPassword = "camera";
+        /// <summary>The folder of the node's archive volume (mounted: the recordings are stored there).</summary>
+        public readonly string VolumePath = Path.Combine(Path.GetTempPath(), "SparkServer", "Volume 1");
         /// <summary>The requests the node received, in order.</summary>
         public readonly List<NativePacket> Received = new List<NativePacket>();
         private readonly List<NativeClient> m_clients = new List<NativeClient>();
@@ -227,22 +237,36 @@ namespace Spark.Protocol.cppWrapper
         internal void Attach(NativeClient client) { lock (m_clients) m_clients.Add(client); }
 
         /// <summary>
-        /// The node's modules as a client sees them: a device bridge with a camera (its video input and
-        /// PTZ controller), a recorder with the camera's recorded stream and an events manager with an
-        /// alarm event. The device bridge also holds the node's privilege and status. An authentication
-        /// module lists the client's user and the session its login opened; a directory service module
-        /// stands beside it.
+        /// The node's modules as a client sees them: a device bridge with a camera (its address and account,
+        /// its video input and PTZ controller), a recorder with the camera's recorded stream (scheduled to
+        /// record continuously every day, as RecordedIntervals records) and its archive with a mounted
+        /// volume, and an events manager with an alarm event. The device bridge also holds the node's
+        /// privilege and status. An authentication module lists the client's user, its group and the
+        /// session its login opened; a directory service module stands beside it.
         /// </summary>
         internal List<IntPtr> BuildModules(Guid clientUid, string username)
         {
             var bridge = NewModule(ModuleUid, "Spark.Module.DeviceBridge");
             var device = NewResource(bridge, ResourceUid, "device", "Camera 1", ModuleUid, "id", "1", "vendor", "Spark", "model", "Dome");
+            AddElement(device, bridge, Complex("authentication", Value("username", 7, CameraUsername), Value("password", 7, CameraPassword)));
+            AddElement(device, bridge, Complex("ip", Value("address", 7, CameraAddress), Value("port", 5, CameraPort.ToString())));
             NewResource(bridge, VideoInputUid, "videoinput", "Video input 1", ResourceUid, "id", "1");
             NewResource(bridge, PtzControllerUid, "ptzcontroller", "PTZ 1", ResourceUid, "videoinput", VideoInputUid.ToString("D"));
             NativeModel.Add(bridge, "privileges", NativeModel.New(Guid.NewGuid(), "name", Privilege, "owner", ModuleUid, "module", ModuleUid));
             NativeModel.Add(bridge, "statuses", NativeModel.New(Guid.NewGuid(), "name", Status, "owner", ModuleUid, "module", ModuleUid, "type", 6, "value", "true"));
             var recorder = NewModule(RecorderModuleUid, "Spark.Module.Recorder");
-            NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid);
+            var archive = NewResource(recorder, ArchiveUid, "archive", "Archive 1", RecorderModuleUid);
+            NewStatus(archive, ArchiveUid, RecorderModuleUid, "enabled", 6, "on");
+            var volume = NewResource(recorder, VolumeUid, "volume", "Volume 1", ArchiveUid, "path", VolumePath);
+            NewStatus(volume, VolumeUid, RecorderModuleUid, "mounted", 6, "on");
+            NewStatus(volume, VolumeUid, RecorderModuleUid, "mounting", 4, "100");
+            NewStatus(volume, VolumeUid, RecorderModuleUid, "mount_error", 6, "off");
+            var recordedStream = NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid, "archive", ArchiveUid.ToString("D"));
+            var trigger = Complex("recording_trigger", Value("trigger", 7, "continuous"),
+                Complex("source_event", Value("resource", 7, ""), Value("status_name", 7, "")));
+            var interval = Complex("interval", Value("start", 7, "00:00:00.000"), Value("end", 7, "24:00:00.000"), trigger);
+            var day = Complex("day", Value("name", 7, "everyday"), List("intervals", interval));
+            AddElement(recordedStream, recorder, Complex("scheduler", List("days", day)));
             var events = NewModule(EventsModuleUid, "Spark.Module.EventsManager");
             var evnt = NewResource(events, EventUid, "event", "Motion alarm", EventsModuleUid);
             var alarm = NativeModel.NewElement("alarm", 2, "");
@@ -255,9 +279,9 @@ namespace Spark.Protocol.cppWrapper
             NativeModel.Add(evnt, "elements", alarm);
             NativeModel.Adopt(evnt, events);
             var authentication = NewModule(AuthenticationModuleUid, "Spark.Module.Authentication");
-            var user = Guid.NewGuid();
-            NewResource(authentication, user, "user", username, AuthenticationModuleUid);
-            NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"));
+            NewResource(authentication, UsersGroupUid, "usersgroup", "Operators", AuthenticationModuleUid);
+            NewResource(authentication, Guid.NewGuid(), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
+            NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"), "group", UsersGroupUid.ToString("D"));
             var directory = NewModule(DirectoryServiceModuleUid, "Spark.Module.DirectoryService");
             return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory };
         }
@@ -280,6 +304,30 @@ namespace Spark.Protocol.cppWrapper
             NativeModel.Add(module, "resources", resource);
             NativeModel.Adopt(resource, module);
             return resource;
+        }
+
+        private static IntPtr Value(string name, int type, string value) { return (IntPtr)NativeModel.NewElement(name, type, value); }
+
+        private static IntPtr Complex(string name, params IntPtr[] children) { return Parent(name, 2, children); }
+
+        private static IntPtr List(string name, params IntPtr[] children) { return Parent(name, 3, children); }
+
+        private static IntPtr Parent(string name, int type, IntPtr[] children)
+        {
+            var element = NativeModel.NewElement(name, type, "");
+            foreach (var child in children) NativeModel.Add(element, "elements", (void*)child);
+            return (IntPtr)element;
+        }
+
+        private static void AddElement(void* resource, Common.Module* module, IntPtr element)
+        {
+            NativeModel.Add(resource, "elements", (void*)element);
+            NativeModel.Adopt(resource, module);
+        }
+
+        private static void NewStatus(void* resource, Guid owner, Guid module, string name, int type, string value)
+        {
+            NativeModel.Add(resource, "statuses", NativeModel.New(Guid.NewGuid(), "name", name, "owner", owner, "module", module, "type", type, "value", value));
         }
 
         /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 16: acknowledged), about the camera (described as the node describes an alarm's resource).</summary>

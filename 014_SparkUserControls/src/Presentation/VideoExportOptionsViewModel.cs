@@ -36,12 +36,13 @@ namespace Spark.UserControls.Presentation
                                            ISmartDispatcher dispatcher,
                                            ISystemTouchSupported systemTouchSupported,
                                            ICommonSettingsFactory commonSettingsFactory,
-                                           IExportProcessManager exportProcessManager,
+                                           IExportProcessManagerFactory exportProcessManagerFactory,
                                            IAppConfiguration appConfiguration,
                                            IViewModelResolver viewModelResolver)
             : base(broker, dispatcher, systemTouchSupported, commonSettingsFactory)
         {
-            this.exportProcessManager = exportProcessManager;
+            // the factory hands the manager the export player's folders, which the Spark format copies
+            this.exportProcessManager = exportProcessManagerFactory.Create();
             this.appConfiguration = appConfiguration;
             this.viewModelResolver = viewModelResolver;
 

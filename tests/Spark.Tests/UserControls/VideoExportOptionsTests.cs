@@ -76,7 +76,9 @@ namespace Spark.Tests.UserControls
             var configuration = Fake<IAppConfiguration>(new Dictionary<string, Func<object[], object>> { { "get_BlitterFontCacheFilePath", a => "fonts.cache" } });
             var resolver = new Resolver(() => new VideoExportOptionsRecordedStreamViewModel(broker, dispatcher, null, null));
 
-            this.options = new VideoExportOptionsViewModel(broker, dispatcher, null, null, manager, configuration, resolver);
+            var managerFactory = Fake<IExportProcessManagerFactory>(new Dictionary<string, Func<object[], object>> { { "Create", a => manager } });
+
+            this.options = new VideoExportOptionsViewModel(broker, dispatcher, null, null, managerFactory, configuration, resolver);
         }
 
         // Starting the export (StartExport) cannot run here: the method names the in-window message box's WPF

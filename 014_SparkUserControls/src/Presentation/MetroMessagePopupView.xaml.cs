@@ -4,14 +4,16 @@ using SharpDX.DirectInput;
 using Spark.UserControls.Controls;
 using Spark.UserControls.Services;
 using Topics.Radical.ComponentModel.Messaging;
+using Topics.Radical.Windows.Presentation.ComponentModel;
 using Topics.Radical.Windows.Presentation.Messaging;
 
 namespace Spark.UserControls.Presentation
 {
     /// <summary>
     /// Shows a framework element over its owner window until the content or its view model asks to close
-    /// (CloseViewRequest); Enter and Escape from the keyboard run the enter and escape callbacks when they
-    /// are allowed.
+    /// (CloseViewRequest); the OK and Cancel buttons (shown for the callbacks given) and Enter and Escape from
+    /// the keyboard run the enter and escape callbacks when they are allowed. Once shown, the content's view
+    /// model gets its view-shown callback.
     /// </summary>
     public partial class MetroMessagePopupView : SparkWindow
     {
@@ -37,6 +39,9 @@ namespace Spark.UserControls.Presentation
             this.escape = escape;
 
             contentHost.Content = content;
+            okButton.Visibility = enter != null ? Visibility.Visible : Visibility.Collapsed;
+            cancelButton.Visibility = escape != null ? Visibility.Visible : Visibility.Collapsed;
+            ContentRendered += (s, e) => (content.DataContext as IExpectViewShownCallback)?.OnViewShown();
 
             broker.Subscribe<CloseViewRequest>(this, InvocationModel.Safe, (s, m) =>
             {
@@ -74,15 +79,41 @@ namespace Spark.UserControls.Presentation
                     return;
                 }
 
-                if (e.Key == Key.Return && enter != null && (canEnter == null || canEnter()))
+                if (e.Key == Key.Return)
                 {
-                    enter();
+                    Enter();
                 }
-                else if (e.Key == Key.Escape && escape != null && (canEscape == null || canEscape()))
+                else if (e.Key == Key.Escape)
                 {
-                    escape();
+                    Escape();
                 }
             }));
+        }
+
+        private void Enter()
+        {
+            if (enter != null && (canEnter == null || canEnter()))
+            {
+                enter();
+            }
+        }
+
+        private void Escape()
+        {
+            if (escape != null && (canEscape == null || canEscape()))
+            {
+                escape();
+            }
+        }
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            Enter();
+        }
+
+        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            Escape();
         }
 
         private void ClosePopup()

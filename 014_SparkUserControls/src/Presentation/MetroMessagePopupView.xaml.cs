@@ -11,9 +11,10 @@ namespace Spark.UserControls.Presentation
 {
     /// <summary>
     /// Shows a framework element over its owner window until the content or its view model asks to close
-    /// (CloseViewRequest); the OK and Cancel buttons (shown for the callbacks given) and Enter and Escape from
-    /// the keyboard run the enter and escape callbacks when they are allowed. Once shown, the content's view
-    /// model gets its view-shown callback.
+    /// (CloseViewRequest); Enter and Escape from the keyboard run the enter and escape callbacks when they
+    /// are allowed. A content shown with an enter callback brings its own buttons (the message box, the edit
+    /// and export dialogs); one shown only to be closed (the details dialogs) gets a Close button that runs
+    /// the escape callback. Once shown, the content's view model gets its view-shown callback.
     /// </summary>
     public partial class MetroMessagePopupView : SparkWindow
     {
@@ -39,8 +40,7 @@ namespace Spark.UserControls.Presentation
             this.escape = escape;
 
             contentHost.Content = content;
-            okButton.Visibility = enter != null ? Visibility.Visible : Visibility.Collapsed;
-            cancelButton.Visibility = escape != null ? Visibility.Visible : Visibility.Collapsed;
+            closeButton.Visibility = enter == null && escape != null ? Visibility.Visible : Visibility.Collapsed;
             ContentRendered += (s, e) => (content.DataContext as IExpectViewShownCallback)?.OnViewShown();
 
             broker.Subscribe<CloseViewRequest>(this, InvocationModel.Safe, (s, m) =>
@@ -79,23 +79,15 @@ namespace Spark.UserControls.Presentation
                     return;
                 }
 
-                if (e.Key == Key.Return)
+                if (e.Key == Key.Return && enter != null && (canEnter == null || canEnter()))
                 {
-                    Enter();
+                    enter();
                 }
                 else if (e.Key == Key.Escape)
                 {
                     Escape();
                 }
             }));
-        }
-
-        private void Enter()
-        {
-            if (enter != null && (canEnter == null || canEnter()))
-            {
-                enter();
-            }
         }
 
         private void Escape()
@@ -106,12 +98,7 @@ namespace Spark.UserControls.Presentation
             }
         }
 
-        private void OkButton_Click(object sender, RoutedEventArgs e)
-        {
-            Enter();
-        }
-
-        private void CancelButton_Click(object sender, RoutedEventArgs e)
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
             Escape();
         }

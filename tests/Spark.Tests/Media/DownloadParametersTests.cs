@@ -39,6 +39,20 @@ namespace Spark.Tests.Media
             Assert.Equal(parameters.NumberOfFramesToProbeFps, back.NumberOfFramesToProbeFps);
         }
 
+        // the formats the export options and the batch export offer, and what InternalExportProcess builds for each
+        [Theory]
+        [InlineData(VideoExportFormatsType.SparkFormat, FormatsType.Spark)]
+        [InlineData(VideoExportFormatsType.StillFrames, FormatsType.SparkSingleImageFiles)]
+        [InlineData(VideoExportFormatsType.StandardFormat, FormatsType.MP4)]
+        [InlineData(VideoExportFormatsType.MOV, FormatsType.QuicktimeMov)]
+        public void Offered_format_converts_to_the_built_one_and_gets_its_download_parameters(VideoExportFormatsType offered, FormatsType built)
+        {
+            var format = offered.ConvertToFormatType();
+
+            Assert.Equal(built, format);
+            Assert.Equal(built, Factory().Create(format, VideoCodecIds.H264).FormatParameters.FormatType);
+        }
+
         [Fact]
         public void Xml_round_trip_keeps_format_specific_settings()
         {

@@ -77,6 +77,8 @@ namespace Spark.Tests.ClientSdk
             Assert.NotNull(node);
             Assert.IsAssignableFrom<IRecorderNode>(node);
             Assert.Equal("Recorder", node.Name);
+            // the user's session is one of the authentication module's own resources
+            WaitFor(() => client.GetActiveAuthenticationModule()?.UserSessions.SingleOrDefault()?.Name == "admin");
         }
 
         [Fact]

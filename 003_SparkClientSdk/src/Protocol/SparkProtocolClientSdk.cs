@@ -690,10 +690,10 @@ namespace Spark.Client.Sdk.Protocol
             throw new NotSupportedException("Changing a node's connection is not available from this client.");
         }
 
-        /// <summary>An empty export description that entities of this client are copied into.</summary>
+        /// <summary>An export description that entities of this client are copied into.</summary>
         public IExportData CreateExportData()
         {
-            return exportClientFactory.Create();
+            return Export.ExportClientSdk.CreateExportData(exportClientFactory, this);
         }
 
         #endregion

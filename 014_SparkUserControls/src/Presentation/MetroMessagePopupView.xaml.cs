@@ -4,6 +4,7 @@ using SharpDX.DirectInput;
 using Spark.UserControls.Controls;
 using Spark.UserControls.Services;
 using Topics.Radical.ComponentModel.Messaging;
+using Topics.Radical.Windows.Presentation.ComponentModel;
 using Topics.Radical.Windows.Presentation.Messaging;
 
 namespace Spark.UserControls.Presentation
@@ -11,7 +12,9 @@ namespace Spark.UserControls.Presentation
     /// <summary>
     /// Shows a framework element over its owner window until the content or its view model asks to close
     /// (CloseViewRequest); Enter and Escape from the keyboard run the enter and escape callbacks when they
-    /// are allowed.
+    /// are allowed. A content shown with an enter callback brings its own buttons (the message box, the edit
+    /// and export dialogs); one shown only to be closed (the details dialogs) gets a Close button that runs
+    /// the escape callback. Once shown, the content's view model gets its view-shown callback.
     /// </summary>
     public partial class MetroMessagePopupView : SparkWindow
     {
@@ -37,6 +40,8 @@ namespace Spark.UserControls.Presentation
             this.escape = escape;
 
             contentHost.Content = content;
+            closeButton.Visibility = enter == null && escape != null ? Visibility.Visible : Visibility.Collapsed;
+            ContentRendered += (s, e) => (content.DataContext as IExpectViewShownCallback)?.OnViewShown();
 
             broker.Subscribe<CloseViewRequest>(this, InvocationModel.Safe, (s, m) =>
             {
@@ -78,11 +83,24 @@ namespace Spark.UserControls.Presentation
                 {
                     enter();
                 }
-                else if (e.Key == Key.Escape && escape != null && (canEscape == null || canEscape()))
+                else if (e.Key == Key.Escape)
                 {
-                    escape();
+                    Escape();
                 }
             }));
+        }
+
+        private void Escape()
+        {
+            if (escape != null && (canEscape == null || canEscape()))
+            {
+                escape();
+            }
+        }
+
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
+        {
+            Escape();
         }
 
         private void ClosePopup()

@@ -1,6 +1,7 @@
-// Stand-in for Topics.Radical's Castle Windsor application bootstrapper: container, installers, convention registrations, broker subscriptions of the message handlers and the boot/shutdown callbacks.
+// Stand-in for Topics.Radical's Castle Windsor application bootstrapper: container, the exported installers, convention registrations, broker subscriptions of the message handlers and the boot/shutdown callbacks.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -149,7 +150,9 @@ namespace Topics.Radical.Windows.Presentation.Boot
             var assemblies = this.GetAssembliesToScan().ToList();
             foreach (var assembly in assemblies)
             {
-                foreach (var installer in GetTypes(assembly).Where(t => typeof(IWindsorInstaller).IsAssignableFrom(t) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
+                // only the installers exported for the container (MEF's [Export(typeof(IWindsorInstaller))]); the others are
+                // run by whoever owns them (003's by its client SDK factory)
+                foreach (var installer in GetTypes(assembly).Where(t => typeof(IWindsorInstaller).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(ExportAttribute), false).OfType<ExportAttribute>().Any(e => e.ContractType == typeof(IWindsorInstaller))))
                 {
                     this.container.Install((IWindsorInstaller)Activator.CreateInstance(installer, true));
                 }

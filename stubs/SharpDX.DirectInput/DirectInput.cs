@@ -1,4 +1,4 @@
-// Stand-in for SharpDX.DirectInput: the DirectInput entry point, enumerating the game controllers attached here (none on these machines).
+// Stand-in for SharpDX.DirectInput: the DirectInput entry point, enumerating the devices attached here (the system keyboard and mouse; no game controllers).
 using System;
 using System.Collections.Generic;
 
@@ -30,16 +30,22 @@ namespace SharpDX.DirectInput
         public Guid ProductGuid { get; set; }
         public string InstanceName { get; set; }
         public string ProductName { get; set; }
+
+        internal DeviceClass Class { get; set; }
     }
 
     public class DirectInput : IDisposable
     {
-        // no DirectInput devices exist on these machines: the list of attached devices stays empty
-        private readonly List<DeviceInstance> devices = new List<DeviceInstance>();
+        // DirectInput always has the system keyboard and mouse; no game controller is attached on these machines
+        private readonly List<DeviceInstance> devices = new List<DeviceInstance>
+        {
+            new DeviceInstance { InstanceGuid = SystemGuid.Keyboard, ProductGuid = SystemGuid.Keyboard, InstanceName = "Keyboard", ProductName = "Keyboard", Class = DeviceClass.Keyboard },
+            new DeviceInstance { InstanceGuid = SystemGuid.Mouse, ProductGuid = SystemGuid.Mouse, InstanceName = "Mouse", ProductName = "Mouse", Class = DeviceClass.Pointer },
+        };
 
         public IList<DeviceInstance> GetDevices(DeviceClass deviceClass, DeviceEnumerationFlags flags)
         {
-            return devices.AsReadOnly();
+            return devices.FindAll(d => deviceClass == DeviceClass.All || d.Class == deviceClass).AsReadOnly();
         }
 
         internal DeviceInstance Find(Guid instanceGuid)

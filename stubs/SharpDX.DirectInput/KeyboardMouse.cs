@@ -51,7 +51,7 @@ namespace SharpDX.DirectInput
 
         public KeyboardState GetCurrentState()
         {
-            // no key is down on a device that is not there
+            // no key is pressed here
             return new KeyboardState();
         }
     }
@@ -65,7 +65,7 @@ namespace SharpDX.DirectInput
 
         public MouseState GetCurrentState()
         {
-            // no button is down on a device that is not there
+            // no button is pressed here
             return new MouseState();
         }
     }

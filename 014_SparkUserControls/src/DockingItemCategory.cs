@@ -7,6 +7,8 @@ namespace Spark.UserControls
     {
         Document,
         Tool,
-        Docket
+
+        /// <summary>The tools' category as the panes' style selector and the layout strategy name it.</summary>
+        Docket = Tool
     }
 }

@@ -154,6 +154,13 @@ namespace Spark.Client
 
             container.Register(
                 Component
+                    .For<UserControls.Services.Notifications.IMetroNotificationPopupManagerService>()
+                    .ImplementedBy<UserControls.Services.Notifications.MetroNotificationPopupManagerService>()
+                    .LifeStyle.Is(LifestyleType.Singleton)
+            );
+
+            container.Register(
+                Component
                     .For<IExportProcessManagerFactory>()
                     .ImplementedBy<ExportProcessManagerFactory>()
                     .LifeStyle.Is(LifestyleType.Singleton),

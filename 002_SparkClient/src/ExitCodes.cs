@@ -25,5 +25,10 @@ namespace Spark.Client
         /// Another instance of the client (Full or Dashboard) is already running.
         /// </summary>
         internal static int ERROR_ANOTHER_INSTANCE_IS_ALREADY_RUNNING = -3;
+
+        /// <summary>
+        /// The export player could not log in to the workspace its command line names (/w, /wlu, /wlp).
+        /// </summary>
+        internal static int ERROR_WORKSPACE_LOGIN_FAILED = -4;
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media.Imaging;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Windows.Input;
 using Topics.Radical.Windows.Presentation.ComponentModel;
@@ -12,6 +15,7 @@ using Spark.Client.Service;
 using Spark.Client.Utils.CommandLineHelpers;
 using Spark.DAL;
 using Spark.Localization;
+using Spark.Membership;
 using Spark.UserControls;
 using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation;
@@ -160,7 +164,9 @@ namespace Spark.Client.Presentation
 
         /// <summary>
         /// The docking manager goes to the dockable windows manager with the saved layout file, which builds the
-        /// panes once the user has logged in; the login is shown meanwhile.
+        /// panes once the user has logged in; the login is shown meanwhile, with the mode's product name and the
+        /// splash's logo, filled from the stored login parameters. The export player started on a workspace logs in
+        /// to it by itself and ends with <see cref="ExitCodes.ERROR_WORKSPACE_LOGIN_FAILED"/> when it cannot.
         /// </summary>
         public void OnViewLoaded()
         {
@@ -171,7 +177,20 @@ namespace Spark.Client.Presentation
             }
             DockableWindowsManager.Inizialize(clientSdkFactory);
 
-            LoginView = userControlResolver.GetUserControl<LoginMetroView>();
+            LoginView = userControlResolver.GetUserControl<LoginMetroView, LoginMetroViewModel>(login =>
+            {
+                var logo = new Image { Source = new BitmapImage(new Uri(@"pack://application:,,,/Spark.Localization;component/Images/PLAYER SERVER LOGO.png")) };
+                login.Initialize(BootConfiguration.BootMode == ApplicationBootMode.SingleCamera ? LoginType.SingleCamera : LoginType.Client,
+                    logo, Title, commonSettings.LoginParameters.FirstOrDefault());
+
+                var parameters = BootConfiguration.BootParameters;
+                if (BootConfiguration.BootMode == ApplicationBootMode.ExportPlayer && !string.IsNullOrEmpty(parameters.WorspaceFile))
+                {
+                    login.LaunchShutdownApplicationRequestOnLoginError = true;
+                    login.ShutdownApplicationExitCode = ExitCodes.ERROR_WORKSPACE_LOGIN_FAILED;
+                    login.LoginParametersViewModel.LoginToWorkspace(parameters.WorspaceFile, parameters.WorskpaceLoginUserName, parameters.WorskpaceLoginPassword);
+                }
+            });
             IsLoginVisible = true;
         }
     }

@@ -7,6 +7,7 @@ using System.Windows.Media;
 using Spark.DAL;
 using Spark.Localization;
 using Spark.Membership;
+using Spark.UserControls.Messaging;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.Utils;
 using Spark.Utils.MVVM;
@@ -424,6 +425,11 @@ namespace Spark.UserControls.Presentation
         {
             dispatcher.SafeAccessAsync(() => IsBusy = false);
             FireOnLoginFailed();
+
+            if (LaunchShutdownApplicationRequestOnLoginError)
+            {
+                broker.Broadcast(this, new ApplicationShutdownRequestWithExitCode(ShutdownApplicationExitCode));
+            }
         }
 
         private void LoginParametersViewModel_OnLoginSuccessfullyCompleted(object sender, EventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading.Tasks;
 using Topics.Radical.ComponentModel.Messaging;
 using Topics.Radical.Windows.Presentation.ComponentModel;
 using Spark.DAL;
@@ -13,11 +14,14 @@ using Spark.Utils.Services;
 using Spark.Utils.Settings;
 using Topics.Radical.Model;
 using Spark.UserControls;
+using Spark.UserControls.Messaging;
 
 namespace Spark.UserControls.Presentation.ComponentModel
 {
     public abstract class AbstractLoginParametersViewModel : AbstractViewModel, ICanBeValidated, System.ComponentModel.IDataErrorInfo
     {
+        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(AbstractLoginParametersViewModel));
+
         protected readonly IMembershipFactory membershipFactory;
 
         protected readonly IUserControlResolver userControlResolver;
@@ -277,6 +281,33 @@ namespace Spark.UserControls.Presentation.ComponentModel
 
         public abstract void Login();
         public abstract Spark.DAL.LoginParameters GetLoginParameters();
+
+        /// <summary>
+        /// Logs in without the form to the exported workspace the export player's command line names (/w), as the
+        /// user and password given with it (/wlu, /wlp); the login goes through the same events as the form's.
+        /// </summary>
+        public void LoginToWorkspace(string workspaceFile, string username, string password)
+        {
+            this.FireOnLoginBegin();
+
+            Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    var session = this.membershipFactory.Create().Login(string.Empty, 0, username, password, workspaceFile, this.LoginType);
+
+                    this.broker.Broadcast(this, new UserLoggedIn(session));
+
+                    this.FireOnLoginSuccessfullyCompleted();
+                }
+                catch (System.Exception ex)
+                {
+                    log.Error(string.Format(Strings.UserLoginFailedDetails, ex.Message), ex);
+
+                    this.FireOnLoginFailed();
+                }
+            });
+        }
 
         #region ICanBeValidated
 

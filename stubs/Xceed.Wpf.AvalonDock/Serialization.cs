@@ -64,12 +64,27 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
                 .GroupBy(c => c.ContentId).ToDictionary(g => g.Key, g => g.First().Content);
 
             var root = new LayoutRoot();
-            var panel = xml.Element("RootPanel")?.Elements().Select(e => Read(e, previous)).OfType<LayoutPanel>().FirstOrDefault();
+            var panel = xml.Element("RootPanel")?.Elements().Select(Read).OfType<LayoutPanel>().FirstOrDefault();
             if (panel != null) root.RootPanel = panel;
-            foreach (var w in (xml.Element("FloatingWindows")?.Elements() ?? Enumerable.Empty<XElement>()).Select(e => Read(e, previous)).OfType<LayoutFloatingWindow>())
+            foreach (var w in (xml.Element("FloatingWindows")?.Elements() ?? Enumerable.Empty<XElement>()).Select(Read).OfType<LayoutFloatingWindow>())
                 root.FloatingWindows.Add(w);
-            foreach (var a in (xml.Element("Hidden")?.Elements() ?? Enumerable.Empty<XElement>()).Select(e => Read(e, previous)).OfType<LayoutAnchorable>())
+            foreach (var a in (xml.Element("Hidden")?.Elements() ?? Enumerable.Empty<XElement>()).Select(Read).OfType<LayoutAnchorable>())
                 root.Hidden.Add(a);
+
+            // the contents are handed to the callback once the tree stands, so each knows where it lies (visible, hidden)
+            foreach (var content in root.Descendents().OfType<LayoutContent>().ToList())
+            {
+                object old;
+                previous.TryGetValue(content.ContentId ?? string.Empty, out old);
+                var args = new LayoutSerializationCallbackEventArgs(content, old);
+                LayoutSerializationCallback?.Invoke(this, args);
+                if (args.Cancel || args.Content == null)
+                    content.Parent?.RemoveChild(content);
+                else
+                    content.Content = args.Content;
+            }
+            foreach (var w in root.FloatingWindows.Where(w => !((ILayoutContainer)w).Children.Any()).ToList())
+                root.FloatingWindows.Remove(w);
 
             manager.Layout = root;
         }
@@ -103,27 +118,27 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
             return x;
         }
 
-        private ILayoutElement Read(XElement x, System.Collections.Generic.IDictionary<string, object> previous)
+        private static ILayoutElement Read(XElement x)
         {
             switch (x.Name.LocalName)
             {
                 case "LayoutPanel":
                     var panel = new LayoutPanel { Orientation = (Orientation)Enum.Parse(typeof(Orientation), (string)x.Attribute("Orientation") ?? "Horizontal") };
-                    foreach (var c in x.Elements().Select(e => Read(e, previous)).OfType<ILayoutPanelElement>()) panel.Children.Add(c);
+                    foreach (var c in x.Elements().Select(Read).OfType<ILayoutPanelElement>()) panel.Children.Add(c);
                     return panel;
                 case "LayoutAnchorablePane":
                     var pane = new LayoutAnchorablePane { Name = (string)x.Attribute("Name") };
-                    foreach (var c in x.Elements().Select(e => Read(e, previous)).OfType<LayoutAnchorable>()) pane.Children.Add(c);
+                    foreach (var c in x.Elements().Select(Read).OfType<LayoutAnchorable>()) pane.Children.Add(c);
                     return pane;
                 case "LayoutDocumentPane":
                     var docs = new LayoutDocumentPane { Name = (string)x.Attribute("Name") };
-                    foreach (var c in x.Elements().Select(e => Read(e, previous)).OfType<LayoutContent>()) docs.Children.Add(c);
+                    foreach (var c in x.Elements().Select(Read).OfType<LayoutContent>()) docs.Children.Add(c);
                     return docs;
                 case "LayoutAnchorableFloatingWindow":
                 case "LayoutDocumentFloatingWindow":
                     LayoutFloatingWindow window = x.Name.LocalName == "LayoutAnchorableFloatingWindow" ? (LayoutFloatingWindow)new LayoutAnchorableFloatingWindow() : new LayoutDocumentFloatingWindow();
-                    foreach (var c in x.Elements().Select(e => Read(e, previous)).Where(c => c != null)) window.Children.Add(c);
-                    return window.Children.Any() ? window : null;
+                    foreach (var c in x.Elements().Select(Read).Where(c => c != null)) window.Children.Add(c);
+                    return window;
                 case "LayoutAnchorable":
                 case "LayoutDocument":
                     LayoutContent content = x.Name.LocalName == "LayoutAnchorable" ? (LayoutContent)new LayoutAnchorable() : new LayoutDocument();
@@ -135,14 +150,6 @@ namespace Xceed.Wpf.AvalonDock.Layout.Serialization
                     content.FloatingWidth = (double?)x.Attribute("FloatingWidth") ?? 0;
                     content.FloatingHeight = (double?)x.Attribute("FloatingHeight") ?? 0;
                     content.IsMaximized = (bool?)x.Attribute("IsMaximized") ?? false;
-
-                    object old;
-                    previous.TryGetValue(content.ContentId ?? string.Empty, out old);
-                    var args = new LayoutSerializationCallbackEventArgs(content, old);
-                    LayoutSerializationCallback?.Invoke(this, args);
-                    if (args.Cancel || args.Content == null)
-                        return null;
-                    content.Content = args.Content;
                     return content;
             }
             return null;

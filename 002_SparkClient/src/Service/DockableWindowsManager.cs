@@ -433,7 +433,7 @@ namespace Spark.Client.Service
 								}
 								else if (BootConfiguration.BootParameters.Playback)
 								{
-									broker.Dispatch(this, new ActivateQuadViewRequested { Quad = quad, StartTime = BootConfiguration.BootParameters.StartTime });
+									broker.Dispatch(this, new ActivateQuadViewRequested { Quad = quad, QuadMode = QuadMode.Playback, StartTime = BootConfiguration.BootParameters.StartTime });
 
 									if (BootConfiguration.BootParameters.FullScreen)
 										((QuadViewModel)Docs.First(d => d is QuadViewModel)).SendTileToFullScreen(0);

@@ -879,9 +879,9 @@ namespace Spark.Client.Presentation.Alarms
                         }
 
                         initializeParameters.Quad = q;
-                        // Only live panes apply the chosen alarm mode; playback panes always use
-                        // Normal.
-                        initializeParameters.QuadMode = this is AlarmsLiveViewModel ? alarmQuadMode.ToQuadMode() : QuadMode.Normal;
+                        // Only live panes apply the chosen alarm mode; history panes always play
+                        // back.
+                        initializeParameters.QuadMode = this is AlarmsLiveViewModel ? alarmQuadMode.ToQuadMode() : QuadMode.Playback;
 
                         ushort j = 0;
                         // j walks the resources once each, while k walks tiles. In

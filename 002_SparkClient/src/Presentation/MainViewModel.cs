@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -31,9 +32,10 @@ namespace Spark.Client.Presentation
     /// <summary>
     /// Main window of the client: once the window is loaded it hands the docking manager to the dockable
     /// windows manager and shows the login; after the login it shows the main menu, whose commands send the
-    /// requests the client's handlers serve, and the menu pages.
+    /// requests the client's handlers serve, and the menu pages. Closing the window while logged in logs out as
+    /// the logout command does, which saves the layout.
     /// </summary>
-    public class MainViewModel : AbstractViewModel, IExpectViewLoadedCallback
+    public class MainViewModel : AbstractViewModel, IExpectViewLoadedCallback, IExpectViewClosingCallback
     {
         /// <summary>File, in the client configuration directory, where the docking layout is saved.</summary>
         internal const string LAYOUT_FILENAME = "Layout.layout";
@@ -192,6 +194,14 @@ namespace Spark.Client.Presentation
                 }
             });
             IsLoginVisible = true;
+        }
+
+        public void OnViewClosing(CancelEventArgs e)
+        {
+            if (IsLoggedIn)
+            {
+                broker.Dispatch(this, new LogoutRequested());
+            }
         }
     }
 }

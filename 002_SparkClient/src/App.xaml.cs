@@ -631,6 +631,9 @@ namespace Spark.Client
 
                     // The control keyboards are listed from now on (the manager hooks the main window's device changes).
                     ((IControlKeyboardManager)s.GetService(typeof(IControlKeyboardManager))).StartAutoScan();
+
+                    // The licences monitor follows the SDK from before the login, so About shows the warning it computes.
+                    s.GetService(typeof(Spark.UserControls.Services.ILicensesStatusMonitor));
                 })
                 .OnUnhandledException((e) =>
                 {

@@ -674,6 +674,8 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             this.HomeMapLayerTreeViewItem = this.viewModelResolver.GetViewModel<MapNavigateLayerTreeViewItemViewModel>();
             this.HomeMapLayerTreeViewItem.Initialize(null, mapLayerResource);
+            // the tree starts on the home layer, so the first layer picked in it is a move (SelectedTreeViewItemChanged skips a selection without a previous one)
+            this.HomeMapLayerTreeViewItem.IsSelected = true;
             this.NavigationMapLayers.Add(this.HomeMapLayerTreeViewItem);
 
             this.CurrentMapLayerVM.NavigationMapLayers = this.NavigationMapLayers;

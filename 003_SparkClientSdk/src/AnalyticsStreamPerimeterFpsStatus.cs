@@ -15,6 +15,6 @@ namespace Spark.Client.Sdk
 		[Description("UNKNOW")]
         Unknown,
         // members that callers in other parts use
-        Correct,
+        Correct = Optimal,
 	}
 }

@@ -21,8 +21,8 @@ namespace Spark.Client.Sdk
 		[Description("UNKNOW")]
         Unknown,
         // members that callers in other parts use
-        Correct,
-        HighResolution,
-        LowResolution,
+        Correct = Optimal,
+        HighResolution = High,
+        LowResolution = Low,
 	}
 }

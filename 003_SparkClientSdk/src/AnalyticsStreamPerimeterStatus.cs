@@ -27,8 +27,8 @@ namespace Spark.Client.Sdk
 		[Description("UNKNOW")]
         Unknown,
         // members that callers in other parts use
-        NotAvailable,
         Unconfigured,
+        NotAvailable = StreamNotAvailable,
 
 	}
 }

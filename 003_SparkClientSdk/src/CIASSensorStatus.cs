@@ -44,17 +44,17 @@ namespace Spark.Client.Sdk
 		[Description("unknown")]
 		Unknown,
 		// members that callers in other parts use
-		Alarmed,
-		Connection,
-		CutAlarmStatus,
-		FenceAlarmStatus,
 		InputAlarmStatus,
-		NoAnswer,
-		Online,
-		PreAlarm,
-		PreAlarmed,
-		ReportPinPoint,
 		SyntheticAlarmDual2,
 		SyntheticAlarmDual3,
+		Alarmed = Alarm,
+		Connection = Connected,
+		CutAlarmStatus = Cutalarm,
+		FenceAlarmStatus = Fencealarm,
+		NoAnswer = Noanswer,
+		Online = Connected,
+		PreAlarm = Prealarm,
+		PreAlarmed = Prealarm,
+		ReportPinPoint = Pinpoint,
 	}
 }

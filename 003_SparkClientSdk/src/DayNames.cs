@@ -13,7 +13,7 @@ namespace Spark.Client.Sdk
 		Friday,
 		Saturday =0,
 		// members that callers in other parts use
-		All = 8,
+		All = Everyday,
 
 	}
 }

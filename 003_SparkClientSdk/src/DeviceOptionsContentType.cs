@@ -5,6 +5,6 @@ namespace Spark.Client.Sdk
 		None,
 		XML,
 		// members that callers use
-		DevicePTZControllerChannel
+		DevicePTZControllerChannel = XML
 	}
 }

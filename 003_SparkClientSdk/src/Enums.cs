@@ -179,8 +179,8 @@ namespace Spark.Client.Sdk
         BMP,
         PNG,
         // members that callers in other parts use
-        Jpg,
-        Undefined,
+        Jpg = JPG,
+        Undefined = Unknown,
     }
 
     public enum LicenseProviders

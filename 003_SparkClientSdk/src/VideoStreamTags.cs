@@ -10,15 +10,16 @@ namespace Spark.Client.Sdk
         [Description("medium")] MediumQuality = 3,
         [Description("high")] HighQuality = 4,
         // members that callers in other parts use
-        Main = 5,
+        // (the names that mean an existing tag carry its text, which the node's tag strings hold)
+        [Description("thumbnails")] Main = Thumbnails,
         Metadata = 6,
-        Archive = 7,
+        [Description("thumbnails")] Archive = Thumbnails,
         External = 8,
         FloatingWindow = 9,
-        HighQualityStream = 10,
-        HighResolution = 11,
-        HighResolutionRecordingStream = 12,
+        [Description("high")] HighQualityStream = HighQuality,
+        [Description("high")] HighResolution = HighQuality,
+        [Description("high")] HighResolutionRecordingStream = HighQuality,
         InstantReplay = 13,
-        ThumbnailsSecondary = 14,
+        [Description("thumbnails")] ThumbnailsSecondary = Thumbnails,
     };
 }

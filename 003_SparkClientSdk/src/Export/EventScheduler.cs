@@ -41,7 +41,7 @@ namespace Spark.Client.Sdk.Export
                 var daysNode = GetXmlChildNode(() => Days);
                 if (daysNode != null)
                 {
-                    XmlElement child = daysNode.OwnerDocument.CreateElement(dayName.ToString());
+                    XmlElement child = daysNode.OwnerDocument.CreateElement(SdkStringToTypesExtensions.FirstName(dayName));
                     if (child != null)
                     {
                        var eventSchedulerDay = new EventSchedulerDay();

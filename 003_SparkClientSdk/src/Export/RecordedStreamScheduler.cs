@@ -55,7 +55,7 @@ namespace Spark.Client.Sdk.Export
 			if (isDayNameUnique) {
 				XmlElement daysNode = GetXmlChildNode(() => Days);
 				if ((daysNode != null) && (daysNode.OwnerDocument != null)) {
-					XmlElement dayNode = daysNode.OwnerDocument.CreateElement(dayName.ToString());
+					XmlElement dayNode = daysNode.OwnerDocument.CreateElement(SdkStringToTypesExtensions.FirstName(dayName));
 					daysNode.AppendChild(dayNode);
 					var day = new RecordedStreamSchedulerDay(dayNode, Resource);
 					day.Name = dayName;

@@ -46,7 +46,7 @@ namespace Spark.Client.Sdk.Export
                 var daysNode = GetXmlChildNode(() => Days);
                 if ((daysNode != null) && (daysNode.OwnerDocument != null))
                 {
-                    var dayNode = daysNode.OwnerDocument.CreateElement(dayName.ToString());
+                    var dayNode = daysNode.OwnerDocument.CreateElement(Extensions.SdkStringToTypesExtensions.FirstName(dayName));
                     daysNode.AppendChild(dayNode);
                     var result = new UsersGroupSchedulerDay(dayNode, Resource);
                     result.Name = dayName;

@@ -366,10 +366,19 @@ namespace Spark.Client.Sdk.Extensions
             return (timeSpan);
         }
 
+        // A name added for an existing member shares its value, and ToString may give either name;
+        // the text written is the name declared first, the existing member's.
+        internal static string FirstName<TEnum>(TEnum value) where TEnum : struct
+        {
+            var field = typeof(TEnum).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                                     .FirstOrDefault(f => value.Equals(f.GetValue(null)));
+            return (field != null ? field.Name : value.ToString());
+        }
+
         //DayNames management ...
         public static string ToSdkString(this DayNames value)
         {
-            return (value.ToString().ToLowerInvariant());
+            return (FirstName(value).ToLowerInvariant());
         }
 
         public static DayNames ToSdkDayName(this string value)
@@ -607,7 +616,7 @@ namespace Spark.Client.Sdk.Extensions
 
         public static string ToSdkString(this ImageFileFormats value)
         {
-            return (value.ToString().ToLowerInvariant());
+            return (FirstName(value).ToLowerInvariant());
         }
 
         //CIASConnectionType management ...
@@ -661,7 +670,7 @@ namespace Spark.Client.Sdk.Extensions
 
         public static string ToSdkString(this CIASSensorType value)
         {
-            return (value.ToString().ToLowerInvariant());
+            return (FirstName(value).ToLowerInvariant());
         }
 
         //Color management ...

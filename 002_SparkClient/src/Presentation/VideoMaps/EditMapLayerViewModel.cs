@@ -70,7 +70,7 @@ namespace Spark.Client.Presentation.VideoMaps
 			SetInitialPropertyValue(() => BusyMessage, Strings.LoadingPleaseWait);
 
 			var fileFormats = new List<ImageFileFormats>();
-			foreach (ImageFileFormats quadMonitor in Enum.GetValues(typeof(ImageFileFormats)))
+			foreach (ImageFileFormats quadMonitor in Enum.GetValues(typeof(ImageFileFormats)).Cast<ImageFileFormats>().Distinct())
 			{
 			
 				fileFormats.Add(quadMonitor);

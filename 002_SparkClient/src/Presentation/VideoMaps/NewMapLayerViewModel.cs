@@ -78,7 +78,7 @@ namespace Spark.Client.Presentation.VideoMaps
             this.SetInitialPropertyValue(() => this.ImageHeight, (ushort)0);
             this.SetInitialPropertyValue(() => this.ImageWidth, (ushort)0);
             var formats = new List<ImageFileFormats>();
-            foreach (var format in Enum.GetValues(typeof(ImageFileFormats)))
+            foreach (var format in Enum.GetValues(typeof(ImageFileFormats)).Cast<ImageFileFormats>().Distinct())
             {
                 formats.Add((ImageFileFormats)format);
             }

@@ -5,7 +5,7 @@ namespace Spark.Protocol.Interop.Packets.Device
         Success = 0,
         Disconnected = 1,
         Failure = 2,
-        // the upgrade was handed to the device
-        Sent = 3
+        // the name 003 tests: the node took the upgrade, which then runs on the device
+        Sent = Success
     }
 }

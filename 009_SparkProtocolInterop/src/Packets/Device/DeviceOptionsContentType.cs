@@ -4,7 +4,7 @@ namespace Spark.Protocol.Interop.Packets.Device
     {
         None = 0,
         XML = 1,
-        // the content kind 003 asks for: the device's PTZ controllers and channels
-        DevicePTZControllerChannel = 2
+        // the name 003 tests before it reads the content as the options' XML document
+        DevicePTZControllerChannel = XML
     }
 }

@@ -18,8 +18,8 @@ namespace Spark.Client.Sdk
 		[Description("AVAILABLE")]
 		Available,
 		// members that callers in other parts use
-		Licensed,
-		NotLicensed,
-		Valid,
+		Licensed = Available,
+		NotLicensed = NotAvailable,
+		Valid = Available,
 	}
 }

@@ -15,6 +15,6 @@ namespace Spark.Client.Sdk
 		[Description("LOST")]
 		Lost,
 		// members that callers in other parts use
-		Running,
+		Running = Available,
 	}
 }

@@ -44,8 +44,8 @@ namespace Spark.Client.Sdk
         NoManualTrigger,
         SomethingNotCompleted,
         GenericFailure,        
-        AlarmOwnerAlreadyChanged,
-        OpSrvrAckAFNFD
+        AlarmOwnerAlreadyChanged = AlreadyAssigned,
+        OpSrvrAckAFNFD = 12
     }
 
     [FlagsAttribute]
@@ -203,10 +203,10 @@ namespace Spark.Client.Sdk
         [Description("spark_client")]
         Client,
         // members that callers in other parts use
-        Enterprise,
         Local,
-        Onvif,
-        Professional,
-        Standard,
+        Enterprise = NorvarenChannel,
+        Onvif = OnvifChannel,
+        Professional = ProfessionalChannel,
+        Standard = SmartChannel,
     }
 }

@@ -13,8 +13,8 @@ namespace Spark.Client.Sdk
         AuthenticationUnknown,
 		ConfigClientSingletonFailure,
 		// members that callers in other parts use
-		NoError,
 		NodeNotAvailable,
-		AuthenticationModuleError,
+		NoError = None,
+		AuthenticationModuleError = AuthenticationUnknown,
 	}
 }

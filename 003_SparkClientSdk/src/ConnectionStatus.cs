@@ -14,6 +14,6 @@ namespace Spark.Client.Sdk
         TryingToConnect,
         ConnectionSuccess,
         Aborting,
-        Identified,
+        Identified = Connected,
     }
 }

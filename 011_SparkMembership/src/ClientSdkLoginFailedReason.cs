@@ -53,7 +53,7 @@ namespace Spark.Membership
         /// Export into archive unable to mount specified archive.
         /// </summary>
         ExportArchiveMountError,
-        WrongAddress,
-        WrongHost,
+        WrongAddress = NodeNotAvailable,
+        WrongHost = NodeNotAvailable,
     }
 }

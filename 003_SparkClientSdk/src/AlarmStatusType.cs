@@ -26,7 +26,7 @@ namespace Spark.Client.Sdk
         [Description("Forced Closure")]
         ForcedClosure = 144,
         // members that callers in other parts use
-        None = 0,
+        None = Unknown,
         New = 256,
         Active = 512,
         AlarmsStatusActive = 1024,

@@ -238,7 +238,7 @@ namespace Spark.Client.Presentation.Alarms
 
                     #region Statuses
 
-                    var statusVMs = Enum.GetValues(typeof(AlarmStatusType)).Cast<AlarmStatusType>().Select(status =>
+                    var statusVMs = Enum.GetValues(typeof(AlarmStatusType)).Cast<AlarmStatusType>().Distinct().Select(status =>
                     {
                         var result = new AlarmStatusViewModel(broker, dispatcher, systemTouchSupported, commonSettingsFactory);
                         result.Initialize(status);

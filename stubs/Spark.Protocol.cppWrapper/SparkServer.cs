@@ -96,7 +96,10 @@ namespace Spark.Protocol.cppWrapper
         };
 
         private readonly TcpListener m_listener;
-        private readonly Dictionary<string, string> m_users;
+        private readonly string m_usersFile;
+        private readonly Dictionary<string, Guid> m_userUids = new Dictionary<string, Guid>();
+        /// <summary>Each alarm's assignee.</summary>
+        private readonly Dictionary<Guid, Guid> m_assignees = new Dictionary<Guid, Guid>();
 
         public readonly Guid NodeUid = Guid.NewGuid();
         public readonly Guid ModuleUid = Guid.NewGuid();
@@ -112,6 +115,8 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid AuthenticationModuleUid = Guid.NewGuid();
         public readonly Guid UsersGroupUid = Guid.NewGuid();
         public readonly Guid DirectoryServiceModuleUid = Guid.NewGuid();
+        public readonly Guid LicenseModuleUid = Guid.NewGuid();
+        public readonly Guid EvaPerimeterModuleUid = Guid.NewGuid();
         /// <summary>Where the node reaches its camera, and the account it uses there.</summary>
         public readonly string CameraAddress = "127.0.0.1";
         public readonly ushort CameraPort = 80;
@@ -137,8 +142,14 @@ namespace Spark.Protocol.cppWrapper
         public static bool Init() { s_initialized = true; return true; }
         public static bool Quit() { var was = s_initialized; s_initialized = false; return was; }
 
-        /// <summary>Starts a node for the users of the configuration file (one "user=password" a line).</summary>
+        /// <summary>Starts a node for the users of the configuration file (one "user=password" a line), read at each login.</summary>
         public static SparkServer Start(string usersFile)
+        {
+            ReadUsers(usersFile);
+            return new SparkServer(usersFile);
+        }
+
+        private static Dictionary<string, string> ReadUsers(string usersFile)
         {
             var users = new Dictionary<string, string>();
             foreach (var line in File.ReadAllLines(usersFile))
@@ -146,7 +157,7 @@ namespace Spark.Protocol.cppWrapper
                 var at = line.IndexOf('=');
                 if (at > 0 && !line.TrimStart().StartsWith("#")) users[line.Substring(0, at).Trim()] = line.Substring(at + 1).Trim();
             }
-            return new SparkServer(users);
+            return users;
         }
 
         /// <summary>The configuration beside this assembly.</summary>
@@ -155,9 +166,9 @@ namespace Spark.Protocol.cppWrapper
             get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(SparkServer).Assembly.CodeBase).LocalPath), "SparkServer.users"); }
         }
 
-        private SparkServer(Dictionary<string, string> users)
+        private SparkServer(string usersFile)
         {
-            m_users = users;
+            m_usersFile = usersFile;
             RecordingSince = DateTime.UtcNow.Date.AddDays(-1);
             m_listener = new TcpListener(IPAddress.Loopback, 0);
             m_listener.Start();
@@ -192,10 +203,14 @@ namespace Spark.Protocol.cppWrapper
             lock (s_lock) return s_servers.TryGetValue(port, out server) ? server : null;
         }
 
-        internal bool Authenticates(string username, string password)
+        /// <summary>Whether the user is accepted; null when the node cannot read its users (the authentication fails).</summary>
+        internal bool? Authenticates(string username, string password)
         {
+            Dictionary<string, string> users;
+            try { users = ReadUsers(m_usersFile); }
+            catch (IOException) { return null; }
             string expected;
-            return username != null && m_users.TryGetValue(username, out expected) && expected == password;
+            return username != null && users.TryGetValue(username, out expected) && expected == password;
         }
 
         /// <summary>The answer to a request, or null when the node has none for it.</summary>
@@ -224,6 +239,16 @@ namespace Spark.Protocol.cppWrapper
                     foreach (var interval in RecordedIntervals(min, max, TimeSpan.Zero)) size += (long)(interval.Item2 - interval.Item1).TotalSeconds * BytesPerSecond;
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", size);
                 }
+                if (request.Type == Module1.frr.g) // assignment: refused (already assigned) when the alarm already has that assignee
+                {
+                    lock (m_assignees)
+                    {
+                        Guid assignee;
+                        if (m_assignees.TryGetValue((Guid)request["alarm"], out assignee) && assignee == (Guid)request["assignee"])
+                            return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", false, "details", 5);
+                        m_assignees[(Guid)request["alarm"]] = (Guid)request["assignee"];
+                    }
+                }
                 if (answerType == Module1.fql.g) // PTZ operations: done
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", 1);
                 return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", true);
@@ -234,6 +259,14 @@ namespace Spark.Protocol.cppWrapper
             }
         }
 
+        /// <summary>The uid of the node's user of that name (one for each name).</summary>
+        public Guid UserUid(string username)
+        {
+            Guid uid;
+            lock (m_userUids) if (!m_userUids.TryGetValue(username, out uid)) m_userUids[username] = uid = Guid.NewGuid();
+            return uid;
+        }
+
         internal void Attach(NativeClient client) { lock (m_clients) m_clients.Add(client); }
 
         /// <summary>
@@ -242,7 +275,9 @@ namespace Spark.Protocol.cppWrapper
         /// video input, scheduled to record continuously every day, as RecordedIntervals records) and its
         /// archive with a mounted volume, and an events manager with an alarm event. The device bridge also
         /// holds the node's privilege and status. An authentication module lists the client's user, its group
-        /// and the session its login opened; a directory service module stands beside it.
+        /// and the session its login opened; a directory service module stands beside it. A licence module
+        /// (its service available) holds one permanent channel licence, and a perimeter analytics module
+        /// reports its server available and its server settings' licence available, as the node writes them.
         /// </summary>
         internal List<IntPtr> BuildModules(Guid clientUid, string username)
         {
@@ -282,10 +317,18 @@ namespace Spark.Protocol.cppWrapper
             NativeModel.Adopt(evnt, events);
             var authentication = NewModule(AuthenticationModuleUid, "Spark.Module.Authentication");
             NewResource(authentication, UsersGroupUid, "usersgroup", "Operators", AuthenticationModuleUid);
-            NewResource(authentication, Guid.NewGuid(), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
+            NewResource(authentication, UserUid(username), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
             NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"), "group", UsersGroupUid.ToString("D"));
             var directory = NewModule(DirectoryServiceModuleUid, "Spark.Module.DirectoryService");
-            return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory };
+            var licensing = NewModule(LicenseModuleUid, "Spark.Module.License");
+            NewStatus(licensing, LicenseModuleUid, LicenseModuleUid, "licensesservice", 6, "on");
+            NewResource(licensing, Guid.NewGuid(), "license", "spark_channel_E", LicenseModuleUid, "total", "16", "trial", "false");
+            var eva = NewModule(EvaPerimeterModuleUid, "Spark.Module.EvaPerimeter");
+            NewStatus(eva, EvaPerimeterModuleUid, EvaPerimeterModuleUid, "serverstatus", 7, "AVAILABLE");
+            var evaSettingsUid = Guid.NewGuid();
+            var evaSettings = NewResource(eva, evaSettingsUid, "evaperimeterserversettings", "Perimeter server", EvaPerimeterModuleUid);
+            NewStatus(evaSettings, evaSettingsUid, EvaPerimeterModuleUid, "licensestatus", 7, "AVAILABLE");
+            return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory, (IntPtr)licensing, (IntPtr)eva };
         }
 
         private static Common.Module* NewModule(Guid uid, string name)
@@ -332,16 +375,20 @@ namespace Spark.Protocol.cppWrapper
             NativeModel.Add(resource, "statuses", NativeModel.New(Guid.NewGuid(), "name", name, "owner", owner, "module", module, "type", type, "value", value));
         }
 
-        /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 16: acknowledged), about the camera (described as the node describes an alarm's resource).</summary>
+        /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 4: assigned, 8: being managed,
+        /// 16: acknowledged), about the camera (described as the node describes an alarm's resource); an assigned or managed alarm
+        /// is assigned to the client's own user.</summary>
         public void SignalAlarm(long key, int status)
         {
             List<NativeClient> clients;
             lock (m_clients) clients = new List<NativeClient>(m_clients);
             foreach (var client in clients)
             {
+                if (status == 4 || status == 8) lock (m_assignees) m_assignees[EventUid] = UserUid(client.Username);
                 var packet = NativePacket.Request(NativeHeap.New(24), Module1.frt, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
                     "key", key, "alarm", EventUid, "category", "Motion", "status", status, "signaled", DateTime.UtcNow,
-                    "resources", new Dictionary<Guid, string> { { ResourceUid, "<resource uid=\"" + ResourceUid.ToString("D") + "\" name=\"Camera 1\"/>" } });
+                    "resources", new Dictionary<Guid, string> { { ResourceUid, "<resource uid=\"" + ResourceUid.ToString("D") + "\" name=\"Camera 1\"/>" } },
+                    "assignee", status == 4 || status == 8 ? new KeyValuePair<Guid, string>(UserUid(client.Username), client.Username) : new KeyValuePair<Guid, string>());
                 client.Receive(packet);
             }
         }
@@ -382,6 +429,7 @@ namespace Spark.Protocol.cppWrapper
     public sealed unsafe class NativeClient
     {
         private readonly string m_username;
+        public string Username { get { return m_username; } }
         private readonly string m_password;
         private SparkServer m_server;
         private TcpClient m_connection;
@@ -468,9 +516,10 @@ namespace Spark.Protocol.cppWrapper
             Alive = true;
             Raise("alive", node);
             var proceed = Raise("authenticate", node) as bool? == true;
-            var accepted = proceed && m_server.Authenticates(m_username, m_password);
-            Raise("authenticateresult", node, accepted ? Spark.Protocol.Client.authenticateresult_t.authenticated : Spark.Protocol.Client.authenticateresult_t.refused);
-            if (!accepted)
+            var accepted = proceed ? m_server.Authenticates(m_username, m_password) : false;
+            Raise("authenticateresult", node, accepted == true ? Spark.Protocol.Client.authenticateresult_t.authenticated
+                : accepted == null ? Spark.Protocol.Client.authenticateresult_t.failed : Spark.Protocol.Client.authenticateresult_t.refused);
+            if (accepted != true)
             {
                 SetStatus(Spark.Protocol.Client.Client.NetworkConnectionStatus.Disconnected);
                 return;

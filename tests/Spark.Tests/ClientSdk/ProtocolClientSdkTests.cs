@@ -15,8 +15,9 @@ namespace Spark.Tests.ClientSdk
     /// <summary>
     /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
     /// log in, browse the camera, find the recorder's camera (device list), list new folders and quads
-    /// (quad list), read a recorded stream's timeline, move the PTZ, acknowledge an alarm, and count
-    /// alarms from the events manager's status changes.
+    /// (quad list), read a recorded stream's timeline, move the PTZ, acknowledge and assign an alarm, count
+    /// alarms from the events manager's status changes, a failed authentication, and the licence check's
+    /// reading of the node's licence statuses.
     /// </summary>
     public class ProtocolClientSdkTests : IDisposable
     {
@@ -127,6 +128,28 @@ namespace Spark.Tests.ClientSdk
             Assert.False(client.IsConnected);
         }
 
+        /// <summary>
+        /// The node cannot read its users, so the authentication fails (not refused): the error is the one the
+        /// membership turns into its authentication error (SparkProtocolMembership itself needs CommonSettings,
+        /// whose fields are PresentationCore types).
+        /// </summary>
+        [Fact]
+        public void FailedAuthenticationIsReportedAsTheAuthenticationModuleErrorTheLoginHandles()
+        {
+            var usersFile = System.IO.Path.GetTempFileName();
+            System.IO.File.Copy(SparkServer.DefaultUsersFile, usersFile, true);
+            using (var failing = SparkServer.Start(usersFile))
+            {
+                System.IO.File.Delete(usersFile);
+                var error = ConnectionError.None;
+                client.OnConnectionError += (s, e) => error = e.ConnectionError;
+                client.Connect("127.0.0.1", (ushort)failing.Port, "admin", "spark");
+
+                WaitFor(() => error != ConnectionError.None);
+                Assert.Equal(ConnectionError.AuthenticationModuleError, error);
+            }
+        }
+
         [Fact]
         public void NodeNobodyListensForIsReportedAsNotAvailableOnceDisconnected()
         {
@@ -213,6 +236,44 @@ namespace Spark.Tests.ClientSdk
             lock (server.Received) ack = server.Received.Last(p => p["comment"] != null);
             Assert.Equal(server.EventUid, (Guid)ack["alarm"]);
             Assert.Equal("checked", ack["comment"]);
+        }
+
+        [Fact]
+        public void AssigningToMeAnAlarmAssignedToMeMeanwhileAnswersTheOwnerAlreadyChangedTheAlarmsPageLetsThrough()
+        {
+            ConnectAndWaitForModules();
+            WaitFor(() => client.GetCurrentUserSession()?.User != null);
+            var eventManager = client.GetActiveEventManagerModule();
+            IAlarmStatus status = null;
+            eventManager.OnAlarmStatusChanged += (s, e) => status = e.AlarmStatus;
+            server.SignalAlarm(7, 2);
+            WaitFor(() => status != null);
+            var alarm = eventManager.GetAlarmFromAlarmStatus(status);
+            status = null;
+            server.SignalAlarm(7, 8);
+            WaitFor(() => status != null);
+
+            // the alarms page's "assign to me" on the alarm as it listed it
+            var result = alarm.AssignTo(client.GetCurrentUserSession().User.Uid, "self").Result;
+
+            Assert.True(result.AnswerReceived);
+            Assert.False(result.Result);
+            Assert.Equal(OpResultDetails.AlarmOwnerAlreadyChanged, result.ResultDetails);
+        }
+
+        [Fact]
+        public void AvailablePerimeterServerAndLicenceRaiseNoLicenceWarning()
+        {
+            using (var monitor = new Spark.UserControls.Services.LicensesStatusMonitor(new OneClientFactory(client)))
+            {
+                ConnectAndWaitForModules();
+                // the node writes both as AVAILABLE
+                WaitFor(() => client.GetModules<IEvaPerimeterModule>().SingleOrDefault()?.ServerSettings?.LicenseStatus == EvaPerimeterLicenseStatus.Available
+                    && client.GetActiveLicenseModule()?.Licenses.Any() == true);
+                Thread.Sleep(300);
+
+                Assert.False(monitor.AreLicensesInWarning);
+            }
         }
 
         [Fact]

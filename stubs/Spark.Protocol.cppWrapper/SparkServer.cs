@@ -115,7 +115,6 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid AuthenticationModuleUid = Guid.NewGuid();
         public readonly Guid UsersGroupUid = Guid.NewGuid();
         public readonly Guid DirectoryServiceModuleUid = Guid.NewGuid();
-        public readonly Guid LicenseModuleUid = Guid.NewGuid();
         public readonly Guid EvaPerimeterModuleUid = Guid.NewGuid();
         /// <summary>Where the node reaches its camera, and the account it uses there.</summary>
         public readonly string CameraAddress = "127.0.0.1";
@@ -275,9 +274,9 @@ namespace Spark.Protocol.cppWrapper
         /// video input, scheduled to record continuously every day, as RecordedIntervals records) and its
         /// archive with a mounted volume, and an events manager with an alarm event. The device bridge also
         /// holds the node's privilege and status. An authentication module lists the client's user, its group
-        /// and the session its login opened; a directory service module stands beside it. A licence module
-        /// (its service available) holds one permanent channel licence, and a perimeter analytics module
-        /// reports its server available and its server settings' licence available, as the node writes them.
+        /// and the session its login opened; a directory service module stands beside it. A perimeter
+        /// analytics module reports its server available and its server settings' licence not available (the
+        /// stand-in grants no licence, and has no licence module).
         /// </summary>
         internal List<IntPtr> BuildModules(Guid clientUid, string username)
         {
@@ -320,15 +319,14 @@ namespace Spark.Protocol.cppWrapper
             NewResource(authentication, UserUid(username), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
             NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"), "group", UsersGroupUid.ToString("D"));
             var directory = NewModule(DirectoryServiceModuleUid, "Spark.Module.DirectoryService");
-            var licensing = NewModule(LicenseModuleUid, "Spark.Module.License");
-            NewStatus(licensing, LicenseModuleUid, LicenseModuleUid, "licensesservice", 6, "on");
-            NewResource(licensing, Guid.NewGuid(), "license", "spark_channel_E", LicenseModuleUid, "total", "16", "trial", "false");
             var eva = NewModule(EvaPerimeterModuleUid, "Spark.Module.EvaPerimeter");
             NewStatus(eva, EvaPerimeterModuleUid, EvaPerimeterModuleUid, "serverstatus", 7, "AVAILABLE");
             var evaSettingsUid = Guid.NewGuid();
             var evaSettings = NewResource(eva, evaSettingsUid, "evaperimeterserversettings", "Perimeter server", EvaPerimeterModuleUid);
-            NewStatus(evaSettings, evaSettingsUid, EvaPerimeterModuleUid, "licensestatus", 7, "AVAILABLE");
-            return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory, (IntPtr)licensing, (IntPtr)eva };
+            AddElement(evaSettings, eva, Complex("evaperimeterlicense"));
+            // a licence the node holds for nothing: the stand-in grants none
+            NewStatus(evaSettings, evaSettingsUid, EvaPerimeterModuleUid, "licensestatus", 7, "NOT_AVAILABLE");
+            return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory, (IntPtr)eva };
         }
 
         private static Common.Module* NewModule(Guid uid, string name)

@@ -16,8 +16,8 @@ namespace Spark.Tests.ClientSdk
     /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
     /// log in, browse the camera, find the recorder's camera (device list), list new folders and quads
     /// (quad list), read a recorded stream's timeline, move the PTZ, acknowledge and assign an alarm, count
-    /// alarms from the events manager's status changes, a failed authentication, and the licence check's
-    /// reading of the node's licence statuses.
+    /// alarms from the events manager's status changes, a failed authentication, and the reading of the
+    /// node's perimeter licence status.
     /// </summary>
     public class ProtocolClientSdkTests : IDisposable
     {
@@ -261,19 +261,19 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(OpResultDetails.AlarmOwnerAlreadyChanged, result.ResultDetails);
         }
 
+        /// <summary>The perimeter licence the node reports NOT_AVAILABLE reads, in About's licence list, as no licence service.</summary>
         [Fact]
-        public void AvailablePerimeterServerAndLicenceRaiseNoLicenceWarning()
+        public void PerimeterLicenceReportedNotAvailableReadsAsNoLicenceService()
         {
-            using (var monitor = new Spark.UserControls.Services.LicensesStatusMonitor(new OneClientFactory(client)))
-            {
-                ConnectAndWaitForModules();
-                // the node writes both as AVAILABLE
-                WaitFor(() => client.GetModules<IEvaPerimeterModule>().SingleOrDefault()?.ServerSettings?.LicenseStatus == EvaPerimeterLicenseStatus.Available
-                    && client.GetActiveLicenseModule()?.Licenses.Any() == true);
-                Thread.Sleep(300);
+            ConnectAndWaitForModules();
+            WaitFor(() => client.GetModules<IEvaPerimeterModule>().SingleOrDefault()?.ServerSettings?.LicenseStatus == EvaPerimeterLicenseStatus.NotAvailable);
+            var information = new Spark.UserControls.Presentation.ComponentModel.EvaPerimeterLicenseInformationViewModel(
+                new Topics.Radical.Messaging.MessageBroker(null), new Spark.Tests.UserControls.InlineDispatcher(), null, null);
 
-                Assert.False(monitor.AreLicensesInWarning);
-            }
+            information.Initialize(client.GetModules<IEvaPerimeterModule>().Single());
+
+            Assert.False(information.IsLicensed);
+            Assert.False(information.IsLicenseServiceAvailable);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the native decoders and format writers: frames from image files, the archive store or a plain frame; writers for files, image folders and the archive.
+// Stand-in for the native decoders and format writers: frames from image files, the archive store, a node's recording or a plain frame; writers for files, image folders and the archive.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -145,6 +145,53 @@ namespace Spark.Interop.MediaSources.Helpers
                 for (uint x = 0; x < Width; x++)
                     frame.SetPixel(x, y, 128, 128, 128);
             return frame;
+        }
+    }
+
+    /// <summary>
+    /// A node's recording: blank frames of the given size at the frame rate through each recorded interval, timed in it.
+    /// </summary>
+    internal class RecordedFrames : IFrameSource
+    {
+        private readonly List<Tuple<DateTime, DateTime>> intervals;
+        private readonly uint[] firstIndexes;
+        private readonly MediaPixelFormats format;
+        private readonly uint count;
+
+        public RecordedFrames(List<Tuple<DateTime, DateTime>> intervals, uint width, uint height, double fps, MediaPixelFormats format)
+        {
+            this.intervals = intervals;
+            this.format = format;
+            Width = width;
+            Height = height;
+            Fps = fps;
+            firstIndexes = new uint[intervals.Count];
+            for (int i = 0; i < intervals.Count; i++)
+            {
+                firstIndexes[i] = count;
+                count += (uint)Math.Ceiling((intervals[i].Item2 - intervals[i].Item1).TotalSeconds * fps);
+            }
+        }
+
+        public uint Width { get; private set; }
+        public uint Height { get; private set; }
+        public double Fps { get; private set; }
+        public double Duration { get { return count / Fps; } }
+        public uint Count { get { return count; } }
+
+        public Frame Get(uint index)
+        {
+            if (index >= count)
+            {
+                return null;
+            }
+            int at = Array.BinarySearch(firstIndexes, index);
+            if (at < 0)
+            {
+                at = ~at - 1;
+            }
+            var time = intervals[at].Item1.AddSeconds((index - firstIndexes[at]) / Fps);
+            return Frame.Create(index, Width, Height, format, time, (time - intervals[0].Item1).TotalSeconds);
         }
     }
 

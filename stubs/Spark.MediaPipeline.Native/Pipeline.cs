@@ -1,4 +1,4 @@
-// Stand-in for one native media pipeline: a small state machine (Stopped/Starting/Playing/Pausing/Paused/Stopping) whose worker thread delivers frames and writes downloads.
+// Stand-in for one native media pipeline: a small state machine (Stopped/Starting/Playing/Pausing/Paused/Stopping) whose worker thread delivers frames (of files, the archive, a network source or a node's recording read through its protocol client) and writes downloads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +10,7 @@ using Spark.Archive;
 using Spark.Interop.MediaData;
 using Spark.Interop.MediaSources.Wrapper;
 using Spark.Media.Pipeline;
+using Spark.Protocol.cppWrapper;
 using Cpp = Spark.Utils.Cpp;
 using MediaPixelFormats = Spark.Media.PixelFormats;
 
@@ -103,6 +104,18 @@ namespace Spark.Interop.MediaSources.Helpers
                     return uri.LocalPath;
                 }
                 return location;
+            }
+        }
+
+        /// <summary>
+        /// The connected protocol client whose uid a Local source names: the node's recording of the stream is read through it.
+        /// </summary>
+        private NativeClient RecordingClient
+        {
+            get
+            {
+                Guid client;
+                return source.Protocol == StreamProtocol.Local && Guid.TryParse(Location, out client) ? NativeMethods.StoredClient(client) : null;
             }
         }
 
@@ -309,6 +322,10 @@ namespace Spark.Interop.MediaSources.Helpers
             {
                 return ReturnCodes.SUCCESS;
             }
+            if (RecordingClient != null)
+            {
+                return RecordingClient.RecordedIntervals(source.Uid, DateTime.MinValue, DateTime.MaxValue) != null ? ReturnCodes.SUCCESS : ReturnCodes.ERROR_INVALID_ARGUMENT;
+            }
             string path = LocalPath;
             if (IsArchive)
             {
@@ -411,6 +428,18 @@ namespace Spark.Interop.MediaSources.Helpers
                     return error;
                 }
                 frames = new PlainFrames(width, height, fps, pixelFormat, startTime, stopTime, false);
+                return ReturnCodes.SUCCESS;
+            }
+
+            if (RecordingClient != null)
+            {
+                var intervals = RecordingClient.RecordedIntervals(source.Uid, startTime.HasValue ? startTime.Value.ToUniversalTime() : DateTime.MinValue,
+                    stopTime.HasValue ? stopTime.Value.ToUniversalTime() : DateTime.MaxValue);
+                if (intervals == null)
+                {
+                    return ReturnCodes.ERROR_INVALID_ARGUMENT;
+                }
+                frames = new RecordedFrames(intervals, NativePlayer.Width, NativePlayer.Height, fps, pixelFormat);
                 return ReturnCodes.SUCCESS;
             }
 

@@ -8,7 +8,7 @@ namespace Spark.Protocol.cppWrapper
     public static unsafe class NativeMethods
     {
         private static readonly object s_store_lock = new object();
-        private static readonly HashSet<Guid> s_stored_clients = new HashSet<Guid>();
+        private static readonly Dictionary<Guid, NativeClient> s_stored_clients = new Dictionary<Guid, NativeClient>();
         private static readonly Dictionary<Guid, Guid> s_stored_keys = new Dictionary<Guid, Guid>();
 
         public static void* @new(ulong size) { return NativeHeap.New(size); }
@@ -19,8 +19,9 @@ namespace Spark.Protocol.cppWrapper
         // the client: constructed, given its callbacks, started, sent packets, finalized
         public static Client.Client* Spark_Protocol_Client_Stdlib_Client_Construct(Client.Client* block, uuid client_uid, string username, string password)
         {
-            lock (s_store_lock) s_stored_clients.Add(client_uid.g);
-            return (Client.Client*)NativeHeap.Set(block, new NativeClient(block, client_uid.g, username, password));
+            var client = new NativeClient(block, client_uid.g, username, password);
+            lock (s_store_lock) s_stored_clients[client_uid.g] = client;
+            return (Client.Client*)NativeHeap.Set(block, client);
         }
         public static void Spark_Protocol_Client_Stdlib_Client_SetCallback(Client.Client* client, string name, Delegate callback) { Of(client).Callbacks[name] = callback; }
         public static bool Spark_Protocol_Client_Stdlib_Client_Start(Client.Client* client, string host, ushort port) { return Of(client).Start(host, port); }
@@ -63,10 +64,12 @@ namespace Spark.Protocol.cppWrapper
         public static bool Spark_Protocol_Client_Player_Stop(Client.Player* player) { var p = NativeHeap.Get<NativePlayer>(player); return p != null && p.Stop(); }
 
         // stored clients and keys
-        public static bool Spark_Protocol_Client_Stdlib_Client_IsStored(uuid client) { lock (s_store_lock) return s_stored_clients.Contains(client.g); }
+        public static bool Spark_Protocol_Client_Stdlib_Client_IsStored(uuid client) { lock (s_store_lock) return s_stored_clients.ContainsKey(client.g); }
         public static bool Spark_Protocol_Client_Stdlib_Client_Unstore(uuid client) { lock (s_store_lock) return s_stored_clients.Remove(client.g); }
+        /// <summary>The stored client of the uid, through which the media pipeline reads the node's recordings; null when none.</summary>
+        public static NativeClient StoredClient(Guid client) { NativeClient stored; lock (s_store_lock) return s_stored_clients.TryGetValue(client, out stored) ? stored : null; }
         public static bool Spark_Protocol_Client_Stdlib_Client_Cleanup() { lock (s_store_lock) { s_stored_clients.Clear(); s_stored_keys.Clear(); } return true; }
-        public static bool Spark_Protocol_Client_Stdlib_Client_StoreKey(uuid key, uuid client) { lock (s_store_lock) { if (!s_stored_clients.Contains(client.g)) return false; s_stored_keys[key.g] = client.g; return true; } }
+        public static bool Spark_Protocol_Client_Stdlib_Client_StoreKey(uuid key, uuid client) { lock (s_store_lock) { if (!s_stored_clients.ContainsKey(client.g)) return false; s_stored_keys[key.g] = client.g; return true; } }
         public static bool Spark_Protocol_Client_Stdlib_Client_UnstoreKey(uuid key) { lock (s_store_lock) return s_stored_keys.Remove(key.g); }
         public static void Spark_Protocol_Client_Stdlib_Client_UnstoreKeys(uuid client)
         {

@@ -412,6 +412,12 @@ namespace Spark.Protocol.cppWrapper
             return m_server.NodeFields.TryGetValue(field, out value) ? value : null;
         }
 
+        /// <summary>The recorded intervals of the stream inside the range, as the node answers them; null unless connected to a node recording that stream.</summary>
+        public List<Tuple<DateTime, DateTime>> RecordedIntervals(Guid stream, DateTime min, DateTime max)
+        {
+            return Connected && stream == m_server.RecordedStreamUid ? m_server.RecordedIntervals(min, max, TimeSpan.Zero) : null;
+        }
+
         public bool IsNode(Guid node, bool connected)
         {
             return m_server != null && node == m_server.NodeUid && (connected ? Connected : Alive);

@@ -409,6 +409,17 @@ namespace Spark.Client.Sdk.Export
             var exportResource = resourcesFactory.Create(this, exportModule, resource.Type, exportParent);
             exportResource.CopyFrom(resource);
             AddInnerResource(exportResource);
+            // a device comes with its video inputs and their video streams, which the export's quad tiles and recorded streams name
+            var device = resource as IDevice;
+            if (device != null)
+            {
+                foreach (var videoInput in device.VideoInputs)
+                {
+                    AddResourceFromExistingOne(videoInput);
+                    foreach (var videoStream in videoInput.VideoStreams)
+                        AddResourceFromExistingOne(videoStream);
+                }
+            }
             return exportResource;
         }
 

@@ -8,10 +8,15 @@ using Spark.Client.Sdk;
 using Spark.Client.Sdk.Export.Factories;
 using Spark.Client.Sdk.Installers;
 using Spark.Client.Sdk.Protocol;
+using Spark.Interop.MediaData;
+using Spark.Interop.MediaData.Services;
+using Spark.Interop.MediaSources.Helpers;
+using Spark.Interop.MediaSources.Wrapper;
 using Spark.Membership;
 using Spark.Protocol.cppWrapper;
 using Spark.Utils.CryptoService;
 using Xunit;
+using Cpp = Spark.Utils.Cpp;
 
 namespace Spark.Tests.ClientSdk
 {
@@ -21,9 +26,11 @@ namespace Spark.Tests.ClientSdk
     /// offline as the export player opens it (ExportMembership over the export client; the wrong password is
     /// in ExportMembershipTests). The export process itself does not run under Mono: its first step
     /// (ExportProcessUtility.IsExportFolderTotalLengthValid) names ArchiveCamera, whose base AbstractCamera
-    /// has PresentationCore's PixelFormat in a virtual member's signature.
+    /// has PresentationCore's PixelFormat in a virtual member's signature; nor do the SDK players or 007's
+    /// MediaSourcePipelineNet (PresentationCore's PixelFormats). So the recording is read as they read it:
+    /// the recorded stream's own media source parameters handed to the native pipeline functions 007 calls.
     /// </summary>
-    public class NodeExportPackageTests : IDisposable
+    public unsafe class NodeExportPackageTests : IDisposable
     {
         private const string PlayerUser = "ExportPlayer";
         private const string PlayerPassword = "s3cret";
@@ -83,6 +90,17 @@ namespace Spark.Tests.ClientSdk
                 exportData.CopyStatuses(client.GetResources<IArchive>().First(), archive);
                 var volume = archive.CreateVolume();
                 volume.Path = System.IO.Directory.CreateDirectory(Path.Combine(folder, "Camera 1")).FullName;
+                // the export task's download (SparkProtocolExportPlayer.Start: a Spark archive of the range, scale 0)
+                var download = new DownloadParametersFactory(new FormatParametersFactory(), new VideoEncoderParametersFactory()).Create(FormatsType.SparkArchive, VideoCodecIds.H264, volume.Path);
+                var start = server.RecordingSince.AddSeconds(58);
+                Cpp.DateTime from, to;
+                Cpp.DateTimeWrapper.Construct(&from, start.Ticks, Cpp.DateTimeKind.Utc);
+                Cpp.DateTimeWrapper.Construct(&to, start.AddSeconds(14).Ticks, Cpp.DateTimeKind.Utc);
+                var stopped = new ManualResetEventSlim();
+                var pipeline = Pipeline(((RecordedStream)recordedStream).CreateExportMediaSourceParameters(), new MediaSourcePipelineCallbacks { Stop = (p, u) => stopped.Set() });
+                Assert.Equal(ReturnCodes.SUCCESS, Internal.MediaSourcePipeline_Download(pipeline, download.Serialize(), &from, &to, 0f));
+                Assert.True(stopped.Wait(Wait));
+                Assert.Equal(MediaSourceStatus.Stopped, Internal.MediaSourcePipeline_GetStatus(pipeline));
                 exportData.CopyStatuses(client.GetResources<IVolume>().First(), volume);
                 ((IRecordedStream)exportData.AddResourceFromExistingOne(recordedStream)).ArchiveUid = archive.Uid;
 
@@ -93,6 +111,14 @@ namespace Spark.Tests.ClientSdk
                 authentication.CreateUser(PlayerUser, PlayerPassword, group.Uid);
                 exportData.Serialize(configFile);
             }
+        }
+
+        /// <summary>A native pipeline of the source, as MediaSourcePipelineNet creates it.</summary>
+        private static MediaSourcePipelineWrapper* Pipeline(MediaSourceParameters source, MediaSourcePipelineCallbacks callbacks)
+        {
+            var pipeline = Internal.NewMediaSourcePipelineWrapper(callbacks, null);
+            Assert.Equal(ReturnCodes.SUCCESS, Internal.MediaSourcePipeline_SetMediaSourceParameters(pipeline, source, Spark.Media.PixelFormats.Bgr24, 500, 1, 0));
+            return pipeline;
         }
 
         [Fact]
@@ -108,7 +134,40 @@ namespace Spark.Tests.ClientSdk
             var archive = Assert.Single(offline.GetResources<IExportedArchive>());
             Assert.True(archive.IsMounted);
             Assert.Equal(archive.Uid, Assert.Single(offline.GetResources<IRecordedStream>()).ArchiveUid);
-            Assert.Equal(server.VideoInputUid, Assert.Single(Assert.Single(offline.GetActiveDirectoryServiceModule().Quads).Tiles).ContentUid);
+            var tile = Assert.Single(Assert.Single(offline.GetActiveDirectoryServiceModule().Quads).Tiles);
+            Assert.Equal(server.VideoInputUid, tile.ContentUid);
+            Assert.Equal(tile.ContentUid, Assert.Single(Assert.Single(offline.GetResources<IDevice>()).VideoInputs).Uid);
+            // the range's recorded parts: 2 s before the first gap, 2 s after it, as frames archived in the volume
+            Assert.Equal(100, System.IO.Directory.GetFiles(Path.Combine(folder, "Camera 1"), "*.frm", SearchOption.AllDirectories).Length);
+        }
+
+        [Fact]
+        public void Playback_of_the_recorded_stream_plays_the_recorded_interval_and_seeks()
+        {
+            client.Connect("127.0.0.1", (ushort)server.Port, "admin", "spark");
+            var until = DateTime.UtcNow + Wait;
+            while (!(client.IsConnected && client.GetResource<IRecordedStream>(server.RecordedStreamUid) != null) && DateTime.UtcNow < until) Thread.Sleep(20);
+            var recordedStream = (RecordedStream)client.GetResource<IRecordedStream>(server.RecordedStreamUid);
+            var times = new System.Collections.Concurrent.BlockingCollection<DateTime>();
+            var pipeline = Pipeline(recordedStream.CreatePlaybackMediaSourceParameters(), new MediaSourcePipelineCallbacks
+            {
+                GetAndLockVideoRenderingBufferPool = (p, u, buffer, size, error) => { *buffer = (void*)System.Runtime.InteropServices.Marshal.AllocHGlobal((int)size); *error = 0; },
+                UnlockVideoRenderingBufferPool = (p, u, buffer, error) => System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)buffer),
+                RenderVideoFrame = (p, u, buffer, size, width, height, stride, format, time, npt, index) => times.Add(new DateTime(Cpp.DateTimeWrapper.Ticks(time))),
+            });
+            Cpp.DateTime from;
+            Cpp.DateTimeWrapper.Construct(&from, server.RecordingSince.AddSeconds(30).Ticks, Cpp.DateTimeKind.Utc);
+            Assert.Equal(ReturnCodes.SUCCESS, Internal.MediaSourcePipeline_Play(pipeline, &from, null, 1f));
+            DateTime first;
+            Assert.True(times.TryTake(out first, Wait));
+            Assert.Equal(server.RecordingSince.AddSeconds(30), first);
+
+            // a seek into the gap after the first minute plays from the next recorded interval
+            Cpp.DateTimeWrapper.Construct(&from, server.RecordingSince.AddSeconds(65).Ticks, Cpp.DateTimeKind.Utc);
+            Assert.Equal(ReturnCodes.SUCCESS, Internal.MediaSourcePipeline_Play(pipeline, &from, null, 1f));
+            do Assert.True(times.TryTake(out first, Wait)); while (first < server.RecordingSince.AddSeconds(60));
+            Assert.Equal(server.RecordingSince.AddSeconds(70), first);
+            Internal.DeleteMediaSourcePipelineWrapper(pipeline, 1);
         }
     }
 }

@@ -20,7 +20,9 @@ namespace Spark.Protocol.cppWrapper
         public static Client.Client* Spark_Protocol_Client_Stdlib_Client_Construct(Client.Client* block, uuid client_uid, string username, string password)
         {
             lock (s_store_lock) s_stored_clients.Add(client_uid.g);
-            return (Client.Client*)NativeHeap.Set(block, new NativeClient(block, client_uid.g, username, password));
+            var client = new NativeClient(block, client_uid.g, username, password);
+            lock (NativePlayer.Clients) NativePlayer.Clients[client_uid.g] = client;
+            return (Client.Client*)NativeHeap.Set(block, client);
         }
         public static void Spark_Protocol_Client_Stdlib_Client_SetCallback(Client.Client* client, string name, Delegate callback) { Of(client).Callbacks[name] = callback; }
         public static bool Spark_Protocol_Client_Stdlib_Client_Start(Client.Client* client, string host, ushort port) { return Of(client).Start(host, port); }

@@ -18,6 +18,16 @@ namespace Spark.Protocol.cppWrapper
         public readonly Dictionary<string, Delegate> Callbacks = new Dictionary<string, Delegate>();
         public Spark.Protocol.Client.SDK.Player.Status Status;
 
+        /// <summary>The clients constructed, by uid (a local media source names its client so).</summary>
+        internal static readonly Dictionary<Guid, NativeClient> Clients = new Dictionary<Guid, NativeClient>();
+
+        /// <summary>A player of the stream over the client of that uid, or null when there is no such client.</summary>
+        public static NativePlayer Of(Guid client, Guid stream)
+        {
+            NativeClient found;
+            lock (Clients) return Clients.TryGetValue(client, out found) ? new NativePlayer(found, stream) : null;
+        }
+
         internal NativePlayer(NativeClient client, Guid stream)
         {
             m_client = client;

@@ -102,6 +102,7 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid ModuleUid = Guid.NewGuid();
         public readonly Guid ResourceUid = Guid.NewGuid();
         public readonly Guid VideoInputUid = Guid.NewGuid();
+        public readonly Guid VideoStreamUid = Guid.NewGuid();
         public readonly Guid PtzControllerUid = Guid.NewGuid();
         public readonly Guid RecorderModuleUid = Guid.NewGuid();
         public readonly Guid RecordedStreamUid = Guid.NewGuid();
@@ -123,6 +124,7 @@ namespace Spark.Protocol.cppWrapper
         public readonly List<NativePacket> Received = new List<NativePacket>();
         private readonly List<NativeClient> m_clients = new List<NativeClient>();
         public readonly string Privilege = "view";
+        public const string LivePrivilege = "live";
         public readonly string Status = "online";
         /// <summary>When the node's recordings begin; every stream is recorded in one-minute segments from then on.</summary>
         public readonly DateTime RecordingSince;
@@ -238,8 +240,8 @@ namespace Spark.Protocol.cppWrapper
 
         /// <summary>
         /// The node's modules as a client sees them: a device bridge with a camera (its address and account,
-        /// its video input and PTZ controller), a recorder with the camera's recorded stream (recording the
-        /// video input, scheduled to record continuously every day, as RecordedIntervals records) and its
+        /// its video input with its video stream, and PTZ controller), a recorder with the camera's recorded stream (recording the
+        /// video stream, scheduled to record continuously every day, as RecordedIntervals records) and its
         /// archive with a mounted volume, and an events manager with an alarm event. The device bridge also
         /// holds the node's privilege and status. An authentication module lists the client's user, its group
         /// and the session its login opened; a directory service module stands beside it.
@@ -251,6 +253,14 @@ namespace Spark.Protocol.cppWrapper
             AddElement(device, bridge, Complex("authentication", Value("username", 7, CameraUsername), Value("password", 7, CameraPassword)));
             AddElement(device, bridge, Complex("ip", Value("address", 7, CameraAddress), Value("port", 5, CameraPort.ToString())));
             NewResource(bridge, VideoInputUid, "videoinput", "Video input 1", ResourceUid, "id", "1");
+            // the video input's stream, as its players deliver it, with the live privilege the user holds on it
+            var videoStream = NewResource(bridge, VideoStreamUid, "videostream", "Video stream 1", VideoInputUid, "id", "1", "encoding", "H264");
+            var tags = NativeModel.NewElement("tags", 9, "");
+            NativeHeap.Get<NativeElement>(tags).Values.Add("high");
+            AddElement(videoStream, bridge, (IntPtr)tags);
+            AddElement(videoStream, bridge, Complex("resolution", Value("width", 5, NativePlayer.Width.ToString()), Value("height", 5, NativePlayer.Height.ToString())));
+            AddElement(videoStream, bridge, Value("ips", 5, (1000 / (int)NativePlayer.FrameInterval.TotalMilliseconds).ToString()));
+            NativeModel.Add(videoStream, "privileges", NativeModel.New(Guid.NewGuid(), "name", LivePrivilege, "owner", VideoStreamUid, "module", ModuleUid));
             NewResource(bridge, PtzControllerUid, "ptzcontroller", "PTZ 1", ResourceUid, "videoinput", VideoInputUid.ToString("D"));
             NativeModel.Add(bridge, "privileges", NativeModel.New(Guid.NewGuid(), "name", Privilege, "owner", ModuleUid, "module", ModuleUid));
             NativeModel.Add(bridge, "statuses", NativeModel.New(Guid.NewGuid(), "name", Status, "owner", ModuleUid, "module", ModuleUid, "type", 6, "value", "true"));
@@ -262,8 +272,8 @@ namespace Spark.Protocol.cppWrapper
             NewStatus(volume, VolumeUid, RecorderModuleUid, "mounting", 4, "100");
             NewStatus(volume, VolumeUid, RecorderModuleUid, "mount_error", 6, "off");
             var recordedStream = NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid, "archive", ArchiveUid.ToString("D"));
-            // the recording's source stream: the camera's video input (the stand-in has no video stream resources)
-            AddElement(recordedStream, recorder, List("streams", Complex("stream", Value("uid", 4, VideoInputUid.ToString("D")))));
+            // the recording's source stream: the camera's video stream
+            AddElement(recordedStream, recorder, List("streams", Complex("stream", Value("uid", 4, VideoStreamUid.ToString("D")))));
             var trigger = Complex("recording_trigger", Value("trigger", 7, "continuous"),
                 Complex("source_event", Value("resource", 7, ""), Value("status_name", 7, "")));
             var interval = Complex("interval", Value("start", 7, "00:00:00.000"), Value("end", 7, "24:00:00.000"), trigger);
@@ -481,6 +491,15 @@ namespace Spark.Protocol.cppWrapper
             Raise("schema", node);
             m_server.Attach(this);
             var built = m_server.BuildModules(Uid, m_username);
+            // the user holds the privileges the node announces on its resources, before their resources appear (the video stream's live privilege)
+            var acquired = new List<IntPtr>();
+            foreach (var block in built)
+                foreach (var resource in NativeHeap.Get<NativeModule>((void*)block).Children("resources"))
+                    acquired.AddRange(NativeModel.Children((void*)resource, "privileges"));
+            var privileges = (Common.Privilege**)NativeHeap.New((ulong)(sizeof(Common.Privilege*) * Math.Max(1, acquired.Count)));
+            for (int i = 0; i < acquired.Count; i++) privileges[i] = (Common.Privilege*)acquired[i];
+            Raise("acquiredprivileges", (IntPtr)privileges, acquired.Count, (IntPtr)privileges, 0);
+            NativeHeap.Delete(privileges);
             var modules = (Common.Module**)NativeHeap.New((ulong)(sizeof(Common.Module*) * built.Count));
             for (int i = 0; i < built.Count; i++) modules[i] = (Common.Module*)built[i];
             Raise("config", node, (IntPtr)modules, built.Count);

@@ -61,7 +61,13 @@ namespace Spark.Interop.MediaSources.Helpers
         /// </summary>
         public bool IsRecorded
         {
-            get { return source != null && (source.Protocol == StreamProtocol.SparkArchive || source.Protocol == StreamProtocol.SparkVideoTubeArchive || !IsNetworkSource); }
+            get { return source != null && (source.Protocol == StreamProtocol.SparkArchive || source.Protocol == StreamProtocol.SparkVideoTubeArchive || !IsNetworkSource) && !IsLive; }
+        }
+
+        /// <summary>A live stream of the protocol client the Url names, played through that client.</summary>
+        private bool IsLive
+        {
+            get { return source.Protocol == StreamProtocol.Local && source.MediaSourceType == MediaSourceType.LiveMediaSource; }
         }
 
         private string Location
@@ -305,7 +311,7 @@ namespace Spark.Interop.MediaSources.Helpers
             {
                 return ReturnCodes.ERROR_NOT_INIT;
             }
-            if (IsFake || IsNetworkSource)
+            if (IsFake || IsNetworkSource || IsLive)
             {
                 return ReturnCodes.SUCCESS;
             }
@@ -367,6 +373,11 @@ namespace Spark.Interop.MediaSources.Helpers
                 {
                     RunPlayback(frames);
                 }
+                var live = frames as IDisposable;
+                if (live != null)
+                {
+                    live.Dispose();
+                }
             }
             finally
             {
@@ -401,6 +412,12 @@ namespace Spark.Interop.MediaSources.Helpers
                 {
                     fps = download.VideoEncoderParameters.OutputFps;
                 }
+            }
+
+            if (IsLive)
+            {
+                frames = LiveFrames.Open(source, pixelFormat);
+                return frames != null ? ReturnCodes.SUCCESS : ReturnCodes.ERROR_SOCKET_CONNECTION;
             }
 
             if (IsNetworkSource)

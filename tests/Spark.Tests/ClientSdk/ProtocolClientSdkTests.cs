@@ -159,6 +159,44 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(server.PtzControllerUid, videoInput.PtzControllers.Single().Uid);
         }
 
+        /// <summary>
+        /// The live tile's stream: the video input lists its video stream with its tag and the live privilege, and the
+        /// live media source the SDK builds for it (the SDK's live player hands it to 007's pipeline, whose pixel format
+        /// is PresentationCore's) plays through the native pipeline entry points and delivers frames.
+        /// </summary>
+        [Fact]
+        public unsafe void VideoInputListsItsLiveStreamWhosePlayerDeliversFrames()
+        {
+            ConnectAndWaitForModules();
+            var videoInput = client.GetResource<IDevice>(server.ResourceUid).VideoInputs.Single();
+            WaitFor(() => videoInput.VideoStreams.Any() && videoInput.VideoStreams.Single().IsLivePrivilegeAcquired);
+            var stream = videoInput.VideoStreams.Single();
+            Assert.Equal(server.VideoStreamUid, stream.Uid);
+            Assert.Contains(VideoStreamTags.HighQuality, stream.Tags);
+            Assert.Same(stream, client.GetResource<IRecordedStream>(server.RecordedStreamUid).SourceVideoStreams.Single());
+
+            var frames = 0;
+            uint width = 0;
+            var callbacks = new Spark.Interop.MediaSources.Wrapper.MediaSourcePipelineCallbacks
+            {
+                GetAndLockVideoRenderingBufferPool = (p, u, buffer, size, error) => { *buffer = (void*)System.Runtime.InteropServices.Marshal.AllocHGlobal((int)size); *error = 0; },
+                UnlockVideoRenderingBufferPool = (p, u, buffer, error) => System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)buffer),
+                RenderVideoFrame = (p, u, buffer, size, w, h, stride, format, time, npt, index) => { width = w; frames++; },
+            };
+            var pipeline = Spark.Interop.MediaSources.Helpers.Internal.NewMediaSourcePipelineWrapper(callbacks, null);
+            try
+            {
+                Spark.Interop.MediaSources.Helpers.Internal.MediaSourcePipeline_SetMediaSourceParameters(pipeline, ((VideoStream)stream).CreateMediaSourceParameters(), Spark.Media.PixelFormats.Bgr24, 1, 1, 0);
+                Assert.Equal(0u, Spark.Interop.MediaSources.Helpers.Internal.MediaSourcePipeline_Play(pipeline));
+                WaitFor(() => frames >= 3);
+                Assert.Equal(NativePlayer.Width, width);
+            }
+            finally
+            {
+                Spark.Interop.MediaSources.Helpers.Internal.DeleteMediaSourcePipelineWrapper(pipeline, 1);
+            }
+        }
+
         [Fact]
         public void RecordingTimestampsLieInsideTheAskedRange()
         {

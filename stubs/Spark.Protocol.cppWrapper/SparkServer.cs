@@ -293,6 +293,7 @@ namespace Spark.Protocol.cppWrapper
             NativeHeap.Get<NativeElement>(tags).Values.Add("high");
             AddElement(videoStream, bridge, (IntPtr)tags);
             AddElement(videoStream, bridge, Complex("resolution", Value("width", 5, NativePlayer.Width.ToString()), Value("height", 5, NativePlayer.Height.ToString())));
+            AddElement(videoStream, bridge, Complex("encoder_configuration", Value("bitrate", 5, (BytesPerSecond * 8 / 1024).ToString())));
             AddElement(videoStream, bridge, Value("ips", 5, (1000 / (int)NativePlayer.FrameInterval.TotalMilliseconds).ToString()));
             NativeModel.Add(videoStream, "privileges", NativeModel.New(Guid.NewGuid(), "name", LivePrivilege, "owner", VideoStreamUid, "module", ModuleUid));
             NewResource(bridge, PtzControllerUid, "ptzcontroller", "PTZ 1", ResourceUid, "videoinput", VideoInputUid.ToString("D"));

@@ -299,6 +299,23 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(OpResultDetails.AlarmOwnerAlreadyChanged, result.ResultDetails);
         }
 
+        /// <summary>
+        /// The licences monitor, created at the boot before the login, follows the login: the node grants no
+        /// licence (it has no licence module), so About's warning is on once logged in.
+        /// </summary>
+        [Fact]
+        public void LicencesMonitorCreatedBeforeTheLoginWarnsOnceLoggedIn()
+        {
+            using (var monitor = new Spark.UserControls.Services.LicensesStatusMonitor(new OneClientFactory(client)))
+            {
+                Assert.False(monitor.AreLicensesInWarning);
+
+                client.Connect("127.0.0.1", (ushort)server.Port, "admin", "spark");
+
+                WaitFor(() => client.IsConnected && monitor.AreLicensesInWarning);
+            }
+        }
+
         /// <summary>The perimeter licence the node reports NOT_AVAILABLE reads, in About's licence list, as no licence service.</summary>
         [Fact]
         public void PerimeterLicenceReportedNotAvailableReadsAsNoLicenceService()

@@ -335,7 +335,7 @@ namespace Spark.Protocol.cppWrapper
             var evaSettingsUid = Guid.NewGuid();
             var evaSettings = NewResource(eva, evaSettingsUid, "evaperimeterserversettings", "Perimeter server", EvaPerimeterModuleUid);
             AddElement(evaSettings, eva, Complex("evaperimeterlicense"));
-            // a licence the node holds for nothing: the stand-in grants none
+            // the perimeter licence is not available: the stand-in grants no licence
             NewStatus(evaSettings, evaSettingsUid, EvaPerimeterModuleUid, "licensestatus", 7, "NOT_AVAILABLE");
             return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory, (IntPtr)eva };
         }

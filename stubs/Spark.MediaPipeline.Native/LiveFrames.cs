@@ -1,7 +1,6 @@
 // Stand-in for the native pipeline's local live source: the frames the protocol client's player of the stream delivers (the source's Url names the client, its Uid the stream).
 using System;
 using System.Threading;
-using Spark.Interop.MediaData;
 using Spark.Protocol.cppWrapper;
 using MediaPixelFormats = Spark.Media.PixelFormats;
 
@@ -22,12 +21,11 @@ namespace Spark.Interop.MediaSources.Helpers
             player.Callbacks["videoframe"] = new Action<ulong, IntPtr, uint, ushort, ushort, ushort, uint, uint, uint, uint>(OnVideoFrame);
         }
 
-        /// <summary>The playing player of the stream over the named client, or null when it cannot play.</summary>
-        public static LiveFrames Open(MediaSourceParameters source, MediaPixelFormats format)
+        /// <summary>The playing player of the stream over the client, or null when there is no client or it cannot play.</summary>
+        public static LiveFrames Open(NativeClient client, Guid stream, MediaPixelFormats format)
         {
-            Guid client;
-            var player = Guid.TryParse(source.Url, out client) ? NativePlayer.Of(client, source.Uid) : null;
-            if (player == null) return null;
+            if (client == null) return null;
+            var player = new NativePlayer(client, stream);
             var frames = new LiveFrames(player, format);
             return player.Play() ? frames : null;
         }

@@ -114,9 +114,9 @@ namespace Spark.Interop.MediaSources.Helpers
         }
 
         /// <summary>
-        /// The connected protocol client whose uid a Local source names: the node's recording of the stream is read through it.
+        /// The connected protocol client whose uid a Local source names: the node's live stream and its recording are read through it.
         /// </summary>
-        private NativeClient RecordingClient
+        private NativeClient SourceClient
         {
             get
             {
@@ -328,9 +328,9 @@ namespace Spark.Interop.MediaSources.Helpers
             {
                 return ReturnCodes.SUCCESS;
             }
-            if (RecordingClient != null)
+            if (SourceClient != null)
             {
-                return RecordingClient.RecordedIntervals(source.Uid, DateTime.MinValue, DateTime.MaxValue) != null ? ReturnCodes.SUCCESS : ReturnCodes.ERROR_INVALID_ARGUMENT;
+                return SourceClient.RecordedIntervals(source.Uid, DateTime.MinValue, DateTime.MaxValue) != null ? ReturnCodes.SUCCESS : ReturnCodes.ERROR_INVALID_ARGUMENT;
             }
             string path = LocalPath;
             if (IsArchive)
@@ -433,7 +433,7 @@ namespace Spark.Interop.MediaSources.Helpers
 
             if (IsLive)
             {
-                frames = LiveFrames.Open(source, pixelFormat);
+                frames = LiveFrames.Open(SourceClient, source.Uid, pixelFormat);
                 return frames != null ? ReturnCodes.SUCCESS : ReturnCodes.ERROR_SOCKET_CONNECTION;
             }
 
@@ -448,9 +448,9 @@ namespace Spark.Interop.MediaSources.Helpers
                 return ReturnCodes.SUCCESS;
             }
 
-            if (RecordingClient != null)
+            if (SourceClient != null)
             {
-                var intervals = RecordingClient.RecordedIntervals(source.Uid, startTime.HasValue ? startTime.Value.ToUniversalTime() : DateTime.MinValue,
+                var intervals = SourceClient.RecordedIntervals(source.Uid, startTime.HasValue ? startTime.Value.ToUniversalTime() : DateTime.MinValue,
                     stopTime.HasValue ? stopTime.Value.ToUniversalTime() : DateTime.MaxValue);
                 if (intervals == null)
                 {

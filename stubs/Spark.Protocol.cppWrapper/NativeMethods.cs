@@ -66,7 +66,7 @@ namespace Spark.Protocol.cppWrapper
         // stored clients and keys
         public static bool Spark_Protocol_Client_Stdlib_Client_IsStored(uuid client) { lock (s_store_lock) return s_stored_clients.ContainsKey(client.g); }
         public static bool Spark_Protocol_Client_Stdlib_Client_Unstore(uuid client) { lock (s_store_lock) return s_stored_clients.Remove(client.g); }
-        /// <summary>The stored client of the uid, through which the media pipeline reads the node's recordings; null when none.</summary>
+        /// <summary>The stored client of the uid, through which the media pipeline plays the node's streams and reads its recordings; null when none.</summary>
         public static NativeClient StoredClient(Guid client) { NativeClient stored; lock (s_store_lock) return s_stored_clients.TryGetValue(client, out stored) ? stored : null; }
         public static bool Spark_Protocol_Client_Stdlib_Client_Cleanup() { lock (s_store_lock) { s_stored_clients.Clear(); s_stored_keys.Clear(); } return true; }
         public static bool Spark_Protocol_Client_Stdlib_Client_StoreKey(uuid key, uuid client) { lock (s_store_lock) { if (!s_stored_clients.ContainsKey(client.g)) return false; s_stored_keys[key.g] = client.g; return true; } }

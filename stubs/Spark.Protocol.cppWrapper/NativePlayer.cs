@@ -18,14 +18,7 @@ namespace Spark.Protocol.cppWrapper
         public readonly Dictionary<string, Delegate> Callbacks = new Dictionary<string, Delegate>();
         public Spark.Protocol.Client.SDK.Player.Status Status;
 
-        /// <summary>A player of the stream over the client of that uid, or null when there is no such client.</summary>
-        public static NativePlayer Of(Guid client, Guid stream)
-        {
-            var found = NativeMethods.StoredClient(client);
-            return found != null ? new NativePlayer(found, stream) : null;
-        }
-
-        internal NativePlayer(NativeClient client, Guid stream)
+        public NativePlayer(NativeClient client, Guid stream)
         {
             m_client = client;
             Stream = stream;

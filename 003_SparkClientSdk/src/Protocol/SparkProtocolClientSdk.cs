@@ -402,7 +402,8 @@ namespace Spark.Client.Sdk.Protocol
             if (protocolModule == null)
                 return;
 
-            var pending = protocolModule.Resources.Where(r => GetInnerResource(r.Uid) == null).ToList();
+            // a resource created here and not yet committed is added by the CreateResource that made it
+            var pending = protocolModule.Resources.Where(r => GetInnerResource(r.Uid) == null && !protocolModule.IsResourceCreated(r.Uid)).ToList();
             var progress = true;
             while (pending.Count > 0 && progress)
             {

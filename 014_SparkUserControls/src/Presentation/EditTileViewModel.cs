@@ -92,7 +92,7 @@ namespace Spark.UserControls.Presentation {
 			this.userControlResolver = userControlResolver;
 			this.initializeParametersResolver = initializeParametersResolver;
 			// Set the initial values of bindable properties
-			this.SetInitialPropertyValue(() => Index, 0);
+			this.SetInitialPropertyValue(() => Index, (ushort)0);
 			this.SetInitialPropertyValue(() => TileContent, () => { return null; });
 			this.SetInitialPropertyValue(() => TileContentViewModel, () => { return null; });
 

@@ -13,7 +13,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models {
         public MapItemRoteableDesignerViewModel(IMessageBroker broker, ISmartDispatcher dispatcher, ISystemTouchSupported systemTouchSupported, ICommonSettingsFactory commonSettingsFactory)
             : base(broker, dispatcher, systemTouchSupported, commonSettingsFactory) {
             SetInitialPropertyValue(() => IsRoteable, true);
-            SetInitialPropertyValue(() => AngularSize, (uint)0);
+            SetInitialPropertyValue(() => AngularSize, (ushort)0);
             SetInitialPropertyValue(() => RotateGripColor, Colors.Yellow);
         }
 

@@ -79,7 +79,7 @@ namespace Topics.Radical.Windows.Input
 
         public void Execute(object parameter)
         {
-            if (this.execute != null && this.CanExecute(parameter))
+            if (this.execute != null)
             {
                 this.execute(parameter);
             }

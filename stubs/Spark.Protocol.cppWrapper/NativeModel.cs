@@ -144,10 +144,11 @@ namespace Spark.Protocol.cppWrapper
             var resource = New(Guid.NewGuid(), "type", type, "name", "", "module", moduleUid, "parent", parent != null ? ((uuid*)parent)->g : moduleUid, "enabled", true);
             if (type == "quad")
             {
-                // a quad's layout elements, as the node's quad type declares them (its tiles list is not declared here)
+                // a quad's layout elements and its (empty) tiles list, as the node's quad type declares them
                 Add(resource, "elements", NewElement("rows", 5, "1"));
                 Add(resource, "elements", NewElement("columns", 5, "1"));
                 Add(resource, "elements", NewElement("format", 7, ""));
+                Add(resource, "elements", NewElement("tiles", 3, ""));
             }
             Add(module, "resources", resource);
             Adopt(resource, module);

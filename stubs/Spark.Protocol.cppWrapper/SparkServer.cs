@@ -330,6 +330,11 @@ namespace Spark.Protocol.cppWrapper
             NewResource(authentication, UserUid(username), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
             NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"), "group", UsersGroupUid.ToString("D"));
             var directory = NewModule(DirectoryServiceModuleUid, "Spark.Module.DirectoryService");
+            // a quad of two by two tiles, the first showing the camera's video input (its tiles list shaped as a package's config.xml holds it)
+            var quad = NewResource(directory, Guid.NewGuid(), "quad", "Camera 1", DirectoryServiceModuleUid, "format", "format16_9");
+            AddElement(quad, directory, Value("rows", 5, "2"));
+            AddElement(quad, directory, Value("columns", 5, "2"));
+            AddElement(quad, directory, List("tiles", Complex("tile", Value("index", 5, "0"), Value("content", 4, VideoInputUid.ToString("D")))));
             var eva = NewModule(EvaPerimeterModuleUid, "Spark.Module.EvaPerimeter");
             NewStatus(eva, EvaPerimeterModuleUid, EvaPerimeterModuleUid, "serverstatus", 7, "AVAILABLE");
             var evaSettingsUid = Guid.NewGuid();
@@ -556,12 +561,14 @@ namespace Spark.Protocol.cppWrapper
             NativeHeap.Delete(privileges);
             var modules = (Common.Module**)NativeHeap.New((ulong)(sizeof(Common.Module*) * built.Count));
             for (int i = 0; i < built.Count; i++) modules[i] = (Common.Module*)built[i];
+            // the node's resources appear: those the client creates once it has the modules stay its own until it commits them
+            var held = built.ConvertAll(block => NativeHeap.Get<NativeModule>((void*)block).Children("resources").ToArray());
             Raise("config", node, (IntPtr)modules, built.Count);
             NativeHeap.Delete(modules);
-            foreach (var block in built)
+            for (int b = 0; b < built.Count; b++)
             {
-                var each = NativeHeap.Get<NativeModule>((void*)block);
-                foreach (var resource in each.Children("resources"))
+                var each = NativeHeap.Get<NativeModule>((void*)built[b]);
+                foreach (var resource in held[b])
                 {
                     var parent = NativeModel.Get((void*)resource, "parent");
                     RaiseOn(each, "resourceappear", new uuid { g = (Guid)parent }, new uuid { g = ((uuid*)resource)->g });

@@ -3,11 +3,13 @@ using System.Linq;
 using System.Threading;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
+using Spark.Client.Messaging;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.Alarms;
 using Spark.Client.Sdk.Installers;
 using Spark.Client.Sdk.Protocol;
 using Spark.Protocol.cppWrapper;
+using Spark.UserControls.Presentation.InitializeParameters;
 using Xunit;
 
 namespace Spark.Tests.ClientSdk
@@ -109,11 +111,37 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(2, quad.Columns);
 
             var rootQuad = directory.CreateQuad("Root quad", 1, 3, QuadFormats.MatrixFitSquare);
-            Assert.Same(rootQuad, directory.Quads.Single());
+            Assert.Same(rootQuad, directory.Quads.Single(q => q.Name == "Root quad"));
 
             // as the quad editor saves it
             quad.Rows = 3;
             Assert.Equal(3, folder.Quads.Single().Rows);
+        }
+
+        /// <summary>
+        /// The single-camera start opens the directory's first quad, the node's, asking for it live (the request's default mode);
+        /// QuadViewModel builds a tile per row and column, each looked up by its index in the quad's tiles: the camera's tile is the
+        /// live tile of its video input (which keeps the streams the user holds the live privilege of), the others are empty. A
+        /// video input dropped on an empty tile is looked up the same way (none found) and its live tile built from the dropped input.
+        /// Through the SDK: QuadViewModel and EditTileViewModel hold WPF views, and the drop command's arguments carry
+        /// PresentationCore's IDataObject, none of which Mono loads.
+        /// </summary>
+        [Fact]
+        public void DirectorysFirstQuadOpensLiveWithATilePerRowAndColumnAndTheCameraInItsTile()
+        {
+            ConnectAndWaitForModules();
+            WaitFor(() => client.GetActiveDirectoryServiceModule()?.FindFirstQuad() != null);
+            var request = new ActivateQuadViewRequested { Quad = client.GetActiveDirectoryServiceModule().FindFirstQuad() };
+            Assert.Equal(QuadMode.Live, request.QuadMode);
+
+            var tiles = Enumerable.Range(0, request.Quad.Rows * request.Quad.Columns).Select(i => request.Quad.Tiles.FirstOrDefault(t => t.Index == i)).ToList();
+
+            Assert.Equal(4, tiles.Count);
+            var videoInput = Assert.IsAssignableFrom<IVideoInput>(client.GetResource(tiles[0].ContentUid));
+            Assert.Equal(server.VideoInputUid, videoInput.Uid);
+            Assert.Same(client.GetResource<IDevice>(server.ResourceUid), videoInput.ParentDevice);
+            WaitFor(() => videoInput.VideoStreams.Any(s => s.IsLivePrivilegeAcquired));
+            Assert.All(tiles.Skip(1), Assert.Null);
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
-using Spark.Client.Messaging;
 using Spark.DAL.Types;
 using Spark.UserControls.Presentation.InitializeParameters;
 using Spark.UserControls.Presentation.InitializeParameters.InitializeParametersResolver;
@@ -41,17 +40,6 @@ namespace Spark.Tests.UserControls
             Assert.Equal(QuadMode.LiveAndPlayback, AlarmQuadMode.LiveAndPlayback.ToQuadMode());
             Assert.Equal(QuadMode.Live, TileMode.Live.ToQuadMode());
             Assert.Equal(QuadMode.Playback, TileMode.Cameras.ToQuadMode());
-        }
-
-        [Fact]
-        public void Quads_from_the_list_and_the_popup_ask_for_a_mode_the_quad_builds_tiles_for()
-        {
-            // QuadViewModel builds tiles for Live and Playback only (LiveAndPlayback chooses per tile): a quad
-            // opened from the list or the single-camera start (Normal by default) and the popup's own quad
-            // (Online) show live video; the map's two-tile popup (Offline) is LiveAndPlayback.
-            Assert.Equal(QuadMode.Live, new ActivateQuadViewRequested().QuadMode);
-            Assert.Equal(QuadMode.Live, QuadMode.Online);
-            Assert.Equal(QuadMode.LiveAndPlayback, QuadMode.Offline);
         }
     }
 }

@@ -112,11 +112,11 @@ namespace Spark.Protocol.cppWrapper
             lock (Of(module).Fields) if (!Marks(module, "created").Contains(uid)) Marks(module, "changed").Add(uid);
         }
 
-        /// <summary>A new child element shaped as the element's first child (sub-elements, empty values).</summary>
+        /// <summary>A new child element shaped as the element's entries (sub-elements, empty values).</summary>
         public static void* CreateChildElement(void* element)
         {
-            var template = Children(element, "elements").FirstOrDefault();
-            var child = template != IntPtr.Zero ? CopyShape((void*)template) : NewElement("", 2, "");
+            var child = EntryShape(element);
+            if (child == null) child = NewElement("", 2, "");
             Add(element, "elements", child);
             var resource = Owner(element, "resource_block");
             if (resource != null) { AdoptElement(child, resource); MarkChanged(resource); }
@@ -130,11 +130,21 @@ namespace Spark.Protocol.cppWrapper
             return removed;
         }
 
+        // a list's copy starts empty and keeps the shape of its entries
         private static void* CopyShape(void* element)
         {
             var copy = NewElement(Get(element, "name") as string ?? "", (int)(Get(element, "type") ?? 0), "", (bool)(Get(element, "readonly") ?? false));
-            foreach (var child in Children(element, "elements")) Add(copy, "elements", CopyShape((void*)child));
+            if ((int)(Get(element, "type") ?? 0) == 3) { var entry = EntryShape(element); if (entry != null) Set(copy, "entry", (IntPtr)entry); }
+            else foreach (var child in Children(element, "elements")) Add(copy, "elements", CopyShape((void*)child));
             return copy;
+        }
+
+        // the shape of the element's first entry, or of the entries of the list it was copied from
+        private static void* EntryShape(void* element)
+        {
+            var entry = Children(element, "elements").FirstOrDefault();
+            if (entry == IntPtr.Zero) entry = Get(element, "entry") as IntPtr? ?? IntPtr.Zero;
+            return entry != IntPtr.Zero ? CopyShape((void*)entry) : null;
         }
 
         // local changes of a module: created, changed and deleted resources until commit or discard
@@ -148,6 +158,12 @@ namespace Spark.Protocol.cppWrapper
                 Add(resource, "elements", NewElement("rows", 5, "1"));
                 Add(resource, "elements", NewElement("columns", 5, "1"));
                 Add(resource, "elements", NewElement("format", 7, ""));
+            }
+            else
+            {
+                // the elements the node's resources of that type have (map layers, map cameras, ...), with empty values
+                var shape = Children(module, "resources").FirstOrDefault(r => Equals(Get((void*)r, "type"), type));
+                if (shape != IntPtr.Zero) foreach (var element in Children((void*)shape, "elements")) Add(resource, "elements", CopyShape((void*)element));
             }
             Add(module, "resources", resource);
             Adopt(resource, module);

@@ -116,6 +116,8 @@ namespace Spark.Protocol.cppWrapper
         public readonly Guid AuthenticationModuleUid = Guid.NewGuid();
         public readonly Guid UsersGroupUid = Guid.NewGuid();
         public readonly Guid DirectoryServiceModuleUid = Guid.NewGuid();
+        public readonly Guid MapLayerUid = Guid.NewGuid();
+        public readonly Guid MapVideoCamUid = Guid.NewGuid();
         public readonly Guid EvaPerimeterModuleUid = Guid.NewGuid();
         /// <summary>Where the node reaches its camera, and the account it uses there.</summary>
         public readonly string CameraAddress = "127.0.0.1";
@@ -276,7 +278,8 @@ namespace Spark.Protocol.cppWrapper
         /// video stream, scheduled to record continuously every day, as RecordedIntervals records) and its
         /// archive with a mounted volume, and an events manager with an alarm event. The device bridge also
         /// holds the node's privilege and status. An authentication module lists the client's user, its group
-        /// and the session its login opened; a directory service module stands beside it. A perimeter
+        /// and the session its login opened; a directory service module stands beside it, with a map layer holding the camera
+        /// (the user holds maps_access on the module and access on both). A perimeter
         /// analytics module reports its server available and its server settings' licence not available (the
         /// stand-in grants no licence, and has no licence module).
         /// </summary>
@@ -330,6 +333,20 @@ namespace Spark.Protocol.cppWrapper
             NewResource(authentication, UserUid(username), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
             NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"), "group", UsersGroupUid.ToString("D"));
             var directory = NewModule(DirectoryServiceModuleUid, "Spark.Module.DirectoryService");
+            // the public maps: a map layer (its image, canvas and a text label) with the camera's video input on it, which the user may access and edit
+            NativeModel.Add(directory, "privileges", NativeModel.New(Guid.NewGuid(), "name", "maps_access", "owner", DirectoryServiceModuleUid, "module", DirectoryServiceModuleUid));
+            var layer = NewResource(directory, MapLayerUid, "maplayer", "Floor 1", DirectoryServiceModuleUid, "bkimagepath", "Floor 1.png", "bkfilecrc", "", "bkfileimagetype", "PNG",
+                "bkimagesizex", "1024", "bkimagesizey", "768", "canvassizex", "1600", "canvassizey", "1200");
+            AddElement(layer, directory, List("labels", MapLabel("Entrance", 100, 60)));
+            var videocam = NewResource(directory, MapVideoCamUid, "videocam", "Camera 1", MapLayerUid, "sourceid", VideoInputUid.ToString("D"), "aliasname", "Camera 1",
+                "positionx", "400", "positiony", "300", "sizex", "50", "sizey", "50", "rotation", "0", "angsize", "0", "gripsize", "0");
+            AddElement(videocam, directory, MapLabel("Camera 1", 400, 340));
+            var shape = Complex("shape", Strings("pensize", "4", "pencolor", "#FFFF00", "bkcolor", "#FFFF00", "angsize", "0", "trasparency", "50"));
+            NativeModel.Add((void*)shape, "elements", (void*)List("vertexes", Complex("vertexpoint", Strings("pointx", "450", "pointy", "300")),
+                Complex("vertexpoint", Strings("pointx", "850", "pointy", "220")), Complex("vertexpoint", Strings("pointx", "850", "pointy", "410"))));
+            AddElement(videocam, directory, shape);
+            foreach (var map in new[] { (IntPtr)layer, (IntPtr)videocam })
+                NativeModel.Add((void*)map, "privileges", NativeModel.New(Guid.NewGuid(), "name", "access", "owner", ((uuid*)map)->g, "module", DirectoryServiceModuleUid));
             var eva = NewModule(EvaPerimeterModuleUid, "Spark.Module.EvaPerimeter");
             NewStatus(eva, EvaPerimeterModuleUid, EvaPerimeterModuleUid, "serverstatus", 7, "AVAILABLE");
             var evaSettingsUid = Guid.NewGuid();
@@ -363,6 +380,21 @@ namespace Spark.Protocol.cppWrapper
         private static IntPtr Value(string name, int type, string value) { return (IntPtr)NativeModel.NewElement(name, type, value); }
 
         private static IntPtr Complex(string name, params IntPtr[] children) { return Parent(name, 2, children); }
+
+        /// <summary>String elements, one for each name and value.</summary>
+        private static IntPtr[] Strings(params string[] elements)
+        {
+            var values = new IntPtr[elements.Length / 2];
+            for (int i = 0; i < values.Length; i++) values[i] = Value(elements[2 * i], 7, elements[2 * i + 1]);
+            return values;
+        }
+
+        /// <summary>A map label showing the text at x, y, in the elements 003's MapLabel reads.</summary>
+        private static IntPtr MapLabel(string text, int x, int y)
+        {
+            return Complex("label", Strings("alias", text, "text", text, "rotation", "0", "fontfamily", "Arial", "bold", "false", "italic", "false", "underlined", "false",
+                "outlined", "false", "pensize", "14", "pencolor", "#000000", "positionx", x.ToString(), "positiony", y.ToString(), "angsize", "0", "gripsize", "0"));
+        }
 
         private static IntPtr List(string name, params IntPtr[] children) { return Parent(name, 3, children); }
 
@@ -545,11 +577,14 @@ namespace Spark.Protocol.cppWrapper
             Raise("schema", node);
             m_server.Attach(this);
             var built = m_server.BuildModules(Uid, m_username);
-            // the user holds the privileges the node announces on its resources, before their resources appear (the video stream's live privilege)
+            // the user holds the privileges the node announces on its modules and resources, before their resources appear (the video stream's live privilege, the maps' access)
             var acquired = new List<IntPtr>();
             foreach (var block in built)
+            {
+                acquired.AddRange(NativeModel.Children((void*)block, "privileges"));
                 foreach (var resource in NativeHeap.Get<NativeModule>((void*)block).Children("resources"))
                     acquired.AddRange(NativeModel.Children((void*)resource, "privileges"));
+            }
             var privileges = (Common.Privilege**)NativeHeap.New((ulong)(sizeof(Common.Privilege*) * Math.Max(1, acquired.Count)));
             for (int i = 0; i < acquired.Count; i++) privileges[i] = (Common.Privilege*)acquired[i];
             Raise("acquiredprivileges", (IntPtr)privileges, acquired.Count, (IntPtr)privileges, 0);
@@ -561,8 +596,10 @@ namespace Spark.Protocol.cppWrapper
             foreach (var block in built)
             {
                 var each = NativeHeap.Get<NativeModule>((void*)block);
-                foreach (var resource in each.Children("resources"))
+                // the client may already create its own (a folder, a map layer) in a module announced above: those are not the node's
+                foreach (var resource in NativeModel.Children((void*)block, "resources"))
                 {
+                    if (NativeModel.IsMarked((void*)block, "created", ((uuid*)resource)->g)) continue;
                     var parent = NativeModel.Get((void*)resource, "parent");
                     RaiseOn(each, "resourceappear", new uuid { g = (Guid)parent }, new uuid { g = ((uuid*)resource)->g });
                 }

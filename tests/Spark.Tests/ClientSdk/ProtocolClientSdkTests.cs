@@ -15,7 +15,7 @@ namespace Spark.Tests.ClientSdk
     /// <summary>
     /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
     /// log in, browse the camera, find the recorder's camera (device list), list new folders and quads
-    /// (quad list), read a recorded stream's timeline, move the PTZ, acknowledge and assign an alarm, count
+    /// (quad list), list the node's map layer and keep a created one (map list), read a recorded stream's timeline, move the PTZ, acknowledge and assign an alarm, count
     /// alarms from the events manager's status changes, a failed authentication, and the reading of the
     /// node's perimeter licence status.
     /// </summary>
@@ -55,6 +55,17 @@ namespace Spark.Tests.ClientSdk
             public IClientSdk Create(Guid clientUid) { return client; }
             public System.Collections.Generic.IEnumerable<IClientSdk> All() { return new[] { client }; }
             public void Dispose() { }
+        }
+
+        /// <summary>Gives the map list's tree its layer items.</summary>
+        private sealed class Resolver : Spark.Utils.MVVM.IViewModelResolver
+        {
+            private readonly Func<object> create;
+            public Resolver(Func<object> create) { this.create = create; }
+            public T GetViewModel<T>() where T : Spark.Utils.MVVM.ICanBeResolvedByViewModelResolver { return (T)create(); }
+            public T GetViewModel<T>(Action<T> viewModelInterceptor) where T : Spark.Utils.MVVM.ICanBeResolvedByViewModelResolver { var vm = GetViewModel<T>(); viewModelInterceptor(vm); return vm; }
+            public object GetViewModel(Type viewModelType) { return create(); }
+            public void Release(object viewModel) { }
         }
 
         private static void WaitFor(Func<bool> condition)
@@ -114,6 +125,65 @@ namespace Spark.Tests.ClientSdk
             // as the quad editor saves it
             quad.Rows = 3;
             Assert.Equal(3, folder.Quads.Single().Rows);
+        }
+
+        /// <summary>
+        /// The map list's public maps as MapListViewModel.Initialize fills its root (MapListViewModel itself needs PresentationFramework's
+        /// PanningMode): the node's layer with its image, and the camera on it as its designer item reads it (that item, and the SDK's map
+        /// label and shape, hold PresentationCore types).
+        /// </summary>
+        [Fact]
+        public void MapListShowsTheNodesMapLayerWithTheCameraOnIt()
+        {
+            ConnectAndWaitForModules();
+            WaitFor(() => client.GetActiveDirectoryServiceModule()?.MapLayers.SingleOrDefault()?.VideoCams.Any() == true);
+            var directory = client.GetActiveDirectoryServiceModule();
+            var broker = new Topics.Radical.Messaging.MessageBroker(null);
+            var dispatcher = new Spark.Tests.UserControls.InlineDispatcher();
+            var root = new Spark.Client.Presentation.ComponentModel.GhostMapFolderTreeViewItemViewModel(broker, dispatcher, null,
+                new Resolver(() => new Spark.Client.Presentation.ComponentModel.MapLayerTreeViewItemViewModel(broker, dispatcher, null, null)), null);
+
+            root.Initialize(Spark.Localization.Strings.PublicMaps, directory.Uid, directory.MapFolders, directory.MapLayers, Guid.Empty);
+
+            Assert.True(directory.IsMapsClientAccessPrivilegeAcquired);
+            var layer = ((Spark.Client.Presentation.ComponentModel.MapLayerTreeViewItemViewModel)root.Children.Single()).MapLayer;
+            Assert.Equal("Floor 1.png", layer.BkImagePath);
+            Assert.Equal(ImageFileFormats.PNG, layer.Format);
+            var camera = layer.VideoCams.Single();
+            Assert.Equal(new System.Windows.Point(400, 300), camera.Position);
+            Assert.Equal(server.VideoInputUid, camera.SourceID);
+            Assert.Equal("Camera 1", camera.Alias);
+        }
+
+        /// <summary>
+        /// A layer as the new map layer dialog makes it (its AddMapLayerToRepository needs PresentationFramework's message box types), and
+        /// a camera placed on it as the map layer's drop does (SetNewDeviceLabel sets PresentationCore colours on the label it finds): both
+        /// keep what they are given.
+        /// </summary>
+        [Fact]
+        public void CreatedMapLayerAndTheCameraPlacedOnItKeepWhatTheyAreGiven()
+        {
+            ConnectAndWaitForModules();
+            WaitFor(() => client.GetActiveDirectoryServiceModule()?.MapLayers.Any() == true);
+            var layer = client.GetActiveDirectoryServiceModule().CreateMapLayer("Floor 2");
+
+            layer.BkImagePath = "/maps/floor 2.jpg";
+            layer.Format = ImageFileFormats.JPG;
+            layer.ImageWidth = 800;
+            layer.ImageHeight = 600;
+            layer.CanvasWidth = 1600;
+            layer.CanvasHeight = (ushort)((double)layer.CanvasWidth * layer.ImageHeight / layer.ImageWidth);
+            var camera = layer.CreateVideoCam(server.VideoInputUid, "Camera 1");
+            camera.Position = new System.Windows.Point(120, 80);
+
+            Assert.Equal("/maps/floor 2.jpg", layer.BkImagePath);
+            Assert.Equal(ImageFileFormats.JPG, layer.Format);
+            Assert.Equal(1200, layer.CanvasHeight);
+            Assert.Same(camera, layer.VideoCams.Single());
+            Assert.Equal(server.VideoInputUid, camera.SourceID);
+            Assert.Equal("Camera 1", camera.Alias);
+            Assert.Equal(new System.Windows.Point(120, 80), camera.Position);
+            Assert.True(camera.HasElement("label"));
         }
 
         [Fact]

@@ -268,12 +268,15 @@ namespace Spark.Protocol.cppWrapper
             return uid;
         }
 
-        internal void Attach(NativeClient client) { lock (m_clients) m_clients.Add(client); }
+        /// <summary>The connected clients: a client is attached once logged in (unless it stopped meanwhile) and detached when it stops.</summary>
+        internal void Attach(NativeClient client) { lock (m_clients) if (client.Running) m_clients.Add(client); }
+
+        internal void Detach(NativeClient client) { lock (m_clients) m_clients.Remove(client); }
 
         /// <summary>
-        /// The node's modules as a client sees them: a device bridge with a camera (its address and account,
+        /// The node's modules as a client sees them: a device bridge with a camera (its address and account, connected and licensed statuses,
         /// its video input with its video stream, and PTZ controller), a recorder with the camera's recorded stream (recording the
-        /// video stream, scheduled to record continuously every day, as RecordedIntervals records) and its
+        /// video stream, scheduled to record continuously every day, as RecordedIntervals records; playback and export privileges) and its
         /// archive with a mounted volume, and an events manager with an alarm event. The device bridge also
         /// holds the node's privilege and status. An authentication module lists the client's user, its group
         /// and the session its login opened; a directory service module stands beside it. A perimeter
@@ -286,6 +289,9 @@ namespace Spark.Protocol.cppWrapper
             var device = NewResource(bridge, ResourceUid, "device", "Camera 1", ModuleUid, "id", "1", "vendor", "Spark", "model", "Dome");
             AddElement(device, bridge, Complex("authentication", Value("username", 7, CameraUsername), Value("password", 7, CameraPassword)));
             AddElement(device, bridge, Complex("ip", Value("address", 7, CameraAddress), Value("port", 5, CameraPort.ToString())));
+            // the node reaches the camera; its licensing is known (a status the node sets) and grants no licence
+            NewStatus(device, ResourceUid, ModuleUid, "connected", 6, "on");
+            NewStatus(device, ResourceUid, ModuleUid, "licensed", 6, "off");
             NewResource(bridge, VideoInputUid, "videoinput", "Video input 1", ResourceUid, "id", "1");
             // the video input's stream, as its players deliver it, with the live privilege the user holds on it
             var videoStream = NewResource(bridge, VideoStreamUid, "videostream", "Video stream 1", VideoInputUid, "id", "1", "encoding", "H264");
@@ -309,6 +315,9 @@ namespace Spark.Protocol.cppWrapper
             var recordedStream = NewResource(recorder, RecordedStreamUid, "recordedstream", "Camera 1 recording", RecorderModuleUid, "archive", ArchiveUid.ToString("D"));
             // the recording's source stream: the camera's video stream
             AddElement(recordedStream, recorder, List("streams", Complex("stream", Value("uid", 4, VideoStreamUid.ToString("D")))));
+            // the playback and export privileges the user holds on the recording
+            foreach (var privilege in new[] { "playback", "export" })
+                NativeModel.Add(recordedStream, "privileges", NativeModel.New(Guid.NewGuid(), "name", privilege, "owner", RecordedStreamUid, "module", RecorderModuleUid));
             var trigger = Complex("recording_trigger", Value("trigger", 7, "continuous"),
                 Complex("source_event", Value("resource", 7, ""), Value("status_name", 7, "")));
             var interval = Complex("interval", Value("start", 7, "00:00:00.000"), Value("end", 7, "24:00:00.000"), trigger);
@@ -472,7 +481,8 @@ namespace Spark.Protocol.cppWrapper
         /// <summary>The recorded intervals of the stream inside the range, as the node answers them; null unless connected to a node recording that stream.</summary>
         public List<Tuple<DateTime, DateTime>> RecordedIntervals(Guid stream, DateTime min, DateTime max)
         {
-            return Connected && stream == m_server.RecordedStreamUid ? m_server.RecordedIntervals(min, max, TimeSpan.Zero) : null;
+            // a still frame's range (min == max) holds the one frame at min when min lies inside a recording
+            return Connected && stream == m_server.RecordedStreamUid ? m_server.RecordedIntervals(min, max > min ? max : min.AddTicks(1), TimeSpan.Zero) : null;
         }
 
         public bool IsNode(Guid node, bool connected)
@@ -483,7 +493,7 @@ namespace Spark.Protocol.cppWrapper
         private object Raise(string name, params object[] args)
         {
             Delegate callback;
-            if (!Callbacks.TryGetValue(name, out callback) || callback == null) return null;
+            if (!Running || !Callbacks.TryGetValue(name, out callback) || callback == null) return null;
             try { return callback.DynamicInvoke(args); }
             catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); return null; }
         }
@@ -495,10 +505,10 @@ namespace Spark.Protocol.cppWrapper
             return (IntPtr)block;
         }
 
-        private static void RaiseOn(NativeModule module, string name, params object[] args)
+        private void RaiseOn(NativeModule module, string name, params object[] args)
         {
             Delegate callback;
-            if (!module.Callbacks.TryGetValue(name, out callback)) return;
+            if (!Running || !module.Callbacks.TryGetValue(name, out callback)) return;
             try { callback.DynamicInvoke(args); }
             catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
         }
@@ -545,7 +555,7 @@ namespace Spark.Protocol.cppWrapper
             Raise("schema", node);
             m_server.Attach(this);
             var built = m_server.BuildModules(Uid, m_username);
-            // the user holds the privileges the node announces on its resources, before their resources appear (the video stream's live privilege)
+            // the user holds the privileges the node announces on its resources, before their resources appear (the video stream's live privilege, the recorded stream's playback and export)
             var acquired = new List<IntPtr>();
             foreach (var block in built)
                 foreach (var resource in NativeHeap.Get<NativeModule>((void*)block).Children("resources"))
@@ -554,15 +564,23 @@ namespace Spark.Protocol.cppWrapper
             for (int i = 0; i < acquired.Count; i++) privileges[i] = (Common.Privilege*)acquired[i];
             Raise("acquiredprivileges", (IntPtr)privileges, acquired.Count, (IntPtr)privileges, 0);
             NativeHeap.Delete(privileges);
+            // the modules are told (connected) before their resources, which then appear one by one, parents first
+            var resources = new List<List<IntPtr>>();
+            foreach (var block in built)
+            {
+                resources.Add(new List<IntPtr>(NativeHeap.Get<NativeModule>((void*)block).Children("resources")));
+                NativeHeap.Get<NativeModule>((void*)block).Children("resources").Clear();
+            }
             var modules = (Common.Module**)NativeHeap.New((ulong)(sizeof(Common.Module*) * built.Count));
             for (int i = 0; i < built.Count; i++) modules[i] = (Common.Module*)built[i];
             Raise("config", node, (IntPtr)modules, built.Count);
             NativeHeap.Delete(modules);
-            foreach (var block in built)
+            for (int i = 0; i < built.Count; i++)
             {
-                var each = NativeHeap.Get<NativeModule>((void*)block);
-                foreach (var resource in each.Children("resources"))
+                var each = NativeHeap.Get<NativeModule>((void*)built[i]);
+                foreach (var resource in resources[i])
                 {
+                    NativeModel.Add((void*)built[i], "resources", (void*)resource);
                     var parent = NativeModel.Get((void*)resource, "parent");
                     RaiseOn(each, "resourceappear", new uuid { g = (Guid)parent }, new uuid { g = ((uuid*)resource)->g });
                 }
@@ -607,6 +625,7 @@ namespace Spark.Protocol.cppWrapper
             Alive = false;
             if (m_connection != null) m_connection.Close();
             m_connection = null;
+            if (m_server != null) m_server.Detach(this);
         }
     }
 }

@@ -14,6 +14,7 @@ using Spark.Interop.MediaSources.Helpers;
 using Spark.Interop.MediaSources.Wrapper;
 using Spark.Membership;
 using Spark.Protocol.cppWrapper;
+using Spark.UserControls.Presentation.ComponentModel;
 using Spark.Utils.CryptoService;
 using Xunit;
 using Cpp = Spark.Utils.Cpp;
@@ -76,7 +77,7 @@ namespace Spark.Tests.ClientSdk
         {
             client.Connect("127.0.0.1", (ushort)server.Port, "admin", "spark");
             var until = DateTime.UtcNow + Wait;
-            while (!(client.IsConnected && client.GetResources<IVolume>().Any() && client.GetActiveDirectoryServiceModule() != null) && DateTime.UtcNow < until) Thread.Sleep(20);
+            while (!(client.IsConnected && client.GetResource<IRecordedStream>(server.RecordedStreamUid) != null && client.GetActiveDirectoryServiceModule() != null) && DateTime.UtcNow < until) Thread.Sleep(20);
             var device = client.GetResource<IDevice>(server.ResourceUid);
             var recordedStream = client.GetResource<IRecordedStream>(server.RecordedStreamUid);
 
@@ -148,6 +149,12 @@ namespace Spark.Tests.ClientSdk
             var until = DateTime.UtcNow + Wait;
             while (!(client.IsConnected && client.GetResource<IRecordedStream>(server.RecordedStreamUid) != null) && DateTime.UtcNow < until) Thread.Sleep(20);
             var recordedStream = (RecordedStream)client.GetResource<IRecordedStream>(server.RecordedStreamUid);
+            // the user may play it back (the playback tile keeps the streams with IsPlaybackPrivilegeAcquired; the tile's
+            // base holds WPF types Mono lacks) and export it (the export view's stream reads recordings, not NoExportPrivilege)
+            var exportStream = new VideoExportOptionsRecordedStreamViewModel(new Topics.Radical.Messaging.MessageBroker(null), new Spark.Tests.UserControls.InlineDispatcher(), null, null);
+            exportStream.Initialize(recordedStream, server.RecordingSince, server.RecordingSince.AddMinutes(1));
+            for (until = DateTime.UtcNow + Wait; exportStream.Status != VideoExportOptionsRecordedStreamStatus.RecordingsAvailable && DateTime.UtcNow < until;) Thread.Sleep(20);
+            Assert.True(recordedStream.IsPlaybackPrivilegeAcquired && exportStream.Status == VideoExportOptionsRecordedStreamStatus.RecordingsAvailable);
             var times = new System.Collections.Concurrent.BlockingCollection<DateTime>();
             var pipeline = Pipeline(recordedStream.CreatePlaybackMediaSourceParameters(), new MediaSourcePipelineCallbacks
             {
@@ -167,6 +174,14 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(ReturnCodes.SUCCESS, Internal.MediaSourcePipeline_Play(pipeline, &from, null, 1f));
             do Assert.True(times.TryTake(out first, Wait)); while (first < server.RecordingSince.AddSeconds(60));
             Assert.Equal(server.RecordingSince.AddSeconds(70), first);
+
+            // a seek's still frame (GetFrame: from the time to the same time) inside a recording is the one frame at that time
+            var still = server.RecordingSince.AddSeconds(100.5);
+            Cpp.DateTimeWrapper.Construct(&from, still.Ticks, Cpp.DateTimeKind.Utc);
+            Assert.Equal(ReturnCodes.SUCCESS, Internal.MediaSourcePipeline_Play(pipeline, &from, &from, 1f));
+            do Assert.True(times.TryTake(out first, Wait)); while (first < server.RecordingSince.AddSeconds(90));
+            Assert.Equal(still, first);
+            Assert.False(times.TryTake(out first, TimeSpan.FromMilliseconds(300)));
             Internal.DeleteMediaSourcePipelineWrapper(pipeline, 1);
         }
     }

@@ -67,7 +67,8 @@ namespace Spark.Tests.ClientSdk
         private void ConnectAndWaitForModules()
         {
             client.Connect("127.0.0.1", (ushort)server.Port, "admin", "spark");
-            WaitFor(() => client.IsConnected && client.GetResource<IDevice>(server.ResourceUid) != null && client.GetActiveEventManagerModule() != null);
+            // the node's resources appear one by one once its modules are told: the event appears after the camera's and the recorder's
+            WaitFor(() => client.IsConnected && client.GetResource<IEvent>(server.EventUid) != null && client.GetActiveEventManagerModule() != null);
         }
 
         [Fact]
@@ -90,7 +91,11 @@ namespace Spark.Tests.ClientSdk
 
             // the device list's recorder node item takes its children from FindRelatedDevices
             var recorder = client.GetNodes<IRecorderNode>().Single();
-            Assert.Equal("Camera 1", recorder.FindRelatedDevices().Single().Name);
+            var device = recorder.FindRelatedDevices().Single();
+            Assert.Equal("Camera 1", device.Name);
+            // connected as DeviceViewModel.EvaluateIsConnected computes it (the view model's base reads WPF's Application
+            // and StreamGeometry, which Mono lacks, so the SDK device is read here)
+            WaitFor(() => device.IsConnected && device.IsDeviceConnected && !device.IsDeviceUnavailable);
         }
 
         [Fact]

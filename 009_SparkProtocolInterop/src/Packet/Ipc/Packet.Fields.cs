@@ -1,6 +1,7 @@
 /*
  * Named fields of the native packet, for the request and answer members that read or write one
- * value (the native packet keeps each field under its wire name).
+ * value (the native packet keeps each field under its wire name); a list of native records (each
+ * its members by name) reads as the managed records whose fields have those names.
  */
 namespace Spark.Protocol.Interop.Packet.Ipc
 {
@@ -9,12 +10,34 @@ namespace Spark.Protocol.Interop.Packet.Ipc
         /// <summary>The field's value, or the fallback when the packet has no such field.</summary>
         internal unsafe T GetFieldOr<T>(string name, T fallback)
         {
-            var value = cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, name);
-            if (value == null) return fallback;
-            if (value is T) return (T)value;
-            if (typeof(T).IsEnum) return (T)System.Enum.ToObject(typeof(T), value);
-            if (value is System.IConvertible && typeof(System.IConvertible).IsAssignableFrom(typeof(T))) return (T)System.Convert.ChangeType(value, typeof(T));
-            return fallback;
+            var value = ToManaged(cppWrapper.NativeMethods.Spark_Protocol_Packet_Ipc_Packet_GetField(m_packet, name), typeof(T));
+            return value != null ? (T)value : fallback;
+        }
+
+        /// <summary>A native value as the managed type, or null when it cannot be one.</summary>
+        private static object ToManaged(object value, System.Type type)
+        {
+            if (value == null || type.IsInstanceOfType(value)) return value;
+            if (type.IsEnum) return System.Enum.ToObject(type, value);
+            if (value is System.IConvertible && typeof(System.IConvertible).IsAssignableFrom(type)) return System.Convert.ChangeType(value, type);
+            var native = value as System.Collections.Generic.IEnumerable<System.Collections.Generic.IDictionary<string, object>>;
+            if (native == null || !type.IsGenericType || type.GetGenericTypeDefinition() != typeof(System.Collections.Generic.IEnumerable<>)) return null;
+            // native records: each member sets the record's field of its name (case and underscores aside)
+            var records = new System.Collections.Generic.List<System.Collections.Generic.IDictionary<string, object>>(native);
+            var recordType = type.GetGenericArguments()[0];
+            var managed = System.Array.CreateInstance(recordType, records.Count);
+            for (int i = 0; i < records.Count; i++)
+            {
+                var record = System.Activator.CreateInstance(recordType);
+                foreach (var member in records[i])
+                {
+                    var field = recordType.GetField(member.Key.Replace("_", ""), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
+                    var fieldValue = field != null ? ToManaged(member.Value, field.FieldType) : null;
+                    if (fieldValue != null) field.SetValue(record, fieldValue);
+                }
+                managed.SetValue(record, i);
+            }
+            return managed;
         }
 
         internal unsafe void SetField(string name, object value)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -100,6 +101,9 @@ namespace Spark.Protocol.cppWrapper
         private readonly Dictionary<string, Guid> m_userUids = new Dictionary<string, Guid>();
         /// <summary>Each alarm's assignee.</summary>
         private readonly Dictionary<Guid, Guid> m_assignees = new Dictionary<Guid, Guid>();
+        /// <summary>The alarms the node signalled (each a native record as an alarms query answers it) and their steps in order (as the alarms history answers them).</summary>
+        private readonly List<Dictionary<string, object>> m_alarms = new List<Dictionary<string, object>>();
+        private readonly List<Dictionary<string, object>> m_alarmSteps = new List<Dictionary<string, object>>();
 
         public readonly Guid NodeUid = Guid.NewGuid();
         public readonly Guid ModuleUid = Guid.NewGuid();
@@ -129,6 +133,9 @@ namespace Spark.Protocol.cppWrapper
         private readonly List<NativeClient> m_clients = new List<NativeClient>();
         public readonly string Privilege = "view";
         public const string LivePrivilege = "live";
+        public const string AssignAlarmPrivilege = "assign_alarm";
+        /// <summary>The type a client's node announces: the client's product name.</summary>
+        public const string ClientNodeType = "Spark Client";
         public readonly string Status = "online";
         /// <summary>When the node's recordings begin; every stream is recorded in one-minute segments from then on.</summary>
         public readonly DateTime RecordingSince;
@@ -214,8 +221,8 @@ namespace Spark.Protocol.cppWrapper
             return username != null && users.TryGetValue(username, out expected) && expected == password;
         }
 
-        /// <summary>The answer to a request, or null when the node has none for it.</summary>
-        internal void* Answer(NativePacket request)
+        /// <summary>The answer to a request (from a client, when known), or null when the node has none for it.</summary>
+        internal void* Answer(NativePacket request, NativeClient from = null)
         {
             Guid answerType;
             if (request != null) lock (Received) Received.Add(request);
@@ -250,6 +257,23 @@ namespace Spark.Protocol.cppWrapper
                         m_assignees[(Guid)request["alarm"]] = (Guid)request["assignee"];
                     }
                 }
+                if (request.Type == Module1.fqx.g) // alarms query: the alarms signalled inside the asked range (only the asked key's, when one is asked)
+                {
+                    var key = request["key"] as long? ?? 0;
+                    lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result",
+                        m_alarms.Where(a => (key == 0 || (long)a["key"] == key) && Inside((DateTime)a["begin_timestamp"], request)).Select(a => new Dictionary<string, object>(a)).ToList());
+                }
+                if (request.Type == Module1.frb.g) // alarms history: the steps of the asked alarms (events) taken inside the asked range
+                {
+                    var alarms = request["alarms"] as List<Guid>;
+                    lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result",
+                        m_alarmSteps.Where(a => (alarms == null || alarms.Count == 0 || alarms.Contains(((KeyValuePair<Guid, string>)a["alarm"]).Key)) && Inside((DateTime)a["timestamp"], request)).ToList());
+                }
+                // the alarm's steps the client takes: assigned, being managed, acknowledged (or closed otherwise)
+                var user = from != null ? User(UserUid(from.Username)) : new KeyValuePair<Guid, string>();
+                if (request.Type == Module1.frr.g) RecordAlarmStep(0, 4, user, User((Guid)request["assignee"]), request["comment"] as string);
+                if (request.Type == Module1.frn.g) RecordAlarmStep(0, 8, user, user, null);
+                if (request.Type == Module1.frj.g) RecordAlarmStep(0, Convert.ToInt32(request["type"]), user, new KeyValuePair<Guid, string>(), request["comment"] as string);
                 if (answerType == Module1.fql.g) // PTZ operations: done
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", 1);
                 return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", true);
@@ -268,15 +292,35 @@ namespace Spark.Protocol.cppWrapper
             return uid;
         }
 
+        /// <summary>The node's user of that uid, as an alarm names it (uid and name).</summary>
+        private KeyValuePair<Guid, string> User(Guid uid)
+        {
+            lock (m_userUids) return new KeyValuePair<Guid, string>(uid, m_userUids.FirstOrDefault(u => u.Value == uid).Key);
+        }
+
         internal void Attach(NativeClient client) { lock (m_clients) m_clients.Add(client); }
+
+        internal List<NativeClient> Clients() { lock (m_clients) return new List<NativeClient>(m_clients); }
+
+        /// <summary>Lists the client's user (once) and its session in a client's authentication module; returns the resources added.</summary>
+        internal List<IntPtr> AddSession(Common.Module* authentication, NativeClient client)
+        {
+            var added = new List<IntPtr>();
+            if (NativeModel.Children(authentication, "resources").All(r => ((uuid*)r)->g != UserUid(client.Username)))
+                added.Add((IntPtr)NewResource(authentication, UserUid(client.Username), "user", client.Username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D")));
+            added.Add((IntPtr)NewResource(authentication, Guid.NewGuid(), "usersession", client.Username, AuthenticationModuleUid, "session", client.Uid.ToString("D"), "group", UsersGroupUid.ToString("D")));
+            return added;
+        }
 
         /// <summary>
         /// The node's modules as a client sees them: a device bridge with a camera (its address and account,
         /// its video input with its video stream, and PTZ controller), a recorder with the camera's recorded stream (recording the
         /// video stream, scheduled to record continuously every day, as RecordedIntervals records) and its
-        /// archive with a mounted volume, and an events manager with an alarm event. The device bridge also
+        /// archive with a mounted volume, and an events manager with an alarm event (whose alarms the user may assign)
+        /// and the alarms categories repository with the event's category. The device bridge also
         /// holds the node's privilege and status. An authentication module lists the client's user, its group
-        /// and the session its login opened; a directory service module stands beside it. A perimeter
+        /// and the session its login opened (the other clients' come as the client sees them, NativeClient.See);
+        /// a directory service module stands beside it. A perimeter
         /// analytics module reports its server available and its server settings' licence not available (the
         /// stand-in grants no licence, and has no licence module).
         /// </summary>
@@ -316,7 +360,11 @@ namespace Spark.Protocol.cppWrapper
             AddElement(recordedStream, recorder, Complex("scheduler", List("days", day)));
             var events = NewModule(EventsModuleUid, "Spark.Module.EventsManager");
             var evnt = NewResource(events, EventUid, "event", "Motion alarm", EventsModuleUid);
+            // the user may assign (forward) alarms: on the event and on the events manager
+            NativeModel.Add(evnt, "privileges", NativeModel.New(Guid.NewGuid(), "name", AssignAlarmPrivilege, "owner", EventUid, "module", EventsModuleUid));
+            NativeModel.Add(events, "privileges", NativeModel.New(Guid.NewGuid(), "name", AssignAlarmPrivilege, "owner", EventsModuleUid, "module", EventsModuleUid));
             var alarm = NativeModel.NewElement("alarm", 2, "");
+            NativeModel.Add(alarm, "elements", NativeModel.NewElement("isalarm", 6, "true"));
             NativeModel.Add(alarm, "elements", NativeModel.NewElement("priority", 5, "1"));
             NativeModel.Add(alarm, "elements", NativeModel.NewElement("category", 7, "Motion"));
             NativeModel.Add(alarm, "elements", NativeModel.NewElement("acoustic_feedback", 6, "false"));
@@ -325,6 +373,9 @@ namespace Spark.Protocol.cppWrapper
             NativeModel.Add(alarm, "elements", acknowledge);
             NativeModel.Add(evnt, "elements", alarm);
             NativeModel.Adopt(evnt, events);
+            // the alarms' categories: the one the alarm event uses
+            var categories = NewResource(events, Guid.NewGuid(), "alarms_categories_repository", "Alarms categories", EventsModuleUid);
+            AddElement(categories, events, List("Categories", Complex("category", Value("name", 7, "Motion"), Value("type", 7, "system"))));
             var authentication = NewModule(AuthenticationModuleUid, "Spark.Module.Authentication");
             NewResource(authentication, UsersGroupUid, "usersgroup", "Operators", AuthenticationModuleUid);
             NewResource(authentication, UserUid(username), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
@@ -340,7 +391,7 @@ namespace Spark.Protocol.cppWrapper
             return new List<IntPtr> { (IntPtr)bridge, (IntPtr)recorder, (IntPtr)events, (IntPtr)authentication, (IntPtr)directory, (IntPtr)eva };
         }
 
-        private static Common.Module* NewModule(Guid uid, string name)
+        internal static Common.Module* NewModule(Guid uid, string name)
         {
             var module = (Common.Module*)NativeHeap.New(24);
             *(uuid*)module = new uuid { g = uid };
@@ -386,21 +437,57 @@ namespace Spark.Protocol.cppWrapper
 
         /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 4: assigned, 8: being managed,
         /// 16: acknowledged), about the camera (described as the node describes an alarm's resource); an assigned or managed alarm
-        /// is assigned to the client's own user.</summary>
+        /// is assigned to the client's own user. The node records the step (taken by the node; assigned to the first client's user).</summary>
         public void SignalAlarm(long key, int status)
         {
             List<NativeClient> clients;
             lock (m_clients) clients = new List<NativeClient>(m_clients);
+            RecordAlarmStep(key, status, new KeyValuePair<Guid, string>(), (status == 4 || status == 8) && clients.Count > 0 ? User(UserUid(clients[0].Username)) : new KeyValuePair<Guid, string>(), null);
             foreach (var client in clients)
             {
                 if (status == 4 || status == 8) lock (m_assignees) m_assignees[EventUid] = UserUid(client.Username);
                 var packet = NativePacket.Request(NativeHeap.New(24), Module1.frt, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
                     "key", key, "alarm", EventUid, "category", "Motion", "status", status, "signaled", DateTime.UtcNow,
-                    "resources", new Dictionary<Guid, string> { { ResourceUid, "<resource uid=\"" + ResourceUid.ToString("D") + "\" name=\"Camera 1\"/>" } },
+                    "resources", AlarmResources(),
                     "assignee", status == 4 || status == 8 ? new KeyValuePair<Guid, string>(UserUid(client.Username), client.Username) : new KeyValuePair<Guid, string>());
                 client.Receive(packet);
             }
         }
+
+        private Dictionary<Guid, string> AlarmResources()
+        {
+            return new Dictionary<Guid, string> { { ResourceUid, "<resource uid=\"" + ResourceUid.ToString("D") + "\" name=\"Camera 1\"/>" } };
+        }
+
+        /// <summary>
+        /// Records a step of the alarm of the key (0: the last alarm, of the node's only event): its status, who took it (none: the
+        /// node), the assignee and the comment; the alarm's record takes the status (and the assignee, or the end of an acknowledgement).
+        /// </summary>
+        private void RecordAlarmStep(long key, int status, KeyValuePair<Guid, string> by, KeyValuePair<Guid, string> assignee, string comment)
+        {
+            lock (m_alarms)
+            {
+                var alarm = m_alarms.LastOrDefault(a => key == 0 || (long)a["key"] == key);
+                if (alarm == null && key == 0) return;
+                if (alarm == null) m_alarms.Add(alarm = new Dictionary<string, object>
+                {
+                    { "key", key }, { "alarm", new KeyValuePair<Guid, string>(EventUid, "<alarm uid=\"" + EventUid.ToString("D") + "\" name=\"Motion alarm\"/>") },
+                    { "begin_timestamp", DateTime.UtcNow }, { "category", "Motion" }, { "priority", 1 }, { "resources", AlarmResources() },
+                    { "targets", new Dictionary<Guid, string>() }, { "actions", new Dictionary<Guid, string>() },
+                    { "steps_description", new Dictionary<ushort, string>() }, { "steps_resolution", new Dictionary<ushort, bool>() },
+                });
+                alarm["status"] = status;
+                if (status == 4 || status == 8) alarm["assignee"] = assignee;
+                if (status >= 16) alarm["end_timestamp"] = DateTime.UtcNow;
+                m_alarmSteps.Add(new Dictionary<string, object>
+                {
+                    { "key", (long)m_alarmSteps.Count + 1 }, { "alarm_ref_key", alarm["key"] }, { "alarm", alarm["alarm"] }, { "status", status },
+                    { "timestamp", DateTime.UtcNow }, { "operator", by }, { "assignee", assignee }, { "comment", comment },
+                });
+            }
+        }
+
+        private static bool Inside(DateTime time, NativePacket request) { return time >= (DateTime)request["begin"] && time <= (DateTime)request["end"]; }
 
         /// <summary>
         /// Every stream is recorded in one-minute segments followed by a gap of RecordingGap since
@@ -442,6 +529,9 @@ namespace Spark.Protocol.cppWrapper
         private readonly string m_password;
         private SparkServer m_server;
         private TcpClient m_connection;
+        private List<IntPtr> m_modules;
+        /// <summary>The nodes of the other clients logged in to the node that this client was told of: their name and type.</summary>
+        private readonly Dictionary<Guid, Dictionary<string, object>> m_clientNodes = new Dictionary<Guid, Dictionary<string, object>>();
 
         public readonly Guid Uid;
         public readonly Dictionary<string, Delegate> Callbacks = new Dictionary<string, Delegate>();
@@ -464,9 +554,11 @@ namespace Spark.Protocol.cppWrapper
         /// <summary>What the node tells about itself, once it is alive.</summary>
         public object NodeField(Guid node, string field)
         {
-            if (m_server == null || node != m_server.NodeUid || !Alive) return null;
+            Dictionary<string, object> fields = null;
+            if (m_server == null || !Alive) return null;
+            lock (m_clientNodes) if (node != m_server.NodeUid && !m_clientNodes.TryGetValue(node, out fields)) return null;
             object value;
-            return m_server.NodeFields.TryGetValue(field, out value) ? value : null;
+            return (fields ?? m_server.NodeFields).TryGetValue(field, out value) ? value : null;
         }
 
         /// <summary>The recorded intervals of the stream inside the range, as the node answers them; null unless connected to a node recording that stream.</summary>
@@ -544,12 +636,13 @@ namespace Spark.Protocol.cppWrapper
             Raise("connected", node);
             Raise("schema", node);
             m_server.Attach(this);
-            var built = m_server.BuildModules(Uid, m_username);
-            // the user holds the privileges the node announces on its resources, before their resources appear (the video stream's live privilege)
+            var built = m_modules = m_server.BuildModules(Uid, m_username);
+            // the user holds the privileges the node announces on its resources and modules, before they appear (the video stream's live privilege, assigning alarms)
             var acquired = new List<IntPtr>();
             foreach (var block in built)
                 foreach (var resource in NativeHeap.Get<NativeModule>((void*)block).Children("resources"))
                     acquired.AddRange(NativeModel.Children((void*)resource, "privileges"));
+            foreach (var block in built) acquired.AddRange(NativeModel.Children((void*)block, "privileges"));
             var privileges = (Common.Privilege**)NativeHeap.New((ulong)(sizeof(Common.Privilege*) * Math.Max(1, acquired.Count)));
             for (int i = 0; i < acquired.Count; i++) privileges[i] = (Common.Privilege*)acquired[i];
             Raise("acquiredprivileges", (IntPtr)privileges, acquired.Count, (IntPtr)privileges, 0);
@@ -573,6 +666,31 @@ namespace Spark.Protocol.cppWrapper
             RaiseOn(state, "statusappear", owner, NativeString(m_server.Status));
             Raise("privileges", node);
             Raise("statuses", node);
+            // the clients logged in to the node see each other
+            foreach (var other in m_server.Clients())
+                if (other != this) { See(other); other.See(this); }
+        }
+
+        /// <summary>
+        /// Tells this client (once) of another client logged in to the node: the other's node, a client's node whose module is the
+        /// client itself (the SDK's client nodes), and its user's session in the authentication module.
+        /// </summary>
+        internal void See(NativeClient other)
+        {
+            var authentication = m_modules == null ? IntPtr.Zero : m_modules.FirstOrDefault(m => ((uuid*)m)->g == m_server.AuthenticationModuleUid);
+            lock (m_clientNodes)
+            {
+                if (!Connected || authentication == IntPtr.Zero || m_clientNodes.ContainsKey(other.Uid)) return;
+                m_clientNodes[other.Uid] = new Dictionary<string, object> { { "name", other.Username }, { "type", SparkServer.ClientNodeType } };
+            }
+            foreach (var session in m_server.AddSession((Common.Module*)authentication, other))
+                RaiseOn(NativeHeap.Get<NativeModule>((void*)authentication), "resourceappear", new uuid { g = m_server.AuthenticationModuleUid }, new uuid { g = ((uuid*)session)->g });
+            var node = new uuid { g = other.Uid };
+            Raise("alive", node);
+            var modules = (Common.Module**)NativeHeap.New((ulong)sizeof(Common.Module*));
+            modules[0] = SparkServer.NewModule(other.Uid, SparkServer.ClientNodeType);
+            Raise("config", node, (IntPtr)modules, 1);
+            NativeHeap.Delete(modules);
         }
 
         /// <summary>A packet the node sends on its own (not an answer).</summary>
@@ -592,7 +710,7 @@ namespace Spark.Protocol.cppWrapper
             if (!Connected || packet == null) return false;
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                var answer = m_server.Answer(packet);
+                var answer = m_server.Answer(packet, this);
                 if (answer == null) return;
                 var handled = Raise("receivepacket", (IntPtr)answer) as bool? == true;
                 if (!handled) NativeHeap.Delete(answer);

@@ -634,6 +634,9 @@ namespace Spark.Client
 
                     // The licences monitor follows the SDK from before the login, so About shows the warning it computes.
                     s.GetService(typeof(Spark.UserControls.Services.ILicensesStatusMonitor));
+
+                    // The alarms manager (installed with the SDK factory the monitor got) follows the events manager from before the login, so the maps hear alarms.
+                    s.GetService(typeof(Spark.Client.Sdk.Alarms.IAlarmsManager));
                 })
                 .OnUnhandledException((e) =>
                 {

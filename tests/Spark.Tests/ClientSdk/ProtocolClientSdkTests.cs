@@ -15,9 +15,9 @@ namespace Spark.Tests.ClientSdk
     /// <summary>
     /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
     /// log in, browse the camera, find the recorder's camera (device list), list new folders and quads
-    /// (quad list), read a recorded stream's timeline, move the PTZ, acknowledge and assign an alarm, count
-    /// alarms from the events manager's status changes, a failed authentication, and the reading of the
-    /// node's perimeter licence status.
+    /// (quad list), read a recorded stream's timeline, move the PTZ, acknowledge, log and assign an alarm, search
+    /// the alarm history, count alarms from the events manager's status changes, a failed authentication, and the
+    /// reading of the node's perimeter licence status.
     /// </summary>
     public class ProtocolClientSdkTests : IDisposable
     {
@@ -253,7 +253,7 @@ namespace Spark.Tests.ClientSdk
         }
 
         [Fact]
-        public void SignaledAlarmIsAcknowledged()
+        public void SignaledAlarmIsAcknowledgedAndItsLogListsItsSteps()
         {
             ConnectAndWaitForModules();
             var eventManager = client.GetActiveEventManagerModule();
@@ -274,6 +274,45 @@ namespace Spark.Tests.ClientSdk
             lock (server.Received) ack = server.Received.Last(p => p["comment"] != null);
             Assert.Equal(server.EventUid, (Guid)ack["alarm"]);
             Assert.Equal("checked", ack["comment"]);
+
+            // the alarm log dialog's query (AlarmLogViewModel: the alarm's uid, all times)
+            var log = eventManager.GetAlarmsLog(new AlarmsLogQueryRequestParameters { Alarms = new[] { alarm.Uid } }).Result;
+            Assert.True(log.AnswerReceived);
+            Assert.Equal(new[] { AlarmStatusType.Signaled, AlarmStatusType.Acknowledged }, log.AlarmLogs.Select(l => l.Status).ToArray());
+            Assert.All(log.AlarmLogs, l => Assert.Equal(7, l.Id));
+            Assert.Equal("admin", log.AlarmLogs.Last().Operator.UserName);
+            Assert.Equal("checked", log.AlarmLogs.Last().Comment);
+        }
+
+        /// <summary>
+        /// The alarm history's search, with the filter AlarmsHistoryViewModel builds from the events that are alarms and the
+        /// categories repository (the view model itself needs WPF), finds the alarms the node signalled inside the range.
+        /// </summary>
+        [Fact]
+        public void HistorySearchFindsTheAlarmsSignaledInsideTheRange()
+        {
+            ConnectAndWaitForModules();
+            var eventManager = client.GetActiveEventManagerModule();
+            WaitFor(() => eventManager.AlarmsCategoriesRepository != null);
+            server.SignalAlarm(6, 2);
+            Thread.Sleep(50);
+            var from = DateTime.UtcNow;
+            server.SignalAlarm(7, 2);
+            var to = DateTime.UtcNow;
+
+            var alarmEvents = eventManager.Events.Where(e => e.Alarm.IsAlarm).ToArray();
+            var categories = eventManager.AlarmsCategoriesRepository.Categories.ToArray();
+            Assert.Equal(server.EventUid, alarmEvents.Single().Uid);
+            Assert.Equal("Motion", categories.Single().Name);
+
+            var result = eventManager.GetAlarms(new AlarmsQueryRequestParameters { AlarmEvents = alarmEvents, Categories = categories, BeginTimeStamp = from, EndTimeStamp = to }).Result;
+
+            Assert.True(result.AnswerReceived);
+            var alarm = result.Alarms.Single();
+            Assert.Equal(7, alarm.Id);
+            Assert.Equal("Motion alarm", alarm.Name);
+            Assert.Equal(AlarmStatusType.Signaled, alarm.Status);
+            Assert.Equal(server.ResourceUid, alarm.Resources.Single().Resource.Uid);
         }
 
         [Fact]
@@ -331,10 +370,17 @@ namespace Spark.Tests.ClientSdk
             Assert.False(information.IsLicenseServiceAvailable);
         }
 
+        /// <summary>
+        /// The alarms manager as the boot creates it, before the login (the SDK factory's installer registers it; the boot's own
+        /// line runs in the WPF application's boot-completed handler), counts the alarms the node signals once logged in, and
+        /// the logout's module expiry finds the events manager it follows.
+        /// </summary>
         [Fact]
-        public void AlarmsManagerCountsTheAlarmsTheEventsManagerSignals()
+        public void AlarmsManagerCreatedBeforeTheLoginCountsTheAlarmsTheEventsManagerSignals()
         {
-            using (var manager = new AlarmsManager(new OneClientFactory(client)))
+            container.Register(Component.For<IClientSdkFactory>().Instance(new OneClientFactory(client)));
+            container.Install(new AlarmsManagerInstaller());
+            using (var manager = container.Resolve<IAlarmsManager>())
             {
                 ConnectAndWaitForModules();
                 // the manager first loads the user's active alarms; its (empty) answer must not clear later ones
@@ -346,6 +392,7 @@ namespace Spark.Tests.ClientSdk
 
                 server.SignalAlarm(7, 16);
                 WaitFor(() => manager.GetAlarmedAlarmsCount() == 0);
+                client.Disconnect();
             }
         }
     }

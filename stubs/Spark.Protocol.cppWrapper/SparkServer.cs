@@ -308,12 +308,12 @@ namespace Spark.Protocol.cppWrapper
         internal List<NativeClient> Clients() { lock (m_clients) return new List<NativeClient>(m_clients); }
 
         /// <summary>Lists the client's user (once) and its session in a client's authentication module; returns the resources added.</summary>
-        internal List<IntPtr> AddSession(Common.Module* authentication, NativeClient client)
+        internal List<IntPtr> AddSession(Common.Module* authentication, string username, Guid clientUid)
         {
             var added = new List<IntPtr>();
-            if (NativeModel.Children(authentication, "resources").All(r => ((uuid*)r)->g != UserUid(client.Username)))
-                added.Add((IntPtr)NewResource(authentication, UserUid(client.Username), "user", client.Username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D")));
-            added.Add((IntPtr)NewResource(authentication, Guid.NewGuid(), "usersession", client.Username, AuthenticationModuleUid, "session", client.Uid.ToString("D"), "group", UsersGroupUid.ToString("D")));
+            if (NativeModel.Children(authentication, "resources").All(r => ((uuid*)r)->g != UserUid(username)))
+                added.Add((IntPtr)NewResource(authentication, UserUid(username), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D")));
+            added.Add((IntPtr)NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"), "group", UsersGroupUid.ToString("D")));
             return added;
         }
 
@@ -390,8 +390,7 @@ namespace Spark.Protocol.cppWrapper
             AddElement(categories, events, List("Categories", Complex("category", Value("name", 7, "Motion"), Value("type", 7, "system"))));
             var authentication = NewModule(AuthenticationModuleUid, "Spark.Module.Authentication");
             NewResource(authentication, UsersGroupUid, "usersgroup", "Operators", AuthenticationModuleUid);
-            NewResource(authentication, UserUid(username), "user", username, AuthenticationModuleUid, "group", UsersGroupUid.ToString("D"));
-            NewResource(authentication, Guid.NewGuid(), "usersession", username, AuthenticationModuleUid, "session", clientUid.ToString("D"), "group", UsersGroupUid.ToString("D"));
+            AddSession(authentication, username, clientUid);
             var directory = NewModule(DirectoryServiceModuleUid, "Spark.Module.DirectoryService");
             // a quad of two by two tiles, the first showing the camera's video input (its tiles list shaped as a package's config.xml holds it)
             var quad = NewResource(directory, Guid.NewGuid(), "quad", "Camera 1", DirectoryServiceModuleUid, "format", "format16_9");
@@ -740,7 +739,7 @@ namespace Spark.Protocol.cppWrapper
                 if (!Connected || authentication == IntPtr.Zero || m_clientNodes.ContainsKey(other.Uid)) return;
                 m_clientNodes[other.Uid] = new Dictionary<string, object> { { "name", other.Username }, { "type", SparkServer.ClientNodeType } };
             }
-            foreach (var session in m_server.AddSession((Common.Module*)authentication, other))
+            foreach (var session in m_server.AddSession((Common.Module*)authentication, other.Username, other.Uid))
                 RaiseOn(NativeHeap.Get<NativeModule>((void*)authentication), "resourceappear", new uuid { g = m_server.AuthenticationModuleUid }, new uuid { g = ((uuid*)session)->g });
             var node = new uuid { g = other.Uid };
             Raise("alive", node);

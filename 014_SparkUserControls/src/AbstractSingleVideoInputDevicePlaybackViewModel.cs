@@ -968,7 +968,8 @@ namespace Spark.UserControls
 
         /// <summary>
         /// Keeps the parameters of the tile and applies them before the video input is set, because setting it selects
-        /// the recorded stream whose playback player is then created (and that reads these parameters).
+        /// the recorded stream whose playback player is then created (and that reads these parameters). The tile is
+        /// initialising meanwhile; its errors and recording state are evaluated once when that ends.
         /// </summary>
         public virtual void Initialize(SingleVideoInputDevicePlaybackViewModelInitializeParameters parameters)
         {
@@ -1008,7 +1009,17 @@ namespace Spark.UserControls
                 this.BufferingDownloadPath = string.Empty;
             }
 
-            base.Initialize(parameters);
+            this.isInizialising = true;
+            try
+            {
+                base.Initialize(parameters);
+            }
+            finally
+            {
+                this.isInizialising = false;
+            }
+            EvaluateErrors();
+            EvaluateIsInRecording();
         }
 
         #endregion

@@ -237,7 +237,7 @@ namespace Topics.Radical.Windows.Presentation.Boot
             return types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && !t.Name.StartsWith("<"));
         }
 
-        /// <summary>Views and view models (transient), message handlers (singleton, subscribed to the broker) and services (singleton, by their interfaces).</summary>
+        /// <summary>Views and view models (transient, their properties not injected: their own code sets them), message handlers (singleton, subscribed to the broker) and services (singleton, by their interfaces).</summary>
         private void RegisterByConvention(Assembly assembly, MessageBroker broker)
         {
             var registered = new HashSet<Type>(this.container.Kernel.GetAssignableHandlers(typeof(object)).Select(h => h.ComponentModel.Implementation));
@@ -263,11 +263,11 @@ namespace Topics.Radical.Windows.Presentation.Boot
                 }
                 else if (type.Name.EndsWith("View") && typeof(DependencyObject).IsAssignableFrom(type))
                 {
-                    this.container.Register(Component.For(type).LifestyleTransient());
+                    this.container.Register(Component.For(type).LifestyleTransient().PropertiesIgnore(p => true));
                 }
                 else if (type.Name.EndsWith("ViewModel"))
                 {
-                    this.container.Register(Component.For(type).LifestyleTransient());
+                    this.container.Register(Component.For(type).LifestyleTransient().PropertiesIgnore(p => true));
                 }
                 else if (type.Namespace != null && type.Namespace.EndsWith(".Services") && type.IsPublic)
                 {

@@ -4,14 +4,14 @@ using Spark.Utils.MVVM;
 namespace Spark.Client.Service
 {
     /// <summary>
-    /// Base of the view model resolvers: the typed forms and the interceptor call are done here, the
-    /// creation and release of the instance by <see cref="GetViewModelCore"/> and <see cref="ReleaseCore"/>.
+    /// Base of the view model resolvers: the typed forms, the interceptor call and the hand-over of the resolver to the
+    /// view model it creates are done here, the creation and release of the instance by <see cref="GetViewModelCore"/> and <see cref="ReleaseCore"/>.
     /// </summary>
     public abstract class AbstractViewModelResolver : IViewModelResolver
     {
         public T GetViewModel<T>() where T : ICanBeResolvedByViewModelResolver
         {
-            return (T)GetViewModelCore(typeof(T));
+            return (T)GetViewModel(typeof(T));
         }
 
         public T GetViewModel<T>(Action<T> viewModelInterceptor) where T : ICanBeResolvedByViewModelResolver
@@ -26,7 +26,13 @@ namespace Spark.Client.Service
 
         public object GetViewModel(Type viewModelType)
         {
-            return GetViewModelCore(viewModelType);
+            var viewModel = GetViewModelCore(viewModelType);
+            var resolvable = viewModel as ICanBeResolvedByViewModelResolver;
+            if (resolvable != null)
+            {
+                resolvable.ResolvedWithViewModelResolver(this);
+            }
+            return viewModel;
         }
 
         public void Release(object viewModel)

@@ -99,7 +99,7 @@ namespace Spark.Protocol.cppWrapper
         private readonly TcpListener m_listener;
         private readonly string m_usersFile;
         private readonly Dictionary<string, Guid> m_userUids = new Dictionary<string, Guid>();
-        /// <summary>Each alarm's assignee.</summary>
+        /// <summary>The assignee of each event's alarm while it is assigned or managed (none once it is signalled or ended).</summary>
         private readonly Dictionary<Guid, Guid> m_assignees = new Dictionary<Guid, Guid>();
         /// <summary>The alarms the node signalled (each a native record as an alarms query answers it) and their steps in order (as the alarms history answers them).</summary>
         private readonly List<Dictionary<string, object>> m_alarms = new List<Dictionary<string, object>>();
@@ -265,17 +265,24 @@ namespace Spark.Protocol.cppWrapper
                     lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result",
                         m_alarms.Where(a => (key == 0 || (long)a["key"] == key) && Inside((DateTime)a["begin_timestamp"], request)).Select(a => new Dictionary<string, object>(a)).ToList());
                 }
+                if (request.Type == Module1.frf.g) // a user's alarms: those assigned to the user (003 asks with its client's uid) and not ended, signalled inside the asked range
+                {
+                    var asked = Clients().Where(c => c.Uid == ((uuid)request["user"]).g).Select(c => UserUid(c.Username)).FirstOrDefault();
+                    lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", m_alarms.Where(a => a.ContainsKey("assignee") && ((KeyValuePair<Guid, string>)a["assignee"]).Key == asked
+                        && (int)a["status"] < 16 && Inside((DateTime)a["begin_timestamp"], request)).Select(a => new Dictionary<string, object>(a)).ToList());
+                }
                 if (request.Type == Module1.frb.g) // alarms history: the steps of the asked alarms (events) taken inside the asked range
                 {
                     var alarms = request["alarms"] as List<Guid>;
                     lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result",
                         m_alarmSteps.Where(a => (alarms == null || alarms.Count == 0 || alarms.Contains(((KeyValuePair<Guid, string>)a["alarm"]).Key)) && Inside((DateTime)a["timestamp"], request)).ToList());
                 }
-                // the alarm's steps the client takes: assigned, being managed, acknowledged (or closed otherwise)
+                // the alarm's steps the client takes: assigned, being managed, acknowledged (or closed otherwise); every client is told the alarm's new status
                 var user = from != null ? User(UserUid(from.Username)) : new KeyValuePair<Guid, string>();
-                if (request.Type == Module1.frr.g) RecordAlarmStep(0, 4, user, User((Guid)request["assignee"]), request["comment"] as string);
-                if (request.Type == Module1.frn.g) RecordAlarmStep(0, 8, user, user, null);
-                if (request.Type == Module1.frj.g) RecordAlarmStep(0, Convert.ToInt32(request["type"]), user, new KeyValuePair<Guid, string>(), request["comment"] as string);
+                var step = request.Type == Module1.frr.g ? RecordAlarmStep(0, 4, user, User((Guid)request["assignee"]), request["comment"] as string)
+                    : request.Type == Module1.frn.g ? RecordAlarmStep(0, 8, user, user, null)
+                    : request.Type == Module1.frj.g ? RecordAlarmStep(0, Convert.ToInt32(request["type"]), user, new KeyValuePair<Guid, string>(), request["comment"] as string) : null;
+                if (step != null) Announce(Clients(), (long)step["key"], (int)step["status"], (DateTime)step["begin_timestamp"], c => step.ContainsKey("assignee") ? (KeyValuePair<Guid, string>)step["assignee"] : new KeyValuePair<Guid, string>());
                 if (answerType == Module1.fql.g) // PTZ operations: done
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", 1);
                 return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", true);
@@ -325,7 +332,7 @@ namespace Spark.Protocol.cppWrapper
         /// and the alarms categories repository with the event's category. The device bridge also
         /// holds the node's privilege and status. An authentication module lists the client's user, its group
         /// and the session its login opened (the other clients' come as the client sees them, NativeClient.See);
-        /// a directory service module stands beside it, with a map layer holding the camera
+        /// a directory service module stands beside it, with a map layer holding the camera and its four-point field of view
         /// (the user holds maps_access on the module and access on both). A perimeter
         /// analytics module reports its server available and its server settings' licence not available (the
         /// stand-in grants no licence, and has no licence module).
@@ -405,9 +412,10 @@ namespace Spark.Protocol.cppWrapper
             var videocam = NewResource(directory, MapVideoCamUid, "videocam", "Camera 1", MapLayerUid, "sourceid", VideoInputUid.ToString("D"), "aliasname", "Camera 1",
                 "positionx", "400", "positiony", "300", "sizex", "50", "sizey", "50", "rotation", "0", "angsize", "0", "gripsize", "0");
             AddElement(videocam, directory, MapLabel("Camera 1", 400, 340));
+            // its field of view: the four points of the client's default, from the camera's right edge (points 0 and 3, which the designer locks)
             var shape = Complex("shape", Strings("pensize", "4", "pencolor", "#FFFF00", "bkcolor", "#FFFF00", "angsize", "0", "trasparency", "50"));
             NativeModel.Add((void*)shape, "elements", (void*)List("vertexes", Complex("vertexpoint", Strings("pointx", "450", "pointy", "300")),
-                Complex("vertexpoint", Strings("pointx", "850", "pointy", "220")), Complex("vertexpoint", Strings("pointx", "850", "pointy", "410"))));
+                Complex("vertexpoint", Strings("pointx", "850", "pointy", "220")), Complex("vertexpoint", Strings("pointx", "850", "pointy", "410")), Complex("vertexpoint", Strings("pointx", "450", "pointy", "350"))));
             AddElement(videocam, directory, shape);
             foreach (var map in new[] { (IntPtr)layer, (IntPtr)videocam })
                 NativeModel.Add((void*)map, "privileges", NativeModel.New(Guid.NewGuid(), "name", "access", "owner", ((uuid*)map)->g, "module", DirectoryServiceModuleUid));
@@ -481,22 +489,22 @@ namespace Spark.Protocol.cppWrapper
         }
 
         /// <summary>Tells the connected clients that the alarm of the event changed status (2: signaled, 4: assigned, 8: being managed,
-        /// 16: acknowledged), about the camera (described as the node describes an alarm's resource); an assigned or managed alarm
-        /// is assigned to the client's own user. The node records the step (taken by the node; assigned to the first client's user).</summary>
+        /// 16: acknowledged), signalled now; an assigned or managed alarm is assigned to the client's own user. The node records
+        /// the step (taken by the node; assigned to the first client's user, whom an assignment then finds already assigned).</summary>
         public void SignalAlarm(long key, int status)
         {
-            List<NativeClient> clients;
-            lock (m_clients) clients = new List<NativeClient>(m_clients);
+            var clients = Clients();
             RecordAlarmStep(key, status, new KeyValuePair<Guid, string>(), (status == 4 || status == 8) && clients.Count > 0 ? User(UserUid(clients[0].Username)) : new KeyValuePair<Guid, string>(), null);
+            Announce(clients, key, status, DateTime.UtcNow, client => status == 4 || status == 8 ? new KeyValuePair<Guid, string>(UserUid(client.Username), client.Username) : new KeyValuePair<Guid, string>());
+        }
+
+        /// <summary>Sends the clients the alarm status packet of the event's alarm of the key: its category, status, signal time, the camera
+        /// (described as the node describes an alarm's resource) and the assignee each client is told.</summary>
+        private void Announce(List<NativeClient> clients, long key, int status, DateTime signaled, Func<NativeClient, KeyValuePair<Guid, string>> assignee)
+        {
             foreach (var client in clients)
-            {
-                if (status == 4 || status == 8) lock (m_assignees) m_assignees[EventUid] = UserUid(client.Username);
-                var packet = NativePacket.Request(NativeHeap.New(24), Module1.frt, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
-                    "key", key, "alarm", EventUid, "category", "Motion", "status", status, "signaled", DateTime.UtcNow,
-                    "resources", AlarmResources(),
-                    "assignee", status == 4 || status == 8 ? new KeyValuePair<Guid, string>(UserUid(client.Username), client.Username) : new KeyValuePair<Guid, string>());
-                client.Receive(packet);
-            }
+                client.Receive(NativePacket.Request(NativeHeap.New(24), Module1.frt, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
+                    "key", key, "alarm", EventUid, "category", "Motion", "status", status, "signaled", signaled, "resources", AlarmResources(), "assignee", assignee(client)));
         }
 
         private Dictionary<Guid, string> AlarmResources()
@@ -506,14 +514,15 @@ namespace Spark.Protocol.cppWrapper
 
         /// <summary>
         /// Records a step of the alarm of the key (0: the last alarm, of the node's only event): its status, who took it (none: the
-        /// node), the assignee and the comment; the alarm's record takes the status (and the assignee, or the end of an acknowledgement).
+        /// node), the assignee and the comment; the alarm's record takes the status (and the assignee, or the end of an acknowledgement),
+        /// the event's assignee follows it. Returns a copy of the alarm's record (null when there is no alarm).
         /// </summary>
-        private void RecordAlarmStep(long key, int status, KeyValuePair<Guid, string> by, KeyValuePair<Guid, string> assignee, string comment)
+        private Dictionary<string, object> RecordAlarmStep(long key, int status, KeyValuePair<Guid, string> by, KeyValuePair<Guid, string> assignee, string comment)
         {
             lock (m_alarms)
             {
                 var alarm = m_alarms.LastOrDefault(a => key == 0 || (long)a["key"] == key);
-                if (alarm == null && key == 0) return;
+                if (alarm == null && key == 0) return null;
                 if (alarm == null) m_alarms.Add(alarm = new Dictionary<string, object>
                 {
                     { "key", key }, { "alarm", new KeyValuePair<Guid, string>(EventUid, "<alarm uid=\"" + EventUid.ToString("D") + "\" name=\"Motion alarm\"/>") },
@@ -523,16 +532,21 @@ namespace Spark.Protocol.cppWrapper
                 });
                 alarm["status"] = status;
                 if (status == 4 || status == 8) alarm["assignee"] = assignee;
+                lock (m_assignees) if (status == 4 || status == 8) m_assignees[EventUid] = assignee.Key; else m_assignees.Remove(EventUid);
                 if (status >= 16) alarm["end_timestamp"] = DateTime.UtcNow;
                 m_alarmSteps.Add(new Dictionary<string, object>
                 {
                     { "key", (long)m_alarmSteps.Count + 1 }, { "alarm_ref_key", alarm["key"] }, { "alarm", alarm["alarm"] }, { "status", status },
                     { "timestamp", DateTime.UtcNow }, { "operator", by }, { "assignee", assignee }, { "comment", comment },
                 });
+                return new Dictionary<string, object>(alarm);
             }
         }
 
-        private static bool Inside(DateTime time, NativePacket request) { return time >= (DateTime)request["begin"] && time <= (DateTime)request["end"]; }
+        private static bool Inside(DateTime time, NativePacket request) { return time >= Time(request["begin"]) && time <= Time(request["end"]); }
+
+        /// <summary>A range's bound: a time, or a native file time (a user's alarms query; all ones: the latest).</summary>
+        private static DateTime Time(object bound) { return !(bound is ulong) ? (DateTime)bound : (ulong)bound == ulong.MaxValue ? DateTime.MaxValue : DateTime.FromFileTimeUtc((long)(ulong)bound); }
 
         /// <summary>
         /// Every stream is recorded in one-minute segments followed by a gap of RecordingGap since

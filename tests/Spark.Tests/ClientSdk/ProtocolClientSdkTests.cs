@@ -18,7 +18,7 @@ namespace Spark.Tests.ClientSdk
     /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
     /// log in, browse the camera, find the recorder's camera (device list), list new folders and quads
     /// (quad list), list the node's map layer and keep a created one (map list), read a recorded stream's timeline, move the PTZ,
-    /// acknowledge, log and assign an alarm, search the alarm history, count alarms from the events manager's status changes,
+    /// acknowledge, log, assign and forward an alarm, search the alarm history, count alarms from the events manager's status changes,
     /// a failed authentication, and the reading of the node's perimeter licence status.
     /// </summary>
     public class ProtocolClientSdkTests : IDisposable
@@ -163,7 +163,7 @@ namespace Spark.Tests.ClientSdk
         /// <summary>
         /// The map list's public maps as MapListViewModel.Initialize fills its root (MapListViewModel itself needs PresentationFramework's
         /// PanningMode): the node's layer with its image, and the camera on it as its designer item reads it (that item, and the SDK's map
-        /// label and shape, hold PresentationCore types).
+        /// label and shape, hold PresentationCore types: Mono cannot create the shape, so its field of view is read from its element).
         /// </summary>
         [Fact]
         public void MapListShowsTheNodesMapLayerWithTheCameraOnIt()
@@ -186,6 +186,11 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(new System.Windows.Point(400, 300), camera.Position);
             Assert.Equal(server.VideoInputUid, camera.SourceID);
             Assert.Equal("Camera 1", camera.Alias);
+            // its field of view holds the points the map tile's designer locks (0 and 3), read from the element the SDK's shape wraps
+            var fov = ((Spark.Client.Sdk.Protocol.Resource)camera).protocolResource.GetElement("shape").GetElement("vertexes").Elements
+                .Select(v => v.GetElement("pointx").Value + "," + v.GetElement("pointy").Value).ToList();
+            Assert.Equal(4, fov.Count);
+            Assert.Equal(new[] { "450,300", "450,350" }, new[] { fov[0], fov[3] });
         }
 
         /// <summary>
@@ -373,6 +378,7 @@ namespace Spark.Tests.ClientSdk
 
             Assert.True(result.AnswerReceived);
             Assert.True(result.Result);
+            WaitFor(() => status.Status == AlarmStatusType.Acknowledged);
             NativePacket ack;
             lock (server.Received) ack = server.Received.Last(p => p["comment"] != null);
             Assert.Equal(server.EventUid, (Guid)ack["alarm"]);
@@ -418,8 +424,13 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(server.ResourceUid, alarm.Resources.Single().Resource.Uid);
         }
 
+        /// <summary>
+        /// The alarms page's "assign to me" on an alarm assigned to me meanwhile is refused as the owner already changed; a forward to
+        /// another user logged in to the node reaches that user's client: it hears the alarm assigned to its user, and its live alarms
+        /// page's load (the user's active alarms) lists it.
+        /// </summary>
         [Fact]
-        public void AssigningToMeAnAlarmAssignedToMeMeanwhileAnswersTheOwnerAlreadyChangedTheAlarmsPageLetsThrough()
+        public void AssigningToMeAnAlarmAssignedToMeMeanwhileAnswersTheOwnerAlreadyChangedTheAlarmsPageLetsThroughAndAForwardReachesTheAssignee()
         {
             ConnectAndWaitForModules();
             WaitFor(() => client.GetCurrentUserSession()?.User != null);
@@ -439,6 +450,20 @@ namespace Spark.Tests.ClientSdk
             Assert.True(result.AnswerReceived);
             Assert.False(result.Result);
             Assert.Equal(OpResultDetails.AlarmOwnerAlreadyChanged, result.ResultDetails);
+
+            using (var supervisor = container.Resolve<SparkProtocolClientSdk>())
+            {
+                supervisor.Identify(Guid.NewGuid(), System.IO.Path.GetTempPath(), "tests");
+                supervisor.Connect("127.0.0.1", (ushort)server.Port, "supervisor", "watch");
+                WaitFor(() => supervisor.GetActiveEventManagerModule() != null && supervisor.GetCurrentUserSession()?.User != null);
+                IAlarmStatus heard = null;
+                supervisor.GetActiveEventManagerModule().OnAlarmStatusChanged += (s, e) => heard = e.AlarmStatus;
+
+                Assert.True(alarm.AssignTo(supervisor.GetCurrentUserSession().User.Uid, "yours").Result.Result);
+
+                WaitFor(() => heard?.Status == AlarmStatusType.Assigned && heard.Assignee.UserName == "supervisor");
+                Assert.Equal(7, supervisor.GetActiveEventManagerModule().GetAssignedActiveAlarms(DateTime.MinValue, DateTime.MaxValue).Result.Alarms.Single().Id);
+            }
         }
 
         /// <summary>

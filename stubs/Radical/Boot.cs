@@ -261,11 +261,7 @@ namespace Topics.Radical.Windows.Presentation.Boot
                 {
                     continue;
                 }
-                else if (type.Name.EndsWith("View") && typeof(DependencyObject).IsAssignableFrom(type))
-                {
-                    this.container.Register(Component.For(type).LifestyleTransient().PropertiesIgnore(p => true));
-                }
-                else if (type.Name.EndsWith("ViewModel"))
+                else if ((type.Name.EndsWith("View") && typeof(DependencyObject).IsAssignableFrom(type)) || type.Name.EndsWith("ViewModel"))
                 {
                     this.container.Register(Component.For(type).LifestyleTransient().PropertiesIgnore(p => true));
                 }

@@ -328,9 +328,10 @@ namespace Spark.Interop.MediaSources.Helpers
             {
                 return ReturnCodes.SUCCESS;
             }
-            if (SourceClient != null)
+            var client = SourceClient;
+            if (client != null)
             {
-                return SourceClient.RecordedIntervals(source.Uid, DateTime.MinValue, DateTime.MaxValue) != null ? ReturnCodes.SUCCESS : ReturnCodes.ERROR_INVALID_ARGUMENT;
+                return client.RecordedIntervals(source.Uid, DateTime.MinValue, DateTime.MaxValue) != null ? ReturnCodes.SUCCESS : ReturnCodes.ERROR_INVALID_ARGUMENT;
             }
             string path = LocalPath;
             if (IsArchive)
@@ -448,9 +449,10 @@ namespace Spark.Interop.MediaSources.Helpers
                 return ReturnCodes.SUCCESS;
             }
 
-            if (SourceClient != null)
+            var client = SourceClient;
+            if (client != null)
             {
-                var intervals = SourceClient.RecordedIntervals(source.Uid, startTime.HasValue ? startTime.Value.ToUniversalTime() : DateTime.MinValue,
+                var intervals = client.RecordedIntervals(source.Uid, startTime.HasValue ? startTime.Value.ToUniversalTime() : DateTime.MinValue,
                     stopTime.HasValue ? stopTime.Value.ToUniversalTime() : DateTime.MaxValue);
                 if (intervals == null)
                 {

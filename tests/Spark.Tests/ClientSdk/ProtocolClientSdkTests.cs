@@ -59,17 +59,6 @@ namespace Spark.Tests.ClientSdk
             public void Dispose() { }
         }
 
-        /// <summary>Gives the map list's tree its layer items.</summary>
-        private sealed class Resolver : Spark.Utils.MVVM.IViewModelResolver
-        {
-            private readonly Func<object> create;
-            public Resolver(Func<object> create) { this.create = create; }
-            public T GetViewModel<T>() where T : Spark.Utils.MVVM.ICanBeResolvedByViewModelResolver { return (T)create(); }
-            public T GetViewModel<T>(Action<T> viewModelInterceptor) where T : Spark.Utils.MVVM.ICanBeResolvedByViewModelResolver { var vm = GetViewModel<T>(); viewModelInterceptor(vm); return vm; }
-            public object GetViewModel(Type viewModelType) { return create(); }
-            public void Release(object viewModel) { }
-        }
-
         private static void WaitFor(Func<bool> condition)
         {
             var until = DateTime.UtcNow + Wait;
@@ -174,7 +163,7 @@ namespace Spark.Tests.ClientSdk
             var broker = new Topics.Radical.Messaging.MessageBroker(null);
             var dispatcher = new Spark.Tests.UserControls.InlineDispatcher();
             var root = new Spark.Client.Presentation.ComponentModel.GhostMapFolderTreeViewItemViewModel(broker, dispatcher, null,
-                new Resolver(() => new Spark.Client.Presentation.ComponentModel.MapLayerTreeViewItemViewModel(broker, dispatcher, null, null)), null);
+                new Spark.Tests.UserControls.DelegateViewModelResolver(() => new Spark.Client.Presentation.ComponentModel.MapLayerTreeViewItemViewModel(broker, dispatcher, null, null)), null);
 
             root.Initialize(Spark.Localization.Strings.PublicMaps, directory.Uid, directory.MapFolders, directory.MapLayers, Guid.Empty);
 

@@ -6,7 +6,6 @@ using Spark.Client.Sdk.ControlKeyboards;
 using Spark.UserControls.Presentation;
 using Spark.UserControls.Presentation.ComponentModel;
 using Spark.Utils;
-using Spark.Utils.MVVM;
 using Topics.Radical.Messaging;
 using Xunit;
 
@@ -59,16 +58,6 @@ namespace Spark.Tests.UserControls
             }
         }
 
-        private class Resolver : IViewModelResolver
-        {
-            private readonly Func<object> create;
-            public Resolver(Func<object> create) { this.create = create; }
-            public T GetViewModel<T>() where T : ICanBeResolvedByViewModelResolver { return (T)create(); }
-            public T GetViewModel<T>(Action<T> viewModelInterceptor) where T : ICanBeResolvedByViewModelResolver { var vm = GetViewModel<T>(); viewModelInterceptor(vm); return vm; }
-            public object GetViewModel(Type viewModelType) { return create(); }
-            public void Release(object viewModel) { }
-        }
-
         [Fact]
         public void Keyboards_of_the_manager_are_listed_and_the_one_of_the_settings_selected_even_when_it_is_plugged_later()
         {
@@ -79,7 +68,7 @@ namespace Spark.Tests.UserControls
             var second = new Keyboard("second");
             manager.Keyboards.Add(first);
             manager.Keyboards.Add(second);
-            var resolver = new Resolver(() => new ControlKeyboardViewModel(broker, dispatcher, null, null));
+            var resolver = new DelegateViewModelResolver(() => new ControlKeyboardViewModel(broker, dispatcher, null, null));
 
             using (var options = new ControlKeyboardOptionsViewModel(broker, dispatcher, null, resolver, manager, null))
             {

@@ -9,7 +9,6 @@ using Spark.Client.Sdk;
 using Spark.DAL;
 using Spark.UserControls.Presentation;
 using Spark.UserControls.Presentation.ComponentModel;
-using Spark.Utils.MVVM;
 using Topics.Radical.Messaging;
 using Xunit;
 
@@ -39,16 +38,6 @@ namespace Spark.Tests.UserControls
             return proxies.CreateInterfaceProxyWithoutTarget<T>(new Answers(answers));
         }
 
-        private class Resolver : IViewModelResolver
-        {
-            private readonly Func<object> create;
-            public Resolver(Func<object> create) { this.create = create; }
-            public T GetViewModel<T>() where T : ICanBeResolvedByViewModelResolver { return (T)create(); }
-            public T GetViewModel<T>(Action<T> viewModelInterceptor) where T : ICanBeResolvedByViewModelResolver { var vm = GetViewModel<T>(); viewModelInterceptor(vm); return vm; }
-            public object GetViewModel(Type viewModelType) { return create(); }
-            public void Release(object viewModel) { }
-        }
-
         private readonly List<ExportProcessParameters> enqueued = new List<ExportProcessParameters>();
         private readonly IDevice device;
         private readonly IRecordedStream recordedStream;
@@ -74,7 +63,7 @@ namespace Spark.Tests.UserControls
                 { "get_ExportProcesses", a => new ExportProcess[0] },
             });
             var configuration = Fake<IAppConfiguration>(new Dictionary<string, Func<object[], object>> { { "get_BlitterFontCacheFilePath", a => "fonts.cache" } });
-            var resolver = new Resolver(() => new VideoExportOptionsRecordedStreamViewModel(broker, dispatcher, null, null));
+            var resolver = new DelegateViewModelResolver(() => new VideoExportOptionsRecordedStreamViewModel(broker, dispatcher, null, null));
 
             var managerFactory = Fake<IExportProcessManagerFactory>(new Dictionary<string, Func<object[], object>> { { "Create", a => manager } });
 

@@ -485,11 +485,17 @@ namespace Spark.Cameras {
     }
 
     private IStream GetMediaSourceEncoderOrThrow(Guid encoderUid) {
-      return
+      var encoder =
         Camera
           .VideoInputs
           .SelectMany(vi => vi.VideoStreams)
           .FirstOrDefault(vs => vs.Uid == encoderUid);
+
+      if (encoder == null) {
+        throw new ArgumentException("Encoder not found.", "encoderUid");
+      }
+
+      return encoder;
     }
 
     protected override void Dispose(bool disposing) {

@@ -43,7 +43,14 @@ namespace Spark.Cameras.Export
 
       RunningExportTask = null;
 
-      destinationFolderDriveInfo = new DriveInfo(Path.GetPathRoot(Parameters.DestinationFolder));
+      try
+      {
+        destinationFolderDriveInfo = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(Parameters.DestinationFolder)));
+      }
+      catch (ArgumentException)
+      {
+        destinationFolderDriveInfo = null;
+      }
 
       messages = new List<ExportMessage>();
     }

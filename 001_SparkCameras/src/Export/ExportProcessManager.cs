@@ -119,7 +119,7 @@ namespace Spark.Cameras.Export {
             // lock, then calls CanStartExportProcess (read lock), which reads
             // RunningExportProcessesCount (read lock again).
             exportProcessesLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
-            // In the code shown, this lock is only ever taken in read mode, around the slot check
+            // In the code shown, this lock is only ever taken in write mode, around the slot check
             // and start in EnqueueExportProcess and the next-job start in the status handler.
             startExportProcessLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
             disposed = false;
@@ -264,7 +264,7 @@ namespace Spark.Cameras.Export {
                 // of the job before any status change that starting it produces.
                 broker.Broadcast(this, new ExportProcessEnqueued(newProcess.ExportProcess));
 
-                startExportProcessLock.EnterReadLock();
+                startExportProcessLock.EnterWriteLock();
                 try {
                     // When all slots are taken the job stays in the list unstarted; it can then
                     // only be started from the status-changed handler, which picks the first job
@@ -274,7 +274,7 @@ namespace Spark.Cameras.Export {
                     }
                 }
                 finally {
-                    startExportProcessLock.ExitReadLock();
+                    startExportProcessLock.ExitWriteLock();
                 }
             }
             finally {
@@ -410,6 +410,8 @@ namespace Spark.Cameras.Export {
                     // The removal message is broadcast only when Remove actually took the job out
                     // of the list.
                     if (exportProcesses.Remove(exportProcessToRemove)) {
+                        DetachExportProcessEventHandlers(exportProcessToRemove);
+                        exportProcessToRemove.Dispose();
                         broker.Broadcast(this, new ExportProcessRemoved(exportProcessToRemove.ExportProcess));
                     }
                 }
@@ -572,7 +574,7 @@ namespace Spark.Cameras.Export {
                         args.NewStatus != ExportStatus.InProgressWithWarnings &&
                         args.NewStatus != ExportStatus.Aborting &&
                         args.NewStatus != ExportStatus.Retrying) {
-                        startExportProcessLock.EnterReadLock();
+                        startExportProcessLock.EnterWriteLock();
                         try {
                             InternalExportProcess newExportProcessToStart = FindNextExportProcessToStart();
                             if (newExportProcessToStart != null) {
@@ -587,7 +589,7 @@ namespace Spark.Cameras.Export {
                             log.Error(string.Format("{0}", ex.Message), ex);
                         }
                         finally {
-                            startExportProcessLock.ExitReadLock();
+                            startExportProcessLock.ExitWriteLock();
                         }
                     }
                 }

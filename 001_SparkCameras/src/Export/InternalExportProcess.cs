@@ -295,8 +295,13 @@ namespace Spark.Cameras.Export
             }
             catch (Exception ex)
             {
-                // Any exception here, including the already-started guard above, is reported to
-                // listeners, marks the process Failed and is rethrown to the caller.
+                // Any exception here after initialisation, including the already-started guard
+                // above, is reported to listeners, marks the process Failed and is rethrown to the
+                // caller.
+                if (this.ExportProcess == null)
+                {
+                    throw;
+                }
                 var exportProcessStartFailed = string.Format(Strings.ExportProcessStartFailed, this.ExportProcess.Parameters.Name, this.GetDeviceName());
                 this.NotifyExportMessageAndLog(exportProcessStartFailed, ExportMessageType.Error, ex);
                 this.SetStatus(ExportStatus.Failed, ex);
@@ -388,6 +393,10 @@ namespace Spark.Cameras.Export
             }
             catch (Exception ex)
             {
+                if (this.ExportProcess == null)
+                {
+                    throw;
+                }
                 var exportProcessAbortFailed = string.Format(Strings.ExportProcessAbortFailed, this.ExportProcess.Parameters.Name, this.GetDeviceName());
                 this.NotifyExportMessageAndLog(exportProcessAbortFailed, ExportMessageType.Error, ex);
                 this.SetStatus(ExportStatus.AbortFailed, ex);
@@ -530,6 +539,10 @@ namespace Spark.Cameras.Export
                     // can add several tasks, one per recorded time range.
                     recordedStreams.ForEach(recordedStream =>
                     {
+                        if (this.ExportProcess.Status == ExportStatus.Failed || this.ExportProcess.Status == ExportStatus.Retrying)
+                        {
+                            return;
+                        }
                         try
                         {
                             CreateExportTasksForRecordedStream(device, recordedStream);
@@ -583,6 +596,10 @@ namespace Spark.Cameras.Export
                         }
                     });
 
+                    if (this.ExportProcess.Status == ExportStatus.Failed || this.ExportProcess.Status == ExportStatus.Retrying)
+                    {
+                        return;
+                    }
                     log.InfoFormat(Strings.ExportProcessStarting, this.ExportProcess.Parameters.Name, this.GetDeviceName());
                     // Tasks exist only if at least one stream reported recordings inside the
                     // requested interval; with none, the process fails and the message carries the
@@ -594,10 +611,6 @@ namespace Spark.Cameras.Export
                             // Saving export data, Spark Export Player size estimation
                             var dirInfo = new DirectoryInfo(this.ExportPlayerPath);
                             this.estimatedExportProcessTotalSize += Convert.ToUInt64(dirInfo.GetTotalSize(false));
-
-                            // Export Player Lib folder size estimation
-                            dirInfo = new DirectoryInfo(this.ExportPlayerLibsPath);
-                            this.estimatedExportProcessTotalSize += Convert.ToUInt64(dirInfo.GetTotalSize(true));
                         }
                         // The minimum free bytes from settings is pushed into every task's format
                         // parameters and also reserved in the check below. Example: estimate 8 GB,
@@ -1225,7 +1238,7 @@ namespace Spark.Cameras.Export
             }
             if (this.exportTasks.Exists(et => et.Status == ExportStatus.AbortFailed))
             {
-                if (!this.exportTasks.Exists(et => et.Status != ExportStatus.Aborted || et.Status != ExportStatus.Completed || et.Status != ExportStatus.CompletedWithWarnings || et.Status != ExportStatus.Failed))
+                if (!this.exportTasks.Exists(et => et.Status != ExportStatus.Aborted && et.Status != ExportStatus.Completed && et.Status != ExportStatus.CompletedWithWarnings && et.Status != ExportStatus.Failed && et.Status != ExportStatus.AbortFailed))
                 {
                     this.SetStatus(ExportStatus.AbortFailed);
                     return;

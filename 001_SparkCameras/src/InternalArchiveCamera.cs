@@ -96,8 +96,8 @@ namespace Spark.Cameras
 			double fps = -1
 		)
 		{
-			if ((abstractCamera.CurrentEncoder != null)
-			&& ((abstractCamera.CurrentEncoder.Uid != encoderUid)
+			if ((abstractCamera.CurrentEncoder == null)
+			|| ((abstractCamera.CurrentEncoder.Uid != encoderUid)
 			||  ((abstractCamera.CurrentRecording != null) && (!abstractCamera.CurrentRecording.IsTheSameRecording(recording)))
 			||  ((abstractCamera.CurrentRecording == null) || (lastFpsValue != fps))))
 			{

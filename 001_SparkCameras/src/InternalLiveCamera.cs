@@ -249,7 +249,7 @@ namespace Spark.Cameras
         {
             this.EnsureEncoderType(encoderUid);
 
-            if (this.abstractCamera.CurrentEncoder != null && this.abstractCamera.CurrentEncoder.Uid != encoderUid)
+            if (this.abstractCamera.CurrentEncoder == null || this.abstractCamera.CurrentEncoder.Uid != encoderUid)
             {
                 if (this.abstractCamera.baseMediaSource != null)
                 {
@@ -272,6 +272,10 @@ namespace Spark.Cameras
 
                 this.abstractCamera.AttachBaseMediaSourceEvents();
                 this.abstractCamera.baseMediaSource.Download(parameters);
+            }
+            else
+            {
+                this.Download(parameters);
             }
         }
 

@@ -152,7 +152,14 @@ namespace Spark.Cameras
                         {
                             StopAndReleaseBaseMediaSource(true);
 
-                            ResolveAndPlayCamera();
+                            try
+                            {
+                                ResolveAndPlayCamera();
+                            }
+                            catch (Exception exc)
+                            {
+                                InternalLiveCamera.log.Error(exc.Message, exc);
+                            }
                         });
                     }
                     else

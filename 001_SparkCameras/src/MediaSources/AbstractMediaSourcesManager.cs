@@ -75,6 +75,8 @@ namespace Spark.Cameras.MediaSources
                     }
                     catch (Exception e)
                     {
+                        log.Error(String.Format("Failed to play media source {0}", subscriber.MediaSourceId), e);
+                        throw;
                     }
                 }
                 else
@@ -111,6 +113,8 @@ namespace Spark.Cameras.MediaSources
                     }
                     catch (Exception ex)
                     {
+                        log.Error(String.Format("Failed to pause media source {0}", subscriber.MediaSourceId), ex);
+                        throw;
                     }                    
                 }
                 else
@@ -143,6 +147,8 @@ namespace Spark.Cameras.MediaSources
                     }
                     catch (Exception ex)
                     {
+                        log.Error(String.Format("Failed to stop media source {0}", subscriber.MediaSourceId), ex);
+                        throw;
                     }
                 }
                 else

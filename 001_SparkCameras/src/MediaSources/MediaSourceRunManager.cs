@@ -89,7 +89,12 @@ namespace Spark.Cameras.MediaSources
                         //to unsubscribe from reconnect
                         FireOnUnsubscribeFromAutoReconnectRequested();
                     }
-                    catch (Exception) { }
+                    catch (Exception e)
+                    {
+                        log.Error(e.Message, e);
+                        //play failed, so hand the source to the reconnect checker to retry
+                        FireOnSubscribeToAutoReconnectRequested();
+                    }
                 }
                 );
             }
@@ -246,5 +251,7 @@ namespace Spark.Cameras.MediaSources
             // Hashes only MediaSource, which matches the equality defined above.
             return Spark.Utils.HashCodeHelper.GetHashCode(MediaSource);
         }        
+
+        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(MediaSourceRunManager));
     }
 }

@@ -1,6 +1,7 @@
 /*
- * Creates media sources lazily. Every Play resolves the source for the viewer's id through the
- * resolver and registers a new run manager before the base class forwards the request. When a
+ * Creates media sources lazily. A Play for an id with no running source resolves the source for the
+ * viewer's id through the resolver and registers a new run manager before the base class forwards
+ * the request; a running source is shared by every viewer of its id. When a
  * source raises its stop event, a background task releases and removes it once it reports stopped,
  * so the map only holds sources in use. Pause, Stop and WaitForStop ignore ids that are no longer
  * in the map instead of letting the base class throw for them.
@@ -96,10 +97,10 @@ namespace Spark.Cameras.MediaSources
 
             try
             {
-                // An entry already present for this id is released and replaced, so each Play
-                // works with a freshly resolved source. The stop handler is detached first so the
-                // released source's stop events no longer reach Bms_OnStop.
-                if (mediaSources.ContainsKey(subscriber.MediaSourceId))
+                // An entry already present for this id is shared while its source runs; a stopped
+                // one is released and replaced with a freshly resolved source. The stop handler is
+                // detached first so the released source's stop events no longer reach Bms_OnStop.
+                if (mediaSources.ContainsKey(subscriber.MediaSourceId) && mediaSources[subscriber.MediaSourceId].MediaSource.IsStopped)
                 {
                     IBaseMediaSource bms = mediaSources[subscriber.MediaSourceId].MediaSource;
                     bms.OnStop -= Bms_OnStop;                    

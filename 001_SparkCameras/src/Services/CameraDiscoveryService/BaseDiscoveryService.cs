@@ -423,6 +423,26 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
                 // This path catches failures from the whole start sequence, including the
                 // AggregateException thrown above, so a failed start never leaves the status at
                 // Starting.
+                discoveryTimeoutTimer.Stop();
+                asyncDeviceRequestsCancellationSource.Cancel();
+
+                if (lastDiscoveryUsedPlugins != null)
+                {
+                    lastDiscoveryUsedPlugins.ForEach(plugin =>
+                    {
+                        try
+                        {
+                            plugin.NewDiscoveredDeviceReceived -= Plugin_NewDiscoveredDeviceReceived;
+
+                            plugin.StopDiscovery();
+                        }
+                        catch (Exception ex)
+                        {
+                            log.Error(string.Format("Error while stopping discovery for '{0}' protocol.", plugin.Protocol), ex);
+                        }
+                    });
+                }
+
                 discoveryStatusLock.EnterWriteLock();
 
                 try
@@ -944,7 +964,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
             {
                 // WaitAll throws an AggregateException if any task ended Canceled, for example one
                 // that was cancelled before it could start. The catch logs it and continues.
-                Task.WaitAll(devicesInfo.Select(e => e.AsyncRequestsTask).ToArray());
+                Task.WaitAll(devicesInfo.Select(e => e.AsyncRequestsTask).Where(t => t != null).ToArray());
             }
             catch (Exception e)
             {

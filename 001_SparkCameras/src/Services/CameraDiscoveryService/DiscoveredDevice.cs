@@ -353,6 +353,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
                                     }
                                     else if (!IPAddress.TryParse(NetworkParameters.Secondary.Ip, out ip4k))
                                     {
+                                        ip4k = IPAddress.None;
                                         var ipAddresses = IpAddresses.Where(a => !a.IsIpv4LinkLocal() && !a.IsIPv6LinkLocal).ToArray();
                                         if (ipAddresses.Length > 1)
                                         {
@@ -411,7 +412,8 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
 
         /// <summary>
         /// The same reference, or two nulls, compares equal, and a single null does not. Otherwise
-        /// every address of a must appear in b under IPAddressComparer, and the MAC, firmware and
+        /// every address of a must appear in b and every address of b must appear in a under
+        /// IPAddressComparer, and the MAC, firmware and
         /// name fields must match. Protocol, Status, Credentials, AdditionalInfo and
         /// NetworkParameters are not compared.
         /// </summary>
@@ -428,6 +430,7 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
             }
 
             return a.IpAddresses.Except(b.IpAddresses, new IPAddressComparer()).None() &&
+                   b.IpAddresses.Except(a.IpAddresses, new IPAddressComparer()).None() &&
                    a.MacAddress.Equals(b.MacAddress) &&
                    a.FwVersion == b.FwVersion &&
                    a.FwDate == b.FwDate &&

@@ -95,12 +95,13 @@ namespace Spark.Cameras.Services.CameraDiscoveryService
                 return false;
             }
 
-            // The address test is one-way: it holds when every address of a, compared with
-            // IPAddressComparer, also appears in b, so {X} against {X, Y} passes while {X, Y}
-            // against {X} fails. The static Equals used for the secondary MAC accepts null on
-            // either side.
+            // The address test runs both ways: it holds when every address of a, compared with
+            // IPAddressComparer, also appears in b and every address of b also appears in a, so
+            // {X} against {X, Y} fails in either order. The static Equals used for the secondary
+            // MAC accepts null on either side.
             return
                 a.IpAddresses.Except(b.IpAddresses, new IPAddressComparer()).None() &&
+                b.IpAddresses.Except(a.IpAddresses, new IPAddressComparer()).None() &&
                 a.MacAddress.Equals(b.MacAddress) &&
                 a.VendorName == b.VendorName &&
                 a.ModelName == b.ModelName &&

@@ -467,6 +467,8 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
         {
             get
             {
+                EnsureNotDisposed();
+
                 statusLock.EnterReadLock();
                 try
                 {
@@ -593,16 +595,16 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
                 throw new InvalidOperationException(message);
             }
 
-            // The token is tripped before the status moves to Cancelling, so the running task may
-            // see it first. Cancel never sets Cancelled itself; that happens only when
+            // The status moves to Cancelling before the token is tripped, so the running task
+            // cannot see the token first. Cancel never sets Cancelled itself; that happens only when
             // SetProcessCancelled is called.
             log.InfoFormat("Firmware upgrade process (DeviceMacAddress = {0}) - requesting process cancellation.", DeviceMacAddress);
 
-            // Request process cancellation.
-            cancellationTokenSource.Cancel();
-
             // Update status to "Cancelling".
             Status = FirmwareUpgradeStatus.Cancelling;
+
+            // Request process cancellation.
+            cancellationTokenSource.Cancel();
         }
 
         /// <summary>
@@ -877,6 +879,19 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
                     }
                     catch (Exception)
                     {
+                    }
+
+                    // A process already cancelling is rejected by WaitForCancel, so its task is
+                    // waited for here.
+                    if (processTask != null && IsCancelling)
+                    {
+                        try
+                        {
+                            processTask.Wait();
+                        }
+                        catch (AggregateException)
+                        {
+                        }
                     }
 
                     // Dispose all managed resources

@@ -64,7 +64,7 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
                 firmwareUpgradeProcessesLock.EnterReadLock();
                 try
                 {
-                    return firmwareUpgradeProcesses;
+                    return firmwareUpgradeProcesses.ToList();
                 }
                 finally
                 {

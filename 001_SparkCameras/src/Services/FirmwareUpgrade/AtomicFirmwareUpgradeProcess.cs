@@ -347,7 +347,7 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
                 this.SetProcessCompleted();
 
                 //////////////////////////////////////////////////////////////////////////////////////
-            }, ct);
+            }, CancellationToken.None);
         }
         #endregion Methods
     }

@@ -348,7 +348,7 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
                 }
                 SetProcessCompleted();
 
-            }, ct);
+            }, CancellationToken.None);
         }
     }
 }

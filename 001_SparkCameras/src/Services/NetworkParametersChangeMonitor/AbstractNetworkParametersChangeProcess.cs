@@ -225,12 +225,12 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
             get
             {
                 // Reads the field directly rather than through Status, so it skips the disposed
-                // check. Only Completed, Failed and Cancelled count as stopped; Scheduled,
-                // Running, Cancelling and TimedOut do not.
+                // check. Only Completed, Failed, Cancelled and TimedOut count as stopped;
+                // Scheduled, Running and Cancelling do not.
                 this.statusLock.EnterReadLock();
                 try
                 {
-                    return this.status == NetworkParametersChangeStatus.Completed || this.status == NetworkParametersChangeStatus.Failed || this.status == NetworkParametersChangeStatus.Cancelled;
+                    return this.status == NetworkParametersChangeStatus.Completed || this.status == NetworkParametersChangeStatus.Failed || this.status == NetworkParametersChangeStatus.Cancelled || this.status == NetworkParametersChangeStatus.TimedOut;
                 }
                 finally
                 {
@@ -331,7 +331,7 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
         /// </summary>
         public virtual void Start(string hostname, string hostname2, bool? dhcp, bool? dhcp2, string ip, string ip2, string mask, string mask2, string dns, string dns2, string gateway, string gateway2, int? httpPort, int? httpPort2, int? rtspPort, int? rtspPort2, int? maxKbps, int? maxKbps2, ushort? sparkProtocolTcpPort, ushort? sparkProtocolTcpPortRange)
         {
-            // The same token is checked inside the body and handed to StartNew.
+            // The token is checked inside the body; StartNew gets none, so the body always runs.
             CancellationToken ct = this.cancellationTokenSource.Token;
             this.processTask = Task.Factory.StartNew(() =>
             {
@@ -482,7 +482,7 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
                 // the old parameters in the stopped event.
                 this.SetProcessCompleted();
             },
-            ct);
+            CancellationToken.None);
         }
 
         /// <summary>
@@ -512,10 +512,10 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
 
             log.InfoFormat("Network parameters change process (DeviceMacAddress = {0}) - requesting process cancellation.", this.DeviceMacAddress);
 
-            // The token is signalled before the status becomes Cancelling. The task then reaches
+            // The status becomes Cancelling before the token is signalled. The task then reaches
             // its next check or wait and sets Cancelled itself.
-            this.cancellationTokenSource.Cancel();
             this.Status = NetworkParametersChangeStatus.Cancelling;
+            this.cancellationTokenSource.Cancel();
         }
 
         /// <summary>
@@ -695,11 +695,19 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
                         this.WaitForCancel();
                     }
                     catch (Exception) { }
+                    try
+                    {
+                        if (this.processTask != null && Task.CurrentId != this.processTask.Id)
+                        {
+                            this.processTask.Wait();
+                        }
+                    }
+                    catch (Exception) { }
                     if (this.cancellationTokenSource != null)
                     {
                         this.cancellationTokenSource.Dispose();
                     }
-                    if (this.processTask != null)
+                    if (this.processTask != null && this.processTask.IsCompleted)
                     {
                         this.processTask.Dispose();
                     }

@@ -124,7 +124,7 @@ namespace Spark.Cameras.Services.Reboot
                 }
 
                 SetProcessCompleted();
-            }, ct);
+            }, System.Threading.CancellationToken.None);
         }
     }
 }

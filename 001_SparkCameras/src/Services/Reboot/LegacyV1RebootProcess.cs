@@ -113,7 +113,7 @@ namespace Spark.Cameras.Services.Reboot
                 }
 
                 SetProcessCompleted();
-            }, ct);
+            }, System.Threading.CancellationToken.None);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
                 this.networkParametersChangeProcessesLock.EnterReadLock();
                 try
                 {
-                    return this.networkParametersChangeProcesses;
+                    return this.networkParametersChangeProcesses.ToList();
                 }
                 finally
                 {
@@ -129,17 +129,19 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
         /// </summary>
         private void FireOnNetworkParametersChangeProcessAdded(NetworkParametersChangeProcessMonitorEventArgs e)
         {
-            if (this.OnNetworkParametersChangeProcessAdded != null)
+            var handler = this.OnNetworkParametersChangeProcessAdded;
+            if (handler != null)
             {
-                this.OnNetworkParametersChangeProcessAdded(this, e);
+                handler(this, e);
             }
         }
 
         private void FireOnNetworkParametersChangeProcessRemoved(NetworkParametersChangeProcessMonitorEventArgs e)
         {
-            if (this.OnNetworkParametersChangeProcessRemoved != null)
+            var handler = this.OnNetworkParametersChangeProcessRemoved;
+            if (handler != null)
             {
-                this.OnNetworkParametersChangeProcessRemoved(this, e);
+                handler(this, e);
             }
         }
 

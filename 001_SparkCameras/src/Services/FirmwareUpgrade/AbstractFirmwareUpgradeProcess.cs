@@ -156,7 +156,7 @@ namespace Spark.Cameras.Services.FirmwareUpgrade
             }
             // A non-null address equal to PhysicalAddress.None is also rejected, with
             // ArgumentException instead of ArgumentNullException.
-            if (deviceMacAddress == PhysicalAddress.None)
+            if (PhysicalAddress.None.Equals(deviceMacAddress))
             {
                 throw new ArgumentException("deviceMacAddress");
             }

@@ -17,7 +17,7 @@ namespace Spark.Cameras.Services.NetworkParametersChangeMonitor
         {
             if (deviceMacAddress == null) throw new ArgumentNullException("deviceMacAddress");
             if (sdk == null) throw new ArgumentNullException("sdk");
-            if (deviceMacAddress == PhysicalAddress.None) throw new ArgumentException("deviceMacAddress");
+            if (PhysicalAddress.None.Equals(deviceMacAddress)) throw new ArgumentException("deviceMacAddress");
 
             INetworkParametersChangeProcess process = new NetworkParametersChangeProcess(deviceMacAddress, sdk);
             networkParametersChangeProcessMonitorInserter.StartMonitoring(process);

@@ -1,8 +1,9 @@
 /*
  * Provides the shared machinery for a reboot job against one camera, keyed by its MAC address.
  * Subclasses implement Start and run the job on processTask, reporting progress through the
- * SetProcess helpers. Every status write goes through the Status setter, which holds statusLock
- * only for the compare and the write, and raises the status-changed event after releasing it.
+ * SetProcess helpers. Every status write goes through the Status setter, or in Cancel through a
+ * private helper, and each holds statusLock only for the compare and the write, and raises the
+ * status-changed event after releasing it.
  * Cancel only signals cancellationTokenSource and moves the status to Cancelling; reaching
  * Cancelled is left to whichever code calls SetProcessCancelled. Device calls wrapped in
  * ExecuteSdkOperation turn any exception into a Failed status plus error and stopped events.
@@ -122,7 +123,7 @@ namespace Spark.Cameras.Services.Reboot
                 throw new ArgumentNullException("sdk");
             }
 
-            if (deviceMacAddress == PhysicalAddress.None)
+            if (PhysicalAddress.None.Equals(deviceMacAddress))
             {
                 throw new ArgumentException("deviceMacAddress");
             }
@@ -214,15 +215,16 @@ namespace Spark.Cameras.Services.Reboot
         {
             get
             {
-                // One read lock covers all three comparisons, so they see a single value. TimedOut
-                // and Cancelling both return false here.
+                // One read lock covers all four comparisons, so they see a single value.
+                // Cancelling returns false here.
                 this.statusLock.EnterReadLock();
 
                 try
                 {
                     return this.status == RebootProcessStatus.Completed
                         || this.status == RebootProcessStatus.Failed
-                        || this.status == RebootProcessStatus.Cancelled;
+                        || this.status == RebootProcessStatus.Cancelled
+                        || this.status == RebootProcessStatus.TimedOut;
                 }
                 finally
                 {
@@ -481,10 +483,37 @@ namespace Spark.Cameras.Services.Reboot
             
             log.InfoFormat("Reboot process (DeviceMacAddress = {0}) - requesting process cancellation.", this.DeviceMacAddress);
 
-            // The token is signalled before the status changes, so the task may see cancellation
-            // while Status still reads Scheduled or Running.
-            cancellationTokenSource.Cancel();
-            this.Status = RebootProcessStatus.Cancelling;
+            // The status moves to Cancelling only while it is still Scheduled or Running, and
+            // before the token is signalled.
+            if (TrySetCancelling())
+            {
+                cancellationTokenSource.Cancel();
+            }
+        }
+
+        private bool TrySetCancelling()
+        {
+            RebootProcessStatus oldStatus;
+
+            this.statusLock.EnterWriteLock();
+
+            try
+            {
+                oldStatus = this.status;
+                if (oldStatus != RebootProcessStatus.Scheduled && oldStatus != RebootProcessStatus.Running)
+                {
+                    return false;
+                }
+
+                this.status = RebootProcessStatus.Cancelling;
+            }
+            finally
+            {
+                this.statusLock.ExitWriteLock();
+            }
+
+            FireOnRebootProcessStatusChanged(new RebootProcessStatusChangedEventArgs(oldStatus, RebootProcessStatus.Cancelling));
+            return true;
         }
 
 
@@ -528,7 +557,7 @@ namespace Spark.Cameras.Services.Reboot
         }
 
         /// <summary>
-        /// TimedOut ends the job and raises the stopped event, yet IsStopped does not count it.
+        /// TimedOut ends the job, raises the stopped event, and IsStopped counts it.
         /// </summary>
         protected void SetProcessTimedOut()
         {
@@ -663,12 +692,25 @@ namespace Spark.Cameras.Services.Reboot
                         // NOP
                     }
 
+                    try
+                    {
+                        // Waits for a task still running, unless this call comes from that task.
+                        if (this.processTask != null && Task.CurrentId != this.processTask.Id)
+                        {
+                            this.processTask.Wait();
+                        }
+                    }
+                    catch(Exception)
+                    {
+                        // NOP
+                    }
+
                     if(this.cancellationTokenSource != null)
                     {
                         this.cancellationTokenSource.Dispose();
                     }
 
-                    if(this.processTask != null)
+                    if(this.processTask != null && this.processTask.IsCompleted)
                     {
                         this.processTask.Dispose();
                     }

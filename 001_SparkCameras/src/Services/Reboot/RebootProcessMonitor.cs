@@ -43,7 +43,7 @@ namespace Spark.Cameras.Services.Reboot
 
                 try
                 {
-                    return this.rebootProcesses;
+                    return this.rebootProcesses.ToList();
                 }
                 finally
                 {

@@ -148,8 +148,6 @@ namespace Spark.Cameras
             }
 
             internalArchiveCamera.Play(encoderUid, recording, recording.StartTime.AddSeconds(startTime), stopDateTime, scale);
-
-            throw new InvalidOperationException("Recorded encoder playback is not allowed at the moment.");
         }
 
         /// <summary>

@@ -373,6 +373,10 @@ namespace Spark.Cameras
       try
       {
         cameraModelId = GetCameraModelIdByProductCode(productCode);
+        if (cameraModelId == Guid.Empty)
+        {
+          cameraModelId = GetCameraModelIdByName(productCode);
+        }
       }
       catch (Exception)
       {
@@ -417,7 +421,7 @@ namespace Spark.Cameras
       string productCodeLower = productCode.ToLowerInvariant();
 
       // First, check exact match
-      CameraModel result = models.FirstOrDefault(m => m.ProductCode.ToLowerInvariant() == productCodeLower);
+      CameraModel result = models.FirstOrDefault(m => m.ProductCode != null && m.ProductCode.ToLowerInvariant() == productCodeLower);
 
       if (result == null)
       {
@@ -425,7 +429,7 @@ namespace Spark.Cameras
 
         // Compute the distances to the productCode of each camera
         Dictionary<CameraModel, int> cameraModelsDistances = new Dictionary<CameraModel, int>();
-        models.ForEach(m => cameraModelsDistances.Add(m, StringAlgorithms.LevenshteinDistance(m.ProductCode.ToLowerInvariant(), productCodeLower)));
+        models.Where(m => m.ProductCode != null).ForEach(m => cameraModelsDistances.Add(m, StringAlgorithms.LevenshteinDistance(m.ProductCode.ToLowerInvariant(), productCodeLower)));
 
         // If any of those distances is less than or equal to 3, we accept it as a match.
         if (cameraModelsDistances.Values.Any(v => v <= 3))

@@ -198,7 +198,8 @@ namespace Spark.Client
                         // silently by the empty catch above.
                         log.Error(string.Format("Failed to open mutex to check singleon instance of {0}.", productName), ex);
                     }
-                    mutex = new Mutex(true, MUTEX_NAME);
+                    if (mutex == null)
+                        mutex = new Mutex(true, MUTEX_NAME);
                     break;
             }
 
@@ -644,10 +645,11 @@ namespace Spark.Client
                     // level, outermost first.
                     var ex = String.Empty;
 
-                    while (e != null)
+                    var current = e;
+                    while (current != null)
                     {
-                        ex += String.Format(Strings.ExceptionDetails, e.GetType(), e.Message, e.TargetSite, e.StackTrace);
-                        e = e.InnerException;
+                        ex += String.Format(Strings.ExceptionDetails, current.GetType(), current.Message, current.TargetSite, current.StackTrace);
+                        current = current.InnerException;
                     }
 
                     // The combined details are logged and also shown to the user in an error box.

@@ -15,6 +15,8 @@ namespace Spark.Client.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var collection = value as ObservableCollection<TileViewModel>;
+            if (collection == null)
+                return Visibility.Collapsed;
 
             foreach (var item in collection)
             {

@@ -88,6 +88,7 @@ namespace Spark.Client.Messaging.Handlers
                                             {
                                                 var rootcurrent = Path.GetPathRoot(Process.GetCurrentProcess().MainModule.FileName);
                                                 var bufferpath = Path.GetPathRoot(appConfiguration.BufferingDownloadPath);
+                                                forcebuffering = !string.Equals(rootcurrent, bufferpath, StringComparison.OrdinalIgnoreCase);
                                             }
                                             catch (Exception e)
                                             {

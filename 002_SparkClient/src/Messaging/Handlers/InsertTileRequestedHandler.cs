@@ -20,6 +20,8 @@ namespace Spark.Client.Messaging.Handlers
     {
         private readonly IDockableWindowsManagerFactory factory;
 
+        private static readonly ILog Log = LogManager.GetLogger(typeof(InsertTileRequestedHandler));
+
         /// <summary>
         /// Initializes a new instance of the <see cref="InsertTileRequestedHandler"/> class.
         /// </summary>
@@ -43,8 +45,9 @@ namespace Spark.Client.Messaging.Handlers
             {
                 dockableWindowsManager.InsertTile(message.ViewModel);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error("Inserting the tile failed.", ex);
                 IDisposable disposable = message.ViewModel;
                 if (disposable != null)
                 {

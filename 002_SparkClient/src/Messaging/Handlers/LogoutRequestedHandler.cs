@@ -19,6 +19,7 @@ namespace Spark.Client.Messaging.Handlers
         private readonly IDockableWindowsManagerFactory factory;
         private readonly IMembership membership;
         private readonly IMessageBroker broker;
+        private static readonly ILog logger = LogManager.GetLogger(typeof(LogoutRequestedHandler));
 
 
         #endregion
@@ -67,8 +68,9 @@ namespace Spark.Client.Messaging.Handlers
                     membership.Logout();
                     broker.Broadcast(this, new UserLoggedOut(message.User));
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    logger.Error("Logout failed.", ex);
                 }
 
 

@@ -43,7 +43,7 @@ namespace Spark.Client.Messaging.Handlers
                 () => { return vm.CanCloseWindow; },
                 vm.CloseWindow);         
             
-            broker.Broadcast(this, showAction);
+            broker.Broadcast(sender, showAction);
         }
 
         #endregion

@@ -42,6 +42,7 @@ namespace Spark.Client.Messaging.Handlers
 
         public override void Handle(object sender, ShowFrameworkElementInsideMetroWindow message)
         {
+            var shown = false;
             try
             {
                 var dockingManager = this.dockableWindowsManagerFactory.Create();
@@ -50,28 +51,50 @@ namespace Spark.Client.Messaging.Handlers
                 {
                     var window = dockingManager.GetWindowOfContent(senderModel);
                     dockingManager.SetViewLockedForOpenMessage(senderModel, false);
-                    MetroMessagePopupView.Show(broker, this.keyboard, message.Content, window, window.ActualWidth, window.ActualHeight, message.CanEnterCallback, message.EnterCallback, message.CanEscapeCallback, message.EscapeCallback);
-                    dockingManager.SetViewLockedForOpenMessage(senderModel, true);
+                    try
+                    {
+                        // Without a window of its own the popup falls back to the main window below.
+                        shown = window != null;
+                        MetroMessagePopupView.Show(broker, this.keyboard, message.Content, window, window.ActualWidth, window.ActualHeight, message.CanEnterCallback, message.EnterCallback, message.CanEscapeCallback, message.EscapeCallback);
+                    }
+                    finally
+                    {
+                        dockingManager.SetViewLockedForOpenMessage(senderModel, true);
+                    }
                 }
                 else if (Application.Current.MainWindow != null)
                 {
                     dockingManager.SetViewLockedForOpenMessage(null, false);
-                    MetroMessagePopupView.Show(broker, this.keyboard, message.Content, Application.Current.MainWindow, Application.Current.MainWindow.ActualWidth, Application.Current.MainWindow.ActualHeight, message.CanEnterCallback, message.EnterCallback, message.CanEscapeCallback, message.EscapeCallback);
-                    dockingManager.SetViewLockedForOpenMessage(null, true);
+                    try
+                    {
+                        shown = true;
+                        MetroMessagePopupView.Show(broker, this.keyboard, message.Content, Application.Current.MainWindow, Application.Current.MainWindow.ActualWidth, Application.Current.MainWindow.ActualHeight, message.CanEnterCallback, message.EnterCallback, message.CanEscapeCallback, message.EscapeCallback);
+                    }
+                    finally
+                    {
+                        dockingManager.SetViewLockedForOpenMessage(null, true);
+                    }
                 }
             }
             catch (Exception)
             {
+                if (shown)
+                {
+                    throw;
+                }
+
                 if (Application.Current.MainWindow != null && Application.Current.MainWindow != null)
                 {
                     MetroMessagePopupView.Show(broker, this.keyboard, message.Content, Application.Current.MainWindow, Application.Current.MainWindow.ActualWidth, Application.Current.MainWindow.ActualHeight, message.CanEnterCallback, message.EnterCallback, message.CanEscapeCallback, message.EscapeCallback);
                 }
             }
-
-            var userControl = message.Content;
-            if (userControl != null)
+            finally
             {
-                userControlResolver.Release(userControl);
+                var userControl = message.Content;
+                if (userControl != null)
+                {
+                    userControlResolver.Release(userControl);
+                }
             }
         }
 

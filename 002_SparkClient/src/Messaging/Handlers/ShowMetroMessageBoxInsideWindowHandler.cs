@@ -56,6 +56,7 @@ namespace Spark.Client.Messaging.Handlers
                         viewModel = vm;
                     });
 
+            var shown = false;
             try
             {
                 var dockingManager = this.dockableWindowsManagerFactory.Create();
@@ -64,21 +65,35 @@ namespace Spark.Client.Messaging.Handlers
                 {
                     var window = dockingManager.GetWindowOfContent(senderModel);
                     dockingManager.SetViewLockedForOpenMessage(senderModel, false);
-                    metroMessageBox.Width = window.Width;
-                    MetroMessagePopupView.Show(this.broker, this.keyboard, metroMessageBox, window, window.Width, window.Height, () => viewModel.CanOk, viewModel.Ok, () => viewModel.CanCancel, viewModel.Cancel);
-                    dockingManager.SetViewLockedForOpenMessage(senderModel, true);
+                    try
+                    {
+                        metroMessageBox.Width = window.Width;
+                        shown = true;
+                        MetroMessagePopupView.Show(this.broker, this.keyboard, metroMessageBox, window, window.Width, window.Height, () => viewModel.CanOk, viewModel.Ok, () => viewModel.CanCancel, viewModel.Cancel);
+                    }
+                    finally
+                    {
+                        dockingManager.SetViewLockedForOpenMessage(senderModel, true);
+                    }
                 }
                 else if (Application.Current.MainWindow != null)
                 {
                     dockingManager.SetViewLockedForOpenMessage(null, false);
-                    metroMessageBox.Width = Application.Current.MainWindow.Width;
-                    MetroMessagePopupView.Show(this.broker, this.keyboard, metroMessageBox, Application.Current.MainWindow, Application.Current.MainWindow.Width, Application.Current.MainWindow.Height, () => viewModel.CanOk, viewModel.Ok, () => viewModel.CanCancel, viewModel.Cancel);
-                    dockingManager.SetViewLockedForOpenMessage(null, true);
+                    try
+                    {
+                        metroMessageBox.Width = Application.Current.MainWindow.Width;
+                        shown = true;
+                        MetroMessagePopupView.Show(this.broker, this.keyboard, metroMessageBox, Application.Current.MainWindow, Application.Current.MainWindow.Width, Application.Current.MainWindow.Height, () => viewModel.CanOk, viewModel.Ok, () => viewModel.CanCancel, viewModel.Cancel);
+                    }
+                    finally
+                    {
+                        dockingManager.SetViewLockedForOpenMessage(null, true);
+                    }
                 }
             }
             catch (Exception)
             {
-                if (Application.Current.MainWindow != null)
+                if (!shown && Application.Current.MainWindow != null)
                 {
                     metroMessageBox.Width = Application.Current.MainWindow.Width;
                     MetroMessagePopupView.Show(this.broker, this.keyboard, metroMessageBox, Application.Current.MainWindow, Application.Current.MainWindow.Width, Application.Current.MainWindow.Height, () => viewModel.CanOk, viewModel.Ok, () => viewModel.CanCancel, viewModel.Cancel);

@@ -38,9 +38,9 @@ namespace Spark.Client.Messaging.Handlers
                 string configClientPath = string.Empty;
                 try
                 {
-                    var registryKey =
+                    using (var registryKey =
                             RegistryRootUtility.GetRegistryKey(CONFIG_CLIENT_REG_ROOT_KEY)
-                                .OpenSubKey(CONFIG_CLIENT_REG_KEY, RegistryKeyPermissionCheck.Default);
+                                .OpenSubKey(CONFIG_CLIENT_REG_KEY, RegistryKeyPermissionCheck.Default))
                     if (registryKey != null)
                     {
                         configClientPath =

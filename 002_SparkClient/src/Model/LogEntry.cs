@@ -254,7 +254,7 @@ namespace Spark.Client.Model
         {
             get
             {
-                return LogFile;
+                return logFile;
             }
         }
 

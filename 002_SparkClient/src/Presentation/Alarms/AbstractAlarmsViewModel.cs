@@ -864,9 +864,9 @@ namespace Spark.Client.Presentation.Alarms
                         if (numberOfMaps != mapLayers.Count())
                         {
                             // Maps are ordered by how many of the alarm's shown cameras they
-                            // contain, ascending, and the first numberOfMaps are kept.
+                            // contain, descending, and the first numberOfMaps are kept.
                             mapLayersEnum =
-                                mapLayers.OrderBy(it => it.VideoCams.Count(videocam => alarmShownResources.Any(res => res.Uid == videocam.SourceID))).Take(numberOfMaps);
+                                mapLayers.OrderByDescending(it => it.VideoCams.Count(videocam => alarmShownResources.Any(res => res.Uid == videocam.SourceID))).Take(numberOfMaps);
                         }
 
                         var mapLayersList = mapLayersEnum.ToList();
@@ -1089,8 +1089,9 @@ namespace Spark.Client.Presentation.Alarms
                             });
 
                             // The extra greedy pick is skipped once as many maps are chosen as the
-                            // smaller of the map count and the camera count.
-                            if (alarmMapLayers.Count != Math.Min(mapLayers.Count, alarmResources.Count))
+                            // smaller of the map count and the camera count and every camera is covered.
+                            if (alarmMapLayers.Count != Math.Min(mapLayers.Count, alarmResources.Count)
+                                || mapLayersGroupedByVideoinput.Any(it => !alarmMapLayers.Intersect(it).Any()))
                             {
                                 mapLayersGroupedByVideoinput.RemoveAll(it => alarmMapLayers.Intersect(it).Any());
                                 if (mapLayersGroupedByVideoinput.Any())

@@ -245,7 +245,10 @@ namespace Spark.Client.Presentation.Alarms
                             });
 
                             // wait for all Alarms to be assigned
-                            WaitHandle.WaitAll(alarmsBeingManagedWaitEvents);
+                            foreach (WaitHandle waitEvent in alarmsBeingManagedWaitEvents)
+                            {
+                                waitEvent.WaitOne();
+                            }
                             #endregion
 
                             if (allAlarmHaveBeenAssigned)
@@ -310,10 +313,14 @@ namespace Spark.Client.Presentation.Alarms
             {
                 IResource res = e.Resource;
                 var resUser = (res as IUserSession)?.User;
-                if (resUser != null && LoggedInUserVMs.All(it => it.Uid != resUser.Uid))
+                if (resUser != null)
                 {
                     dispatcher.SafeAccessAsync(() =>
                     {
+                        if (LoggedInUserVMs.Any(it => it.Uid == resUser.Uid))
+                        {
+                            return;
+                        }
                         var selectedUserVM = SelectedUser;
                         var userVM = viewModelResolver.GetViewModel<UserViewModel>();
                         userVM.Initialize(resUser);
@@ -332,16 +339,16 @@ namespace Spark.Client.Presentation.Alarms
                 var resUser = res as IUser;
                 if (resUser != null)
                 {
-                    UserViewModel userVM = LoggedInUserVMs.FirstOrDefault(it => it.Uid == resUser.Uid);
-                    if (userVM != null)
+                    dispatcher.SafeAccessAsync(() =>
                     {
-                        dispatcher.SafeAccessAsync(() =>
+                        UserViewModel userVM = LoggedInUserVMs.FirstOrDefault(it => it.Uid == resUser.Uid);
+                        if (userVM != null)
                         {
                             var selectedUserVM = SelectedUser;
                             userVM.Initialize(resUser);
                             SelectedUser = selectedUserVM;
-                        }, () => !disposed);
-                    }
+                        }
+                    }, () => !disposed);
                 }
             }
         }
@@ -397,9 +404,12 @@ namespace Spark.Client.Presentation.Alarms
             {
                 if (disposing)
                 {
-                    clientSdk.OnResourceAppear -= ClientSdk_OnResourceAppear;
-                    clientSdk.OnResourceChanged -= ClientSdk_OnResourceChanged;
-                    clientSdk.OnResourceExpire -= ClientSdk_OnResourceExpire;
+                    if (clientSdk != null)
+                    {
+                        clientSdk.OnResourceAppear -= ClientSdk_OnResourceAppear;
+                        clientSdk.OnResourceChanged -= ClientSdk_OnResourceChanged;
+                        clientSdk.OnResourceExpire -= ClientSdk_OnResourceExpire;
+                    }
 
                     Alarms.ForEach(it => it.Dispose());
                     Alarms.Clear();

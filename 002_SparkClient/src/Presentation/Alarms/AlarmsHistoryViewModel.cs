@@ -618,6 +618,21 @@ namespace Spark.Client.Presentation.Alarms
 
                     eventManagerModule?.GetAlarms(filter).ContinueWith(t =>
                     {
+                        if (t.IsFaulted || t.IsCanceled)
+                        {
+                            var observedException = t.Exception;
+                            dispatcher.SafeAccessAsync(() =>
+                            {
+                                ClearAlarms();
+                                IsBusy = false;
+
+                                var e = new ShowMetroMessageBoxInsideWindow(message: Strings.ErrorWhileExecutingAlarmsQueryCommandNotSent, title: Strings.Error, buttons: MessageBoxButton.OK, image: MessageBoxImage.Error);
+                                broker.Broadcast(this, e);
+                            },
+                            () => !disposed);
+                            return;
+                        }
+
                         var result = t.Result;
 
                         if (!result.CommandSent)
@@ -721,8 +736,11 @@ namespace Spark.Client.Presentation.Alarms
                         var newUserVM = ViewModelResolver.GetViewModel<UserViewModel>();
                         newUserVM.Initialize(user);
 
+                        var newAssignedToUserVM = ViewModelResolver.GetViewModel<UserViewModel>();
+                        newAssignedToUserVM.Initialize(user);
+
                         AcknowledgedByUserVMs.Add(newUserVM);
-                        AssignedToUserVMs.Add(newUserVM);
+                        AssignedToUserVMs.Add(newAssignedToUserVM);
                     },
                     () => !disposed);
                 }   

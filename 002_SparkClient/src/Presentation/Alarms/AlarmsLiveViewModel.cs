@@ -87,6 +87,12 @@ namespace Spark.Client.Presentation.Alarms
             mouse,
             commonSettingsFactory)
     {
+      this.alarmQueueThreadStop = new ManualResetEventSlim(false);
+      this.alarmQueueThreadWake = new ManualResetEventSlim(false);
+      this.toBeProcessedAlarms = new List<AlarmStatusChangedArgs>();
+      this.alarmQueueLock = new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion);
+      this.disposed = false;
+
       this.clientSdk = clientSdkFactory.Create();
       this.eventManagerModule = this.clientSdk?.GetActiveEventManagerModule();
       if (this.eventManagerModule != null)
@@ -96,12 +102,6 @@ namespace Spark.Client.Presentation.Alarms
         this.eventManagerModule.OnForceAlarmClosurePrivilegeChanged += this.EventManagerModule_OnForceAlarmClosurePrivilegeChanged;
         this.eventManagerModule.OnAssignAlarmPrivilegeChanged += this.EventManagerModule_OnAssignAlarmPrivilegeChanged;
       }
-
-      this.alarmQueueThreadStop = new ManualResetEventSlim(false);
-      this.alarmQueueThreadWake = new ManualResetEventSlim(false);
-      this.toBeProcessedAlarms = new List<AlarmStatusChangedArgs>();
-      this.alarmQueueLock = new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion);
-      this.disposed = false;
 
       this.SetInitialPropertyValue(() => this.DataGridSelectedAlarm, () => null);
 
@@ -373,7 +373,11 @@ namespace Spark.Client.Presentation.Alarms
               });
           });
 
-          WaitHandle.WaitAll(alarmsBeingManagedWaitEvents);
+          foreach (var waitEvent in alarmsBeingManagedWaitEvents)
+          {
+            waitEvent.WaitOne();
+            waitEvent.Dispose();
+          }
           if (canProceedWithFalseAlarm)
           {
             this.broker.Broadcast(this, new OpenAlarmsAckViewRequested(AcknowledgeType.Reject, selectedAlarms));
@@ -778,9 +782,15 @@ namespace Spark.Client.Presentation.Alarms
                 //The alarm was not present in the EngineZone...
                 //Need to search for and include the new alarm in the Active alarms grid...
                 var alarmResult = this.eventManagerModule.GetAlarmById(currentElement.AlarmStatus.Id);
-                alarmResult.Wait();
+                try
+                {
+                  alarmResult.Wait();
+                }
+                catch (AggregateException)
+                {
+                }
 
-                if (alarmResult.Result.CommandSent && alarmResult.Result.AnswerReceived)
+                if (alarmResult.Status == TaskStatus.RanToCompletion && alarmResult.Result != null && alarmResult.Result.CommandSent && alarmResult.Result.AnswerReceived)
                 {
                   newAlarm = alarmResult.Result.Alarm;
 

@@ -47,7 +47,14 @@ namespace Spark.Client.Presentation.ComponentModel
 
             PropertyObserver.For(this)
                 .Observe(m => m.SelectedCulture)
-                .Changed += (m, p) => OnPropertyChanged(() => Assignee);
+                .Changed += (m, p) =>
+                {
+                    if (Alarm != null)
+                    {
+                        Assignee = Alarm.Assignee.UserName;
+                    }
+                    OnPropertyChanged(() => Assignee);
+                };
         }
 
         #endregion
@@ -91,7 +98,8 @@ namespace Spark.Client.Presentation.ComponentModel
             get
             {
                 return Assignee == null ||
-                       Assignee == clientSdk.GetCurrentUserSession().Name || Assignee == "NONE";
+                       Assignee == clientSdk.GetCurrentUserSession().Name || Assignee == "NONE" ||
+                       Assignee == Strings.None;
             }
         }
 

@@ -256,14 +256,14 @@ namespace Spark.Client.Presentation.ComponentModel
 
     /// <summary>
     /// True when either the assignee or the SDK is missing; otherwise true only when the raw
-    /// assignee equals the current session's user name or the localized none text. Example: after
+    /// assignee equals the current session's user name or Assignee shows the localized none text. Example: after
     /// Initialize(null) the assignee is the not-available text, so with an SDK and a session named
     /// differently the result is false. A null session makes the ?. yield null, leaving only the
     /// none comparison able to succeed.
     /// </summary>
     public Boolean CanBeSelected
     {
-      get { return this.OriginalAssignee != null && this.clientSdk != null ? this.OriginalAssignee == this.clientSdk.GetCurrentUserSession()?.Name || this.OriginalAssignee == Strings.None : true; }
+      get { return this.OriginalAssignee != null && this.clientSdk != null ? this.OriginalAssignee == this.clientSdk.GetCurrentUserSession()?.Name || this.Assignee == Strings.None : true; }
     }
     
     /// <summary>

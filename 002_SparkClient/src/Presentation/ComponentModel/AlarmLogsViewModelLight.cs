@@ -279,7 +279,7 @@ namespace Spark.Client.Presentation.ComponentModel
 
           if (this.PropertyChanged != null)
           {
-            this.PropertyChanged(this, new PropertyChangedEventArgs("Status"));
+            this.PropertyChanged(this, new PropertyChangedEventArgs("StatusType"));
           }
         }
       }

@@ -233,8 +233,8 @@ namespace Spark.Client.Presentation.ComponentModel
             {
                 dispatcher.SafeAccessAsync(() =>
                 {
-                    IsConnected = e.NewValue && CIASIBSystem.IsConnected;
-                    Children.ForEach(vi => vi.IsConnected = e.NewValue);
+                    IsConnected = e.NewValue && CIASIBSystem.IsConnected && CIASIBSystem.Module.IsAvailable;
+                    Children.ForEach(vi => vi.IsConnected = IsConnected);
                 }, () => !disposed);
             }
         }

@@ -104,13 +104,13 @@ namespace Spark.Client.Presentation.ComponentModel
             }
             else
             {
-                if (this.Sensor.IsPreAlarmed || this.Sensor.IsCutPrealarmed || this.Sensor.IsFencePrealarmed)
-                {
-                    tooltip += " - " + Strings.CIAS_PreAlarmed;
-                }
-                else if (this.Sensor.IsAlarmed || this.Sensor.IsFenceAlarmed || this.Sensor.IsCutAlarmed)
+                if (this.Sensor.IsAlarmed)
                 {
                     tooltip += " - " + Strings.CIAS_Alarmed;
+                }
+                else if (this.Sensor.IsPreAlarmed)
+                {
+                    tooltip += " - " + Strings.CIAS_PreAlarmed;
                 }
                 else if (this.Sensor.IsTamper)
                 {
@@ -124,21 +124,21 @@ namespace Spark.Client.Presentation.ComponentModel
                 {
                     tooltip += " - " + Strings.CIAS_FenceClimbing;
                 }                
-                else if (this.Sensor.IsFencePrealarmed)
-                {
-                    tooltip += " - " + Strings.CIAS_FencePreAlarm;
-                }
                 else if (this.Sensor.IsFenceAlarmed)
                 {
                     tooltip += " - " + Strings.CIAS_FenceAlarm;
-                }                
-                else if (this.Sensor.IsCutPrealarmed)
-                {
-                    tooltip += " - " + Strings.CIAS_CutPreAlarm;
                 }
+                else if (this.Sensor.IsFencePrealarmed)
+                {
+                    tooltip += " - " + Strings.CIAS_FencePreAlarm;
+                }                
                 else if (this.Sensor.IsCutAlarmed)
                 {
                     tooltip += " - " + Strings.CIAS_CutAlarm;
+                }
+                else if (this.Sensor.IsCutPrealarmed)
+                {
+                    tooltip += " - " + Strings.CIAS_CutPreAlarm;
                 }
             }
 
@@ -197,6 +197,20 @@ namespace Spark.Client.Presentation.ComponentModel
                 IsCutPreAlarm = this.Sensor.IsCutPrealarmed;
                 IsCutAlarm = this.Sensor.IsCutAlarmed;
                 PinPoint = this.Sensor.PinPoint;
+            }
+            else
+            {
+                IsAlarmStatus = false;
+                IsPreAlarmed = false;
+                IsFault = false;
+                IsTamper = false;
+                IsNoAnswer = false;
+                IsFenceClimbing = false;
+                IsFencePreAlarm = false;
+                IsFenceAlarm = false;
+                IsCutPreAlarm = false;
+                IsCutAlarm = false;
+                PinPoint = -1L;
             }
         }
         #endregion

@@ -35,6 +35,11 @@ namespace Spark.Client.Presentation.ComponentModel
 
         private bool disposed;
 
+        private readonly object recordingsStatusLock = new object();
+        private readonly object busyCountLock = new object();
+        private int pendingRecordingsStatusUpdates;
+        private int recordingsStatusGeneration;
+
         #endregion
 
         #region Constructor
@@ -381,13 +386,36 @@ namespace Spark.Client.Presentation.ComponentModel
 
         private void UpdateRecordingsStatusOnAnotherThread()
         {
-            SafeUpdateIamBusy(true);
+            int generation;
+            lock (busyCountLock)
+            {
+                pendingRecordingsStatusUpdates++;
+                generation = ++recordingsStatusGeneration;
+                SafeUpdateIamBusy(true);
+            }
             Task.Factory.StartNew(() =>
             {
                 var action = new Action(() =>
                 {
-                    UpdateRecordingsStatus();
-                    SafeUpdateIamBusy(false);
+                    lock (recordingsStatusLock)
+                    {
+                        bool isLatest;
+                        lock (busyCountLock)
+                        {
+                            isLatest = generation == recordingsStatusGeneration;
+                        }
+                        if (isLatest)
+                        {
+                            UpdateRecordingsStatus();
+                        }
+                    }
+                    lock (busyCountLock)
+                    {
+                        if (--pendingRecordingsStatusUpdates == 0)
+                        {
+                            SafeUpdateIamBusy(false);
+                        }
+                    }
                 });
 
                 action();
@@ -429,11 +457,11 @@ namespace Spark.Client.Presentation.ComponentModel
             var timeDiff = stopTime - startTime;
             if (timeDiff > TimeSpan.Zero)
             {
-                if (timeDiff.TotalDays > 0)
+                if (timeDiff.TotalDays >= 1)
                 {
                     return TimeSpan.FromDays(1);
                 }
-                else if (timeDiff.TotalHours > 0)
+                else if (timeDiff.TotalHours >= 1)
                 {
                     return TimeSpan.FromHours(1);
                 }

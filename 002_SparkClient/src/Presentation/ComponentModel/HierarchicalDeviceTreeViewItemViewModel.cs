@@ -6,6 +6,7 @@ using Spark.Utils.Collections;
 using Spark.Utils.Messaging.UI;
 using Spark.Utils.Services;
 using System;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Media;
@@ -74,7 +75,7 @@ namespace Spark.Client.Presentation.ComponentModel
 
                     this.dispatcher.SafeAccessAsync(() =>
                         {
-                            if (m.ContentId == this.Entity.Uid.ToString())
+                            if (this.Entity != null && m.ContentId == this.Entity.Uid.ToString())
                             {
                                 this.expandsAllParents(this);
                                 this.isSelected = true;
@@ -160,7 +161,7 @@ namespace Spark.Client.Presentation.ComponentModel
                     }
                     else
                     {
-                        if (this.Parent != null)
+                        if (this.Parent != null && !this.Parent.Children.Any(c => c != this && c.IsInError))
                         {
                             this.Parent.IsInError = false;
                         }

@@ -222,7 +222,11 @@ namespace Spark.Client.Presentation.ComponentModel
             }
 
             var other = (NotificationViewModel)obj;
-            return this == other;
+            return this.Level == other.Level
+                && string.Equals(this.Message, other.Message)
+                && this.Occurence == other.Occurence
+                && this.Id == other.Id
+                && object.Equals(this.NotificationHandlerAction, other.NotificationHandlerAction);
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace Spark.Client.Presentation.ComponentModel
                                            }
                                            else
                                            {
-                                               UpdateIsInErrorState(false);
+                                               UpdateIsInErrorState(IsQuadInError());
                                            }
                                        }
                                    }
@@ -128,7 +128,7 @@ namespace Spark.Client.Presentation.ComponentModel
                                            }
                                            else
                                            {
-                                               UpdateIsInErrorState(false);
+                                               UpdateIsInErrorState(IsQuadInError());
                                            }
                                        }
                                    }
@@ -381,7 +381,7 @@ namespace Spark.Client.Presentation.ComponentModel
             {
                 dispatcher.SafeAccessAsync(() =>
                 {
-                    Initialize(Quad);
+                    Initialize(newQuad);
                 }, () => !disposed);
             }
         }

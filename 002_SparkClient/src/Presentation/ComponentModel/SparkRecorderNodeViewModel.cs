@@ -72,7 +72,7 @@ namespace Spark.Client.Presentation.ComponentModel
 			var bridgeModule = e.Module as ICIASBridgeModule;
 			if (bridgeModule != null)
 			{
-				if (this.Children != null && this.Children.Any(c => c.Uid == bridgeModule.Uid))
+				if (this.Children != null && this.Children.Any(c => bridgeModule.IBSystems.Any(ib => ib.Uid == c.Uid)))
 				{
 					bridgeModule.IBSystems.ForEach(
 						ibsystem =>
@@ -80,7 +80,7 @@ namespace Spark.Client.Presentation.ComponentModel
 								() =>
 									{
 										var ibsystemItem =
-											this.Children.FirstOrDefault(dev => dev.Uid == bridgeModule.Uid) as CIASIBSystemViewModel;
+											this.Children.FirstOrDefault(dev => dev.Uid == ibsystem.Uid) as CIASIBSystemViewModel;
 
 										if (ibsystemItem != null)
 										{
@@ -98,13 +98,18 @@ namespace Spark.Client.Presentation.ComponentModel
 			var bridgeModule = e.Module as ICIASBridgeModule;
 			if (bridgeModule != null)
 			{
-				if (this.Children != null && this.Children.All(c => c.Uid != bridgeModule.Uid))
+				if (this.Children != null)
 				{
 					bridgeModule.IBSystems.ForEach(
 						ibsystem =>
 							dispatcher.SafeAccessAsync(
 								() =>
 								{
+									if (this.Children.Any(c => c.Uid == ibsystem.Uid))
+									{
+										return;
+									}
+
 									var ibsystemViewModel = viewModelResolver.GetViewModel<CIASIBSystemViewModel>();
 
 									if (ibsystemViewModel != null)
@@ -268,7 +273,7 @@ namespace Spark.Client.Presentation.ComponentModel
 				var ipComparer = new StringIpComaprer();
 
 				var beforeSort = this.Children.IndexOf(item);
-				var afterSort = this.Children.OfType<CIASIBSystemViewModel>()
+				var afterSort = this.Children.Count(c => !(c is CIASIBSystemViewModel)) + this.Children.OfType<CIASIBSystemViewModel>()
 					.OrderBy(i => i.Name)
 					.ThenBy(i => i.IpAddress, ipComparer)
 					.ToList()

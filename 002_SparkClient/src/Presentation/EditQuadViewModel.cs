@@ -108,7 +108,7 @@ namespace Spark.Client.Presentation
                     {
                         if (this.parentFolder != null)
                         {
-                            if (this.parentFolder.Quads.Any(q => (q.Uid != context.Entity.quad.Uid) && q.Name.IgnoreCaseEquals(context.Entity.Name)))
+                            if (this.parentFolder.Quads.Any(q => (context.Entity.quad == null || q.Uid != context.Entity.quad.Uid) && q.Name.IgnoreCaseEquals(context.Entity.Name)))
                             {
                                 return RuleEvaluation.Failed;
                             }
@@ -117,7 +117,7 @@ namespace Spark.Client.Presentation
                         }
                         if (this.parentDirectoryServiceModule != null)
                         {
-                            if (this.parentDirectoryServiceModule.Quads.Any(q => (q.Uid != context.Entity.quad.Uid) && q.Name.IgnoreCaseEquals(context.Entity.Name)))
+                            if (this.parentDirectoryServiceModule.Quads.Any(q => (context.Entity.quad == null || q.Uid != context.Entity.quad.Uid) && q.Name.IgnoreCaseEquals(context.Entity.Name)))
                             {
                                 return RuleEvaluation.Failed;
                             }

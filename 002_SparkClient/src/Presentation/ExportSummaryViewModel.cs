@@ -289,6 +289,13 @@ namespace Spark.Client.Presentation
                     {
                         if (item.Value.Item2 == -1)
                         {
+                            if (i >= item.Value.Item1.Length)
+                            {
+                                // A folder with no piece left settles at its last piece.
+                                item.Value.Item2 = item.Value.Item1.Length - 1;
+                                continue;
+                            }
+
                             var pathPiece = item.Value.Item1[i];
 
                             MutableTuple<string[], int> otherItemHoldingSamePiece;

@@ -14,7 +14,7 @@ namespace Spark.Client.Presentation
 
         public MainView()
         {
-            normalWidth = 800; normalHeight = 600;
+            normalTop = -1; normalLeft = -1; normalWidth = 800; normalHeight = 600;
             SizeChanged += MainView_SizeChanged;
             StateChanged += MainConfigurationView_StateChanged;
             LocationChanged += MainView_LocationChanged;

@@ -44,6 +44,8 @@ namespace Spark.Client.Presentation.Menu.MenuPages
 
         void sb_Completed(object sender, EventArgs e)
         {
+            if (Visibility == Visibility.Hidden || Visibility == Visibility.Collapsed)
+                return;
             Visibility = Visibility.Visible;
         }
     }

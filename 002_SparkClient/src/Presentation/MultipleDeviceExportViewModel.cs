@@ -596,6 +596,8 @@ namespace Spark.Client.Presentation
                             log.Error(Strings.ExportProcessTheSelectedPathIsIntoAnUnsupportedDrive, driveException);
 
                             broker.Broadcast(this, showDriveErrorMessageBox);
+
+                            return;
                         }
                     }
 
@@ -720,11 +722,11 @@ namespace Spark.Client.Presentation
                             StopTime = stopTime,
                         };
 
-                        var thisCompleteDestinationFolder = completePath;
+                        var thisCompleteDestinationFolder = parameters.DestinationFolder;
 
                         var oldExportProcess = exportProcessManager.ExportProcesses.FirstOrDefault(
                             ep =>
-                            ep.Name.ToLowerInvariant() == ExportName.ToLowerInvariant() &&
+                            ep.Name.ToLowerInvariant() == parameters.Name.ToLowerInvariant() &&
                             ep.DestinationFolder == thisCompleteDestinationFolder && !ep.IsRunning);
 
                         if (oldExportProcess != null)
@@ -741,8 +743,8 @@ namespace Spark.Client.Presentation
             }
             catch (Exception ex)
             {
-                var message = string.Format(CultureInfo.InvariantCulture, Strings.ExportProcessStartFailed + ". " + Strings.Details + ": " + ex.Message,
-                                                 ExportName, "");
+                var message = string.Format(CultureInfo.InvariantCulture, Strings.ExportProcessStartFailed,
+                                                 ExportName, "") + ". " + Strings.Details + ": " + ex.Message;
 
                 log.Error(message, ex);
 

@@ -226,7 +226,7 @@ namespace Spark.UserControls.Presentation
             catch (Exception ex)
             {
                 log.Error("Unable to start the export " + ExportName, ex);
-                var message = string.Format(System.Globalization.CultureInfo.InvariantCulture, Strings.ExportProcessStartFailed + ". " + Strings.Details + ": " + ex.Message, ExportName, "");
+                var message = string.Format(System.Globalization.CultureInfo.InvariantCulture, Strings.ExportProcessStartFailed, ExportName, "") + ". " + Strings.Details + ": " + ex.Message;
                 this.broker.Broadcast(this, new ShowMetroMessageBoxInsideWindow(message, string.Empty, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error));
             }
             this.broker.Broadcast(this, new CloseViewRequest(this));

@@ -191,7 +191,8 @@ namespace Spark.Client.Presentation.VideoMaps
 
 			            try
 			            {
-			                var image = Image.FromFile(ofd.FileName);
+			                using (var image = Image.FromFile(ofd.FileName))
+			                {
 			                if (image.Height != ImageHeight || image.Width != ImageWidth)
 			                {
 			                    var showMsg =
@@ -214,6 +215,7 @@ namespace Spark.Client.Presentation.VideoMaps
 
 			                SetImageSource(ofd.FileName);
 			                this.OnPropertyChanged(() => ImageSource);
+			                }
 
 			            }
 			            catch (Exception)

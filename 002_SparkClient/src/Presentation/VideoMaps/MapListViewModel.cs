@@ -175,8 +175,8 @@ namespace Spark.Client.Presentation.VideoMaps
                                                                                           var root = SelectedItem as HierarchicalTreeViewItemViewModel;
                                                                                           if (root != null && root.EntityUid == m.MapLayer.Uid)
                                                                                           {
-                                                                                              var mapLayerVm = viewModelResolver.GetViewModel<MapLayerTreeViewItemViewModel>();
-                                                                                              mapLayerVm.UpdateMapLayerIconTemplate();
+                                                                                              var mapLayerVm = root as MapLayerTreeViewItemViewModel;
+                                                                                              mapLayerVm?.UpdateMapLayerIconTemplate();
                                                                                           }
                                                                                       }, () => !disposed));
 
@@ -478,7 +478,7 @@ namespace Spark.Client.Presentation.VideoMaps
             }
         }
 
-        [KeyBinding(Key.Cancel)]
+        [KeyBinding(Key.Delete)]
         public void RemoveMapLayer()
         {
             if (directoryServiceModule != null)
@@ -586,7 +586,7 @@ namespace Spark.Client.Presentation.VideoMaps
             }
         }
 
-        [KeyBinding(Key.Cancel)]
+        [KeyBinding(Key.Delete)]
         public void RemoveMapFolder()
         {
             var mapFolderItem = SelectedItem as MapFolderTreeViewItemViewModel;
@@ -598,7 +598,6 @@ namespace Spark.Client.Presentation.VideoMaps
                 {
                     try
                     {
-                        RemovedChildMapLayerNotify(mapFolderItem);
 
                         // Remove map folder from Dvr's config                        
                         var delmapFolder = mapFolderItem.MapFolder;
@@ -610,6 +609,7 @@ namespace Spark.Client.Presentation.VideoMaps
                             var rootFolder = potentialMapFolderItem.MapFolder;
                             if (delmapFolder.Remove())
                             {
+                                RemovedChildMapLayerNotify(mapFolderItem);
                                 hierarchicalItemdToSelectOnInitialize = potentialMapFolderItem.EntityUid;
 
                                 broker.Broadcast(this, new MapFolderRemoved(delmapFolder));
@@ -625,6 +625,7 @@ namespace Spark.Client.Presentation.VideoMaps
                             {
                                 if (delmapFolder.Remove())
                                 {
+                                    RemovedChildMapLayerNotify(mapFolderItem);
                                     hierarchicalItemdToSelectOnInitialize = publicGhostFolderVm.EntityUid;
 
                                     broker.Broadcast(this, new MapFolderRemoved(delmapFolder));
@@ -878,10 +879,11 @@ namespace Spark.Client.Presentation.VideoMaps
                         treeItem.Children.Add(newMapLayerItem);
                     }, () => !disposed);
                 }
-                else if ((e.Resource is IMapFolder) && !e.Resource.IsLocallyCreated && GhostMapFolders != null && !e.IsOneOfMyChanges)
-                {
+            }
+            else if ((e.Resource is IMapFolder) && !e.Resource.IsLocallyCreated && GhostMapFolders != null && !e.IsOneOfMyChanges)
+            {
                     IMapFolder folder = e.Resource as IMapFolder;
-                    treeItem = TreeviewItemSearch(folder.ParentUid);
+                    var treeItem = TreeviewItemSearch(folder.ParentUid);
 
                     if (treeItem != null)
                     {
@@ -897,7 +899,6 @@ namespace Spark.Client.Presentation.VideoMaps
                             treeItem.Children.Add(newMapFolderItem);
                         }, () => !disposed);
                     }
-                }
             }
         }
 

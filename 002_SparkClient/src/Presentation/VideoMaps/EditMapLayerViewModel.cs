@@ -180,7 +180,7 @@ namespace Spark.Client.Presentation.VideoMaps
 			        ofd.Filter = "Image files (*.jpg, *.bmp, *.png, ) | *.jpg; *.bmp; *.png";
 			        if (string.IsNullOrWhiteSpace(FilePath))
 			        {
-			            ofd.InitialDirectory = Environment.SpecialFolder.MyComputer.ToString();
+			            ofd.InitialDirectory = "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}"; // My Computer, a shell folder with no file-system path
 			        }
 			        else
 			        {

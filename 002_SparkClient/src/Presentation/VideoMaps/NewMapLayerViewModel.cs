@@ -253,7 +253,7 @@ namespace Spark.Client.Presentation.VideoMaps
 
                     if (string.IsNullOrWhiteSpace(FilePath))
                     {
-                        dialog.InitialDirectory = Environment.SpecialFolder.MyComputer.ToString();
+                        dialog.InitialDirectory = "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}"; // My Computer, a shell folder with no file-system path
                     }
                     else
                     {
@@ -264,12 +264,14 @@ namespace Spark.Client.Presentation.VideoMaps
                     {
                         try
                         {
-                            Image im = Image.FromFile(dialog.FileName);
                             ImageFileFormats imageFormat = ImageFileFormats.Undefined;
                             Enum.TryParse<ImageFileFormats>(Path.GetExtension(dialog.FileName).Remove(0, 1).ToUpper(), out imageFormat);
-                            this.FilePath = dialog.FileName;
-                            this.ImageWidth = (ushort)im.Width;
-                            this.ImageHeight = (ushort)im.Height;
+                            using (Image im = Image.FromFile(dialog.FileName))
+                            {
+                                this.FilePath = dialog.FileName;
+                                this.ImageWidth = (ushort)im.Width;
+                                this.ImageHeight = (ushort)im.Height;
+                            }
                             this.FileType = imageFormat;
                             SetImageSource(dialog.FileName);
                             OnPropertyChanged(() => this.ImageSource);

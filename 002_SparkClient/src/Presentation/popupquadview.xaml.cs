@@ -15,6 +15,7 @@ namespace Spark.Client.Presentation
         private double minimizeLeft;
         private double minimizeWidth;
         private double minimizeHeight;
+        private WindowState previousState = WindowState.Normal;
 
         public PopupQuadView() : base()
         {
@@ -31,10 +32,13 @@ namespace Spark.Client.Presentation
             {
                 //save previous state;
                 var wa = Screen.FromHandle(new WindowInteropHelper(this).Handle).WorkingArea;
-                this.minimizeTop = this.Top;
-                this.minimizeLeft = this.Left;
-                this.minimizeHeight = this.Height;
-                this.minimizeWidth = this.Width;
+                if (this.previousState == WindowState.Normal)
+                {
+                    this.minimizeTop = this.Top;
+                    this.minimizeLeft = this.Left;
+                    this.minimizeHeight = this.Height;
+                    this.minimizeWidth = this.Width;
+                }
                 this.Top = wa.Y;
                 this.Left = wa.X;
                 this.Width = wa.Width;
@@ -47,13 +51,14 @@ namespace Spark.Client.Presentation
                 this.Width = this.minimizeWidth;
                 this.Height = this.minimizeHeight;
             }
-            if (this.WindowState == WindowState.Minimized)
+            if (this.WindowState == WindowState.Minimized && this.previousState == WindowState.Normal)
             {
                 this.minimizeTop = this.Top;
                 this.minimizeLeft = this.Left;
                 this.minimizeHeight = this.Height;
                 this.minimizeWidth = this.Width;
             }
+            this.previousState = this.WindowState;
         }
     }
 }

@@ -480,7 +480,11 @@ namespace Spark.Client.Service
 
         private void FloatingWin_OnLoaded(object sender, RoutedEventArgs e)
         {
-            floatingWin.WindowState = WindowState.Maximized;
+            var loadedWin = sender as Window;
+            if (loadedWin == null)
+                return;
+            loadedWin.Loaded -= FloatingWin_OnLoaded;
+            loadedWin.WindowState = WindowState.Maximized;
         }
 
         /// <summary>

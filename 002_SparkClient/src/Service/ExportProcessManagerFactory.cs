@@ -10,6 +10,8 @@ namespace Spark.Client.Service
     class ExportProcessManagerFactory : IExportProcessManagerFactory
     {
         #region Static Fields
+        static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(ExportProcessManagerFactory));
+
         static readonly RegistryRootKeys CONFIG_CLIENT_REG_ROOT_KEY = RegistryRootKeys.HKEY_LOCAL_MACHINE;
                                                                                                                         
         static readonly string CONFIG_CLIENT_REG_KEY = @"SOFTWARE\Spark\Spark.Client";
@@ -62,8 +64,8 @@ namespace Spark.Client.Service
                         case ApplicationBootMode.Dashboard:
                         default:
                             {
-                                var key = RegistryRootUtility.GetRegistryKey(CONFIG_CLIENT_REG_ROOT_KEY)
-                                    .OpenSubKey(CONFIG_CLIENT_REG_KEY, Microsoft.Win32.RegistryKeyPermissionCheck.Default);
+                                using (var key = RegistryRootUtility.GetRegistryKey(CONFIG_CLIENT_REG_ROOT_KEY)
+                                    .OpenSubKey(CONFIG_CLIENT_REG_KEY, Microsoft.Win32.RegistryKeyPermissionCheck.Default))
 
                                 if (key != null)
                                 {
@@ -77,8 +79,9 @@ namespace Spark.Client.Service
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                log.Error("Failed to create the export process manager.", ex);
             }
 
             return exportProcessManager;

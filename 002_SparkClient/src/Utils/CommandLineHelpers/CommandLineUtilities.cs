@@ -123,7 +123,7 @@ namespace Spark.Client.Utils.CommandLineHelpers
                                 throw new ArgumentException(string.Format("Rtsp port specified exceed maximum value of {0}", UInt16.MaxValue));
                             this.RtspPort = UInt16.Parse(rtspPortString);
                         }
-                        catch (ArgumentException ex)
+                        catch (Exception ex)
                         {
                             log.Error(string.Format(Strings.FailedToParseParameter, "rtspport"), ex);
                         }
@@ -464,7 +464,7 @@ namespace Spark.Client.Utils.CommandLineHelpers
                         return false;
                     }
 
-                    if (string.IsNullOrEmpty(parameters.CameraKind))
+                    if (string.IsNullOrEmpty(parameters.CameraKind) || !SupportedCameras.GetAllCameraModelIdNames().Contains(parameters.CameraKind, StringComparer.InvariantCultureIgnoreCase))
                     {
                         log.ErrorFormat(Strings.InvalidCmdLineParameterSpecified,
                            "camerakind",

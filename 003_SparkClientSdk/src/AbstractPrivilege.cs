@@ -53,7 +53,7 @@ namespace Spark.Client.Sdk
 
         public override bool Equals(object obj)
         {
-            return base.Equals(obj as IPrivilege);
+            return this.Equals(obj as IPrivilege);
         }
 
         public override int GetHashCode()

@@ -289,7 +289,8 @@ namespace Spark.Client.Sdk
             // Hashes the same members that Equals compares. The current value is taken through
             // GetStringValue, so null, empty and whitespace values all contribute an empty string.
             return HashCodeHelper.GetHashCode(
-                Type, ModuleUid, OwnerUid, Level, UniqueTypeUid, Name, Description, Path, GetStringValue());
+                Type, ModuleUid, OwnerUid, Level, UniqueTypeUid, Name, Description, Path,
+                StringComparer.InvariantCultureIgnoreCase.GetHashCode(GetStringValue()));
         }
 
         public override string ToString()

@@ -60,22 +60,29 @@ namespace Spark.Client.Sdk.Alarms
                                 alarmResourcesLock.EnterWriteLock();
                                 alarms.ForEach(alarm =>
                                 {
-                                    AddAlarmUnsafe(alarm.Uid, alarm.SignaledTime, alarm.Status, alarm.AcousticFeedback);
-                                    alarm.Resources.ForEach(res =>
+                                    try
                                     {
-                                        if (res.Resource is IDevice device)
+                                        AddAlarmUnsafe(alarm.Uid, alarm.SignaledTime, alarm.Status, alarm.AcousticFeedback);
+                                        alarm.Resources.ForEach(res =>
                                         {
-                                            var firstVideoInput = device.VideoInputs.FirstOrDefault();
-                                            if (firstVideoInput != null)
+                                            if (res.Resource is IDevice device)
                                             {
-                                                SignalActiveAlarm(firstVideoInput.Uid, alarm.SignaledTime, alarm.Uid, true);
+                                                var firstVideoInput = device.VideoInputs.FirstOrDefault();
+                                                if (firstVideoInput != null)
+                                                {
+                                                    SignalActiveAlarm(firstVideoInput.Uid, alarm.SignaledTime, alarm.Uid, true);
+                                                }
                                             }
-                                        }
-                                        else if (res.Resource is IVideoInput)
-                                        {
-                                            SignalActiveAlarm(res.Uid, alarm.SignaledTime, alarm.Uid, true);
-                                        }
-                                    });
+                                            else if (res.Resource is IVideoInput)
+                                            {
+                                                SignalActiveAlarm(res.Uid, alarm.SignaledTime, alarm.Uid, true);
+                                            }
+                                        });
+                                    }
+                                    catch (Exception)
+                                    {
+                                        // ignored
+                                    }
                                 });
                             }
                             catch (Exception)
@@ -185,12 +192,11 @@ namespace Spark.Client.Sdk.Alarms
         {
             if (sender == null) return;
 
-            var booleanStatusEventArgs = new BooleanStatusEventArgs(e.Status, false);
             var sensor = sender as ICIASSensor;
 
-            if (e.NewValue == CIASSensorStatus.Alarm && sensor != null)
+            if (sensor != null)
             {
-                if (booleanStatusEventArgs.NewValue)
+                if (e.NewValue == CIASSensorStatus.Alarm)
                     SignalActiveAlarm(sensor.Uid, DateTime.Now, sensor.Uid);
                 else
                     SignalAcknowledgedAlarm(sensor.Uid, sensor.Uid);
@@ -199,7 +205,7 @@ namespace Spark.Client.Sdk.Alarms
 
         private void ClientSdk_OnModuleExpire(object sender, ModuleEventArgs e)
         {
-            if (e.Module is IEventManagerModule && e.Module.Uid == eventManagerModule.Uid)
+            if (e.Module is IEventManagerModule && eventManagerModule != null && e.Module.Uid == eventManagerModule.Uid)
             {
                 eventManagerModule.OnAlarmStatusChanged -= EventManagerModule_OnAlarmStatusChanged;
                 alarmResourcesLock.EnterWriteLock();
@@ -546,7 +552,11 @@ namespace Spark.Client.Sdk.Alarms
                 {
                     clientSdk.OnModuleAppear -= ClientSdk_OnModuleAppear;
                     clientSdk.OnModuleExpire -= ClientSdk_OnModuleExpire;
+                    clientSdk.GetResources<ICIASSensor>().ForEach(sensor => { sensor.OnSensorStatusChanged -= Sensor_OnSensorStatusChanged; });
                 }
+
+                alarmsLock.Dispose();
+                alarmResourcesLock.Dispose();
 
                 disposed = true;
             }

@@ -152,6 +152,19 @@ namespace Spark.Client.Sdk.Alarms
             }
         }
 
+        private System.Guid[] SnapshotOnGoingAlarmsIds()
+        {
+            lockerOnGoingAlarms.EnterReadLock();
+            try
+            {
+                return this.onGoingAlarmsIds.ToArray();
+            }
+            finally
+            {
+                lockerOnGoingAlarms.ExitReadLock();
+            }
+        }
+
         #region Equals & Hash code implementation
 
         /// <summary>
@@ -175,7 +188,7 @@ namespace Spark.Client.Sdk.Alarms
             // Return true if the fields match:
             return (a.ResourceId == b.ResourceId)
                 && (a.LatestAlarmSignalTime == b.LatestAlarmSignalTime)
-                && (a.onGoingAlarmsIds.SequenceEqual(b.onGoingAlarmsIds))
+                && (a.SnapshotOnGoingAlarmsIds().SequenceEqual(b.SnapshotOnGoingAlarmsIds()))
                 && (a.TotalOnGoingAlarmsCount == b.TotalOnGoingAlarmsCount);
         }
 

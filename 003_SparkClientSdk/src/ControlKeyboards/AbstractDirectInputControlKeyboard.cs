@@ -23,6 +23,8 @@ namespace Spark.Client.Sdk.ControlKeyboards
         
         protected Joystick joystick;
 
+        private DirectInput directInput;
+
         #endregion
 
         #region Constructors
@@ -54,8 +56,21 @@ namespace Spark.Client.Sdk.ControlKeyboards
 
             try
             {
+                // Release any previous device resources
+                if (joystick != null)
+                {
+                    joystick.Dispose();
+                    joystick = null;
+                }
+                if (directInput != null)
+                {
+                    directInput.Dispose();
+                    directInput = null;
+                }
+
                 // Initialize DirectInput
                 var dInput = new DirectInput();
+                directInput = dInput;
 
                 // Instantiate the joystick
                 joystick = new Joystick(dInput, Uid);
@@ -172,6 +187,10 @@ namespace Spark.Client.Sdk.ControlKeyboards
                     if (joystick != null)
                     {
                         joystick.Dispose();
+                    }
+                    if (directInput != null)
+                    {
+                        directInput.Dispose();
                     }
                 }
 

@@ -43,7 +43,7 @@ namespace Spark.Client.Sdk.ControlKeyboards
                 locker.EnterReadLock();
                 try
                 {
-                    return controlKeyboards;
+                    return controlKeyboards.ToArray();
                 }
                 finally
                 {
@@ -109,7 +109,7 @@ namespace Spark.Client.Sdk.ControlKeyboards
             var devicesNeedingConnect = new List<IControlKeyboard>();
             var devicesNeedingDisconnect = new List<IControlKeyboard>();
             var devicesAvailableChanged = new Dictionary<AbstractControlKeyboard, bool>();
-            locker.EnterUpgradeableReadLock();
+            locker.EnterWriteLock();
             try
             {
                 attachedDevices
@@ -180,7 +180,7 @@ namespace Spark.Client.Sdk.ControlKeyboards
             }
             finally
             {
-                locker.ExitUpgradeableReadLock();
+                locker.ExitWriteLock();
 
                 devicesAppeared.ForEach(device => FireOnControlKeyboardAppear(device) );
                 devicesAvailableChanged.ForEach(pair => pair.Key.SetAvailable(pair.Value));
@@ -204,6 +204,7 @@ namespace Spark.Client.Sdk.ControlKeyboards
             if (!disposed)
             {
                 disposed = true;
+                StopAutoScan();
                 locker.Dispose();
             }
         }

@@ -227,7 +227,7 @@ namespace Spark.Client.Sdk.ControlKeyboards
             {
                 if (ContinuosMode)
                 {
-                    ControlKeyboardShuttlePosition = new Tuple<short, short>((short)oldStatus.RotationX, (short)newStatus.RotationX);
+                    ControlKeyboardShuttlePosition = new Tuple<short, short>((short)-oldStatus.RotationX, (short)-newStatus.RotationX);
                 }
                 else
                 {
@@ -235,7 +235,7 @@ namespace Spark.Client.Sdk.ControlKeyboards
                 }
             }
 
-            if (newStatus.Buttons[Consts.RecordingButton])
+            if (newStatus.Buttons[Consts.RecordingButton] && !oldStatus.Buttons[Consts.RecordingButton])
             {
                 FireOnRec(new EventArgs());
             }
@@ -489,6 +489,11 @@ namespace Spark.Client.Sdk.ControlKeyboards
                                     controlKeyboardTiltPosition.Item2 == 0)
                                 {
                                     eventPanTiltChanged.Reset();
+                                    if (controlKeyboardPanPosition.Item2 != 0 ||
+                                        controlKeyboardTiltPosition.Item2 != 0)
+                                    {
+                                        eventPanTiltChanged.Set();
+                                    }
                                 }
                             }
 
@@ -501,6 +506,10 @@ namespace Spark.Client.Sdk.ControlKeyboards
                                 if (ControlKeyboardZoomPosition.Item2 == 0)
                                 {
                                     eventZoomChanged.Reset();
+                                    if (ControlKeyboardZoomPosition.Item2 != 0)
+                                    {
+                                        eventZoomChanged.Set();
+                                    }
                                 }
                             }
 
@@ -513,6 +522,10 @@ namespace Spark.Client.Sdk.ControlKeyboards
                                 if (ControlKeyboardShuttlePosition.Item2 == 0)
                                 {
                                     eventShuttleChanged.Reset();
+                                    if (ControlKeyboardShuttlePosition.Item2 != 0)
+                                    {
+                                        eventShuttleChanged.Set();
+                                    }
                                 }
                             }
                         }

@@ -55,7 +55,7 @@ namespace Spark.Client.Sdk
             AdditionalInfo = new Dictionary<string, string>();
             discoveryEntry.AdditionalInfo.Split('\n').ForEach(kvp =>
                                                                   {
-                                                                      var kvpa = kvp.Split('=');
+                                                                      var kvpa = kvp.Split(new[] { '=' }, 2);
                                                                       if (kvpa.Length == 2)
                                                                           AdditionalInfo.Add(kvpa[0], kvpa[1]);
                                                                   });

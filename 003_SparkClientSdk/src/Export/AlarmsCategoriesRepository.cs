@@ -32,7 +32,7 @@ namespace Spark.Client.Sdk.Export
                     if (xmlElement != null)
                     {
                         xmlNode.AppendChild(xmlElement);
-                        var category = new AlarmsCategoriesRepositoryCategory { Name = categoryName };
+                        var category = new AlarmsCategoriesRepositoryCategory(xmlElement, this) { Name = categoryName };
                         UpdateModuleHasChanges();
                         return category;
                     }
@@ -52,7 +52,7 @@ namespace Spark.Client.Sdk.Export
                     if (xmlElement != null)
                     {
                         xmlNode.AppendChild(xmlElement);
-                        var category = new AlarmsCategoriesRepositoryCategory { Name = categoryName };
+                        var category = new AlarmsCategoriesRepositoryCategory(xmlElement, this) { Name = categoryName, Type = type };
                         UpdateModuleHasChanges();
                         return category;
                     }

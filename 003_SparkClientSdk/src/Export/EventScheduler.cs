@@ -44,7 +44,8 @@ namespace Spark.Client.Sdk.Export
                     XmlElement child = daysNode.OwnerDocument.CreateElement(SdkStringToTypesExtensions.FirstName(dayName));
                     if (child != null)
                     {
-                       var eventSchedulerDay = new EventSchedulerDay();
+                       daysNode.AppendChild(child);
+                       var eventSchedulerDay = new EventSchedulerDay(child, Resource);
                        eventSchedulerDay.Name = dayName;
 
                         UpdateModuleHasChanges();
@@ -68,7 +69,7 @@ namespace Spark.Client.Sdk.Export
                 XmlElement node = GetXmlChildNode(() => Days);
                 if (node != null)
                 {
-                    node.RemoveAttribute(eventSchedulerDay.ToString());
+                    node.RemoveChild(eventSchedulerDay.xmlElement);
                     UpdateModuleHasChanges();
                     return true;
                 }

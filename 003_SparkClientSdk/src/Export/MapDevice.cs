@@ -106,8 +106,8 @@ namespace Spark.Client.Sdk.Export
             get
             {
                 return new Point(
-                    GetElementValue("positionx", "0").ToSdkUInt16(),
-                    GetElementValue("positiony", "0").ToSdkUInt16());
+                    GetElementValue("positionx", "0").ToSdkInt16(),
+                    GetElementValue("positiony", "0").ToSdkInt16());
             }
             set
             {

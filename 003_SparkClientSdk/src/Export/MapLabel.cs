@@ -103,8 +103,8 @@ namespace Spark.Client.Sdk.Export
             {
                 return new Point
                 {
-                    X = GetElementValue("positionx", "0").ToSdkUInt16(),
-                    Y = GetElementValue("positiony", "0").ToSdkUInt16()
+                    X = GetElementValue("positionx", "0").ToSdkInt16(),
+                    Y = GetElementValue("positiony", "0").ToSdkInt16()
                 };
             }
             set

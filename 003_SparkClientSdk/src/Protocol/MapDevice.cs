@@ -156,8 +156,8 @@ namespace Spark.Client.Sdk.Protocol
         {
             get
             {
-                return new Point(this.GetElementValue("positionx", "0").ToSdkUInt16(),
-                    this.GetElementValue("positiony", "0").ToSdkUInt16());
+                return new Point(this.GetElementValue("positionx", "0").ToSdkInt16(),
+                    this.GetElementValue("positiony", "0").ToSdkInt16());
             }
 
             set

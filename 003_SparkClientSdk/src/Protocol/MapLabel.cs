@@ -109,10 +109,10 @@ namespace Spark.Client.Sdk.Protocol
         {
             get
             {
-                // Each coordinate is read with ToSdkUInt16 and widened to Point's doubles, so
+                // Each coordinate is read with ToSdkInt16 and widened to Point's doubles, so
                 // positionx "12" and positiony "40" give Point(12, 40).
-                var x = GetElementValue("positionx", "0").ToSdkUInt16();
-                var y = GetElementValue("positiony", "0").ToSdkUInt16();
+                var x = GetElementValue("positionx", "0").ToSdkInt16();
+                var y = GetElementValue("positiony", "0").ToSdkInt16();
                 return new Point(x, y);
             }
             set

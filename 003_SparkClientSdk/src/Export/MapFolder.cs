@@ -97,6 +97,11 @@ namespace Spark.Client.Sdk.Export
 
         public IMapLayer FindMapLayer(Guid uid)
         {
+            if (uid == Guid.Empty)
+                return null;
+            foreach (var maplayer in MapLayers)
+                if (maplayer.Uid == uid)
+                    return maplayer;
             return innerFindMapLayer(MapFolders, uid);
         }
         
@@ -105,10 +110,10 @@ namespace Spark.Client.Sdk.Export
             if (maplayerUid == Guid.Empty)
                 return null;
             foreach (var mapfolder in mapfolders)
-                if (mapfolder.Uid == maplayerUid)
-                    return mapfolder as IMapLayer;
-                else
                 {
+                    foreach (var maplayer in mapfolder.MapLayers)
+                        if (maplayer.Uid == maplayerUid)
+                            return maplayer;
                     var found = innerFindMapLayer(mapfolder.MapFolders, maplayerUid);
                     if (found != null) return found;
                 }

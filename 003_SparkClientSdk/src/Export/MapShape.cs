@@ -133,7 +133,7 @@ namespace Spark.Client.Sdk.Export
         public bool RemovePoint(Point point)
         {
             var temp = points as List<Point>;
-            temp.Remove(temp.Find(x => x.X == point.X && x.Y == point.Y));
+            temp.RemoveAll(x => x.X == point.X && x.Y == point.Y);
             foreach (var vertex in Vertexes)
             {
                 if (vertex.PointX == point.X && vertex.PointY == point.Y)

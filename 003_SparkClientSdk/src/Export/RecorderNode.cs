@@ -51,7 +51,10 @@ namespace Spark.Client.Sdk.Export
         /// <inheritdoc/>
         public IEnumerable<ICIASIBSystem> FindRelatedIBSystems()
         {
-            return CIASBridgeModule.IBSystems;
+            var module = CIASBridgeModule;
+            if (module == null)
+                return Enumerable.Empty<ICIASIBSystem>();
+            return module.IBSystems;
         }
         #endregion
 	}

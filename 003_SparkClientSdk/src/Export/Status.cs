@@ -37,6 +37,7 @@ namespace Spark.Client.Sdk.Export
             SetElementValue(() => OwnerUid, ownerUid.ToSdkString());
             SetElementValue(() => Name, name);
             SetElementValue(() => Path, path);
+            Category = ParseCategory(Path);
             SetElementValue(() => Description, description);
         }
 

@@ -33,8 +33,11 @@ namespace Spark.Client.Sdk.Export
             {
                 var wh = resolution.Split('x');
 
-                Width = uint.Parse(wh[0]);
-                Height = uint.Parse(wh[1]);
+                var width = uint.Parse(wh[0]);
+                var height = uint.Parse(wh[1]);
+
+                Width = width;
+                Height = height;
 
                 return true;
             }

@@ -358,8 +358,10 @@ namespace Spark.Client.Sdk.Protocol
             try
             {
                 var values = resolution.Split('x');
-                Width = uint.Parse(values[0]);
-                Height = uint.Parse(values[1]);
+                var width = uint.Parse(values[0]);
+                var height = uint.Parse(values[1]);
+                Width = width;
+                Height = height;
                 return true;
             }
             catch (Exception)

@@ -111,7 +111,7 @@ namespace Spark.Client.Sdk.Export
 
         internal string GetElementValue(string name, string defaultValue)
         {
-            var element = GetXmlChildNode(name);
+            var element = xmlElement != null ? xmlElement[name] : null;
 
             if (element != null)
             {

@@ -171,7 +171,7 @@ namespace Spark.Client.Sdk.Export
 
         internal string GetElementValue(string name, string defaultValue)
         {
-            var child = GetXmlChildNode(name);
+            var child = xmlElement != null ? xmlElement[name] : null;
             return child != null ? child.InnerText : defaultValue;
         }
 

@@ -36,7 +36,7 @@ namespace Spark.Client.Sdk.Export
         /// <returns></returns>
         public virtual string GetElementValue(string name, string defaultValue)
         {
-            XmlElement _child = this.GetXmlChildNode(name);
+            XmlElement _child = this.xmlElement != null ? this.xmlElement[name] : null;
 
             if (_child != null)
                 return _child.InnerText;

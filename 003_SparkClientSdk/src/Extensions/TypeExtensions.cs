@@ -11,7 +11,7 @@ namespace Spark.Client.Sdk.Extensions
     public static T GetCustomAttribute<T>(this Type type, bool inherited) 
       where T : Attribute
     {
-      var attributes = type.GetCustomAttributes(typeof(T), true);
+      var attributes = type.GetCustomAttributes(typeof(T), inherited);
 
       if (attributes.Any())
       {

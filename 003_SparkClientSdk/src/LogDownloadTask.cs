@@ -17,6 +17,7 @@ namespace Spark.Client.Sdk
         private LogDownload logRequest;
 
         private DispatcherTimer timeouttimer;
+        private bool timedOut = false;
 
 
         public Guid NodeUid
@@ -42,6 +43,7 @@ namespace Spark.Client.Sdk
             {
                 timeouttimer.Start();
                 logResult = "";
+                timedOut = false;
             };
 
             logRequest.OnFailed += (object auditloginit_sender) =>
@@ -54,6 +56,8 @@ namespace Spark.Client.Sdk
 
             logRequest.OnChunk += (object auditlogchunk_sender, string chunk) =>
             {
+                if (timedOut)
+                    return;
                 timeouttimer.Stop();
                 logResult += chunk;
                 if (onChunk != null)
@@ -64,6 +68,8 @@ namespace Spark.Client.Sdk
             logRequest.OnComplete += (object auditlogcomplete_sender) =>
             {
                 timeouttimer.Stop();
+                if (timedOut)
+                    return;
                 if (onComplete != null)
                     onComplete(this, logResult);
             };
@@ -73,6 +79,7 @@ namespace Spark.Client.Sdk
             timeouttimer.Tick += (object sender, EventArgs args) =>
             {
                 timeouttimer.Stop();
+                timedOut = true;
                 logResult = "";
                 if (onFailed != null)
                     onFailed(this); // Timed out

@@ -233,17 +233,25 @@ namespace Spark.Client.Sdk.Players
         {
             // A second subscription of the same player is ignored, so each replay calls Play once
             // per player.
-            if (livePlayerPlaySubscribers.ContainsKey(subscriber.SourceStream.Uid))
+            livePlayersLock.EnterWriteLock();
+            try
             {
-                var subscribers = livePlayerPlaySubscribers[subscriber.SourceStream.Uid];
-                if (!subscribers.Contains(subscriber))
-                    subscribers.Add(subscriber);
+                if (livePlayerPlaySubscribers.ContainsKey(subscriber.SourceStream.Uid))
+                {
+                    var subscribers = livePlayerPlaySubscribers[subscriber.SourceStream.Uid];
+                    if (!subscribers.Contains(subscriber))
+                        subscribers.Add(subscriber);
+                }
+                else
+                {
+                    // The first subscriber for a Uid creates the list. The list is removed again when
+                    // it empties in UnsubscribeForAutoPlay, or when the stream expires.
+                    livePlayerPlaySubscribers.Add(subscriber.SourceStream.Uid, new List<ILivePlayer>{subscriber});
+                }
             }
-            else
+            finally
             {
-                // The first subscriber for a Uid creates the list. The list is removed again when
-                // it empties in UnsubscribeForAutoPlay, or when the stream expires.
-                livePlayerPlaySubscribers.Add(subscriber.SourceStream.Uid, new List<ILivePlayer>{subscriber});
+                livePlayersLock.ExitWriteLock();
             }
 
             // A player that already reports IsPlaying is started at once. Any other player starts
@@ -261,19 +269,42 @@ namespace Spark.Client.Sdk.Players
             // A Uid with no subscriber list throws below. A Uid whose list lacks this player is
             // ignored silently, because Remove returns false and nothing else runs.
             var resourceId = subscriber.SourceStream.Uid;
+            livePlayersLock.EnterUpgradeableReadLock();
+            try
+            {
             if (livePlayerPlaySubscribers.ContainsKey(resourceId))
             {
                 var subscribers = livePlayerPlaySubscribers[resourceId];
-                if (subscribers.Remove(subscriber))
+                bool removed;
+                livePlayersLock.EnterWriteLock();
+                try
                 {
-                    // The player is stopped only when it was actually in the list.
-                    Stop(subscriber);
+                    removed = subscribers.Remove(subscriber);
+                }
+                finally
+                {
+                    livePlayersLock.ExitWriteLock();
+                }
+                if (removed)
+                {
+                    // The player is stopped only when it was actually in the list and its stream
+                    // has a run manager.
+                    if (GetLivePlayerRunManager(subscriber) != null)
+                        Stop(subscriber);
                     // When the last subscriber leaves, every run manager for the Uid is torn down
                     // and its media source is returned to the resolver, so a later Play starts
                     // from a fresh resolve.
                     if (subscribers.Count == 0)
                     {
-                        livePlayerPlaySubscribers.Remove(resourceId);
+                        livePlayersLock.EnterWriteLock();
+                        try
+                        {
+                            livePlayerPlaySubscribers.Remove(resourceId);
+                        }
+                        finally
+                        {
+                            livePlayersLock.ExitWriteLock();
+                        }
 
                         // The upgradeable lock lets the ContainsKey check and the removal happen
                         // in one hold. It is upgraded to the write lock only when the key exists.
@@ -316,6 +347,11 @@ namespace Spark.Client.Sdk.Players
                 throw new ArgumentException(
                     String.Format(Localization.Strings.MediaSourceIdNotExists, subscriber.SourceStream.Uid),
                     "id");
+            }
+            }
+            finally
+            {
+                livePlayersLock.ExitUpgradeableReadLock();
             }
         }
 
@@ -573,22 +609,30 @@ namespace Spark.Client.Sdk.Players
                 // When a source reports that it is playing, Play is called for every auto-play
                 // subscriber of its Uid, so those players join the running stream.
                 case MediaSourceStatus.MSSTAT_PLAYING:
-                    if (livePlayerPlaySubscribers.ContainsKey(mediaSource.Uid))
+                    livePlayersLock.EnterUpgradeableReadLock();
+                    try
                     {
-                        // ReSharper disable once ImplicitlyCapturedClosure
-                        livePlayerPlaySubscribers[mediaSource.Uid].ForEach(subscriber =>
-                                                                                {
-                                                                                    // Exceptions from one subscriber are swallowed. The
-                                                                                    // rest of the list still gets its Play call, and
-                                                                                    // nothing escapes into the source's event raiser.
-                                                                                    try
+                        if (livePlayerPlaySubscribers.ContainsKey(mediaSource.Uid))
+                        {
+                            // ReSharper disable once ImplicitlyCapturedClosure
+                            livePlayerPlaySubscribers[mediaSource.Uid].ForEach(subscriber =>
                                                                                     {
-                                                                                        Play(subscriber);
-                                                                                    }
-                                                                                    catch (Exception)
-                                                                                    {
-                                                                                    }
-                                                                                });
+                                                                                        // Exceptions from one subscriber are swallowed. The
+                                                                                        // rest of the list still gets its Play call, and
+                                                                                        // nothing escapes into the source's event raiser.
+                                                                                        try
+                                                                                        {
+                                                                                            Play(subscriber);
+                                                                                        }
+                                                                                        catch (Exception)
+                                                                                        {
+                                                                                        }
+                                                                                    });
+                        }
+                    }
+                    finally
+                    {
+                        livePlayersLock.ExitUpgradeableReadLock();
                     }
                     break;
                 // A failure stop is retried only when three things hold: this manager still has a

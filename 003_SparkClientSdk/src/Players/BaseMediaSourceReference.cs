@@ -26,9 +26,9 @@ namespace Spark.Client.Sdk.Players
             if (mediaSource == null)
             {
                 throw new ArgumentNullException(
+                    "mediaSource",
                     string.Format(
-                        "Cannot create a {0} with a null media source.", typeof(BaseMediaSourceReference).FullName),
-                    "mediaSource");
+                        "Cannot create a {0} with a null media source.", typeof(BaseMediaSourceReference).FullName));
             }
 
             this.MediaSource = mediaSource;
@@ -118,7 +118,7 @@ namespace Spark.Client.Sdk.Players
                 return true;
             }
 
-            if ((object)a == null || (object)b == null)
+            if ((object)a == null || (object)b == null || a.MediaSource == null || b.MediaSource == null)
             {
                 return false;
             }

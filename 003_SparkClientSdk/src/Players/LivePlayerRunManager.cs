@@ -64,7 +64,8 @@ namespace Spark.Client.Sdk.Players
 
         /// <summary>
         /// If the source is still stopping, a thread-pool work item waits for the stop and then
-        /// plays, swallowing any exception from either step, so the caller returns at once;
+        /// plays if any player still wants playback, swallowing any exception from either step,
+        /// so the caller returns at once;
         /// otherwise Play is called only when the source is neither playing nor starting, so repeat
         /// requests do nothing.
         /// </summary>
@@ -92,7 +93,10 @@ namespace Spark.Client.Sdk.Players
 
                                 try
                                 {
-                                    this.MediaSource.Play();
+                                    if (this.playSubscribers.Count > 0)
+                                    {
+                                        this.MediaSource.Play();
+                                    }
                                 }
                                 catch (Exception)
                                 {

@@ -183,6 +183,12 @@ namespace Spark.Client.Sdk.Protocol
                     .GetConfigurationOptions(false)
                     .ContinueWith(response =>
                     {
+                        if (response.Exception != null || response.IsCanceled)
+                        {
+                            onTerminated?.Invoke(configurationOptions);
+                            return;
+                        }
+
                         configurationOptions = response.Result?.DeviceConfigurationsOptions;
 
                         onTerminated?.Invoke(configurationOptions);

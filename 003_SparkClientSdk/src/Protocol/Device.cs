@@ -992,6 +992,7 @@ namespace Spark.Client.Sdk.Protocol
                         {
                             var firmwareUpgradeInProgress = true;
                             var firmwareUpgradeStartTime = DateTime.UtcNow;
+                            var lastStatusAnswerTime = DateTime.UtcNow;
                             var fwUpgradeStatus = new Spark.Protocol.Interop.Packets.Device.FirmwareUpgradeStatus(Uid);
                             var stopwatch = new Stopwatch();
                             ManualResetEvent fwUpgradeDeviceRebootedEvent = new ManualResetEvent(false);
@@ -1020,6 +1021,7 @@ namespace Spark.Client.Sdk.Protocol
 
                                         if (fwUpgradeStatusAnswerResult.PacketAnswer != null)
                                         {
+                                            lastStatusAnswerTime = DateTime.UtcNow;
                                             fwMessage = fwUpgradeStatusAnswerResult.PacketAnswer.Message;
                                             fwProgress = fwUpgradeStatusAnswerResult.PacketAnswer.Progress;
                                             fwStatus = (FirmwareUpgradeStatus)fwUpgradeStatusAnswerResult.PacketAnswer.Status;
@@ -1044,6 +1046,12 @@ namespace Spark.Client.Sdk.Protocol
                                                     break;
                                             }
                                         }
+                                        else if (DateTime.UtcNow - lastStatusAnswerTime > FW_UPGRADE_UNKNOWN_STATUS_INTERVAL)
+                                        {
+                                            firmwareUpgradeInProgress = false;
+                                            fwMessage = string.Format("Fw upgrade for device {0} ({1}) was interrupted because the device stopped answering status requests.", Name, Ip.IpAddress);
+                                            fwStatus = FirmwareUpgradeStatus.Error;
+                                        }
 
                                         stopwatch.Stop();
 
@@ -1060,14 +1068,14 @@ namespace Spark.Client.Sdk.Protocol
                                     catch (Exception ex)
                                     {
                                         firmwareUpgradeInProgress = false;
-                                        details = string.Format("Fw upgrade for device {0} ({1}) was interrupted because of an exception while monitoring the operation. {2}", Name, Ip.IpAddress, ex.Message);
+                                        fwMessage = string.Format("Fw upgrade for device {0} ({1}) was interrupted because of an exception while monitoring the operation. {2}", Name, Ip.IpAddress, ex.Message);
                                         fwStatus = FirmwareUpgradeStatus.Error;
                                     }
                                 }
                                 else
                                 {
                                     firmwareUpgradeInProgress = false;
-                                    details = string.Format("Fw upgrade for device {0} ({1}) was interrupted because client SDK object was disposed.", Name, Ip.IpAddress);
+                                    fwMessage = string.Format("Fw upgrade for device {0} ({1}) was interrupted because client SDK object was disposed.", Name, Ip.IpAddress);
                                     fwStatus = FirmwareUpgradeStatus.Error;
                                 }
                             }

@@ -141,8 +141,9 @@ namespace Spark.Client.Sdk.Protocol.Extensions {
             var manual = new List<DeviceNetworkIPV4Address>();
             if (deviceNetworkInterfaceIpv4Info != null)
             {
-                deviceNetworkInterfaceIpv4Info.Manual.ForEach(
-                    element => manual.Add(element.ToProtocolDeviceNetworkIpv4Address()));
+                if (deviceNetworkInterfaceIpv4Info.Manual != null)
+                    deviceNetworkInterfaceIpv4Info.Manual.ForEach(
+                        element => manual.Add(element.ToProtocolDeviceNetworkIpv4Address()));
                 return new DeviceNetworkInterfaceIPV4
                 {
                     Enabled = deviceNetworkInterfaceIpv4Info.Enabled,

@@ -114,7 +114,10 @@ namespace Spark.Client.Sdk.Export.Factories
                 throw new ArgumentNullException("resource");
             }
 
-            resources.Remove(resource);
+            if (resources != null)
+            {
+                resources.Remove(resource);
+            }
         }
 
         #endregion

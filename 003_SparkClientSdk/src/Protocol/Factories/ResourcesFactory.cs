@@ -93,7 +93,10 @@ namespace Spark.Client.Sdk.Protocol.Factories
                 throw new ArgumentNullException("resource");
             }
 
-            resources.Remove(resource);
+            if (resources != null)
+            {
+                resources.Remove(resource);
+            }
         }
 
         private Resource CreateCore(Type type)

@@ -98,7 +98,7 @@ namespace Spark.Client.Sdk.Protocol
 
         public IMapLayer FindMapLayer(Guid uid)
         {
-            return this.innerFindMapLayer(this.MapFolders, uid);
+            return this.innerFindMapLayer(new IMapFolder[] { this }, uid);
         }
 
         protected IMapLayer innerFindMapLayer(IEnumerable<IMapFolder> mapfolders, Guid maplayerUid)
@@ -110,9 +110,12 @@ namespace Spark.Client.Sdk.Protocol
 
             foreach (var mapfolder in mapfolders)
             {
-                if (mapfolder.Uid == maplayerUid)
+                foreach (var maplayer in mapfolder.MapLayers)
                 {
-                    return mapfolder as IMapLayer;
+                    if (maplayer.Uid == maplayerUid)
+                    {
+                        return maplayer;
+                    }
                 }
 
                 IMapLayer currentMapLayer = this.innerFindMapLayer(mapfolder.MapFolders, maplayerUid);

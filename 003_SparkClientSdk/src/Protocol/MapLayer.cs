@@ -613,12 +613,12 @@ namespace Spark.Client.Sdk.Protocol
                     {
                         // With no answer, all background settings are reset. The hash becomes 16
                         // zero bytes, the length of an MD5 digest.
+                        log.Error( string.Format(Spark.Localization.Strings.ErrorDownloadFile,  BkImagePath + " UploadImageResult.NoAnswer"));
                         BkImagePath = string.Empty;
                         BkImageHash = new byte[16];
                         ImageHeight = 0;
                         ImageWidth = 0;
                         Format = ImageFileFormats.Unknown;
-                        log.Error( string.Format(Spark.Localization.Strings.ErrorDownloadFile,  BkImagePath + " UploadImageResult.NoAnswer"));
                         return UploadImageResult.NoAnswer(result.CommandSent);
                     }
                 }
@@ -629,7 +629,7 @@ namespace Spark.Client.Sdk.Protocol
         {
             // When no server file is recorded, nothing is sent; a task that yields NoAnswer(false)
             // is returned instead.
-            if (string.IsNullOrWhiteSpace(BkImagePath) || (BkImageHash == null))
+            if (string.IsNullOrWhiteSpace(BkImagePath) || (BkImageHash == null) || (BkImageHash.Length == 0))
             {
                 log.Error(string.Format(Spark.Localization.Strings.ErrorDownloadFile, filePath + " BkImageHash null or empty"));
                 return System.Threading.Tasks.Task<DownloadImageResult>.Factory.StartNew(() =>

@@ -215,9 +215,12 @@ namespace Spark.Client.Sdk.Protocol
             // This local shadows the field, and the cache entry is removed whether or not a
             // matching vertex exists.
             List<Point> points = (this.points as List<Point>);
-            points.Remove(
-                points.Find(x => x.X == point.X 
-                            && x.Y == point.Y));
+            int index = points.FindIndex(x => x.X == point.X 
+                            && x.Y == point.Y);
+            if (index >= 0)
+            {
+                points.RemoveAt(index);
+            }
             // Vertexes returns a separate list, so removing inside this loop does not disturb the
             // enumeration. Only the first matching vertex is removed, and true is returned only in
             // that case.

@@ -374,8 +374,10 @@ namespace Spark.Client.Sdk.Protocol
                                 }
                             }
                         }
-                        catch (Exception)
-                        { }
+                        catch (Exception ex)
+                        {
+                            log.Error(string.Format("DiscardChanges() - discard or refresh failed - Module {0} ({1})", Name, Uid), ex);
+                        }
 
                         IsCommittingDiscardingChanges = false;
 

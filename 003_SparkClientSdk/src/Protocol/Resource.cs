@@ -334,7 +334,7 @@ namespace Spark.Client.Sdk.Protocol
                 return false;
             }
 
-            if (protocolResource == null) {
+            if (protocolResource == null || resource.protocolResource == null) {
                 return false;
             }
 
@@ -498,7 +498,7 @@ namespace Spark.Client.Sdk.Protocol
 
         public override string ToString()
         {
-            return string.Format("Name: {0} - Type: {1} - Module: {2} - Resource Uid: {3}", DisplayName, Type, module.Name, Uid);
+            return string.Format("Name: {0} - Type: {1} - Module: {2} - Resource Uid: {3}", DisplayName, Type, module != null ? module.Name : string.Empty, Uid);
         }
 
         protected override void Dispose(bool disposing)

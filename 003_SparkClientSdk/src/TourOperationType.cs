@@ -10,7 +10,7 @@ namespace Spark.Client.Sdk
         LoadHome = 3,
         StartHomePlayback = 3,
         StopHome = 4,
-        StopHomePlayback = 5,
+        StopHomePlayback = 4,
         StartTourRecording = 3,
         StopTourRecording = 4,
         StartHomeRecording = 5,

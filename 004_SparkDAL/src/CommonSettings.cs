@@ -335,12 +335,17 @@ namespace Spark.DAL
                     {
                         // The plain instance tries to write itself back in encrypted form. Any
                         // failure is swallowed, so the loaded values are still returned.
+                        loadedFromPlain.commonSettingsFilename = filename;
                         loadedFromPlain.Save();
                     }
                     catch (Exception)
                     {
                         // Silently shutdown tha attempt to re-save as encrypted.
                         // As soon as possible it should try again.
+                    }
+                    finally
+                    {
+                        loadedFromPlain.commonSettingsFilename = string.Empty;
                     }
 
                     return loadedFromPlain as CommonSettings;
@@ -382,7 +387,15 @@ namespace Spark.DAL
                     // Changed event caused by this write finds the flag set.
                     this.isSaving = true;
 
-                    cryptoService.Encrypt(stream, this.commonSettingsFilename);
+                    try
+                    {
+                        cryptoService.Encrypt(stream, this.commonSettingsFilename);
+                    }
+                    catch
+                    {
+                        this.isSaving = false;
+                        throw;
+                    }
 
                     log.Info(string.Format("CommonSettings correctly saved to file '{0}'.", this.commonSettingsFilename));
                 }

@@ -98,7 +98,7 @@ namespace Spark.DAL
 		/// <returns>Hash code of the object.</returns>
 		public override int GetHashCode()
 		{
-			return HashCodeHelper.GetHashCode(Id, ProductName, Address, Username, EncryptedPassword, AuthenticationType);
+			return HashCodeHelper.GetHashCode(Id, ProductName, Address == null ? null : Address.ToLowerInvariant(), Username, EncryptedPassword, AuthenticationType);
 		}
 
 		/// <summary>

@@ -130,7 +130,7 @@ namespace Spark.DAL.ObjectModel
 
         public override int GetHashCode()
         {
-            return HashCodeHelper.GetHashCode(base.GetHashCode(), FolderPath);
+            return base.GetHashCode();
         }
         #endregion
 

@@ -193,7 +193,7 @@ namespace Spark.DAL
 		public override int GetHashCode()
 		{
 			// Covers the same eleven fields that == compares, in the same order.
-			return HashCodeHelper.GetHashCode(Id, ProductName, Address, Username, EncryptedPassword, AuthenticationType, 
+			return HashCodeHelper.GetHashCode(Id, ProductName, (Address == null ? null : Address.ToLowerInvariant()), Username, EncryptedPassword, AuthenticationType, 
 												CertificateFilename, Port, Name, Description, ConfigurationPath);
 		}
 

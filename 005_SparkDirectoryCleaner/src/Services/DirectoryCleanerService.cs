@@ -228,8 +228,9 @@ namespace Spark.Directory.Cleaner.Services
 
         private CleanOperation ExecuteCleanOperation( CleanAction cleanAction, string path, string pattern = null, bool recursive = false, DateTime? creationTimeUtcOlderThan = null )
         {
-            if( ContainsOperation( path, cleanAction ) )
-                return GetOperation( path, cleanAction );
+            CleanOperation runningOperation = GetOperation( path, cleanAction );
+            if( runningOperation != null )
+                return runningOperation;
 
             CleanOperation cleanOperation = new CleanOperation()
             {
@@ -272,9 +273,16 @@ namespace Spark.Directory.Cleaner.Services
                 RemoveOperation( cleanOperation );
             };
 
-            cleanOperation.Process.Start();
-            cleanOperation.CommandLine = string.Format( "{0} {1}", cleanOperation.Process.StartInfo.FileName, cleanOperation.Process.StartInfo.Arguments );
-            InsertOperation( cleanOperation );
+            lock( runningOperations )
+            {
+                runningOperation = GetOperation( path, cleanAction );
+                if( runningOperation != null )
+                    return runningOperation;
+
+                cleanOperation.Process.Start();
+                cleanOperation.CommandLine = string.Format( "{0} {1}", cleanOperation.Process.StartInfo.FileName, cleanOperation.Process.StartInfo.Arguments );
+                InsertOperation( cleanOperation );
+            }
             FireOnCleanOperationStarted( new CleanOperationArgs( cleanOperation ) );
 
             return cleanOperation;

@@ -149,7 +149,7 @@ namespace Spark.Interop.MediaData
         {
             // Combines the same five members that == compares, so equal instances produce the same
             // hash.
-            return HashCodeHelper.GetHashCode(DownloadId, VideoEncoderParameters.GetHashCode(), FormatParameters.GetHashCode(), NumberOfFramesToProbeFps, VideoOverlayParameters.GetHashCode());
+            return HashCodeHelper.GetHashCode(DownloadId, VideoEncoderParameters != null ? VideoEncoderParameters.GetHashCode() : 0, FormatParameters != null ? FormatParameters.GetHashCode() : 0, NumberOfFramesToProbeFps, VideoOverlayParameters.GetHashCode());
         }
 
         /// <summary>

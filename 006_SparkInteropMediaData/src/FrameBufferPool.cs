@@ -116,6 +116,7 @@ namespace Spark.Interop.MediaData
                         usedBuffers.Add(usedBuffer);
                         return usedBuffer;
                     }
+                    freeBuffers.Add(freeBuffer);
                 }
 
                 return null;

@@ -235,7 +235,8 @@ namespace Spark.Interop.MediaData
 
 		public static bool Succeded(uint returnCode)
 		{
-			return (returnCode == SUCCESS || (ReturnCodes.IsRtspStatusCode(returnCode) &&
+			return (returnCode == SUCCESS || returnCode == SUCCESS_SKIP_FRAME || returnCode == SUCCESS_STOP_REQUESTED ||
+				returnCode == SUCCESS_SEARCH_FRAME_FOUND || (ReturnCodes.IsRtspStatusCode(returnCode) &&
 				!ReturnCodes.IsRtspErrorStatusCode(returnCode)));
 		}
 

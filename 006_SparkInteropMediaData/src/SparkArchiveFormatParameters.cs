@@ -96,6 +96,7 @@ namespace Spark.Interop.MediaData
             // through the setters stores them under their keys from the start.
             PathDepth = DEFAULT_PATH_DEPTH;
             DataFileSize = DEFAULT_DATA_FILE_SIZE;
+            PreallocateSpace = DEFAULT_PREALLOCATED_SPACE;
             DisableRolling = DEFAULT_DISABLE_ROLLING;
         }
 

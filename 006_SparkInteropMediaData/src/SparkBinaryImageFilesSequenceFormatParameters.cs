@@ -42,8 +42,8 @@ namespace Spark.Interop.MediaData
             // If MaxNumberOfFilesPerFolder is 0, forcing the default value
             if (MaxNumberOfFilesPerFolder == 0)
             {
-                // The inherited limit can still read 0 here after the base constructor has run,
-                // and in that case it is replaced by the inherited DEFAULT_MAX_FILES_PER_FOLDER.
+                // The base constructor already stores DEFAULT_MAX_FILES_PER_FOLDER, so this
+                // branch runs only for a limit of 0.
                 MaxNumberOfFilesPerFolder = DEFAULT_MAX_FILES_PER_FOLDER;
             }
         }

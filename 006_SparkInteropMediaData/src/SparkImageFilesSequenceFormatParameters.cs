@@ -29,9 +29,8 @@ namespace Spark.Interop.MediaData
             // Setup the proper default values.
             IndexFileSeparatorChar = DEFAULT_INDEX_FILE_SEPARATOR_CHAR;
 
-            // The base constructor has just stored 0 for this setting, so the check passes and the
-            // sequence format starts at DEFAULT_MAX_FILES_PER_FOLDER (1800). The single-image
-            // format keeps 0, which means no limit.
+            // The base constructor has already stored DEFAULT_MAX_FILES_PER_FOLDER (1800), as the
+            // single-image format does, so this check only replaces a limit of 0.
             if (MaxNumberOfFilesPerFolder == 0)
                 MaxNumberOfFilesPerFolder = DEFAULT_MAX_FILES_PER_FOLDER;
         }

@@ -35,9 +35,9 @@ namespace Spark.Interop.MediaData
         {
             // Setup the proper default values.
             UseStreamIdAsRootFolder = false;
-            // 0 means no limit on the number of files per folder. A derived class can replace this
+            // Use the declared per-folder file limit. A derived class can replace this
             // default once this constructor has returned.
-            MaxNumberOfFilesPerFolder = 0;
+            MaxNumberOfFilesPerFolder = DEFAULT_MAX_FILES_PER_FOLDER;
             // Goes through the virtual property setter, so an override of
             // SingleImageFilenamePattern in a derived class is the one that runs here.
             SingleImageFilenamePattern = DEFAULT_IMAGE_FILENAME_PATTERN;

@@ -116,7 +116,13 @@ namespace Spark.Interop.MediaData
                 throw new ObjectDisposedException(GetType().Name,
                     "Cannot Clone() the video frame buffer. Object has been disposed.");
 
-            var ret = new VideoFrameBuffer(Width, Height, PixelFormat);
+            var ret = (Width == 0 || Height == 0)
+                ? new VideoFrameBuffer(Size, Offset)
+                : new VideoFrameBuffer(Width, Height, PixelFormat);
+            ret.Width = Width;
+            ret.Height = Height;
+            ret.PixelFormat = PixelFormat;
+            ret.Stride = Stride;
 
             using (var thisBuff = LockRead())
             {

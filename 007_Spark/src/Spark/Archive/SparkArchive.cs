@@ -160,10 +160,16 @@ namespace Spark.Archive
         public unsafe SparkArchive(string path)
             {
             // Remove any trailing backslashes
-            string trimmedPath = System.IO.Path.GetFullPath(path).TrimEnd('\\');
+            string fullPath = System.IO.Path.GetFullPath(path);
+            string trimmedPath = fullPath.TrimEnd('\\');
+            string rootPath = System.IO.Path.GetPathRoot(fullPath);
+            if (trimmedPath.Length < rootPath.Length)
+                {
+                trimmedPath = rootPath;
+                }
             // GetFullPath resolves a relative path first, then TrimEnd strips trailing
-            // backslashes, so "C:\media\set\" is stored as "C:\media\set" and a root such as "C:\"
-            // becomes "C:".
+            // backslashes, so "C:\media\set\" is stored as "C:\media\set" while a root such as
+            // "C:\" keeps its backslash.
             this.archivePath = trimmedPath;
 
             // The wait event starts signalled only if IsArchiveMounted already reports true at

@@ -43,7 +43,10 @@ namespace Spark.Interop.MediaSources
 
 		public static bool IsArchiveMounted(string archivePath)
 		{
-			return SparkArchiveStore.IsMounted(Path.GetFullPath(archivePath).TrimEnd('\\'));
+			// Normalized as SparkArchive stores its path, so a drive root keeps its backslash.
+			string fullPath = Path.GetFullPath(archivePath);
+			string trimmedPath = fullPath.TrimEnd('\\');
+			return SparkArchiveStore.IsMounted(trimmedPath.Length < Path.GetPathRoot(fullPath).Length ? Path.GetPathRoot(fullPath) : trimmedPath);
 		}
 
 		/// <summary>

@@ -70,6 +70,7 @@ namespace Spark.Interop.MediaSources
       case Spark.Media.PixelFormats.Rgb48:
         return System.Windows.Media.PixelFormats.Rgb48;
       case Spark.Media.PixelFormats.Bgr32:
+        return System.Windows.Media.PixelFormats.Bgr32;
       default:
         return System.Windows.Media.PixelFormats.Bgr24;
       }

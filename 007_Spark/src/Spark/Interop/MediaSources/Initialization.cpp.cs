@@ -41,6 +41,11 @@ namespace Spark.Interop.MediaSources
               // just use the null configuration
               configuration = new FFmpegConfiguration();
           }
+          finally
+          {
+              if (fileStream != null)
+                  fileStream.Close();
+          }
 
           // initialize the native code with the log level
           FFmpegInitializer.Initialize((int)configuration.LogLevel);

@@ -39,6 +39,7 @@ namespace Spark.Protocol.cppWrapper
         public static int Spark_Protocol_Client_Stdlib_Client_Ips(Client.Client* client, uuid player) { return 0; }
         public static bool Spark_Protocol_Client_Stdlib_Client_HasResources(Client.Client* client) { return Of(client).Connected; }
         public static bool Spark_Protocol_Client_Stdlib_Client_CommitChanges(Client.Client* client) { return Of(client).Connected; }
+        public static bool Spark_Protocol_Client_Stdlib_Client_DiscardChanges(Client.Client* client) { return Of(client).Connected; }
         public static bool Spark_Protocol_Client_Stdlib_Client_HasPendingLocalChanges(Client.Client* client) { return false; }
         public static bool Spark_Protocol_Client_Stdlib_Client_HasLocalChanges(Client.Client* client) { return false; }
         public static bool Spark_Protocol_Client_Stdlib_Client_StartSubModules(Client.Client* client) { return Of(client).Connected; }

@@ -689,7 +689,7 @@ namespace Spark.Protocol.Interop.Client
 		public unsafe bool DiscardChanges()
 		{
 			var client = m_client;
-			return (client != null) ? Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client_CommitChanges(client) : false;
+			return (client != null) ? Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client_DiscardChanges(client) : false;
 		}
 
 		/// <summary>
@@ -888,6 +888,7 @@ namespace Spark.Protocol.Interop.Client
 			// True when called through Dispose(), false when called from the finalizer.
 			if (A_0)
 			{
+				if (m_disposed) return;
 				try
 				{
 					m_disposed = true;

@@ -82,11 +82,8 @@ namespace Spark.Protocol.Interop.Client
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!disposing)
-            {
-                // native resource
-                CDTOR();
-            }
+            // native resource
+            CDTOR();
         }
         public void Dispose()
         {
@@ -158,11 +155,8 @@ namespace Spark.Protocol.Interop.Client
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!disposing)
-            {
-                // native resource
-                CDTOR();
-            }
+            // native resource
+            CDTOR();
         }
         public void Dispose()
         {
@@ -235,11 +229,8 @@ namespace Spark.Protocol.Interop.Client
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!disposing)
-            {
-                // native resource
-                CDTOR();
-            }
+            // native resource
+            CDTOR();
         }
         public void Dispose()
         {

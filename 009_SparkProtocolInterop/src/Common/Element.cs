@@ -90,8 +90,8 @@ namespace Spark.Protocol.Interop.Common
         }
 
         /// <summary>
-        /// Chooses the cleanup step by flag: true calls DestroyManaged, false calls DestroyNative,
-        /// and the two are never run together in one call.
+        /// Chooses the cleanup step by flag: true calls DestroyManaged and then DestroyNative,
+        /// false calls DestroyNative only.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(
@@ -100,6 +100,7 @@ namespace Spark.Protocol.Interop.Common
             if (disposing)
             {
                 DestroyManaged();
+                DestroyNative();
             }
             else
             {
@@ -229,7 +230,8 @@ namespace Spark.Protocol.Interop.Common
         }
 
         /// <summary>
-        /// A true flag leads only to DestroyManaged, and a false flag only to DestroyNative.
+        /// A true flag leads to DestroyManaged and then DestroyNative, and a false flag only to
+        /// DestroyNative.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(
@@ -238,6 +240,7 @@ namespace Spark.Protocol.Interop.Common
             if (disposing)
             {
                 DestroyManaged();
+                DestroyNative();
             }
             else
             {

@@ -90,8 +90,8 @@ namespace Spark.Protocol.Interop.Common
             }
         }
         /// <summary>
-        /// Dispose passes true, which runs only the empty DisposeManaged; apma is reached only when
-        /// disposing is false.
+        /// Dispose passes true, which runs the empty DisposeManaged and then apma; when disposing
+        /// is false only apma runs.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
@@ -99,6 +99,7 @@ namespace Spark.Protocol.Interop.Common
             if (disposing)
             {
                 DisposeManaged();
+                apma();
             }
             else
             {

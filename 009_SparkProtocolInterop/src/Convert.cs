@@ -24,7 +24,7 @@ internal static class Convert
         }
         catch (Exception)
         {
-            if (value < (ulong)long.MaxValue)
+            if (value > (ulong)long.MaxValue)
             {
                 return DateTime.MinValue;
             }

@@ -19,7 +19,7 @@ namespace Spark.Membership
     /// </summary>
     public abstract class AbstractClientSdkMembership : AbstractMembership, IDisposable
     {
-        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(SparkProtocolMembership));
+        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(AbstractClientSdkMembership));
 
         #region Fields
 
@@ -341,13 +341,13 @@ namespace Spark.Membership
                     break;
 
                 case ConnectionStatus.Disconnected:
-                    // The disconnect flag that releases Logout is set here. The tracked modules,
-                    // the session and the error are then cleared for the next connection.
-                    sparkProtocolDisconnectedEvent.Set();
+                    // The tracked modules, the session and the error are cleared for the next
+                    // connection; then the disconnect flag that releases Logout is set.
                     UnsetActiveAuthenticationModule();
                     UnsetActiveDirectoryServiceModule();
                     SetCurrentUserSession(null);
                     connectionError = ConnectionError.NoError;
+                    sparkProtocolDisconnectedEvent.Set();
                     break;
             }
         }

@@ -8,7 +8,7 @@ namespace Spark.Membership
 {
     public class ExportMembership : AbstractClientSdkMembership
     {
-        private static readonly log4net.ILog log = LogManager.GetLogger(typeof(SparkProtocolMembership));
+        private static readonly log4net.ILog log = LogManager.GetLogger(typeof(ExportMembership));
 
         /// <summary>
         /// Max timeout to wait during login operation

@@ -9,9 +9,12 @@ namespace Spark.Membership
         public static string CreateMD5Hash(string input)
         {
             // Use input string to calculate MD5 hash
-            MD5 md5 = System.Security.Cryptography.MD5.Create();
-            byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
-            byte[] hash = md5.ComputeHash(inputBytes);
+            byte[] hash;
+            using (MD5 md5 = System.Security.Cryptography.MD5.Create())
+            {
+                byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(input);
+                hash = md5.ComputeHash(inputBytes);
+            }
 
             // Convert the byte array to hexadecimal string
             StringBuilder sb = new StringBuilder();

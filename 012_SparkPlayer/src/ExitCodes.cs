@@ -25,11 +25,11 @@ namespace Spark.Player
         /// <summary>
         /// The ERRO r_ calculatin g_ absolut e_ paths.
         /// </summary>
-        internal static int ERROR_CALCULATING_ABSOLUTE_PATHS = -2;
+        internal static int ERROR_CALCULATING_ABSOLUTE_PATHS = -4;
 
         /// <summary>
         /// The ERRO r_ missin g_ prerequisites.
         /// </summary>
-        internal static int ERROR_MISSING_PREREQUISITES = -3;
+        internal static int ERROR_MISSING_PREREQUISITES = -5;
     }
 }

@@ -176,18 +176,19 @@ namespace Spark.Player
                 // VC++ 14 redistributable package install/check
                 log.Info("Checking for installed prerequisites...");
                 string regkeyToCheckVC14Redistr = is64BitOS ? REGKEY_TO_DETECT_VCPLUSPLUS14_REDISTR_PKG_INSTALLED_ON_64BIT_OS : REGKEY_TO_DETECT_VCPLUSPLUS14_REDISTR_PKG_INSTALLED_ON_32BIT_OS;
+                bool prerequisitesSetupRequested = false;
                 try
                 {
                     bool prerequisitesPkgInstalled = false;
 
                     // if it's a 64 bit system, first open the RK in 64 bit mode (64BitRegistry View)
-                    if (is64BitOS && RegistryUtility.OpenHKLMSubKey(regkeyToCheckVC14Redistr, RegistryView.Registry64) != null)
+                    if (is64BitOS && IsVC14RedistrInstalled(RegistryUtility.OpenHKLMSubKey(regkeyToCheckVC14Redistr, RegistryView.Registry64)))
                     {
                         prerequisitesPkgInstalled = true;
                     }
 
                     // now check in 32 bit registry redirect (on 32 bit OS regkey will be taken from 32 bit, nothing special happens)
-                    if (prerequisitesPkgInstalled == false && RegistryUtility.OpenHKLMSubKey(regkeyToCheckVC14Redistr, RegistryView.Registry32) != null)
+                    if (prerequisitesPkgInstalled == false && IsVC14RedistrInstalled(RegistryUtility.OpenHKLMSubKey(regkeyToCheckVC14Redistr, RegistryView.Registry32)))
                     {
                         prerequisitesPkgInstalled = true;
                     }
@@ -213,6 +214,7 @@ namespace Spark.Player
                         if (dr == DialogResult.Yes)
                         {
                             log.Info("User chose to install VC++ 14 Redistribuitable package.");
+                            prerequisitesSetupRequested = true;
 
                             // initialize ManualResetEvent to synch main thread until 'prerequisitesSetup' process terminates
                             ManualResetEvent prerequisitesSetupProcessTerminated = new ManualResetEvent(false);
@@ -235,6 +237,15 @@ namespace Spark.Player
                             // wait until prerequisites setup process is terminated
                             log.Info("Waiting for prerequisites setup package process to end...");
                             prerequisitesSetupProcessTerminated.WaitOne();
+
+                            // check again that the package is now installed
+                            if (!((is64BitOS && IsVC14RedistrInstalled(RegistryUtility.OpenHKLMSubKey(regkeyToCheckVC14Redistr, RegistryView.Registry64)))
+                                || IsVC14RedistrInstalled(RegistryUtility.OpenHKLMSubKey(regkeyToCheckVC14Redistr, RegistryView.Registry32))))
+                            {
+                                log.Error("VC++ Redistribuitable package is still not installed after running the prerequisites setup. Exiting the application.");
+                                ShowErrorMessage(string.Format("Microsoft VisualC++ 14 Redistribuitable Package has not been installed.\n{0} will be closed now.", SPARK_PLAYER_NAME));
+                                return ExitCodes.ERROR_MISSING_PREREQUISITES;
+                            }
                         }
                         else
                         {
@@ -255,6 +266,11 @@ namespace Spark.Player
                 catch (Exception ex)
                 {
                     log.Error(string.Format("An error occured while I was checking for VC++ redistribuitable package at registry key: {0}", regkeyToCheckVC14Redistr), ex);
+                    if (prerequisitesSetupRequested)
+                    {
+                        ShowErrorMessage(string.Format("Microsoft VisualC++ 14 Redistribuitable Package could not be installed.\n{0} will be closed now.", SPARK_PLAYER_NAME));
+                        return ExitCodes.ERROR_MISSING_PREREQUISITES;
+                    }
                 }
 
                 log.Info("Prerequisites check ended.");
@@ -270,11 +286,11 @@ namespace Spark.Player
                     ISimmetricCryptoService aesCryptoService = new AesCryptoService();
                     string arg_WorkspaceLoginUsername = aesCryptoService.Decrypt(Properties.Settings.Default.WorkspaceLoginUserName, Encoding.UTF8, Encoding.Unicode);
                     string arg_WorkspaceLoginPassword = aesCryptoService.Decrypt(Properties.Settings.Default.WorkspaceLoginPassword, Encoding.UTF8, Encoding.Unicode);
-                    arguments = string.Format("/{0}:\"{1}\" /{2}:\"{3}\" /{4}:{5} /{6}:{7} /{8}:{9} /{10}:{11}", ""+SPARK_CLIENT_ARG_BOOTMODE, SPARK_CLIENT_BOOT_MODE, ""+SPARK_CLIENT_ARG_WORKSPACE, workspaceFileLocation, SPARK_CLIENT_ARG_WORKSPACE_STARTUP_QUAD_ID, arg_StartupQuadId, SPARK_CLIENT_ARG_WORKSPACE_LOGIN_USERNAME, arg_WorkspaceLoginUsername, SPARK_CLIENT_ARG_WORKSPACE_LOGIN_PASSWORD, arg_WorkspaceLoginPassword, SPARK_CLIENT_ARG_WORKING_FOLDER, arg_WorkingFolder);
+                    arguments = string.Format("/{0}:\"{1}\" /{2}:\"{3}\" /{4}:{5} /{6}:\"{7}\" /{8}:\"{9}\" /{10}:\"{11}\"", ""+SPARK_CLIENT_ARG_BOOTMODE, SPARK_CLIENT_BOOT_MODE, ""+SPARK_CLIENT_ARG_WORKSPACE, workspaceFileLocation, SPARK_CLIENT_ARG_WORKSPACE_STARTUP_QUAD_ID, arg_StartupQuadId, SPARK_CLIENT_ARG_WORKSPACE_LOGIN_USERNAME, arg_WorkspaceLoginUsername, SPARK_CLIENT_ARG_WORKSPACE_LOGIN_PASSWORD, arg_WorkspaceLoginPassword, SPARK_CLIENT_ARG_WORKING_FOLDER, arg_WorkingFolder);
                 }
                 else
                 {
-                    arguments = string.Format("/{0}:\"{1}\" /{2}:\"{3}\" /{4}:{5} /{6}:{7}", ""+SPARK_CLIENT_ARG_BOOTMODE, SPARK_CLIENT_BOOT_MODE, ""+SPARK_CLIENT_ARG_WORKSPACE, workspaceFileLocation, SPARK_CLIENT_ARG_WORKSPACE_STARTUP_QUAD_ID, arg_StartupQuadId, SPARK_CLIENT_ARG_WORKING_FOLDER, arg_WorkingFolder);
+                    arguments = string.Format("/{0}:\"{1}\" /{2}:\"{3}\" /{4}:{5} /{6}:\"{7}\"", ""+SPARK_CLIENT_ARG_BOOTMODE, SPARK_CLIENT_BOOT_MODE, ""+SPARK_CLIENT_ARG_WORKSPACE, workspaceFileLocation, SPARK_CLIENT_ARG_WORKSPACE_STARTUP_QUAD_ID, arg_StartupQuadId, SPARK_CLIENT_ARG_WORKING_FOLDER, arg_WorkingFolder);
                 }
 
                 // initialize ManualResetEvent to synch main thread until 'spark.client.exe' process terminates
@@ -335,6 +351,16 @@ namespace Spark.Player
             }
 
             return ExitCodes.SUCCESS;
+        }
+
+        /// <summary>
+        /// Tells whether the given runtime key reports the package as installed.
+        /// </summary>
+        /// <param name="key">The runtime registry key, or null.</param>
+        /// <returns>True if the installed value equals 1.</returns>
+        private static bool IsVC14RedistrInstalled(RegistryKey key)
+        {
+            return key != null && Convert.ToInt32(key.GetValue("Installed", 0)) == 1;
         }
 
         /// <summary>

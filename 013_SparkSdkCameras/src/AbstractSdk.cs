@@ -255,7 +255,10 @@ namespace Spark.Sdk.Cameras {
 
             if (parameters != null && parameters.Count > 0) {
                 using (System.IO.Stream requestStream = httpWebRequest.GetRequestStream()) {
+                    bool isFirstPart = true;
                     foreach (KeyValuePair<string, object> keyValuePair in parameters) {
+                        if (!isFirstPart) requestStream.Write(new byte[] { 13, 10 }, 0, 2);
+                        isFirstPart = false;
                         requestStream.Write(boundaryBytes, 0, boundaryBytes.Length);
 
                         if (keyValuePair.Value is FormFile) {

@@ -342,10 +342,13 @@ namespace Spark.Sdk.Cameras.Atomic
             network.Primary.Mask = ethernet.PrimaryNetworkAdapterStatus.Mask;
             network.Primary.Gateway = ethernet.PrimaryNetworkAdapterStatus.Gateway;
             network.Primary.Dns = ethernet.PrimaryNetworkAdapterStatus.Dns;
-            network.Secondary.Ip = ethernet.SecondaryNetworkAdapterStatus.Ip;
-            network.Secondary.Mask = ethernet.SecondaryNetworkAdapterStatus.Mask;
-            network.Secondary.Gateway = ethernet.SecondaryNetworkAdapterStatus.Gateway;
-            network.Secondary.Dns = ethernet.SecondaryNetworkAdapterStatus.Dns;
+            if (network.Secondary != null)
+            {
+                network.Secondary.Ip = ethernet.SecondaryNetworkAdapterStatus.Ip;
+                network.Secondary.Mask = ethernet.SecondaryNetworkAdapterStatus.Mask;
+                network.Secondary.Gateway = ethernet.SecondaryNetworkAdapterStatus.Gateway;
+                network.Secondary.Dns = ethernet.SecondaryNetworkAdapterStatus.Dns;
+            }
             return network;
         }
         #endregion

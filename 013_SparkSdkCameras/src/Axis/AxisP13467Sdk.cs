@@ -784,12 +784,12 @@ namespace Spark.Sdk.Cameras.Axis
                 if (x.HasValue)
                 {
                     double rPan = (x.Value / 200.0) * (MAX_RPAN * 2.0);
-                    cgiUri += String.Format("&rpan={0}", rPan);
+                    cgiUri += String.Format(System.Globalization.CultureInfo.InvariantCulture, "&rpan={0}", rPan);
                 }
                 if (y.HasValue)
                 {
                     double rTilt = (-y.Value / 200.0) * (MAX_RTILT * 2.0);
-                    cgiUri += String.Format("&rtilt={0}", rTilt);
+                    cgiUri += String.Format(System.Globalization.CultureInfo.InvariantCulture, "&rtilt={0}", rTilt);
                 }
             }
 
@@ -1001,7 +1001,7 @@ namespace Spark.Sdk.Cameras.Axis
                 position.Size.Width = MIN_IMAGE_WIDTH;
                 position.Size.Height = MIN_IMAGE_HEIGHT;
             }
-            else if (position.Size.Width > imageSize.Width && position.Size.Height > imageSize.Height)
+            else if (position.Size.Width > imageSize.Width)
             {
                 position.Size.Width = imageSize.Width;
                 position.Size.Height = imageSize.Height;

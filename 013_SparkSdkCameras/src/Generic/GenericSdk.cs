@@ -231,7 +231,7 @@ namespace Spark.Sdk.Cameras.Generic
 
         #region Maintenance
 
-        public override bool IsFirmwareUpgradeSupported { get { return true; } }
+        public override bool IsFirmwareUpgradeSupported { get { return false; } }
 
         public override IFirmwareUpgradeFileParser CreateFirmwareUpgradeFileParser()
         {

@@ -13,7 +13,7 @@ namespace Spark.Sdk.Cameras.Generic {
 	}
 
 	internal static class KeyValueResponseUtility {
-		private const string KEY_VALUE_REGEX_PATTERN = @"(?:(?<key>.*)=\s*(?<value>[^""\n]*))";
+		private const string KEY_VALUE_REGEX_PATTERN = @"(?:(?<key>.*)=[^\S\r\n]*(?<value>[^""\n]*))";
 
 		public static ParametersResponse ParseParameters(HttpWebResponse httpWebResponse) {
 			using(var sr = new StreamReader(httpWebResponse.GetResponseStream())) {

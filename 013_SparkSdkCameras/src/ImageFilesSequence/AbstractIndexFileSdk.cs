@@ -403,7 +403,12 @@ namespace Spark.Sdk.Cameras.ImageFilesSequence
 
                 Parallel.ForEach(directoryInfo.EnumerateFiles(), (fileInfo) =>
                 {
-                    Interlocked.Add(ref size, fileInfo.Length);
+                    try
+                    {
+                        Interlocked.Add(ref size, fileInfo.Length);
+                    }
+                    catch (IOException) { }
+                    catch (UnauthorizedAccessException) { }
                 });
 
                 Parallel.ForEach(directoryInfo.EnumerateDirectories(), (dirInfo) =>

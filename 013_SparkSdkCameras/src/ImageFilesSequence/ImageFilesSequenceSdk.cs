@@ -49,7 +49,7 @@ namespace Spark.Sdk.Cameras.ImageFilesSequence {
 
 			using(var fs = new FileStream(indexFilename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
 				using(var reader = new StreamReader(fs)) {
-					currentLine = reader.ReadLine();
+					currentLine = reader.ReadLine() ?? string.Empty;
 
 					foreach(var separator in SUPPORTED_INDEX_FILE_FIELDS_SEPARATOR_CHARS) {
 						var indexLine = Regex.Split(currentLine, string.Format("(?x)\\s*{0}\\s*(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)", separator), RegexOptions.None);

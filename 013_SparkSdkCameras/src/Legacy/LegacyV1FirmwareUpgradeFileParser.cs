@@ -66,7 +66,7 @@ namespace Spark.Sdk.Cameras.Legacy
             {
                 // If there is more than one code available in the upgrade file, we just have to take the first one
                 // Because some fw supports only one model of product
-                string[] codes = fileHeader.SupportedProductCode.Split(';');
+                string[] codes = fileHeader.SupportedProductCode.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                 if(codes.Length == 0)
                 {

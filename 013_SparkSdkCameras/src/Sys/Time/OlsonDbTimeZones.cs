@@ -27,6 +27,7 @@ namespace Spark.Sdk.Cameras.Sys.Time
         private static Dictionary<string, string> olsonDbToTimeZoneInfoMappingsTable = new Dictionary<string, string>();
         // Reverse lookup table
         private static Dictionary<string, string> timeZoneInfoOlsonDbToMappingsTable = new Dictionary<string, string>();
+        private static readonly object loadLock = new object();
 
         /// <summary>
         /// Gets the time zone infos mappings.
@@ -40,11 +41,15 @@ namespace Spark.Sdk.Cameras.Sys.Time
             {
                 try
                 {
-                    if (!IsOlsonDbToTimeZoneInfoMappingsTableLoaded)
-                        LoadOlsonToTimeZoneInfoTable();
+                    lock (loadLock)
+                    {
+                        if (!IsOlsonDbToTimeZoneInfoMappingsTableLoaded)
+                            LoadOlsonToTimeZoneInfoTable();
+                    }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    throw new InvalidOperationException("Unable to load the Olson DB to TimeZoneInfo mapping table.", ex);
                 }
                 return olsonDbToTimeZoneInfoMappingsTable;
             }
@@ -62,11 +67,15 @@ namespace Spark.Sdk.Cameras.Sys.Time
             {
                 try
                 {
-                    if (!IsOlsonDbToTimeZoneInfoMappingsTableLoaded)
-                        LoadOlsonToTimeZoneInfoTable();
+                    lock (loadLock)
+                    {
+                        if (!IsOlsonDbToTimeZoneInfoMappingsTableLoaded)
+                            LoadOlsonToTimeZoneInfoTable();
+                    }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    throw new InvalidOperationException("Unable to load the Olson DB to TimeZoneInfo mapping table.", ex);
                 }
                 return timeZoneInfoOlsonDbToMappingsTable;
             }

@@ -32,7 +32,7 @@ namespace Spark.Sdk.Cameras.Sys.Time
     internal static class RtspIso8601DateTimeConverter
     {
         // RegEx based on Section 6 from ISO8601-2000
-        private static readonly string RTSP_ISO8601_PARSE_FROM_STRING_REGEX = @"^(?<Year>[0-9]{4})(?<Month>1[0-2]|0[1-9])(?<Day>3[0-1]|0[1-9]|[12][0-9])T(?<Hour>2[0-3]|[01][0-9])(?<Min>[0-5][0-9])(?<Sec>[0-5][0-9])(?<Msec>\.[0-9]{1,6})?Z$";
+        private static readonly string RTSP_ISO8601_PARSE_FROM_STRING_REGEX = @"^(?<Year>[0-9]{4})(?<Month>1[0-2]|0[1-9])(?<Day>3[0-1]|0[1-9]|[12][0-9])T(?<Hour>2[0-3]|[01][0-9])(?<Min>[0-5][0-9])(?<Sec>[0-5][0-9])(?<Msec>\.[0-9]+)?Z$";
         private static readonly string RTSP_ISO8601_TO_STRING_FORMAT = "yyyyMMddTHHmmss.fffZ";
         private static readonly string RTSP_ISO8601_TO_STRING_FORMAT_DESCRIPTION = "YYYYMMDDTHHMMSS[\".\" fraction ]Z";
 
@@ -45,7 +45,8 @@ namespace Spark.Sdk.Cameras.Sys.Time
         {
             if (!dateTime.HasValue)
                 return string.Empty;
-            return dateTime.Value.ToString(RTSP_ISO8601_TO_STRING_FORMAT, CultureInfo.InvariantCulture);
+            var value = dateTime.Value.Kind == DateTimeKind.Local ? dateTime.Value.ToUniversalTime() : dateTime.Value;
+            return value.ToString(RTSP_ISO8601_TO_STRING_FORMAT, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -660,7 +660,7 @@ namespace Spark.UserControls
                                 isGetFrameCommand = false;
                                 isMoveCurrentTimeToCommand = false;
                                 this.PlayStartTime = requestedStartTimeUTC;
-                                this.PlayStopTime = stopTime != null ? stopTime : recordingVm.StopTime;
+                                this.PlayStopTime = stopTime != null ? stopTime : recordingVm.StopTimeUTC;
                                 this.PlayScale = scale;
                                 SwitchPlaybackSourceToBufferedCamera();
                                 currentRecordingsLock.EnterWriteLock();
@@ -686,7 +686,7 @@ namespace Spark.UserControls
                         else
                         {
                             log.WarnFormat("Playback() - Buffering is enabled, but we cannot play buffered recording Id = {0} for Camera {1} because it's not buffered yet.",
-                                CurrentRecording.Id, Device.Name);
+                                recordingVm.Id, Device.Name);
                             return;
                         }
                     }

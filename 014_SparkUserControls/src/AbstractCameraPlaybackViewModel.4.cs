@@ -42,7 +42,7 @@ namespace Spark.UserControls
                     }
 
                     recordingsObjectLock.EnterReadLock();
-                    IEnumerable<RecordingViewModel> recs = CameraRecordings.Where(rec => rec.StartTimeUTC < CurrentTimeUTC && (ActualRecording != null ? (rec.Id != ActualRecording.Id && rec.StartTimeUTC != ActualRecording.StartTimeUTC) : true) && rec.StopTimeUTC.HasValue);
+                    IEnumerable<RecordingViewModel> recs = CameraRecordings.Where(rec => rec.StartTimeUTC < CurrentTimeUTC && (ActualRecording != null ? (rec.Id != ActualRecording.Id && rec.StartTimeUTC != ActualRecording.StartTimeUTC) : true) && rec.StopTimeUTC.HasValue).ToList();
                     recordingsObjectLock.ExitReadLock();
                     actualRecordingObjectLock.ExitReadLock();
                     if (recs != null && recs.Any())
@@ -127,15 +127,15 @@ namespace Spark.UserControls
                 try
                 {
                     actualRecordingObjectLock.EnterReadLock();
-                    if (ActualRecording != null && ActualRecording.NextRecordingViewModel != null && ActualRecording.NextRecordingViewModel.StartTime > ActualRecording.StartTime)
+                    if (ActualRecording != null && ActualRecording.NextRecordingViewModel != null && ActualRecording.NextRecordingViewModel.StartTimeUTC > ActualRecording.StartTimeUTC)
                     {
-                        nextRecordingStartTime = ActualRecording.NextRecordingViewModel.StartTime;
+                        nextRecordingStartTime = ActualRecording.NextRecordingViewModel.StartTimeUTC;
                         dispatcher.SafeAccessAsync(() => CanGoToNextRecording = true, () => !disposed);
                         return;
                     }
 
                     recordingsObjectLock.EnterReadLock();
-                    IEnumerable<RecordingViewModel> recs = CameraRecordings.Where(rec => rec.StartTimeUTC > CurrentTimeUTC && (ActualRecording != null ? (rec.Id != ActualRecording.Id && rec.StartTimeUTC != ActualRecording.StartTimeUTC) : true) && rec.StopTimeUTC.HasValue);
+                    IEnumerable<RecordingViewModel> recs = CameraRecordings.Where(rec => rec.StartTimeUTC > CurrentTimeUTC && (ActualRecording != null ? (rec.Id != ActualRecording.Id && rec.StartTimeUTC != ActualRecording.StartTimeUTC) : true) && rec.StopTimeUTC.HasValue).ToList();
                     recordingsObjectLock.ExitReadLock();
                     actualRecordingObjectLock.ExitReadLock();
                     if (recs != null && recs.Any())
@@ -259,6 +259,7 @@ namespace Spark.UserControls
             }
             catch(Exception ex)
             {
+                log.Error(ex.Message, ex);
             }
 
             return null;    
@@ -283,6 +284,7 @@ namespace Spark.UserControls
             }
             catch (Exception ex)
             {
+                log.Error(ex.Message, ex);
             }
 
             return null;
@@ -373,7 +375,8 @@ namespace Spark.UserControls
                         this.actualRecordingObjectLock.TryEnterWriteLock(1000);
                         try
                         {
-                            ActualBufferedRecording = bufRecordingVm;
+                            if (actualRecordingObjectLock.IsWriteLockHeld)
+                                ActualBufferedRecording = bufRecordingVm;
                         }
                         catch(Exception)
                         { }
@@ -388,7 +391,8 @@ namespace Spark.UserControls
                         this.actualRecordingObjectLock.TryEnterWriteLock(1000);
                         try
                         {
-                            ActualBufferedRecording = null;
+                            if (actualRecordingObjectLock.IsWriteLockHeld)
+                                ActualBufferedRecording = null;
                         }
                         finally
                         {
@@ -397,8 +401,10 @@ namespace Spark.UserControls
                         }
                     }
                 }
-                catch (Exception)
-                { }
+                catch (Exception ex)
+                {
+                    log.Error(ex.Message, ex);
+                }
             }
 
             if (CameraRecordings != null && CameraRecordings.Count > 0)
@@ -412,7 +418,8 @@ namespace Spark.UserControls
                         this.actualRecordingObjectLock.TryEnterWriteLock(1000);
                         try
                         {
-                            ActualRecording = Recording_MajorStartTime;
+                            if (actualRecordingObjectLock.IsWriteLockHeld)
+                                ActualRecording = Recording_MajorStartTime;
                         }
                         catch (Exception)
                         { }
@@ -427,7 +434,8 @@ namespace Spark.UserControls
                         this.actualRecordingObjectLock.TryEnterWriteLock(1000);
                         try
                         {
-                            ActualRecording = null;
+                            if (actualRecordingObjectLock.IsWriteLockHeld)
+                                ActualRecording = null;
                         }
                         finally
                         {
@@ -436,8 +444,10 @@ namespace Spark.UserControls
                         }
                     }
                 }
-                catch (Exception)
-                { }
+                catch (Exception ex)
+                {
+                    log.Error(ex.Message, ex);
+                }
             }
 
             if (bufRecording_MinorStartTime != null)

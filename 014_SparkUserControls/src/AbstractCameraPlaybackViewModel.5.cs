@@ -193,7 +193,7 @@ namespace Spark.UserControls
 
 							log.WarnFormat("We found that buffering operation for for recId = {0} camera {1} has terminated before all the frames " +
 								 "have been received - Expected stop time UTC = {2} - Current last buffered frame time UTC = {3}. So we have to re-start buffering for this recId from {4}",
-							   nextRecordingToBuffer.Id, this.Device.Name, this.CurrentCameraBufferingRecording.StopTimeUTC.Value.ToString(Localization.Strings.DateTimeAccurateDebugStringFormat),
+							   nextRecordingToBuffer.Id, this.Device.Name, this.CurrentCameraBufferingRecording.StopTimeUTC.HasValue ? this.CurrentCameraBufferingRecording.StopTimeUTC.Value.ToString(Localization.Strings.DateTimeAccurateDebugStringFormat) : "----",
 							   this.lastBufferingStatisticsArgs.LastDownloadedUtcFrameTime.ToString(Localization.Strings.DateTimeAccurateDebugStringFormat),
 							   nextTimestampToStartBufferingFrom.ToString(Localization.Strings.DateTimeAccurateDebugStringFormat));
 						}
@@ -225,8 +225,10 @@ namespace Spark.UserControls
 					}
 				}
 			}
-			catch (Exception)
-			{ }
+			catch (Exception e)
+			{
+				log.Error(string.Format("Error while evaluating the next recording to buffer. Details {0}", e.Message), e);
+			}
 
 			return nextBufferingStarted;
 		}
@@ -304,7 +306,7 @@ namespace Spark.UserControls
 								if (this.CurrentBufferedRecording.StartTime < this.CurrentBufferedRecording.BufferingRequestedStartTime)
 								{
 									this.Playback(this.CurrentBufferedRecording,
-											this.CurrentBufferedRecording.BufferingRequestedStartTime,
+											this.CurrentBufferedRecording.BufferingRequestedStartTimeUTC,
 											null, this.PlayScale);
 								}
 								else
@@ -366,8 +368,12 @@ namespace Spark.UserControls
 							this.dispatcher.SafeAccessAsync(DispatcherPriority.Render,
 								() =>
 								{
-									this.BufferingPercentageBeforeAutoPlayStarting =
-										(int)(100 * remainingTime.TotalSeconds / GetSecondsToWaitBeforeStartBuffering());
+									double secondsToWait = GetSecondsToWaitBeforeStartBuffering();
+									if (secondsToWait > 0)
+									{
+										this.BufferingPercentageBeforeAutoPlayStarting =
+											(int)(100 * remainingTime.TotalSeconds / secondsToWait);
+									}
 								},
 								() => !this.disposed);
 						}
@@ -422,8 +428,12 @@ namespace Spark.UserControls
 							this.dispatcher.SafeAccessAsync(DispatcherPriority.Render,
 								() =>
 								{
-									this.BufferingPercentageBeforeAutoPlayStarting =
-										(int)(100 * remainingTime.TotalSeconds / GetSecondsToWaitBeforeStartBuffering());
+									double secondsToWait = GetSecondsToWaitBeforeStartBuffering();
+									if (secondsToWait > 0)
+									{
+										this.BufferingPercentageBeforeAutoPlayStarting =
+											(int)(100 * remainingTime.TotalSeconds / secondsToWait);
+									}
 								},
 								() => !this.disposed);
 						}

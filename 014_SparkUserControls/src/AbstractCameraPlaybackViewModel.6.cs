@@ -260,8 +260,9 @@ namespace Spark.UserControls
                                         Playback(newRec, scale: PlayScale);
                                     }
                                 }
-                                catch (Exception)
+                                catch (Exception ex)
                                 {
+                                    log.Error(string.Format("mediaSource_OnStop() - Camera {0} - Error while starting the playback of the next recording.", Device.Name), ex);
                                 }
                                 finally
                                 {
@@ -367,7 +368,10 @@ namespace Spark.UserControls
 
                     lock (bufferingCommandsQueueLock)
                     {
-                        command = bufferingCommandsQueue.Dequeue();
+                        if (bufferingCommandsQueue.Count > 0)
+                        {
+                            command = bufferingCommandsQueue.Dequeue();
+                        }
                         if (bufferingCommandsQueue.Count == 0)
                         {
                             bufferingCommandsReadyEvent.Reset();

@@ -117,11 +117,14 @@ namespace Spark.UserControls
                             queryParameters = null;
                             lock (recordingsQueryQueueLock)
                             {
-                                queryParameters = recordingsQueryQueue.Dequeue();
+                                queryParameters = recordingsQueryQueue.Count > 0 ? recordingsQueryQueue.Dequeue() : null;
 
                                 if (recordingsQueryQueue.Count == 0)
                                     recordingsQueryReadyEvent.Reset();
                             }
+
+                            if (queryParameters == null)
+                                continue;
 
                             if (queryParameters.ContainsQueryType(RecordingsQueryType.CameraRecordings))
                             {

@@ -244,14 +244,17 @@ namespace Spark.UserControls
                                 DispatcherPriority.ContextIdle,
                                 () =>
                                     {
-                                        CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc
-                                                             ? timestamp.ToUtcFromSpecifiedTimeZone(TimeZoneInfo)
-                                                             : timestamp;
-                                        IsPauseForEndOfStream = false;
-                                        waitForPauseEvent.Reset();
+                                        if (!disposed)
+                                        {
+                                            CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc
+                                                                 ? timestamp.ToUtcFromSpecifiedTimeZone(TimeZoneInfo)
+                                                                 : timestamp;
+                                            IsPauseForEndOfStream = false;
+                                            waitForPauseEvent.Reset();
+                                        }
 
                                         waitForDispatcher.Set();
-                                    }, () => !disposed);
+                                    }, () => true);
 
                             if (onOperationTerminated != null && !disposed)
                             {
@@ -274,24 +277,31 @@ namespace Spark.UserControls
                     DispatcherPriority.ContextIdle,
                     () =>
                         {
-                            CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc
-                                                 ? timestamp.ToUtcFromSpecifiedTimeZone(TimeZoneInfo)
-                                                 : timestamp;
-                            IsPauseForEndOfStream = false;
+                            if (!disposed)
+                            {
+                                CurrentTimeUTC = timestamp.Kind != DateTimeKind.Utc
+                                                     ? timestamp.ToUtcFromSpecifiedTimeZone(TimeZoneInfo)
+                                                     : timestamp;
+                                IsPauseForEndOfStream = false;
+                            }
 
                             waitForDispatcher.Set();
-                        }, () => !disposed);
+                        }, () => true);
 
                 if (onOperationTerminated != null && !disposed)
                 {
-                    try
-                    {
-                        waitForDispatcher.WaitOne();
-                        onOperationTerminated();
-                    }
-                    catch (Exception)
-                    {
-                    }
+                    ThreadPool.QueueUserWorkItem(
+                        o =>
+                            {
+                                try
+                                {
+                                    waitForDispatcher.WaitOne();
+                                    onOperationTerminated();
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            });
                 }
             }
         }

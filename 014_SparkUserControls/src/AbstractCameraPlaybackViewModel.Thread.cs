@@ -230,8 +230,8 @@ namespace Spark.UserControls
                                     if (isTheFirstRecordingsRequest)
                                     {
                                         isTheFirstRecordingsRequest = false;
-                                        IsSparkTickBarToolbarBusy = false;
                                     }
+                                    IsSparkTickBarToolbarBusy = false;
                                     continue;
                                 }
                                 catch (WebException ex)
@@ -244,8 +244,8 @@ namespace Spark.UserControls
                                     if (isTheFirstRecordingsRequest)
                                     {
                                         isTheFirstRecordingsRequest = false;
-                                        IsSparkTickBarToolbarBusy = false;
                                     }
+                                    IsSparkTickBarToolbarBusy = false;
                                     continue;
                                 }
                                 catch (Exception ex)
@@ -256,8 +256,8 @@ namespace Spark.UserControls
                                     if (isTheFirstRecordingsRequest)
                                     {
                                         isTheFirstRecordingsRequest = false;
-                                        IsSparkTickBarToolbarBusy = false;
                                     }
+                                    IsSparkTickBarToolbarBusy = false;
 
                                     continue;
                                 }
@@ -444,7 +444,7 @@ namespace Spark.UserControls
                                 }
 
                                 if (disposed)
-                                    return;
+                                    break;
 
                                 if (cameraBufferedRecordingsStream != null && cameraBufferedRecordingsStream.Recordings.Length > 0)
                                 {
@@ -581,9 +581,9 @@ namespace Spark.UserControls
                                 previousRecordingsViewModelUpdateGetFrameTimestamp = DateTime.MinValue;
                             }
 
-                            if (lastQueryParameters.ContainsQueryType(RecordingsQueryType.CameraRecordings) && newCameraRecordings != null)
+                            if (lastQueryParameters.ContainsQueryType(RecordingsQueryType.CameraRecordings) && newCameraRecordings != null &&
+                                this.recordingsObjectLock.TryEnterWriteLock(1000))
                             {
-                                this.recordingsObjectLock.TryEnterWriteLock(1000);
                                 try
                                 {
                                     ClearCameraRecordings();

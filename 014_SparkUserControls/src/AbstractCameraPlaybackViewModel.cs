@@ -678,6 +678,7 @@ namespace Spark.UserControls
                     () =>
                     {
                         IsMediaSourceInError = false;
+                        IsBufferingInError = false;
                         BufferingErrorMessage = string.Empty;
                     },
                     () => !disposed);

@@ -259,6 +259,8 @@ namespace Spark.UserControls
 
         protected override void Controller_OnRewind(object sender, EventArgs e)
         {
+            dispatcher.SafeAccessAsync(() =>
+            {
             int iScaleValueMinusOne = Array.IndexOf(PlayScaleValues, -1f); // Number Index Value -1
 
             if (iScaleValueMinusOne > 0)
@@ -272,6 +274,7 @@ namespace Spark.UserControls
                     SliderScaleValue = SliderScaleValue - 1;
                 }
             }
+            }, () => !disposed);
         }
 
         protected override void Controller_OnFastForward(object sender, EventArgs e)
@@ -466,6 +469,8 @@ namespace Spark.UserControls
 
         private void EventManagerModule_OnAlarmStatusChanged(object sender, AlarmStatusChangedArgs args)
         {
+            dispatcher.SafeAccessAsync(() =>
+            {
             if (args.AlarmStatus.Status == AlarmStatusType.Cleared &&
                 alarmsFilterList.Any(vm => vm.Uid == args.AlarmStatus.Uid && vm.IsSelected))
             {
@@ -475,7 +480,9 @@ namespace Spark.UserControls
                             var newAlarm = response.Result.Alarm;
                             if (newAlarm != null)
                             {
-                                dispatcher.SafeAccessAsync(() => AlarmsHistory.Add(newAlarm), () => !disposed);
+                                dispatcher.SafeAccessAsync(() =>
+                                {
+                                AlarmsHistory.Add(newAlarm);
 
                                 // Check if prev or next buttons are visibles and update their Datetime alarm values. If new alarm > current time then is next alarm, else is prev alarm
                                 if (newAlarm.SignaledTime < CurrentTimeUTC)
@@ -496,9 +503,11 @@ namespace Spark.UserControls
                                 {
                                     overlaidAlarm = newAlarm;
                                 }
+                                }, () => !disposed);
                             }
                         });
             }
+            }, () => !disposed);
         }
         #endregion ..........................................................EventManager
 

@@ -1106,11 +1106,17 @@ namespace Spark.UserControls
 		/// </summary>
 		public virtual void Pause()
 		{
+			if (playbackPlayer == null)
+				return;
+
 			try
 			{
 				playbackPlayer.Pause();
 			}
-			catch (Exception) { }
+			catch (Exception ex)
+			{
+				log.Error("Pause command " + Strings.ErrorForCamera + this.DeviceName + ". " + Strings.Details + ex.Message, ex);
+			}
 		}
 
 		/// <summary>
@@ -1134,7 +1140,10 @@ namespace Spark.UserControls
 						isMoveCurrentTimeToCommand = false;
 					playbackPlayer.Resume();
 				}
-				catch (Exception) { }
+				catch (Exception ex)
+				{
+					log.Error("Resume command " + Strings.ErrorForCamera + this.DeviceName + ". " + Strings.Details + ex.Message, ex);
+				}
 			}
 		}
 		

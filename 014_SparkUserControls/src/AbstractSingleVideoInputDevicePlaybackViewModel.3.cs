@@ -196,7 +196,9 @@ namespace Spark.UserControls
         {
             if (this.PreviousAlarm != null)
             {
-                this.MoveCurrentTimeTo(this.PreviousAlarm.SignaledTime, null);
+                var previousAlarm = this.PreviousAlarm;
+                this.MoveCurrentTimeTo(previousAlarm.SignaledTime, null);
+                onTerminated?.Invoke(previousAlarm);
             }
         }
 
@@ -237,7 +239,9 @@ namespace Spark.UserControls
         {
             if (this.NextAlarm != null)
             {
-                this.MoveCurrentTimeTo(this.NextAlarm.SignaledTime, null);
+                var nextAlarm = this.NextAlarm;
+                this.MoveCurrentTimeTo(nextAlarm.SignaledTime, null);
+                onTerminated?.Invoke(nextAlarm);
             }
         }
 
@@ -329,7 +333,7 @@ namespace Spark.UserControls
 
         protected virtual Boolean IsCameraRecordingViewModelPresent(DateTime timestamp)
         {
-            var viewModel = this.FindCameraRecordingViewModel(this.CameraRecordings, timestamp);
+            var viewModel = this.FindCameraRecordingViewModel(timestamp);
             return viewModel != null;
         }
 

@@ -128,9 +128,9 @@ namespace Spark.UserControls
                                 () => IsLocallyDownloadedInCurrentTime = true,
                                 () => !disposed && !IsLocallyDownloadedInCurrentTime);
 
-                            if (CurrentBufferedRecording.StartTime < CurrentBufferedRecording.BufferingRequestedStartTime)
+                            if (CurrentBufferedRecording.StartTimeUTC < CurrentBufferedRecording.BufferingRequestedStartTimeUTC)
                             {
-                                Playback(CurrentBufferedRecording.BufferingRequestedStartTime, PlayScale);
+                                Playback(CurrentBufferedRecording.BufferingRequestedStartTimeUTC, PlayScale);
                             }
                             else
                             {
@@ -179,13 +179,18 @@ namespace Spark.UserControls
                         var remainingTime = TimeSpan.Zero;
                         if (CurrentBufferedRecording.IsBufferedEnoughToAutoStartPlayback(PlayScale, CurrentTimeUTC, out remainingTime))
                         {
-                            Playback(CurrentBufferedRecording.StartTimeUTC, PlayScale);
+                            Playback(CurrentTimeUTC, PlayScale);
                         }
                         else
                         {
                             dispatcher.SafeAccessAsync(
                                 DispatcherPriority.Render,
-                                () => BufferingPercentageBeforeAutoPlayStarting = (int)(100.0 * remainingTime.TotalSeconds / GetSecondsToWaitBeforeStartBuffering()),
+                                () =>
+                                {
+                                    var secondsToWait = GetSecondsToWaitBeforeStartBuffering();
+                                    if (secondsToWait > 0)
+                                        BufferingPercentageBeforeAutoPlayStarting = (int)(100.0 * remainingTime.TotalSeconds / secondsToWait);
+                                },
                                 () => !disposed);
                         }
                     }
@@ -231,7 +236,12 @@ namespace Spark.UserControls
                         {
                             dispatcher.SafeAccessAsync(
                                 DispatcherPriority.Render,
-                                () => BufferingPercentageBeforeAutoPlayStarting = (int)(100.0 * remainingTime.TotalSeconds / GetSecondsToWaitBeforeStartBuffering()),
+                                () =>
+                                {
+                                    var secondsToWait = GetSecondsToWaitBeforeStartBuffering();
+                                    if (secondsToWait > 0)
+                                        BufferingPercentageBeforeAutoPlayStarting = (int)(100.0 * remainingTime.TotalSeconds / secondsToWait);
+                                },
                                 () => !disposed);
                         }
                     }

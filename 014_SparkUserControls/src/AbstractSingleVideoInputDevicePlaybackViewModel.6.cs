@@ -255,7 +255,7 @@ namespace Spark.UserControls
                     });
 
                 ThumbnailsPreviewPopupView.Height = PREVIEW_POPUP_HEIGHT;
-                ThumbnailsPreviewPopupViewModel.Width = sparkTickbar.Width;
+                ThumbnailsPreviewPopupViewModel.Width = sparkTickbar.ActualWidth;
             }
         }
 

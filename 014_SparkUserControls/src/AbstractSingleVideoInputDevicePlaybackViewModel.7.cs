@@ -108,7 +108,7 @@ namespace Spark.UserControls
 
                         if (ThumbnailsPreviewPopupViewModel != null)
                         {
-                            ThumbnailsPreviewPopupViewModel.Width = SparkTickBar.Width;
+                            ThumbnailsPreviewPopupViewModel.Width = SparkTickBar.ActualWidth;
                         }
                     }                    
                     else

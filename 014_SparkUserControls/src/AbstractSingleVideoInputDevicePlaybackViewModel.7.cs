@@ -623,6 +623,7 @@ namespace Spark.UserControls
                     if (CurrentTimeUTC.AddMilliseconds(-TimeLineWidth / 2 * MillisecondsForOnePixel) > StopTimeSelectedUTC)
                     {
                         IsLeftArrowSelectedRangeVisibility = true;
+                        IsRightArrowSelectedRangeVisibility = false;
 
                         SliderTimeRangeLowerValue = -1;
                         SliderTimeRangeUpperValue = -1;

@@ -446,6 +446,12 @@ namespace Spark.UserControls
                 {
                     EventManagerModule.GetAlarms(parameters).ContinueWith(t =>
                     {
+                        if (t.IsFaulted || t.IsCanceled)
+                        {
+                            log.Error(string.Format("UpdateAlarmsHistoryList - Device: {0} - Error while executing alarms query: {1}", DeviceName, t.Exception?.GetBaseException().Message), t.Exception);
+                            return;
+                        }
+
                         if (t.Result.CommandSent == true && t.Result.AnswerReceived == true)
                         {
                             var alarms = t.Result.Alarms;
@@ -565,9 +571,9 @@ namespace Spark.UserControls
                         case 1:
                             if (alarmPrevNextOldDateTimeUTC != null && alarmPrevNextRequestedDateTimeUTC != null)
                             {
+                                alarmPrevNextDateTimeRequestReadyEvent.Reset();
                                 DateTime oldDateTimeUTC = alarmPrevNextOldDateTimeUTC.Value;
                                 DateTime requestedDateTimeUTC = alarmPrevNextRequestedDateTimeUTC.Value;
-                                alarmPrevNextDateTimeRequestReadyEvent.Reset();
                                 searchPreviousNextAlarm(oldDateTimeUTC, requestedDateTimeUTC);
                             }
                             break;
@@ -597,14 +603,15 @@ namespace Spark.UserControls
                 {
                     PreviousAlarm = overlaidAlarm;
                     searchNextAlarm(currentTimeUTC);
+                    searchingNextEvent?.WaitOne();
                 }
                 else
                 {
                     NextAlarm = overlaidAlarm;
                     searchPreviousAlarm(currentTimeUTC);
+                    searchingPrevEvent?.WaitOne();
                 }
 
-                WaitHandle.WaitAny(alarmSearchEvents);
                 overlaidAlarm = null;
             }
 
@@ -657,7 +664,7 @@ namespace Spark.UserControls
             }
             else if (searchedPrev || searchedNext)
             {
-                WaitHandle.WaitAny(alarmSearchEvents);
+                (searchedPrev ? searchingPrevEvent : searchingNextEvent)?.WaitOne();
             }
         }
 

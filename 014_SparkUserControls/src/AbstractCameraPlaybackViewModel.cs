@@ -639,7 +639,7 @@ namespace Spark.UserControls
 
             this.broker.Subscribe<BufferingForCameraEncoderStarted>(this, InvocationModel.Default, (s, m) =>
             {
-                if (!disposed && SelectedEncoder.Uid != Guid.Empty)
+                if (!disposed && SelectedEncoder != null && SelectedEncoder.Uid != Guid.Empty)
                 {
                     this.dispatcher.SafeAccessAsync(
                         () => { IsBufferingForCameraEncoderRunningOnAnotherTile = true; },
@@ -649,7 +649,7 @@ namespace Spark.UserControls
 
             this.broker.Subscribe<BufferingForCameraEncoderEnded>(this, InvocationModel.Default, (s, m) =>
             {
-                if (!disposed && SelectedEncoder.Uid != Guid.Empty)
+                if (!disposed && SelectedEncoder != null && SelectedEncoder.Uid != Guid.Empty)
                 {
                     this.dispatcher.SafeAccessAsync(
                         () => { IsBufferingForCameraEncoderRunningOnAnotherTile = false; },

@@ -897,7 +897,7 @@ namespace Spark.UserControls
             broker.Subscribe<BufferingForCameraEncoderStarted>(this, InvocationModel.Default,
                 (s, m) =>
                 {
-                    if (this.disposed == false && this.selectedRecordedStream.Uid != Guid.Empty)
+                    if (this.disposed == false && this.selectedRecordedStream != null && this.selectedRecordedStream.Uid != Guid.Empty)
                     {
                         this.dispatcher.SafeAccessAsync(() =>
                         {
@@ -913,7 +913,7 @@ namespace Spark.UserControls
             broker.Subscribe<BufferingForCameraEncoderEnded>(this, InvocationModel.Default,
                 (s, m) =>
                 {
-                    if (this.disposed == false && this.selectedRecordedStream.Uid != Guid.Empty)
+                    if (this.disposed == false && this.selectedRecordedStream != null && this.selectedRecordedStream.Uid != Guid.Empty)
                     {
                         this.dispatcher.SafeAccessAsync(() =>
                         {
@@ -950,6 +950,7 @@ namespace Spark.UserControls
                     this.dispatcher.SafeAccess(() =>
                     {
                         this.IsPlayerInError = false;
+                        this.IsBufferingInError = false;
                         this.BufferingErrorMessage = string.Empty;
                     },
                     () => this.disposed == false);

@@ -22,7 +22,7 @@ namespace Spark.UserControls.Converters
                 {
                     try
                     {
-                        alarmquadModesStrings.Add(Strings.ResourceManager.GetString(alQuadModes.ToString()));
+                        alarmquadModesStrings.Add(Strings.ResourceManager.GetString(alQuadModes.ToString()) ?? alQuadModes.ToString());
                     }
                     catch (Exception)
                     {
@@ -37,7 +37,7 @@ namespace Spark.UserControls.Converters
             {
                 try
                 {
-                    return Strings.ResourceManager.GetString(value.ToString());
+                    return Strings.ResourceManager.GetString(value.ToString()) ?? value;
                 }
                 catch (Exception)
                 {                    

@@ -630,7 +630,7 @@ namespace Spark.UserControls.Converters
     {
         public object Convert(object[] value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value[0] == DependencyProperty.UnsetValue && value[1] == DependencyProperty.UnsetValue)
+            if (value[0] == DependencyProperty.UnsetValue || value[1] == DependencyProperty.UnsetValue)
                 return null;
             var arg = value[0] as string;
             var HQEnabled = (bool) value[1];

@@ -66,7 +66,7 @@ namespace Spark.UserControls.Presentation
             SetInitialPropertyValue(() => this.ProductDescription, ApplicationInfo.GetProductDescription(ProductName));
             SetInitialPropertyValue(() => this.CompanyName, ApplicationInfo.GetCompanyName("Spark"));
             SetInitialPropertyValue(() => this.Copyright, ApplicationInfo.GetCopyright("Copyright © " + CompanyName + " " + DateTime.Now.Year));
-            SetInitialPropertyValue(() => this.IsCurrentUserNull, false);
+            SetInitialPropertyValue(() => this.IsCurrentUserNull, true);
 
             SetInitialPropertyValue(() => this.BootMode, string.Empty);
             SetInitialPropertyValue(() => this.Architecture,
@@ -90,6 +90,7 @@ namespace Spark.UserControls.Presentation
                     if (me != null)
                     {
                         SetInitialPropertyValue(() => this.CurrentUser, me.Name);
+                        SetInitialPropertyValue(() => this.IsCurrentUserNull, false);
                     }
                 }
             }

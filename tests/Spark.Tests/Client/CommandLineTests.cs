@@ -75,9 +75,19 @@ namespace Spark.Tests.Client
         [InlineData("/m:SingleCamera /i:camera.local /k:SPARK_ATOMIC /e:LiveAuto")]
         [InlineData("/m:SingleCamera /i:127.0.0.1 /e:LiveAuto")]
         [InlineData("/m:SingleCamera /i:127.0.0.1 /k:SPARK_ATOMIC /e:LiveAuto /p:secret")]
+        [InlineData("/m:SingleCamera /i:127.0.0.1 /k:NoSuchKind /e:LiveAuto")]
         public void Single_camera_call_without_what_it_needs_is_refused(string arguments)
         {
             Assert.False(CommandLineUtilities.ValidateParameters(Parse(arguments)));
+        }
+
+        [Fact]
+        public void Single_camera_rtsp_port_that_is_not_a_number_is_left_unset()
+        {
+            var parameters = Parse("/m:SingleCamera /i:127.0.0.1 /k:SPARK_ATOMIC /e:LiveAuto /r:abc");
+
+            Assert.Null(parameters.RtspPort);
+            Assert.True(CommandLineUtilities.ValidateParameters(parameters));
         }
 
         [Fact]

@@ -512,5 +512,23 @@ namespace Spark.Tests.ClientSdk
                 client.Disconnect();
             }
         }
+
+        /// <summary>
+        /// An alarms manager first resolved once logged in has seen no events manager appear: the logout's module expiry
+        /// must still let the client disconnect.
+        /// </summary>
+        [Fact]
+        public void AlarmsManagerCreatedOnceLoggedInLetsTheLogoutDisconnect()
+        {
+            ConnectAndWaitForModules();
+            container.Register(Component.For<IClientSdkFactory>().Instance(new OneClientFactory(client)));
+            container.Install(new AlarmsManagerInstaller());
+            using (container.Resolve<IAlarmsManager>())
+            {
+                client.Disconnect();
+
+                Assert.True(client.IsDisconnected);
+            }
+        }
     }
 }

@@ -55,8 +55,11 @@ namespace Spark.Tests.Player
             File.WriteAllText(Path.Combine(clientFolder, "Spark.Client.exe.config"),
                 "<?xml version=\"1.0\"?><configuration><appSettings><add key=\"ExitCode\" value=\"7\" /></appSettings></configuration>");
             var registry = Path.Combine(root, "registry");
-            System.IO.Directory.CreateDirectory(Path.Combine(registry, "LocalMachine", "software", "microsoft", "visualstudio", "14.0", "vc", "runtimes", "x64"));
-            System.IO.Directory.CreateDirectory(Path.Combine(registry, "LocalMachine", "software", "microsoft", "visualstudio", "14.0", "vc", "runtimes", "x86"));
+            foreach (var runtime in new[] { "x64", "x86" })
+            {
+                var key = System.IO.Directory.CreateDirectory(Path.Combine(registry, "LocalMachine", "software", "microsoft", "visualstudio", "14.0", "vc", "runtimes", runtime)).FullName;
+                File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"Installed\" type=\"int\">1</value></values>");
+            }
 
             var quadId = Guid.NewGuid();
             ISimmetricCryptoService cryptoService = new AesCryptoService();

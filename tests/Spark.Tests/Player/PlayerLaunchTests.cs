@@ -41,11 +41,13 @@ namespace Spark.Tests.Player
             section.Settings.Add(setting);
         }
 
-        [Fact]
-        public void Player_launches_the_client_with_decrypted_workspace_credentials()
+        [Theory]
+        [InlineData("work", "S3cret&<x>")]
+        [InlineData("work dir", "S3cret &<x>")]
+        public void Player_launches_the_client_with_decrypted_workspace_credentials(string workingFolderName, string password)
         {
             var exportFolder = System.IO.Directory.CreateDirectory(Path.Combine(root, "export")).FullName;
-            var workingFolder = System.IO.Directory.CreateDirectory(Path.Combine(root, "work")).FullName;
+            var workingFolder = System.IO.Directory.CreateDirectory(Path.Combine(root, workingFolderName)).FullName;
             foreach (var file in new[] { "Spark.Player.exe", "Spark.Player.exe.config", "Spark.Utils.dll", "Spark.Utils.dll.config", "libWin32Native.so", "log4net.dll" })
             {
                 File.Copy(Path.Combine(TestOutput, file), Path.Combine(exportFolder, file));
@@ -68,7 +70,7 @@ namespace Spark.Tests.Player
             WriteSetting(section, "StartUpQuadId", quadId.ToString());
             WriteSetting(section, "WorkingFolder", workingFolder);
             WriteSetting(section, "WorkspaceLoginUserName", cryptoService.Encrypt("operator", Encoding.Unicode, Encoding.UTF8).EscapeXmlCharacters());
-            WriteSetting(section, "WorkspaceLoginPassword", cryptoService.Encrypt("S3cret&<x>", Encoding.Unicode, Encoding.UTF8).EscapeXmlCharacters());
+            WriteSetting(section, "WorkspaceLoginPassword", cryptoService.Encrypt(password, Encoding.Unicode, Encoding.UTF8).EscapeXmlCharacters());
             WriteSetting(section, "EnableWorkspaceAuthentication", true.ToString());
             configuration.Save(ConfigurationSaveMode.Modified);
 
@@ -93,7 +95,7 @@ namespace Spark.Tests.Player
                 "/w:" + Path.Combine(exportFolder, @"Spark Format\Data\config.xml"),
                 "/wsq:" + quadId,
                 "/wlu:operator",
-                "/wlp:S3cret&<x>",
+                "/wlp:" + password,
                 "/wf:" + workingFolder
             }, arguments);
             var log = File.ReadAllText(Path.Combine(workingFolder, "Logs", "Spark Player.log"));

@@ -98,6 +98,13 @@ namespace Spark.Tests.ProtocolInterop
         }
 
         [Fact]
+        public void SecondDisposeOfAClientIsHarmless()
+        {
+            using (var client = new Client(Guid.NewGuid(), "admin", "spark"))
+                client.Dispose();
+        }
+
+        [Fact]
         public void NoNodeOnThatPortDoesNotStart()
         {
             using (var client = new Client(Guid.NewGuid(), "admin", "spark"))

@@ -84,6 +84,26 @@ namespace Spark.Tests.SdkCameras
         }
 
         [Fact]
+        public void Relative_pan_is_sent_with_a_decimal_point_on_a_comma_culture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var camera = new CameraServer(new CameraState()))
+                {
+                    new AxisP13467Sdk(camera.Host, camera.Port).DoMove("1", 1, null, MoveMethod.Relative);
+
+                    Assert.Equal(3.6, camera.State.Pan, 6);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void Reboot_restarts_the_camera()
         {
             using (var camera = new CameraServer(new CameraState()))

@@ -23,6 +23,18 @@ namespace Spark.Tests.SdkCameras
         }
 
         [Fact]
+        public void An_empty_parameter_keeps_the_next_one()
+        {
+            using (var camera = new CameraServer(new CameraState { Brand = "", Model = "M" }))
+            {
+                var version = new LegacyV1Sdk(camera.Host, camera.Port).GetVersionInfo();
+
+                Assert.Equal("", version.Brand);
+                Assert.Equal("M", version.Model);
+            }
+        }
+
+        [Fact]
         public void Network_settings_sent_are_read_back()
         {
             using (var camera = new CameraServer(new CameraState()))

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Castle.DynamicProxy;
 using Spark.Cameras.Export;
 using Spark.Client.Sdk;
 using Spark.DAL;
@@ -16,28 +15,6 @@ namespace Spark.Tests.UserControls
 {
     public class VideoExportOptionsTests
     {
-        /// <summary>Answers an interface's members from a table (member name → value); the others return their default.</summary>
-        private class Answers : IInterceptor
-        {
-            private readonly Dictionary<string, Func<object[], object>> answers;
-            public Answers(Dictionary<string, Func<object[], object>> answers) { this.answers = answers; }
-            public void Intercept(IInvocation invocation)
-            {
-                Func<object[], object> answer;
-                if (this.answers.TryGetValue(invocation.Method.Name, out answer))
-                    invocation.ReturnValue = answer(invocation.Arguments);
-                else if (invocation.Method.ReturnType.IsValueType && invocation.Method.ReturnType != typeof(void))
-                    invocation.ReturnValue = Activator.CreateInstance(invocation.Method.ReturnType);
-            }
-        }
-
-        private static readonly ProxyGenerator proxies = new ProxyGenerator();
-
-        private static T Fake<T>(Dictionary<string, Func<object[], object>> answers) where T : class
-        {
-            return proxies.CreateInterfaceProxyWithoutTarget<T>(new Answers(answers));
-        }
-
         private readonly List<ExportProcessParameters> enqueued = new List<ExportProcessParameters>();
         private readonly IDevice device;
         private readonly IRecordedStream recordedStream;
@@ -48,8 +25,8 @@ namespace Spark.Tests.UserControls
             var broker = new MessageBroker(null);
             var dispatcher = new InlineDispatcher();
             var streamUid = Guid.NewGuid();
-            this.device = Fake<IDevice>(new Dictionary<string, Func<object[], object>> { { "get_Name", a => "Entrance" } });
-            this.recordedStream = Fake<IRecordedStream>(new Dictionary<string, Func<object[], object>>
+            this.device = Fakes.Fake<IDevice>(new Dictionary<string, Func<object[], object>> { { "get_Name", a => "Entrance" } });
+            this.recordedStream = Fakes.Fake<IRecordedStream>(new Dictionary<string, Func<object[], object>>
             {
                 { "get_Uid", a => streamUid },
                 { "get_Name", a => "Entrance HD" },
@@ -57,15 +34,15 @@ namespace Spark.Tests.UserControls
                 { "GetRecordingTimestamps", a => Task.FromResult(RecordingTimeStampsResult.FromAnswer(TimeSpan.Zero, (DateTime)a[0], (DateTime)a[1],
                     new[] { Tuple.Create((DateTime)a[0], (DateTime)a[1]) })) },
             });
-            var manager = Fake<IExportProcessManager>(new Dictionary<string, Func<object[], object>>
+            var manager = Fakes.Fake<IExportProcessManager>(new Dictionary<string, Func<object[], object>>
             {
                 { "EnqueueExportProcess", a => { this.enqueued.Add((ExportProcessParameters)a[0]); return null; } },
                 { "get_ExportProcesses", a => new ExportProcess[0] },
             });
-            var configuration = Fake<IAppConfiguration>(new Dictionary<string, Func<object[], object>> { { "get_BlitterFontCacheFilePath", a => "fonts.cache" } });
+            var configuration = Fakes.Fake<IAppConfiguration>(new Dictionary<string, Func<object[], object>> { { "get_BlitterFontCacheFilePath", a => "fonts.cache" } });
             var resolver = new DelegateViewModelResolver(() => new VideoExportOptionsRecordedStreamViewModel(broker, dispatcher, null, null));
 
-            var managerFactory = Fake<IExportProcessManagerFactory>(new Dictionary<string, Func<object[], object>> { { "Create", a => manager } });
+            var managerFactory = Fakes.Fake<IExportProcessManagerFactory>(new Dictionary<string, Func<object[], object>> { { "Create", a => manager } });
 
             this.options = new VideoExportOptionsViewModel(broker, dispatcher, null, null, managerFactory, configuration, resolver);
         }

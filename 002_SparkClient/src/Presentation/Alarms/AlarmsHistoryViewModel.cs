@@ -618,24 +618,10 @@ namespace Spark.Client.Presentation.Alarms
 
                     eventManagerModule?.GetAlarms(filter).ContinueWith(t =>
                     {
-                        if (t.IsFaulted || t.IsCanceled)
-                        {
-                            var observedException = t.Exception;
-                            dispatcher.SafeAccessAsync(() =>
-                            {
-                                ClearAlarms();
-                                IsBusy = false;
+                        // A faulted or cancelled query is reported as not sent (reading Exception observes it).
+                        var result = t.Exception == null && !t.IsCanceled ? t.Result : null;
 
-                                var e = new ShowMetroMessageBoxInsideWindow(message: Strings.ErrorWhileExecutingAlarmsQueryCommandNotSent, title: Strings.Error, buttons: MessageBoxButton.OK, image: MessageBoxImage.Error);
-                                broker.Broadcast(this, e);
-                            },
-                            () => !disposed);
-                            return;
-                        }
-
-                        var result = t.Result;
-
-                        if (!result.CommandSent)
+                        if (result == null || !result.CommandSent)
                         {
                             dispatcher.SafeAccessAsync(() =>
                             {

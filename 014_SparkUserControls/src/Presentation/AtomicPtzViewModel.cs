@@ -72,7 +72,7 @@ namespace Spark.UserControls.Presentation
             overviewPanPoint = new Point();
             overviewPanPointToSensorPoint = new Point();
 
-            PtzSliderMaximumValue = ZOOM_MAX;
+            PtzSliderMaximumValue = ZOOM_MAX + 1;
             moveXandYlock = new object();
 
             SetInitialPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzZoomValue), ZOOM_MIN);
@@ -1086,7 +1086,12 @@ namespace Spark.UserControls.Presentation
                         else if (lastPtzPosition.Position.X == (this.sensorInfo.Resolution.Width - this.ptzPosition.Size.Width - 1 - 1) && xSpeedForMoveLinear > 0)//hack zero pos start
                         {
                             int ptzDistanceFromXAxis = xSpeedForMoveLinear;
-                            if (ptzDistanceFromXAxis <= ((this.sourceImage.ActualWidth * this.AtomicPtzZoomValue) - this.parentOfSourceImage.ActualWidth - Math.Abs(this.AtomicPtzDigitalPanXValue) + initBlackBorderImagePoint.X))
+                            double maxPanX = 0;
+                            dispatcher.SafeAccess(delegate()
+                            {
+                                maxPanX = (this.sourceImage.ActualWidth * this.AtomicPtzZoomValue) - this.parentOfSourceImage.ActualWidth;
+                            });
+                            if (ptzDistanceFromXAxis <= (maxPanX - Math.Abs(this.AtomicPtzDigitalPanXValue) + initBlackBorderImagePoint.X))
                             {
                                 panxTemp -= ptzDistanceFromXAxis;
                                 PtzOverviewViewModel.UpdateThumbLeft(this.AtomicPtzZoomValue, Math.Abs(blackBorderXYOffset.X), ImageControlSize);
@@ -1132,7 +1137,12 @@ namespace Spark.UserControls.Presentation
                         else if (lastPtzPosition.Position.Y == (this.sensorInfo.Resolution.Height - this.ptzPosition.Size.Height - 1) && ySpeedForMoveLinear > 0)
                         {
                             double ptzDistanceFromYAxis = ySpeedForMoveLinear;
-                            if (ptzDistanceFromYAxis <= ((this.sourceImage.ActualHeight * this.AtomicPtzZoomValue) - this.parentOfSourceImage.ActualHeight - Math.Abs(this.AtomicPtzDigitalPanYValue) + initBlackBorderImagePoint.Y))
+                            double maxPanY = 0;
+                            dispatcher.SafeAccess(delegate()
+                            {
+                                maxPanY = (this.sourceImage.ActualHeight * this.AtomicPtzZoomValue) - this.parentOfSourceImage.ActualHeight;
+                            });
+                            if (ptzDistanceFromYAxis <= (maxPanY - Math.Abs(this.AtomicPtzDigitalPanYValue) + initBlackBorderImagePoint.Y))
                             {
                                 panyTemp -= ptzDistanceFromYAxis;
                                 PtzOverviewViewModel.UpdateThumbTop(this.AtomicPtzZoomValue, Math.Abs(blackBorderXYOffset.Y), ImageControlSize);
@@ -1335,6 +1345,10 @@ namespace Spark.UserControls.Presentation
                 sourceImage = (Image)args.Source;
                 ImageControlSize = args.FrameworkElementSize;
                 imageTopLeftPointOnTheParent = sourceImage.TranslatePoint(new Point(0, 0), parentOfSourceImage);
+                if (parentOfSourceImage != null)
+                {
+                    parentOfSourceImage.SizeChanged -= parentOfSourceImage_SizeChanged;
+                }
                 parentOfSourceImage = (FrameworkElement)sourceImage.Parent;
                 if (parentOfSourceImage != null)
                 {

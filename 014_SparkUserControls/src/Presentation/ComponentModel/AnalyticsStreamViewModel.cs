@@ -139,7 +139,7 @@ namespace Spark.UserControls.Presentation.ComponentModel
 						PlayerStatus = Player.GetAdditionalStreamStatus(offlineRecordedStream.Uid);
 						PlayerIsOutOfSync = Player.IsAdditionalStreamOutOfSync(offlineRecordedStream.Uid);
 						PlayerSyncTolerance = TimeSpan.Zero;
-						PlayerOutOfSyncAvg = Player.GetAdditionalStreamOutOfSyncAvg(Uid);
+						PlayerOutOfSyncAvg = Player.GetAdditionalStreamOutOfSyncAvg(offlineRecordedStream.Uid);
 					}
 					else
 					{

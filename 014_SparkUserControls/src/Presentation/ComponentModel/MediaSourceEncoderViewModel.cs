@@ -89,7 +89,7 @@ namespace Spark.UserControls.Presentation.ComponentModel
 
         public bool Equals(MediaSourceEncoderViewModel other)
         {
-            if (other != null)
+            if (other != null && Uid == other.Uid && string.Equals(Name, other.Name))
                 return true;
 
             return false;

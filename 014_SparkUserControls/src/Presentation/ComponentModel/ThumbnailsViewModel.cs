@@ -37,6 +37,7 @@ namespace Spark.UserControls.Presentation.ComponentModel
         private UInt16 thumnailsProgressSignaledEventsNumber;
         private Task downloadTask;
         private ManualResetEvent stopDownloadEvent;
+        private IRecordedStream playerStream;
         private Boolean disposed;
 
         public ThumbnailsViewModel(IMessageBroker broker, ISmartDispatcher dispatcher, ISystemTouchSupported systemTouchSupported, ICommonSettingsFactory commonSettingsFactory)
@@ -439,9 +440,9 @@ namespace Spark.UserControls.Presentation.ComponentModel
         }
         private void ReleasePlayer(IThumbnailsPlayer player)
         {
-            if ((ThumbnailsStream != null) && (player != null))
+            if ((playerStream != null) && (player != null))
             {
-                ThumbnailsStream.ReleasePlayer(player);
+                playerStream.ReleasePlayer(player);
             }
         }
         private void AttachThumbnailsPlayerEventHandlers(IThumbnailsPlayer player)
@@ -576,6 +577,7 @@ namespace Spark.UserControls.Presentation.ComponentModel
         {
             DetachThumbnailsPlayerEventHandlers(oldValue);
             ReleasePlayer(oldValue);
+            playerStream = ThumbnailsStream;
             AttachThumbnailsPlayerEventHandlers(ThumbnailsPlayer);
             OnPropertyChanged(() => CanDownloadThumbnails);
             OnPropertyChanged(() => CanStopDownload);

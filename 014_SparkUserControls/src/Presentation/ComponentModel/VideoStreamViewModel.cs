@@ -42,6 +42,8 @@ namespace Spark.UserControls.Presentation.ComponentModel
             {
                 Id = string.Empty;
                 Tags = new List<VideoStreamTags>();
+                Fps = 0u;
+                Resolution = null;
             }
         }
 

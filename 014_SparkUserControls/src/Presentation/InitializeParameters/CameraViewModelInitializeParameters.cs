@@ -11,7 +11,7 @@ namespace Spark.UserControls.Presentation.InitializeParameters
 
 		public override string ToString()
 		{
-			return $"CameraId:{Camera.Uid}\n EncoderUid:{EncoderUid}";
+			return $"CameraId:{Camera?.Uid}\n EncoderUid:{EncoderUid}";
 		}
 	}
 }

@@ -74,7 +74,7 @@ namespace Spark.UserControls.Presentation.InitializeParameters
 		
 		public override string ToString()
 		{
-			return $@"ViewModelToUseAsDataContextOfTheHostedView: {ViewModelToUseAsDataContextOfTheHostedView.ContentId} ";
+			return $@"ViewModelToUseAsDataContextOfTheHostedView: {ViewModelToUseAsDataContextOfTheHostedView?.ContentId} ";
 		}
 	}
 }

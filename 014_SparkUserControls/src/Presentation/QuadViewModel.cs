@@ -612,7 +612,7 @@ namespace Spark.UserControls.Presentation
                         }
                         catch (Exception ex)
                         {
-                            log.Error(String.Format("Failed to load quad tile ", ex));
+                            log.Error(String.Format("Failed to load quad tile {0}", tileIndex), ex);
                         }
                     }
 

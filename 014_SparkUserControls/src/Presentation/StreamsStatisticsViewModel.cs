@@ -328,7 +328,7 @@ namespace Spark.UserControls.Presentation
          if (stream is IRecordedStream)
          {
             IRecordedStream recordedStream = stream as IRecordedStream;
-            if (recordedStream.IsPlaybackPrivilegeAcquired && videoInput.RecordedStreams.Any(rs => rs.Uid == recordedStream.Uid))
+            if (recordedStream.IsPlaybackPrivilegeAcquired && videoInput != null && videoInput.RecordedStreams.Any(rs => rs.Uid == recordedStream.Uid))
             {
                if (!recordedStream.SourceVideoStreams.Any(vs => vs.Tags.Contains(VideoStreamTags.Metadata)) && !RecordedStreams.Any(s => s.Uid == recordedStream.Uid))
                {
@@ -344,7 +344,7 @@ namespace Spark.UserControls.Presentation
          else if (stream is IVideoStream)
          {
             IVideoStream liveStream = stream as IVideoStream;
-            if (liveStream.Enabled && liveStream.IsLivePrivilegeAcquired && videoInput.VideoStreams.Any(vs => vs.Uid == liveStream.Uid))
+            if (liveStream.Enabled && liveStream.IsLivePrivilegeAcquired && videoInput != null && videoInput.VideoStreams.Any(vs => vs.Uid == liveStream.Uid))
             {
                if (!liveStream.Tags.Contains(VideoStreamTags.Metadata) && !VideoStreams.Any(s => s.Uid == liveStream.Uid))
                {
@@ -360,14 +360,14 @@ namespace Spark.UserControls.Presentation
          else if (stream is IAnalyticsStreamPerimeter)
          {
             IAnalyticsStreamPerimeter analyticsStream = stream as IAnalyticsStreamPerimeter;
-            if(!analyticsStream.IsConnected || (analyticsStream.IsConnected && analyticsStream.Enabled && analyticsStream.IsLivePrivilegeAcquired && videoInput.AllAnalyticsStreams.OfType<IAnalyticsStreamPerimeter>().Any(an => an.Uid == analyticsStream.Uid)))
+            if(!analyticsStream.IsConnected || (analyticsStream.IsConnected && analyticsStream.Enabled && analyticsStream.IsLivePrivilegeAcquired && videoInput != null && videoInput.AllAnalyticsStreams.OfType<IAnalyticsStreamPerimeter>().Any(an => an.Uid == analyticsStream.Uid)))
             {
                if(!AnalyticsStreamsPerimeter.Any(an => an.Uid == analyticsStream.Uid))
                {
                   AnalyticsStreamPerimeterViewModel asvm = viewModelResolver.GetViewModel<AnalyticsStreamPerimeterViewModel>();
                   if (asvm != null)
                   {
-                     asvm.Initialize(analyticsStream, streamStatistics.Player);
+                     asvm.Initialize(analyticsStream, streamStatistics?.Player);
                      AnalyticsStreamsPerimeter.Add(asvm);
                   }
                }
@@ -376,14 +376,14 @@ namespace Spark.UserControls.Presentation
          else if (stream is IAnalyticsStreamOnEdge)
          {
             IAnalyticsStreamOnEdge analyticsStream = stream as IAnalyticsStreamOnEdge;
-            if (!analyticsStream.IsConnected || (analyticsStream.IsConnected && analyticsStream.Enabled && analyticsStream.IsLivePrivilegeAcquired && videoInput.AllAnalyticsStreams.OfType<IAnalyticsStreamOnEdge>().Any(an => an.Uid == analyticsStream.Uid)))
+            if (!analyticsStream.IsConnected || (analyticsStream.IsConnected && analyticsStream.Enabled && analyticsStream.IsLivePrivilegeAcquired && videoInput != null && videoInput.AllAnalyticsStreams.OfType<IAnalyticsStreamOnEdge>().Any(an => an.Uid == analyticsStream.Uid)))
             {
                if (!AnalyticsStreamsOnEdge.Any(an => an.Uid == analyticsStream.Uid))
                {
                   AnalyticsStreamOnEdgeViewModel asvm = viewModelResolver.GetViewModel<AnalyticsStreamOnEdgeViewModel>();
                   if (asvm != null)
                   {
-                     asvm.Initialize(analyticsStream, streamStatistics.Player);
+                     asvm.Initialize(analyticsStream, streamStatistics?.Player);
                      AnalyticsStreamsOnEdge.Add(asvm);
                   }
                }
@@ -626,6 +626,7 @@ namespace Spark.UserControls.Presentation
             AnalyticsStreamsOnEdge.ForEach(ans => ans.Player = streamStatistics.Player);
             AnalyticsStreamsPerimeter.ForEach(ans => ans.Player = streamStatistics.Player);
             RecordedStreams.ForEach(ans => ans.Player = streamStatistics.Player);
+            VideoStreams.OfType<VideoStreamViewModel>().ForEach(vs => vs.Player = streamStatistics.Player);
          }
       }
 

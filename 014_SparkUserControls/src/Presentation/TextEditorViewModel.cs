@@ -120,6 +120,14 @@ namespace Spark.UserControls.Presentation
                 if (pvc.NewValue >= MIN_ZOOM && pvc.NewValue <= MAX_ZOOM)
                     ApplyZoom(pvc.NewValue);
             });
+
+            // Pushes an assigned Text into the document; values already equal are left alone.
+            GetPropertyMetadata(() => Text).OnChanged(pvc =>
+            {
+                var newText = pvc.NewValue ?? string.Empty;
+                if (Document != null && Document.Text != newText)
+                    Document.Text = newText;
+            });
             
             #endregion
         }
@@ -487,6 +495,11 @@ namespace Spark.UserControls.Presentation
                         textEditor.DocumentChanged -= textEditor_TextOrDocumentChanged;
                         textEditor.PreviewMouseWheel -= textEditor_MouseWheel;
                         textEditor.TextArea.SelectionChanged -= TextArea_SelectionChanged;
+                    }
+                    if (foldingManager != null)
+                    {
+                        FoldingManager.Uninstall(foldingManager);
+                        foldingManager = null;
                     }
                 }
                 disposed = true;

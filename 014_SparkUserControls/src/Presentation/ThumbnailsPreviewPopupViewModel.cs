@@ -72,6 +72,22 @@ namespace Spark.UserControls.Presentation
 				if (QuadContainerId == m.QuadContainerGuid && TilePositionInQuadContainer == m.TileIndexInQuadContainer)
 				{
 					Is3DThumbnailsActive = m.Is3DThumbnailsActive;
+					if (Is3DThumbnailsActive)
+					{
+						if (Geometry == null)
+						{
+							cubefaceType = new CubeFaceType[]{ 
+								CubeFaceType.Left, 
+								CubeFaceType.Right, 
+								CubeFaceType.Top, 
+								CubeFaceType.Bottom, 
+								CubeFaceType.Front, 
+								CubeFaceType.Back
+							};
+							Create3DCube();
+						}
+						RefreshCamera();
+					}
 				}
 			});
 		}

@@ -311,6 +311,7 @@ namespace Spark.UserControls.Presentation
                 {
                     (e.NewValue as ICommand).CanExecuteChanged += new EventHandler(timeLineView.futureCommand_CanExecuteChanged);
                 }
+                timeLineView.futureButton.IsEnabled = e.NewValue is ICommand && (e.NewValue as ICommand).CanExecute(null);
             }
         }
 
@@ -349,6 +350,7 @@ namespace Spark.UserControls.Presentation
                 {
                     (e.NewValue as ICommand).CanExecuteChanged += new EventHandler(timeLineView.pastCommand_CanExecuteChanged);
                 }
+                timeLineView.pastButton.IsEnabled = e.NewValue is ICommand && (e.NewValue as ICommand).CanExecute(null);
             }
         }
 

@@ -989,6 +989,22 @@ namespace Spark.UserControls.Presentation.Tools
         // Calculate all the metrics in here
         private void Setup()
         {
+            // Handlers attached by an earlier Setup are removed before they are attached again.
+            if (rootParent != null)
+            {
+                rootParent.SizeChanged -= rootParent_SizeChanged;
+            }
+            if (sourceContent != null)
+            {
+                sourceContent.SizeChanged -= sourceContent_SizeChanged;
+                sourceContent.PreviewTouchDown -= PanAndZoomViewer_PreviewTouchDown;
+                sourceContent.PreviewTouchUp -= PanAndZoomViewer_PreviewTouchUp;
+            }
+            if (contentControlOverview != null)
+            {
+                contentControlOverview.SizeChanged -= contentOverview_SizeChanged;
+            }
+
             // get the parent element
             rootParent = VisualTreeHelper.GetParent(this) as FrameworkElement;
 
@@ -1022,6 +1038,10 @@ namespace Spark.UserControls.Presentation.Tools
 
             #region Right Button
 
+            MouseWheel -= panAndZoomViewer_MouseWheel;
+            MouseMove -= panAndZoomViewer_MouseMove;
+            MouseUp -= panAndZoomViewer_MouseUp;
+            MouseDown -= panAndZoomViewer_MouseDown;
             MouseWheel += panAndZoomViewer_MouseWheel;
             MouseMove += panAndZoomViewer_MouseMove;
             MouseUp += panAndZoomViewer_MouseUp;
@@ -1267,7 +1287,10 @@ namespace Spark.UserControls.Presentation.Tools
 
             CheckTranslateTransformForZoom(offsetX, offsetY);
 
-            overviewView.Visibility = Visibility.Visible;
+            if (EnableOverview)
+            {
+                overviewView.Visibility = Visibility.Visible;
+            }
 
             UpdateSourceContentROI();
         }
@@ -1977,7 +2000,7 @@ namespace Spark.UserControls.Presentation.Tools
                     sourceContent.Cursor = Cursors.ScrollAll;
                 }
             }
-            else if (e.RightButton == MouseButtonState.Pressed)
+            else if (e.RightButton == MouseButtonState.Pressed && zoomBoxBorder != null)
             {
                 Mouse.Capture(sourceContent);
 
@@ -2030,7 +2053,7 @@ namespace Spark.UserControls.Presentation.Tools
         {
             if (!isTouchEnable)
             {
-                if (e.ChangedButton == MouseButton.Right)
+                if (e.ChangedButton == MouseButton.Right && zoomBoxBorder != null)
                 {
                     if ((zoomBoxBorder.Width == 0) || (zoomBoxBorder.Height == 0))
                     {

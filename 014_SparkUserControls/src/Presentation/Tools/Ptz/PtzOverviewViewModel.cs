@@ -64,6 +64,7 @@ namespace Spark.UserControls.Presentation.Tools.Ptz
             SetInitialPropertyValue(() => PtzOverviewViewWidth, 200.0);
             SetInitialPropertyValue(() => PtzOverviewViewHeight, 150.0);
             SetInitialPropertyValue(() => FullFrameImageSize, Size.Empty);
+            FullFrameImageSize = Size.Empty;
 
             ImageSizeChanged = DelegateCommand.Create()
                 .OnExecute(o =>
@@ -220,7 +221,7 @@ namespace Spark.UserControls.Presentation.Tools.Ptz
             if (PtzPosition.Position.X != ptzPosition.Position.X || ptzZoomValue != zoomValue || PtzImageOverviewSize != oldPtzImageOverviewSize)
             {
                 int offSetPosX = (ptzPosition.Position.X - PtzPosition.Position.X);
-                double thumbLeftOffSet = PtzImageOverviewSize.Width * offSetPosX / 4000;
+                double thumbLeftOffSet = PtzImageOverviewSize.Width * offSetPosX / FullFrameImageSize.Width;
 
                 PtzThumbLeft += thumbLeftOffSet;
             }
@@ -229,7 +230,7 @@ namespace Spark.UserControls.Presentation.Tools.Ptz
                 || ptzZoomValue != zoomValue || PtzImageOverviewSize != oldPtzImageOverviewSize)
             {
                 int offSetPosY = (ptzPosition.Position.Y - PtzPosition.Position.Y);
-                double thumbTopOffSet = PtzImageOverviewSize.Height * offSetPosY / 3000;
+                double thumbTopOffSet = PtzImageOverviewSize.Height * offSetPosY / FullFrameImageSize.Height;
 
                 PtzThumbTop += thumbTopOffSet;
             }

@@ -25,7 +25,7 @@ namespace Spark.UserControls.Presentation.Tools
                 long diff1 = Math.Abs((x.StartTimeUTC - y.StartTimeUTC).Ticks);
                 long diff2 = Math.Abs((x.StopTimeUTC - y.StopTimeUTC).Ticks);
 
-                return ( diff1 < ticksForOnePixel && diff2 < ticksForOnePixel);
+                return ( diff1 < Math.Max(ticksForOnePixel, 1) && diff2 < Math.Max(ticksForOnePixel, 1));
             }
             catch (Exception)
             {
@@ -35,7 +35,7 @@ namespace Spark.UserControls.Presentation.Tools
 
         public int GetHashCode(RecordingTimeRange obj)
         {
-            if (obj != null) return obj.GetHashCode();
+            // Ranges within the tolerance compare equal, so all ranges share one hash value.
             return 0;
         }
     }

@@ -378,8 +378,8 @@ namespace Spark.UserControls.Presentation.Tools
                 obj.CalculateRenderProperties();
                 var newZoomLevel = (int) e.NewValue;
                 var oldZoomLevel = (int) e.OldValue;
-                // Recordings are refiltered only when zooming in, to a smaller span.
-                if (newZoomLevel < oldZoomLevel)
+                // Recordings are refiltered whenever the zoom level, and so the span, changes.
+                if (newZoomLevel != oldZoomLevel)
                 {
                     obj.CalculateNewCameraRecordingsToRender();
                     obj.CalculateNewBufferedRecordingsToRender();

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 
 namespace Spark.UserControls.Presentation.Tools
 {
@@ -21,6 +22,12 @@ namespace Spark.UserControls.Presentation.Tools
             if (e.OldValue != e.NewValue)
             {
                 ObservableCollection<Control> newControls = (e.NewValue as ObservableCollection<Control>);
+                ObservableCollection<Control> oldControls = (e.OldValue as ObservableCollection<Control>);
+                UniformGridExtended grid = (UniformGridExtended)d;
+                if (oldControls != null)
+                    oldControls.CollectionChanged -= grid.OnItemsCollectionChanged;
+                if (newControls != null)
+                    newControls.CollectionChanged += grid.OnItemsCollectionChanged;
 
                 owner.Children.Clear();
                 if(newControls!=null)
@@ -28,6 +35,15 @@ namespace Spark.UserControls.Presentation.Tools
                     {
                         owner.Children.Add(control);
                     }
+            }
+        }
+
+        private void OnItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            Children.Clear();
+            foreach (var control in (ObservableCollection<Control>)sender)
+            {
+                Children.Add(control);
             }
         }
     }

@@ -214,7 +214,10 @@ namespace Spark.UserControls.Presentation.Touch
                 if (e.OldValue is ICommand)
                     ((ICommand)e.OldValue).CanExecuteChanged -= sender.futureCommand_CanExecuteChanged;
                 if (e.NewValue is ICommand)
+                {
                     ((ICommand)e.NewValue).CanExecuteChanged += sender.futureCommand_CanExecuteChanged;
+                    sender.futureCommand_CanExecuteChanged(e.NewValue, EventArgs.Empty);
+                }
             }
         }
 
@@ -243,7 +246,10 @@ namespace Spark.UserControls.Presentation.Touch
                 if (e.OldValue is ICommand)
                     ((ICommand)e.OldValue).CanExecuteChanged -= sender.pastCommand_CanExecuteChanged;
                 if (e.NewValue is ICommand)
+                {
                     ((ICommand)e.NewValue).CanExecuteChanged += sender.pastCommand_CanExecuteChanged;
+                    sender.pastCommand_CanExecuteChanged(e.NewValue, EventArgs.Empty);
+                }
             }
         }
 

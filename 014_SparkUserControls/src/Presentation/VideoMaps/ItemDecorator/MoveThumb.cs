@@ -50,15 +50,15 @@ namespace Spark.UserControls.Presentation.VideoMaps.ItemDecorator
                 parentCanvas = VisualTreeHelper.GetParent(designerItem) as Canvas;
             }
 
-            MapDeviceFOVDesignerItemViewModel fovItem = designerItem.DataContext as MapDeviceFOVDesignerItemViewModel;
+            MapDeviceFOVDesignerItemViewModel fovItem = designerItem != null ? designerItem.DataContext as MapDeviceFOVDesignerItemViewModel : null;
             if (fovItem != null && !fovItem.IsExpiredRelatedResource)
             {
                 minX = 0d;
                 minY = 0d;
                 // The upper limit is the canvas size minus the item size. For example, an 800-wide
                 // canvas and a 100-wide item give a maxX of 700.
-                maxX = parentCanvas.ActualWidth - designerItem.ActualWidth;
-                maxY = parentCanvas.ActualHeight - designerItem.ActualHeight;
+                maxX = parentCanvas != null ? parentCanvas.ActualWidth - designerItem.ActualWidth : double.PositiveInfinity;
+                maxY = parentCanvas != null ? parentCanvas.ActualHeight - designerItem.ActualHeight : double.PositiveInfinity;
             }
 
             e.Handled = true;

@@ -43,6 +43,8 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            this.DataContextChanged -= OnDataContextChanged;
+            this.DataContextChanged += OnDataContextChanged;
             FrameworkElement rootGridElement = null;
             FrameworkElement imageElement = null;
 
@@ -67,6 +69,8 @@ namespace Spark.UserControls.Presentation.VideoMaps
             IMapLayerViewModel vm = this.DataContext as IMapLayerViewModel;
             if (vm != null)
             {
+                vm.OnDrawingMode -= Vm_OnDrawingMode;
+                vm.OnDrawingMode += Vm_OnDrawingMode;
                 if (imageElement != null)
                 {
                     ((MapLayerViewModel)vm).ImageHeight = imageElement.ActualHeight;
@@ -84,6 +88,10 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
         void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            IMapLayerViewModel oldVm = e.OldValue as IMapLayerViewModel;
+            if (oldVm != null)
+                oldVm.OnDrawingMode -= Vm_OnDrawingMode;
+
             IMapLayerViewModel vm = this.DataContext as IMapLayerViewModel;
 
             if (vm != null)
@@ -185,7 +193,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
                     rubberbandSelectionStartPoint = e.GetPosition(this);
                     if (!Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))
                     {
-                        if (vm.ClearSelectedItemsCommand.CanExecute(null))
+                        if (vm != null && vm.ClearSelectedItemsCommand.CanExecute(null))
                         {
                             vm.ClearSelectedItemsCommand.Execute(null);
                         }
@@ -369,8 +377,9 @@ namespace Spark.UserControls.Presentation.VideoMaps
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             this.DataContextChanged -= OnDataContextChanged;
-            this.Loaded -= OnLoaded;
-            this.Unloaded -= OnUnloaded;
+            IMapLayerViewModel vm = this.DataContext as IMapLayerViewModel;
+            if (vm != null)
+                vm.OnDrawingMode -= Vm_OnDrawingMode;
         }
     }
 }

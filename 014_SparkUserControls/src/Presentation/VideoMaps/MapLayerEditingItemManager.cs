@@ -30,7 +30,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
                 if (mapLayerFind != null)
                 {
                     MapLayerEditingItem mapLayerNew = new MapLayerEditingItem(mapLayerViewModel);
-                    mapLayerFind.listMapLayerEditingItem.Add(mapLayerNew);
+                    mapLayerFind.Add(mapLayerNew);
                     this.broker.Broadcast(this, new ResetEditingStatusLayer());
                 }
             }
@@ -41,7 +41,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
             MapLayerListForGuid mapLayerFind = mapLayerListForGuid.FirstOrDefault(x => x.MapLayerGuid == mapLayerViewModel.ResourceMapLayer.Uid);
             if (mapLayerFind == null) { return; }
 
-            if (mapLayerFind.listMapLayerEditingItem.Count() == 1)
+            if (mapLayerFind.listMapLayerEditingItem.Count() == 1 && mapLayerFind.listMapLayerEditingItem.First().ViewModelUID == mapLayerViewModel.MapViewModelGuid)
             {
                 mapLayerListForGuid.Remove(mapLayerFind);
             }

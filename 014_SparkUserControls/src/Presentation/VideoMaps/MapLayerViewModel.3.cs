@@ -335,6 +335,11 @@ namespace Spark.UserControls.Presentation.VideoMaps
         #region | Private Methods      .
         private bool GetMapLayerAlarmOStatusForAlarmMode(IMapLayer fatherMapLayer, IMapLayerReference mapLayerReference, IEnumerable<IAlarmResource> sourceIDListToMonitorAlarms)
         {
+            return GetMapLayerAlarmOStatusForAlarmMode(fatherMapLayer, mapLayerReference, sourceIDListToMonitorAlarms, new HashSet<object> { fatherMapLayer.Uid });
+        }
+
+        private bool GetMapLayerAlarmOStatusForAlarmMode(IMapLayer fatherMapLayer, IMapLayerReference mapLayerReference, IEnumerable<IAlarmResource> sourceIDListToMonitorAlarms, HashSet<object> visitedLayers)
+        {
             //Protection infinite loop
             if (fatherMapLayer.Uid == mapLayerReference.MapLayerRefID)
             {
@@ -343,7 +348,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             var childLayer = clientSdk.GetResource<IMapLayer>(mapLayerReference.MapLayerRefID);
 
-            if (childLayer == null)
+            if (childLayer == null || !visitedLayers.Add(childLayer.Uid))
             {
                 return false;
             }
@@ -357,7 +362,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             foreach (var childMapLayerReference in childLayer.MapLayerReferences)
             {
-                var bCheckChildren = GetMapLayerAlarmOStatusForAlarmMode(childLayer, childMapLayerReference, sourceIDListToMonitorAlarms);
+                var bCheckChildren = GetMapLayerAlarmOStatusForAlarmMode(childLayer, childMapLayerReference, sourceIDListToMonitorAlarms, visitedLayers);
                 if (bCheckChildren == true)
                 {
                     return bCheckChildren;

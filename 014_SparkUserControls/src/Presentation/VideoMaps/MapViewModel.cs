@@ -311,6 +311,8 @@ namespace Spark.UserControls.Presentation.VideoMaps
                         if (mapLayerVM != null)
                         {
                             this.mapLayerListViewModels.Remove(mapLayerVM);
+                            this.mapHistoryNavigationViewModels = new Stack<MapLayerViewModel>(this.mapHistoryNavigationViewModels.Where(x => x != mapLayerVM).Reverse());
+                            this.OnPropertyChanged(() => this.CanGoBackMap);
                             mapLayerVM.Dispose();
                         }
                     }
@@ -562,7 +564,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
             this.IsToolbarTouchVisible = false;
             this.OnPropertyChanged(() => this.IsToolbarTouchVisible);
             //user has to have the privilige if the module is connected
-            if (this.SetupMode && this.directoryServiceModule.IsConnected && !this.directoryServiceModule.IsMapsClientAccessPrivilegeAcquired)
+            if (this.SetupMode && this.directoryServiceModule != null && this.directoryServiceModule.IsConnected && !this.directoryServiceModule.IsMapsClientAccessPrivilegeAcquired)
             {
                 this.SetupMode = false;
                 this.OnPropertyChanged(() => this.SetupMode);

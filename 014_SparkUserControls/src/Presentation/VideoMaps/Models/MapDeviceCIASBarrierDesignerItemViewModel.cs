@@ -76,7 +76,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
             PropertyObserver.For(this)
                 .Observe(vm => vm.Height)
-                .PropertyChanged += (s, e) => ShapeHeight = Height - 2.0;
+                .PropertyChanged += (s, e) => ShapeHeight = Height - 5.0;
 
             PropertyObserver.For(this)
                 .Observe(vm => vm.CenterX)

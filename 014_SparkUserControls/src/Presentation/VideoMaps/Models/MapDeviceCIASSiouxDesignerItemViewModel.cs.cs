@@ -61,7 +61,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             this.GetPropertyMetadata(() => this.IsSelected).OnChanged(pcv => this.CascadeNotificationIsSelectedChanged(pcv.NewValue));
             PropertyObserver.For(this).Observe(vm => vm.IsSelectable).PropertyChanged += (s, e) =>
                 {
-                    if (this.IsSelectable && this.LabelVM != null)
+                    if (this.LabelVM != null)
                         this.LabelVM.IsSelectable = this.IsSelectable;
                 };
 
@@ -341,6 +341,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 {
                     this.IsConnected = e.Entity.IsConnected && this.RelatedSensor.IsSensorConnected;
                     this.OnPropertyChanged(() => this.IsConnected);
+                    this.SetTooltip();
                 }, () => false == this.disposed);
         }
 
@@ -375,6 +376,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             if (this.LabelVM != null)
             {
                 this.ParentLayerViewModel.MapObjectItems.Remove(this.LabelVM);
+                this.LabelVM.Dispose();
             }
 
             this.LabelVM = this.viewModelRes.GetViewModel<MapLabelDesignerItemViewModel>();

@@ -223,6 +223,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             if (this.LabelVM != null)
             {
                 this.ParentLayerViewModel.MapObjectItems.Remove(this.LabelVM);
+                this.LabelVM.Dispose();
             }
 
             this.LabelVM = viewModelRes.GetViewModel<MapLabelDesignerItemViewModel>();

@@ -202,6 +202,8 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 IsConnected = e.Entity.IsConnected && relatedSensor.IsSensorConnected;
 
                 OnPropertyChanged(() => IsConnected);
+
+                SetTooltip();
             }, () => { return !disposed; });
         }
 
@@ -266,7 +268,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
             if (widget != null)
             {
-                if (relatedSensor?.Uid == widget.Uid)
+                if (sensor?.SensorID == widget.Uid)
                 {
                     Initialize(sensor, parent, alarmMode);
                 }

@@ -246,6 +246,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             this.dispatcher.SafeAccessAsync(() =>
                 {
                     IsConnected = e.Entity.IsConnected && relatedSensor.IsSensorConnected;
+                    SetTooltip();
                 },
             () => !disposed);
         }

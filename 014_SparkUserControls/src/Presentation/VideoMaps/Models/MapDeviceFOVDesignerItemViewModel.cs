@@ -41,6 +41,8 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
             GetPropertyMetadata(() => Height).OnChanged(pcv =>
             {
+                if (ShapeVM == null)
+                    return;
                 ShapeVM.RefreshHeight(Top, pcv.NewValue);
                 ShapeVM.RefreshShape();
             });

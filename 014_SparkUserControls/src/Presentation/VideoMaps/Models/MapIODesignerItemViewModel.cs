@@ -84,7 +84,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models {
                 if (parentDevice != null)
                     parentDevice.OnDeviceConnectedStatusChanged += AuxOutputResource_OnDeviceConnectedStatusChanged;
 
-                IsConnected = AuxOutputResource.IsConnected && parentDevice.IsDeviceConnected;
+                IsConnected = AuxOutputResource.IsConnected && (parentDevice == null || parentDevice.IsDeviceConnected);
                 IsExpiredRelatedResource = false;
 
                 SetInitialPropertyValue(() => StatusAuxOutput, IsConnected && AuxOutputResource.IsActive);

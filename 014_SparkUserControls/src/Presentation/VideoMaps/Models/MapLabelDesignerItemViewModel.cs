@@ -165,7 +165,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                         }
                         Resource.FontFamilyName = pcv.NewValue;
                         FontFamily = new FontFamily(pcv.NewValue);
-                        Height = Math.Ceiling(FontSize * FontFamily.LineSpacing) + 5;
+                        Height = Math.Ceiling(FontSize * FontFamily.LineSpacing) + 10;
 
                         OnPropertyChanged(() => FontFamily);
                         OnPropertyChanged(() => Height);
@@ -645,7 +645,9 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             for (int n = 0; n < text.Length; n++)
             {
                 var currentChar = text[n];
-                var glyph = glyphTypeface.CharacterToGlyphMap[currentChar];
+                ushort glyph;
+                if (!glyphTypeface.CharacterToGlyphMap.TryGetValue(currentChar, out glyph))
+                    return MeasureTextSize(text, fontFamily, fontStyle, fontWeight, fontStretch, fontSize);
                 var advanceWidth = glyphTypeface.AdvanceWidths[glyph] * fontSize;
                 var advanceHeight = glyphTypeface.AdvanceHeights[glyph] * fontSize;
                 if (advanceHeight > totalHeight) { totalHeight = advanceHeight; }

@@ -86,7 +86,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 .Observe(vm => vm.IsSelectable)
                 .PropertyChanged += (s, e) =>
                     {
-                        if (this.IsSelectable == true && this.LabelVM != null)
+                        if (this.LabelVM != null)
                         {
                             this.LabelVM.IsSelectable = this.IsSelectable;
                         }

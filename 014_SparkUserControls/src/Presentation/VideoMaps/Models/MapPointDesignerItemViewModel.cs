@@ -68,6 +68,11 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
                 this.OnPropertyChanged(() => IsVisible);
             });
 
+            GetPropertyMetadata(() => IsPointLocked).OnChanged(pcv =>
+            {
+                this.OnPropertyChanged(() => IsVisible);
+            });
+
             this.GetPropertyMetadata(() => Point).OnChanged(
                 pcv =>
                 {

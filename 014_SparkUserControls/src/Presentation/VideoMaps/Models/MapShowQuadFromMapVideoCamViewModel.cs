@@ -33,12 +33,13 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 			this.position = position;
 			this.PopupMode = popupMode;
 
-			if(parentMapObject == null || parentMapObject.Resource == null)
-				return;
-
 			// dispose old if exists
 			if (newQuad != null)
 				newQuad.Dispose();
+			newQuad = null;
+
+			if(parentMapObject == null || parentMapObject.Resource == null)
+				return;
 
 			newQuad = new PopupQuad
 			{

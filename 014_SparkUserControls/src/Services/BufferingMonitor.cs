@@ -57,6 +57,7 @@ namespace Spark.UserControls.Services
         /// </summary>
         private Task bufferingCacheCleanTask;
         private CancellationTokenSource bufferingCacheCleanCancellationSource;
+        private readonly object bufferingCacheCleanSync = new object();
 
         /// <summary>
         /// One path serves as the folder tested for emptiness, the archive location that is
@@ -423,15 +424,18 @@ namespace Spark.UserControls.Services
         {
             // Both guards throw before any state changes, so a rejected call leaves the flag and
             // the cancellation fields untouched.
-            if (IsCleaningBufferingCache)
-                throw new InvalidOperationException("Cannot start cleaning the buffering cache because another clean operation is already running.");
+            lock (bufferingCacheCleanSync)
+            {
+                if (IsCleaningBufferingCache)
+                    throw new InvalidOperationException("Cannot start cleaning the buffering cache because another clean operation is already running.");
 
-            if (InternalIsBufferingCacheEmpty())
-                throw new InvalidOperationException("Cannot start cleaning the buffering cache because the cache is empty.");
+                if (InternalIsBufferingCacheEmpty())
+                    throw new InvalidOperationException("Cannot start cleaning the buffering cache because the cache is empty.");
 
-            // Set before the task is created so that a later start call on any thread sees a run
-            // in progress.
-            IsCleaningBufferingCache = true;
+                // Set before the task is created so that a later start call on any thread sees a run
+                // in progress.
+                IsCleaningBufferingCache = true;
+            }
 
             // A fresh source per run; abort and Dispose cancel through this field, so it must be
             // assigned before the task starts.
@@ -570,7 +574,7 @@ namespace Spark.UserControls.Services
                 // op.Wait gives Ended(true, false) even though the folder was deleted and the
                 // archive remounted.
                 broker.Broadcast(this, new BufferingCacheCleanEnded(cancellationToken.IsCancellationRequested, error));
-            }, cancellationToken);
+            }, CancellationToken.None);
 
         }
 
@@ -605,6 +609,7 @@ namespace Spark.UserControls.Services
             {
                 // A missing folder, or any exception while checking it, counts as empty, so
                 // cleaning refuses to start and the status reports empty.
+                bufferingPathInfo.Refresh();
                 if (bufferingPathInfo.Exists)
                     return bufferingPathInfo.IsEmpty();
             }
@@ -633,6 +638,8 @@ namespace Spark.UserControls.Services
             {
                 if (disposing)
                 {
+                    broker.Unsubscribe(this);
+
                     // A running job is cancelled and awaited so that it does not keep working
                     // after the service is disposed.
                     if (IsCleaningBufferingCache)

@@ -107,8 +107,9 @@ namespace Spark.UserControls.Services
           AddEventManagerModule(module);
         });
       }
-      catch (Exception ex)
+      catch (Exception)
       {
+        throw;
       }
       finally
       {
@@ -262,8 +263,9 @@ namespace Spark.UserControls.Services
           AddEventResource(resource);
         });
       }
-      catch (Exception ex)
+      catch (Exception)
       {
+        throw;
       }
       finally
       {
@@ -408,8 +410,34 @@ namespace Spark.UserControls.Services
       if (clientSdk.IsDisconnected || clientSdk.IsDisconnecting || clientSdk.IsConnecting)
         AreEventsInWarning = false;
       else
-        AreEventsInWarning = eventManagerModules.Any((it) => it == null || it.IsConnected == false) ||
-                             eventResources.Any((it) => it.NotEvaluable);
+      {
+        bool inWarning;
+
+        eventManagerModulesLock.EnterReadLock();
+        try
+        {
+          inWarning = eventManagerModules.Any((it) => it == null || it.IsConnected == false);
+        }
+        finally
+        {
+          eventManagerModulesLock.ExitReadLock();
+        }
+
+        if (!inWarning)
+        {
+          eventResourcesLock.EnterReadLock();
+          try
+          {
+            inWarning = eventResources.Any((it) => it.NotEvaluable);
+          }
+          finally
+          {
+            eventResourcesLock.ExitReadLock();
+          }
+        }
+
+        AreEventsInWarning = inWarning;
+      }
     }
 
     #endregion

@@ -22,6 +22,7 @@ namespace Spark.UserControls.Services
     private ManualResetEvent stopEvent;
     private AutoResetEvent keyboardEvent;
     private SharpDX.DirectInput.Keyboard keyboard;
+    private SharpDX.DirectInput.DirectInput directInput;
 
     /// ------------------------------------------------------------------------
     /// <summary>
@@ -56,7 +57,7 @@ namespace Spark.UserControls.Services
       try
       {
         // Create an instance of DirectInput
-        SharpDX.DirectInput.DirectInput directInput = new SharpDX.DirectInput.DirectInput();
+        directInput = new SharpDX.DirectInput.DirectInput();
 
         // Instantiate the keyboard
         keyboard = new SharpDX.DirectInput.Keyboard(directInput);
@@ -81,6 +82,12 @@ namespace Spark.UserControls.Services
       }
       catch (Exception ex)
       {
+        // Stop the thread function and release the device.
+        stopEvent.Set();
+        if (thread != null)
+          thread.Join();
+        ReleaseDevice();
+
         // Set the device as not connected.
         SetStatus(ConnectionStatus.Disconnected);
 
@@ -101,8 +108,33 @@ namespace Spark.UserControls.Services
         if (thread != null)
           thread.Join();
 
+        // Release the device.
+        ReleaseDevice();
+
         // Set the device as disconnected.
         SetStatus(ConnectionStatus.Disconnected);
+      }
+    }
+
+    private void ReleaseDevice()
+    {
+      if (keyboard != null)
+      {
+        try
+        {
+          keyboard.Unacquire();
+        }
+        catch (SharpDX.SharpDXException)
+        {
+        }
+        keyboard.Dispose();
+        keyboard = null;
+      }
+
+      if (directInput != null)
+      {
+        directInput.Dispose();
+        directInput = null;
       }
     }
 
@@ -159,7 +191,18 @@ namespace Spark.UserControls.Services
         }
         catch (SharpDX.SharpDXException ex)
         {
-          // Ignore.
+          // Try to acquire the device again.
+          try
+          {
+            keyboard.Acquire();
+          }
+          catch (SharpDX.SharpDXException)
+          {
+            // The device cannot be acquired: stop polling.
+            ReleaseDevice();
+            SetStatus(ConnectionStatus.Disconnected);
+            break;
+          }
         }
         catch (Exception ex)
         {
@@ -200,7 +243,8 @@ namespace Spark.UserControls.Services
         if (disposing)
         {
           // Dispose of managed objects.
-          if (Status == ConnectionStatus.ConnectionSuccess)
+          Disconnect();
+          if (stopEvent != null)
           {
             // Close the events.
             try

@@ -22,6 +22,7 @@ namespace Spark.UserControls.Services
     private ManualResetEvent stopEvent;
     private AutoResetEvent mouseEvent;
     private SharpDX.DirectInput.Mouse mouse;
+    private SharpDX.DirectInput.DirectInput directInput;
 
     public Mouse()
     {
@@ -52,7 +53,7 @@ namespace Spark.UserControls.Services
       try
       {
         // Create an instance of DirectInput
-        SharpDX.DirectInput.DirectInput directInput = new SharpDX.DirectInput.DirectInput();
+        directInput = new SharpDX.DirectInput.DirectInput();
 
         // Instantiate the mouse
         mouse = new SharpDX.DirectInput.Mouse(directInput);
@@ -77,6 +78,12 @@ namespace Spark.UserControls.Services
       }
       catch (Exception ex)
       {
+        // Stop the thread function and release the device.
+        stopEvent.Set();
+        if (thread != null)
+          thread.Join();
+        ReleaseDevice();
+
         // Set the device as not connected.
         SetStatus(ConnectionStatus.Disconnected);
 
@@ -97,8 +104,27 @@ namespace Spark.UserControls.Services
         if (thread != null)
           thread.Join();
 
+        // Release the device.
+        ReleaseDevice();
+
         // Set the device as disconnected.
         SetStatus(ConnectionStatus.Disconnected);
+      }
+    }
+
+    private void ReleaseDevice()
+    {
+      if (mouse != null)
+      {
+        mouse.Unacquire();
+        mouse.Dispose();
+        mouse = null;
+      }
+
+      if (directInput != null)
+      {
+        directInput.Dispose();
+        directInput = null;
       }
     }
 
@@ -155,7 +181,18 @@ namespace Spark.UserControls.Services
         }
         catch (SharpDX.SharpDXException ex)
         {
-          // Ignore.
+          // Try to acquire the device again.
+          try
+          {
+            mouse.Acquire();
+          }
+          catch (SharpDX.SharpDXException)
+          {
+            // The device is no longer usable.
+            ReleaseDevice();
+            SetStatus(ConnectionStatus.Disconnected);
+            break;
+          }
         }
         catch (Exception ex)
         {
@@ -172,7 +209,7 @@ namespace Spark.UserControls.Services
       int index = 0;
       newStatus.Buttons.ForEach((mouseBtnStatus) =>
       {
-        if (oldStatus.Buttons[index] != mouseBtnStatus)
+        if (index <= 4 && oldStatus.Buttons[index] != mouseBtnStatus)
         {
           // Get the mouse button pressed.
           MouseButton btn = MouseButton.Left;
@@ -219,7 +256,10 @@ namespace Spark.UserControls.Services
         if (disposing)
         {
           // Dispose of managed objects.
-          if (Status == ConnectionStatus.ConnectionSuccess)
+          // Stop the device before closing the events.
+          Disconnect();
+
+          if (stopEvent != null)
           {
             // Close the events.
             try

@@ -194,6 +194,8 @@ namespace Spark.UserControls.Services.Notifications
                     this.clientSdk.OnConnectionStatusChanged -= ClientSdk_OnConnectionStatusChanged;
                 }
 
+                this.broker?.Unsubscribe(this);
+
                 this.disposed = true;
             }
         }

@@ -205,7 +205,16 @@ namespace Spark.Utils
 				this.pendingOperationsObjectLock.EnterWriteLock();
 				try
 				{
-					this.pendingOperations.Add(operation);
+					// Registering the same operation twice stores two entries and two handler pairs.
+					// On completion each handler call removes one entry, so both go, but
+					// CompletedOperationsCount rises by two.
+					operation.Completed += this.DispatcherOperationCompleted;
+					operation.Aborted += this.DispatcherOperationAborted;
+					// An operation that already finished before its handlers were hooked is not stored.
+					if (operation.Status == DispatcherOperationStatus.Pending || operation.Status == DispatcherOperationStatus.Executing)
+					{
+						this.pendingOperations.Add(operation);
+					}
 				}
 				catch (Exception)
 				{
@@ -214,11 +223,6 @@ namespace Spark.Utils
 				{
 					this.pendingOperationsObjectLock.ExitWriteLock();
 				}
-				// Registering the same operation twice stores two entries and two handler pairs.
-				// On completion each handler call removes one entry, so both go, but
-				// CompletedOperationsCount rises by two.
-				operation.Completed += this.DispatcherOperationCompleted;
-				operation.Aborted += this.DispatcherOperationAborted;
 			}
 			return operation;
 		}

@@ -80,6 +80,8 @@ namespace Spark.Utils.BusyManagement
                 {
                     monitoredObjects.Add(busyable);
                 }
+
+                busyable_PropertyChanged(busyable, new PropertyChangedEventArgs("IamBusy"));
             }
         }
 

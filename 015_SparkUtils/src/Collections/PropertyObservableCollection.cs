@@ -239,7 +239,7 @@ namespace Spark.Utils.Collections
 
 		private void RemovePropertyObserverFromItem(T item)
 		{
-			if (innerObservableDictionary != null)
+			if (innerObservableDictionary != null && !this.Contains(item))
 			{
 				InnerPropertyChangedMonitor<T> innerPropertyObserver;
 				if (innerObservableDictionary.TryGetValue(item, out innerPropertyObserver))
@@ -358,6 +358,11 @@ namespace Spark.Utils.Collections
 				handler = (s, e) =>
 				{
 					Action<S, String> cb;
+					if (e.PropertyName == null)
+					{
+						return;
+					}
+
 					// For a notice of "Name" mapped to a callback, the callback runs first and the
 					// notice is then forwarded; names not in the dictionary are ignored entirely.
 					if (this.propertiesToWatch.TryGetValue(e.PropertyName, out cb))

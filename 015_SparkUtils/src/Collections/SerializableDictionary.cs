@@ -193,11 +193,11 @@ namespace Spark.Utils.Collections
 				xmlSer.Serialize(sWriter, this, nameSpace);
 
 				String XmlString = sWriter.ToString();
-				// Drops the XML declaration and the two characters after it: if "?>" starts at
-				// index 37, Remove(0, 41) cuts the first 41 characters.
+				// Drops the XML declaration and the line break after it, whatever newline the
+				// runtime uses.
 				if (XmlString != null && XmlString.IndexOf("?>") != -1)
 				{
-					XmlString = XmlString.Remove(0, XmlString.IndexOf("?>") + 4);
+					XmlString = XmlString.Remove(0, XmlString.IndexOf("?>") + 2).TrimStart('\r', '\n');
 				}
 				return XmlString;
 			}
@@ -265,9 +265,7 @@ namespace Spark.Utils.Collections
 				{
 					foreach (KeyValuePair<TKey, TValue> pair in this)
 					{
-						if (other[pair.Key] == null)
-							return false;
-						if (!this[pair.Key].Equals(other[pair.Key]))
+						if (!EqualityComparer<TValue>.Default.Equals(pair.Value, other[pair.Key]))
 							return false;
 					}
 				}
@@ -300,7 +298,7 @@ namespace Spark.Utils.Collections
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.Count;
 		}
 
 		#endregion

@@ -116,7 +116,7 @@ namespace Spark.Utils
         /// <returns></returns>
         public object this[string name]
         {
-            get { return switches.Where(s => s.Name == name).FirstOrDefault().Value; }
+            get { var record = switches.Where(s => s.Name == name).FirstOrDefault(); return record != null ? record.Value : null; }
         }
 
         public IEnumerable<string> UnhandledSwitches { get { return unhandledSwitches; } }

@@ -3,8 +3,8 @@
  * directory by reading its access rules and ranking them itself. Both HasAccess overloads fetch
  * the explicit and inherited rules, with identities as security identifiers, and pass them to
  * HasFileOrDirectoryAccess. That method keeps only rules whose identity is the user or a group the
- * user belongs to, and only rules containing every bit of the requested right. It then ranks
- * explicit deny, explicit allow and inherited rules.
+ * user belongs to, and only the bits of each rule that are part of the requested right. It then
+ * ranks explicit deny, explicit allow and inherited rules.
  */
 using System;
 using System.IO;
@@ -16,7 +16,7 @@ namespace Spark.Utils
 	/// <summary>
 	/// Class that encapsulate some security checks for the current user.
 	/// </summary>
-	public class CurrentUserSecurity
+	public class CurrentUserSecurity : IDisposable
 	{
 		/// <summary>
 		/// Initializes a new instance of the CurrentUserSecurity class.
@@ -26,7 +26,7 @@ namespace Spark.Utils
 			// The identity supplies the user's own SID for direct matches; the principal answers
 			// group membership through IsInRole.
 			this.currentUser = WindowsIdentity.GetCurrent();
-			this.currentPrincipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+			this.currentPrincipal = new WindowsPrincipal(this.currentUser);
 		}
 
 		/// <summary>
@@ -38,6 +38,14 @@ namespace Spark.Utils
 		/// Principal object attached to the current user.
 		/// </summary>
 		private readonly WindowsPrincipal currentPrincipal;
+
+		/// <summary>
+		/// Releases the token handle held by the current user identity.
+		/// </summary>
+		public void Dispose()
+		{
+			this.currentUser.Dispose();
+		}
 
 		/// <summary>
 		/// Check if the current user has the specified 
@@ -123,9 +131,9 @@ namespace Spark.Utils
 			// Explicit allows, inherited allows and inherited denies are tracked separately
 			// because they are ranked only after all rules are seen. An explicit deny needs no
 			// flag since it ends the search at once.
-			var allow = false;
-			var inheritedAllow = false;
-			var inheritedDeny = false;
+			FileSystemRights allow = 0;
+			FileSystemRights inheritedAllow = 0;
+			FileSystemRights inheritedDeny = 0;
 			for (int ruleIndex = 0; ruleIndex < acl.Count; ruleIndex++)
 			{
 				var currentRule = (FileSystemAccessRule) acl[ruleIndex];
@@ -136,14 +144,14 @@ namespace Spark.Utils
 					//Check if the rule is a deny write rule and related to write operation
 					if (currentRule.AccessControlType.Equals(AccessControlType.Deny))
 					{
-						// A rule counts only when it covers the whole requested right. For
-						// example, a request for Write plus Delete is not blocked by a deny naming
-						// only Delete, and an allow must likewise contain every requested bit.
-						if ((currentRule.FileSystemRights & right) == right)
+						// A deny counts when it names any requested bit. For example, a request
+						// for Write plus Delete is blocked by a deny naming only Delete, while
+						// allows are combined across rules until every requested bit is covered.
+						if ((currentRule.FileSystemRights & right) != 0)
 						{
 							if (currentRule.IsInherited)
 							{
-								inheritedDeny = true;
+								inheritedDeny |= currentRule.FileSystemRights & right;
 							}
 							else
 							{
@@ -152,32 +160,31 @@ namespace Spark.Utils
 							}
 						}
 					}
-					else if (currentRule.AccessControlType.Equals(AccessControlType.Allow) &&
-						(currentRule.FileSystemRights & right) == right)
+					else if (currentRule.AccessControlType.Equals(AccessControlType.Allow))
 					{
 						// Check if the rule is a allow write rule and related to write operation.
 						if (currentRule.IsInherited)
 						{
-							inheritedAllow = true;
+							inheritedAllow |= currentRule.FileSystemRights & right;
 						}
 						else
 						{
-							allow = true;
+							allow |= currentRule.FileSystemRights & right;
 						}
 					}
 				}
 			}
 			// Non inherited "allow" takes precedence over inherited rules.
-			if (allow)
+			if (allow == right)
 			{
 				// An explicit allow beats any inherited rule but not an explicit deny, which has
-				// already returned false even if it came after the allow. Without an explicit
-				// allow, the result is true only if an inherited allow matched and no inherited
-				// deny did. No matching rules at all gives false.
+				// already returned false even if it came after the allow. Otherwise, each requested
+				// bit must be explicitly allowed, or allowed by an inherited rule and not denied by
+				// one. No matching rules at all gives false.
 				return true;
 			}
-			// Inherited "allow" takes precedence over inherited "deny";
-			return inheritedAllow && (!inheritedDeny);
+			// Inherited "deny" takes precedence over inherited "allow" for the same bit.
+			return ((allow | (inheritedAllow & ~inheritedDeny)) & right) == right;
 		}
 	}
 }

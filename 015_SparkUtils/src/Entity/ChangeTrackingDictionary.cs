@@ -140,7 +140,7 @@ namespace Spark.Utils.Entity
 
         public ICollection<TValue> Values
         {
-            get { return storage.Values.Except(removed.Values).Union(added.Values).ToArray(); }
+            get { return this.Select(item => item.Value).ToArray(); }
         }
 
         public void Clear()
@@ -156,13 +156,11 @@ namespace Spark.Utils.Entity
 
         public bool Contains(KeyValuePair<TKey, TValue> item)
         {
-            if (removed.Contains(item))
+            TValue value;
+            if (!TryGetValue(item.Key, out value))
                 return false;
 
-            if (added.Contains(item))
-                return true;
-
-            return storage.Contains(item);
+            return EqualityComparer<TValue>.Default.Equals(value, item.Value);
         }
 
         public bool ContainsKey(TKey key)
@@ -185,7 +183,9 @@ namespace Spark.Utils.Entity
 
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
         {
-            return storage.Except(removed).Union(added).GetEnumerator();
+            return storage.Where(item => !removed.ContainsKey(item.Key))
+                .Select(item => changed.ContainsKey(item.Key) ? new KeyValuePair<TKey, TValue>(item.Key, changed[item.Key]) : item)
+                .Concat(added).GetEnumerator();
         }
 
         public void Add(KeyValuePair<TKey, TValue> item)

@@ -92,6 +92,13 @@ namespace Spark.Utils.Extensions
             {
                 foreach (var childDir in baseDir.EnumerateDirectories())
                 {
+                    // A junction or symbolic link is removed as a link only, so the folder it
+                    // points to is left untouched.
+                    if ((childDir.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint)
+                    {
+                        childDir.Delete();
+                        continue;
+                    }
                     RecursiveDelete(childDir);
                 }
                 foreach (var file in baseDir.GetFiles())
@@ -161,7 +168,9 @@ namespace Spark.Utils.Extensions
                 try
                 {
                     DirectoryOperationResult deleteResult;
-                    if (recursive)
+                    // A junction or symbolic link is not descended into, so the folders it
+                    // points to are left untouched.
+                    if (recursive && (dirInfo.Attributes & FileAttributes.ReparsePoint) != FileAttributes.ReparsePoint)
                     {
                         deleteResult = dirInfo.DeleteEmptySubDirectories(searchPattern, recursive, token);
                     }
@@ -235,7 +244,9 @@ namespace Spark.Utils.Extensions
                 try
                 {
                     DirectoryOperationResult deleteResult;
-                    if (recursive)
+                    // A junction or symbolic link is not descended into, so the folders it
+                    // points to are left untouched.
+                    if (recursive && (dirInfo.Attributes & FileAttributes.ReparsePoint) != FileAttributes.ReparsePoint)
                     {
                         deleteResult = dirInfo.DeleteEmptySubDirectories(searchPattern, recursive, creationTimeUtcOlderThan, token);
                     }
@@ -303,7 +314,14 @@ namespace Spark.Utils.Extensions
                 {
                     try
                     {
-                        
+                        // A junction or symbolic link is removed as a link only, so the folder it
+                        // points to is left untouched.
+                        if ((dirInfo.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint)
+                        {
+                            dirInfo.Delete();
+                            return;
+                        }
+
                         // The recursion clears the child completely before the emptiness check
                         // below. Any file it could not delete keeps the child from being removed.
                         var deleteResult = dirInfo.DeleteContent(token);
@@ -495,6 +513,14 @@ namespace Spark.Utils.Extensions
             {
                 try
                 {
+                    // A junction or symbolic link is removed as a link only, so the folder it
+                    // points to is left untouched.
+                    if ((dirInfo.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint)
+                    {
+                        dirInfo.Delete();
+                        return;
+                    }
+
                     DirectoryOperationResult deleteResult;
                     if (recursive)
                     {
@@ -562,6 +588,14 @@ namespace Spark.Utils.Extensions
             {
                 try
                 {
+                    // A junction or symbolic link is removed as a link only, so the folder it
+                    // points to is left untouched.
+                    if ((dirInfo.Attributes & FileAttributes.ReparsePoint) == FileAttributes.ReparsePoint)
+                    {
+                        dirInfo.Delete();
+                        return;
+                    }
+
                     DirectoryOperationResult deleteResult;
                     if (recursive)
                     {
@@ -605,7 +639,7 @@ namespace Spark.Utils.Extensions
         }
 
         /// <summary>
-        /// Deletes matching files in parallel. With recursive set, SearchOption.AllDirectories
+        /// Deletes matching files in parallel. With recursive set, EnumerateFilesOutsideLinks
         /// extends this to files in every nested folder, while the folders themselves remain.
         /// Individual failures are swallowed, so IsCompleted true does not mean every file is gone.
         /// </summary>
@@ -616,7 +650,7 @@ namespace Spark.Utils.Extensions
                 return new DirectoryOperationResult();
             }
 
-            var fileInfos = directoryInfo.EnumerateFiles(searchPattern, recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            var fileInfos = recursive ? EnumerateFilesOutsideLinks(directoryInfo, searchPattern) : directoryInfo.EnumerateFiles(searchPattern);
             var options = new ParallelOptions
             {
                 CancellationToken = token,
@@ -665,7 +699,7 @@ namespace Spark.Utils.Extensions
             }
 
             directoryInfo.Refresh();
-            var fileInfos = directoryInfo.EnumerateFiles(searchPattern, recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)
+            var fileInfos = (recursive ? EnumerateFilesOutsideLinks(directoryInfo, searchPattern) : directoryInfo.EnumerateFiles(searchPattern))
                 .Where(fi => fi.CreationTimeUtc < creationTimeUtcOlderThan);
             var options = new ParallelOptions
             {
@@ -685,6 +719,18 @@ namespace Spark.Utils.Extensions
 
             });
             return new DirectoryOperationResult(parallelResult.IsCompleted);
+        }
+
+        /// <summary>
+        /// Matching files in the folder and every nested folder, like SearchOption.AllDirectories,
+        /// except that junctions and symbolic links are not descended into, so files of the
+        /// folders they point to are left out.
+        /// </summary>
+        private static IEnumerable<FileInfo> EnumerateFilesOutsideLinks(DirectoryInfo directoryInfo, string searchPattern)
+        {
+            return directoryInfo.EnumerateFiles(searchPattern).Concat(directoryInfo.EnumerateDirectories()
+                .Where(dirInfo => (dirInfo.Attributes & FileAttributes.ReparsePoint) != FileAttributes.ReparsePoint)
+                .SelectMany(dirInfo => EnumerateFilesOutsideLinks(dirInfo, searchPattern)));
         }
 
         #endregion Files deleting

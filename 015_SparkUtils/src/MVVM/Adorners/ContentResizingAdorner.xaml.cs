@@ -60,6 +60,7 @@ namespace Spark.Utils.MVVM.Adorners
         {
             // The container itself takes no keyboard focus; elements inside it still can.
             Focusable = false;
+            Loaded += (s, e) => { if (IsAdornerVisible) ShowAdornerInternal(); };
         }
 
         #region Instance Methods
@@ -167,8 +168,8 @@ namespace Spark.Utils.MVVM.Adorners
             if (AdornerContent != null)
             {
                 // GetAdornerLayer searches upward from the parent. With no Parent or no layer
-                // above it, nothing is added and IsAdornerVisible stays true. A new show then
-                // needs it set false first, because setting true again is no change and fires no
+                // above it, nothing is added and IsAdornerVisible stays true; the show is tried
+                // again when the control is loaded. Setting true again is no change and fires no
                 // callback.
                 if (adornerLayer == null && this.Parent != null)
                     adornerLayer = AdornerLayer.GetAdornerLayer((UIElement)Parent);

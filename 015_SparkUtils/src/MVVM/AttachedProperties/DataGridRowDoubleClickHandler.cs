@@ -24,7 +24,7 @@ namespace Spark.Utils.MVVM.AttachedProperties
                     (o, e) =>
                     {
                         DataGrid grid = o as DataGrid;
-                        if (grid != null)
+                        if (grid != null && e.OldValue == null)
                             new DataGridRowDoubleClickHandler(grid);
                     }));
 

@@ -46,22 +46,13 @@ namespace Spark.Utils.MVVM.Behaviour
 
             if (valx is bool && valy is bool)
             {
+                int boolResult = ((bool)valx).CompareTo((bool)valy);
                 if (this.column.SortDirection == System.ComponentModel.ListSortDirection.Ascending)
                 {
-                    if (valx != valy)
-                    {
-                        return 1;
-                    }
-
-                    return 0;
+                    return -boolResult;
                 }
 
-                if (valx != valy)
-                {
-                    return 0;
-                }
-
-                return 1;
+                return boolResult;
             }
 
             if (this.column.SortDirection != System.ComponentModel.ListSortDirection.Ascending)

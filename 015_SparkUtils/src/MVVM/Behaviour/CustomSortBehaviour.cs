@@ -172,8 +172,9 @@ namespace Spark.Utils.MVVM.Behaviour
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    log.Error("Error in HandleCustomSorting while applying the custom sort to the entity view.", ex);
                     e.Handled = false;
                 }
             }

@@ -31,6 +31,11 @@ namespace Spark.Utils.MVVM.Behaviour
                 dataGrid.Loaded += SetMinWidths;
                 dataGrid.SelectionChanged += Grid_SelectionChanged;
             }
+            else
+            {
+                dataGrid.Loaded -= SetMinWidths;
+                dataGrid.SelectionChanged -= Grid_SelectionChanged;
+            }
         }
 
         static void Grid_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -49,8 +49,8 @@ namespace Spark.Utils.MVVM.Behaviour
 
         private static void element_MouseMove(object sender, MouseEventArgs e)
         {
-            // The element must be an Image, since the handler casts its sender to one.
-            var senderElement = (Image)sender;
+            // The element may be any UIElement; the handler casts its sender to one.
+            var senderElement = (UIElement)sender;
             var command = (ICommand)senderElement.GetValue(ImagePanProperty);
             var element = VisualTreeHelper.GetParent(senderElement);
             // Both points start at (-1, -1) and keep that value if reading a position throws

@@ -79,10 +79,10 @@ namespace Spark.Utils.MVVM.Behaviour
             object commandParameter = element.GetValue(CommandParameterProperty);
             // MouseDoubleClick on a control fires for a double click anywhere inside it, so this
             // runs for clicks on the list as a whole, not only on an item. CanExecute receives the
-            // ListView itself, and Execute is always given null.
+            // ListView itself, and Execute is given the stored CommandParameter.
             if (cmd != null && cmd.CanExecute(sender))
             {
-                cmd.Execute(null);
+                cmd.Execute(commandParameter);
             }
         }
     }

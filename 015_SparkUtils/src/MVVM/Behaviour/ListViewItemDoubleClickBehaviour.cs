@@ -76,12 +76,11 @@ namespace Spark.Utils.MVVM.Behaviour
             UIElement element = (UIElement)sender;
             ICommand cmd = (ICommand)element.GetValue(ItemDoubleClickCommandProperty);
             object commandParameter = element.GetValue(CommandParameterProperty);
-            // CanExecute is asked with the clicked item as its parameter, while Execute always
-            // receives null. A command must therefore not expect the item in Execute, and a null
-            // command simply does nothing.
+            // CanExecute is asked with the clicked item as its parameter, while Execute is given
+            // the stored CommandParameter. A null command simply does nothing.
             if (cmd != null && cmd.CanExecute(sender))
             {
-                cmd.Execute(null);
+                cmd.Execute(commandParameter);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace Spark.Utils.MVVM.Behaviour
             return (ICommand)obj.GetValue(ItemDoubleClickCommandProperty);
         }
 
-        public static void SetItemDoubleClick(DependencyObject obj, int value)
+        public static void SetItemDoubleClick(DependencyObject obj, ICommand value)
         {
             obj.SetValue(ItemDoubleClickCommandProperty, value);
         }

@@ -25,6 +25,10 @@ namespace Spark.Utils.MVVM.Behaviour
             if ((bool)e.NewValue == true && (bool)e.OldValue == false)
             {
                 resizingAdorner.Loaded += resizingAdorner_Loaded;
+                if (resizingAdorner.IsLoaded)
+                {
+                    resizingAdorner.IsAdornerVisible = true;
+                }
             }
             else if ((bool)e.NewValue == false && (bool)e.OldValue == true)
             {

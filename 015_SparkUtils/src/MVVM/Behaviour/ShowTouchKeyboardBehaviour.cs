@@ -65,7 +65,7 @@ namespace Spark.Utils.MVVM.Behaviour
                                         FileName = "TabTip.exe"
                                     };
 
-                    Process.Start(startInfo);
+                    using (Process.Start(startInfo)) { }
                 }
                 catch (Exception ex)
                 {

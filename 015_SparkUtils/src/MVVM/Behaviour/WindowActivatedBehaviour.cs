@@ -21,6 +21,12 @@ namespace Spark.Utils.MVVM.Behaviour
             if (!(target is Window))
                 throw new InvalidOperationException("This behavior can be attached to Window item only.");
 
+            window.Activated -= Element_Activated;
+            window.Deactivated -= Element_Deactivated;
+
+            if (e.NewValue == null)
+                return;
+
             window.Activated += Element_Activated;
 
             window.Deactivated += Element_Deactivated;

@@ -18,9 +18,9 @@ namespace Spark.Utils.Net
                 RedirectStandardOutput = false,
                 CreateNoWindow = true,
                 WindowStyle = ProcessWindowStyle.Hidden,
-                UseShellExecute = false
+                UseShellExecute = true
             };
-            Process.Start(startInfo);
+            using (Process process = Process.Start(startInfo)) { }
         }
 
         public static void AddHttpUriForEveryUser(Uri uri)
@@ -39,9 +39,9 @@ namespace Spark.Utils.Net
                 RedirectStandardOutput = false,
                 CreateNoWindow = true,
                 WindowStyle = ProcessWindowStyle.Hidden,
-                UseShellExecute = false
+                UseShellExecute = true
             };
-            Process.Start(startInfo);
+            using (Process process = Process.Start(startInfo)) { }
 
         }
 

@@ -70,7 +70,8 @@ namespace Spark.Utils.Net
                         if ((mO["InterfaceIndex"] != null))
                             if (mo["InterfaceIndex"].ToString() == mO["InterfaceIndex"].ToString())
                             {
-                                card = mO["NetConnectionID"].ToString();
+                                if (mO["NetConnectionID"] != null)
+                                    card = mO["NetConnectionID"].ToString();
                             }
                     }
                     cards.Add((UInt32)mo["InterfaceIndex"], card);
@@ -151,7 +152,8 @@ namespace Spark.Utils.Net
                             if ((mO["InterfaceIndex"] != null))
                                 if (mo["InterfaceIndex"].ToString() == mO["InterfaceIndex"].ToString())
                                 {
-                                    config.ConnectionName = mO["NetConnectionID"].ToString();
+                                    if (mO["NetConnectionID"] != null)
+                                        config.ConnectionName = mO["NetConnectionID"].ToString();
                                     config.Connected = Convert.ToUInt16(mO["NetConnectionStatus"]) == 2 || Convert.ToUInt16(mO["NetConnectionStatus"]) == 9;
                                     config.MaxSpeed = Convert.ToUInt64(mO["Speed"]);
                                 }
@@ -231,7 +233,8 @@ namespace Spark.Utils.Net
                                 outcome = (uint)result["ReturnValue"];
                                 if (outcome <= 1)
                                 {
-                                    result = mo.InvokeMethod("SetGateways", setGateway, null);
+                                    if (!string.IsNullOrEmpty(NetworkCardConfiguration.Gateway))
+                                        result = mo.InvokeMethod("SetGateways", setGateway, null);
                                     if (result["ReturnValue"] != null)
                                     {
                                         outcome = (uint)result["ReturnValue"];

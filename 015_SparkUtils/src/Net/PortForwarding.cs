@@ -14,7 +14,7 @@ namespace Spark.Utils.Net
         public static bool SetPortForwardingRule(string fromProtocolToProtocol, int listenPort, int connectPort,string connectAddress, string listenAddress = "")
         {
             var intValidator = new IntegerValidator(MinPort, MaxPort, false);
-            var regex = new RegexStringValidator(@"^(?:[A-Z,a-z]\w*)$|^(?:(([01]?\d\d?|2[0-4]\d|25[0-5])\.){3}([01]?\d\d?|25[0-5]|2[0-4]\d))$");
+            var regex = new RegexStringValidator(@"^(?:[A-Z,a-z][\w-]*(?:\.[\w-]+)*)$|^(?:(([01]?\d\d?|2[0-4]\d|25[0-5])\.){3}([01]?\d\d?|25[0-5]|2[0-4]\d))$|^(?:[0-9A-Fa-f]{0,4}(?::[0-9A-Fa-f]{0,4}){2,7})$");
             try
             {
                 intValidator.Validate(listenPort);
@@ -66,7 +66,7 @@ namespace Spark.Utils.Net
         public static bool AddPortForwardingRule(string fromProtocolToProtocol, int listenPort, int connectPort,string connectAddress, string listenAddress = "")
         {
             var intValidator = new IntegerValidator(MinPort, MaxPort, false);
-            var regex = new RegexStringValidator(@"^(?:[A-Z,a-z]\w*)$|^(?:(([01]?\d\d?|2[0-4]\d|25[0-5])\.){3}([01]?\d\d?|25[0-5]|2[0-4]\d))$");
+            var regex = new RegexStringValidator(@"^(?:[A-Z,a-z][\w-]*(?:\.[\w-]+)*)$|^(?:(([01]?\d\d?|2[0-4]\d|25[0-5])\.){3}([01]?\d\d?|25[0-5]|2[0-4]\d))$|^(?:[0-9A-Fa-f]{0,4}(?::[0-9A-Fa-f]{0,4}){2,7})$");
             try
             {
                 intValidator.Validate(listenPort);
@@ -118,7 +118,7 @@ namespace Spark.Utils.Net
         public static bool DeletePortForwardingRule(string fromProtocolToProtocol, int listenPort, string listenAddress = "")
         {
             var intValidator = new IntegerValidator(0, 65535, false);
-            var regex = new RegexStringValidator(@"^(?:[A-Z,a-z]\w*)$|^(?:(([01]?\d\d?|2[0-4]\d|25[0-5])\.){3}([01]?\d\d?|25[0-5]|2[0-4]\d))$");
+            var regex = new RegexStringValidator(@"^(?:[A-Z,a-z][\w-]*(?:\.[\w-]+)*)$|^(?:(([01]?\d\d?|2[0-4]\d|25[0-5])\.){3}([01]?\d\d?|25[0-5]|2[0-4]\d))$|^(?:[0-9A-Fa-f]{0,4}(?::[0-9A-Fa-f]{0,4}){2,7})$");
             try
             {
                 intValidator.Validate(listenPort);
@@ -234,6 +234,8 @@ namespace Spark.Utils.Net
                 {
                     procOutStr = proc.StandardOutput.ReadToEnd();
                 }
+
+                return proc.HasExited && proc.ExitCode == 0;
             }
             catch (ArgumentException)
             {
@@ -243,8 +245,10 @@ namespace Spark.Utils.Net
             {
                 throw new InvalidOperationException(string.Concat(String.Format("Failed executing port forwarding command \"{0} {1}\". Result message:\r\n{2}", proc.StartInfo.FileName, cmdBuilder.ToString(), procOutStr)), e);
             }
-
-            return proc.ExitCode == 0;
+            finally
+            {
+                proc.Dispose();
+            }
         }
 
 

@@ -55,6 +55,8 @@ namespace Spark.Utils.ProcessPerformanceMonitor
 
 			TotalHandlesNumber.Clear();
 
+			TotalProcessesNumber.Clear();
+
 			CurrentProcessCpuPercentage.Clear();
 
 			CurrentProcessThreadsNumber.Clear();

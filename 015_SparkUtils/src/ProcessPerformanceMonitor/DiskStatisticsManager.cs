@@ -134,11 +134,12 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
             Double diskSize = 0;
             try {
                 String query = String.Format ("Select * from Win32_Diskdrive where Index={0}", wmiDiskIndex);
-                ManagementObjectSearcher mos = new ManagementObjectSearcher (query);
                 // Sums Size over every logical disk on every partition of the drive, so a drive
                 // with 100 GB and 400 GB volumes reports 500 GB. Space outside any logical disk is
                 // not counted, and an exception keeps whatever was summed before it.
-                foreach (ManagementObject disk in mos.Get ()) {
+                using (ManagementObjectSearcher mos = new ManagementObjectSearcher (query))
+                using (ManagementObjectCollection disks = mos.Get ()) {
+                foreach (ManagementObject disk in disks) {
                     foreach (ManagementObject partition in disk.GetRelated ("Win32_DiskPartition")) {
                         foreach (ManagementObject logicalDisk in partition.GetRelated ("Win32_LogicalDisk")) {
                             UInt64? size = logicalDisk ["Size"] as UInt64?;
@@ -147,6 +148,7 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
                             }
                         }
                     }
+                }
                 }
             } catch (Exception) { /*There is no disk size, we just will skip it */}
 
@@ -157,10 +159,11 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
             Double diskFreeSpace = 0;
             try {
                 String query = String.Format ("Select * from Win32_Diskdrive where Index={0}", wmiDiskIndex);
-                ManagementObjectSearcher mos = new ManagementObjectSearcher (query);
                 // Same drive, partition and logical-disk walk as GetDiskTotalSize, summing
                 // FreeSpace instead, so both figures cover the same set of volumes.
-                foreach (ManagementObject disk in mos.Get ()) {
+                using (ManagementObjectSearcher mos = new ManagementObjectSearcher (query))
+                using (ManagementObjectCollection disks = mos.Get ()) {
+                foreach (ManagementObject disk in disks) {
                     foreach (ManagementObject partition in disk.GetRelated ("Win32_DiskPartition")) {
                         foreach (ManagementObject logicalDisk in partition.GetRelated ("Win32_LogicalDisk")) {
                             UInt64? freeSpace = logicalDisk ["FreeSpace"] as UInt64?;
@@ -169,6 +172,7 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
                             }
                         }
                     }
+                }
                 }
             } catch (Exception) { /*There is no disk space, we just will skip it */}
 

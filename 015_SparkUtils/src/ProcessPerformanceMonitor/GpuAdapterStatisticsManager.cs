@@ -153,7 +153,7 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
                     if (CURRENT_WINDOWS_VERSION >= WindowsVersion.Windows8_WindowsServer2012) {
                         bytesCommitedCount = queryStatistics.QueryResult.SegmentInformation.BytesCommitted;
                     } else {
-                        bytesCommitedCount = queryStatistics.QueryResult.SegmentInformation.BytesCommitted;
+                        bytesCommitedCount = queryStatistics.QueryResult.SegmentInformationV1.BytesCommitted;
                     }
 
                     if (this.apertureBitMap [(Int32) i]) {
@@ -193,7 +193,7 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
             // is 2.5e6 / (5e6 × 1 × 2) × 100 = 25.
             Int64 totalTimeDelta = totalRunningTime - this.oldTotalRunningTime;
             DateTime currentTime = DateTime.UtcNow;
-            if (this.lastTotalRunningTimeUpdate.Ticks > 0) {
+            if (this.lastTotalRunningTimeUpdate.Ticks > 0 && this.nodesCount > 0) {
                 TimeSpan timeDelta = currentTime - this.lastTotalRunningTimeUpdate;
                 this.GpuAdapterStatistics.TotalUsagePercentage.Value = (Convert.ToDouble (totalTimeDelta) / Convert.ToDouble (timeDelta.Ticks * this.performanceCounterFrequency * this.nodesCount)) * 100;
             }
@@ -254,7 +254,7 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
 
             Int64 currentProcessTimeDelta = currentProcessRunningTime - this.oldCurrentProcessRunningTime;
             currentTime = DateTime.UtcNow;
-            if (this.lastCurrentProcessRunningTimeUpdate.Ticks > 0) {
+            if (this.lastCurrentProcessRunningTimeUpdate.Ticks > 0 && this.nodesCount > 0) {
                 TimeSpan currentTimeDelta = currentTime - this.lastCurrentProcessRunningTimeUpdate;
                 this.GpuAdapterStatistics.CurrentProcessUsagePercentage.Value = (Convert.ToDouble (currentProcessTimeDelta) / Convert.ToDouble (currentTimeDelta.Ticks * this.performanceCounterFrequency * this.nodesCount)) * 100;
             }
@@ -364,9 +364,9 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
 
         /// <summary>
         /// Returns AdapterRAM minus the dedicated limit, taken from the first Win32_VideoController
-        /// in WMI order whose difference is non-zero. For example, 2,147,483,648 minus
-        /// 2,013,265,920 gives 134,217,728. A zero difference moves on to the next controller, and
-        /// if no controller qualifies the result is 0.
+        /// in WMI order whose name matches this adapter and whose AdapterRAM exceeds the limit. For
+        /// example, 2,147,483,648 minus 2,013,265,920 gives 134,217,728. Any other controller is
+        /// skipped, and if no controller qualifies the result is 0.
         /// </summary>
         private UInt64 calculateOffset (UInt64 dedicatedLimit) {
             UInt32 offset = 0;
@@ -376,8 +376,9 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
                 foreach (ManagementObject videoController in videoControllerSearcher.Get ()) {
 
                     UInt32? adapterRam = videoController.Properties ["AdapterRAM"].Value as UInt32?;
-                    if (adapterRam != null && adapterRam != null) {
-                        offset = ((UInt32) adapterRam) - (UInt32) dedicatedLimit;
+                    String controllerName = videoController.Properties ["Name"].Value as String;
+                    if (adapterRam != null && controllerName == this.GpuAdapterStatistics.Name && (UInt64) adapterRam > dedicatedLimit) {
+                        offset = (UInt32) ((UInt64) adapterRam - dedicatedLimit);
                         if (offset > 0) {
                             break;
                         }
@@ -405,6 +406,9 @@ namespace Spark.Utils.ProcessPerformanceMonitor {
                 if (disposing) {
                     this.ClearCounters ();
                     this.ClearValues ();
+                    if (this.currentProcess != null) {
+                        this.currentProcess.Dispose ();
+                    }
                 }
                 this.disposed = true;
             }

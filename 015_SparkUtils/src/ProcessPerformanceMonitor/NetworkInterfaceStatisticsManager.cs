@@ -163,7 +163,7 @@ namespace Spark.Utils.ProcessPerformanceMonitor
         private void UpdateNetworkAdapterConfiguration()
         {
             var ipProperties = networkInterface.GetIPProperties();
-            var ipv4Properties = ipProperties.GetIPv4Properties();
+            var ipv4Properties = networkInterface.Supports(NetworkInterfaceComponent.IPv4) ? ipProperties.GetIPv4Properties() : null;
             // Takes the first IPv4 unicast address that IsIpv4LinkLocal does not exclude; a
             // missing address leaves the fallbacks below in place.
             var ipAddress = ipProperties.UnicastAddresses.FirstOrDefault(a => a.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && !a.Address.IsIpv4LinkLocal());
@@ -190,7 +190,7 @@ namespace Spark.Utils.ProcessPerformanceMonitor
             // Physical address is written with dashes between its parts by the ToString('-')
             // extension, then uppercased.
             NetworkInterfaceStatistics.MACAddress = networkInterface.GetPhysicalAddress().ToString('-').ToUpperInvariant();
-            NetworkInterfaceStatistics.DHCPEnabled = ipv4Properties.IsDhcpEnabled;
+            NetworkInterfaceStatistics.DHCPEnabled = ipv4Properties != null && ipv4Properties.IsDhcpEnabled;
         }
 
         private Boolean IsNetworkAdapterStillExistent

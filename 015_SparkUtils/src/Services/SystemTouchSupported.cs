@@ -60,6 +60,7 @@ namespace Spark.Utils.Services
                     try
                     {
                         IsRunning = false;
+                        broker.Unsubscribe(this);
                     }
                     catch (Exception)
                     { }

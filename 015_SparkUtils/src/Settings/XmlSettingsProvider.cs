@@ -139,6 +139,10 @@ namespace Spark.Utils.Settings
                 }
 
             }
+            else
+            {
+                ApplicationName = name;
+            }
 
             base.Initialize(ApplicationName, config);
 
@@ -313,6 +317,11 @@ namespace Spark.Utils.Settings
 
                         var strValue = setProp.DefaultValue.ToString();
 
+                        if (strType != "System.Collections.Specialized.StringCollection")
+                        {
+                            return strValue;
+                        }
+
                         //here's an example using String Array wrapped in xml String, for .NET 2.0 no Generics
                         var serString = new XmlSerializer(typeof(string[]));
 
@@ -364,12 +373,12 @@ namespace Spark.Utils.Settings
 
                 if (setProp.Property.SerializeAs.ToString() == "String")
                 {
-                    settingNode.InnerText = setProp.SerializedValue.ToString();
+                    settingNode.InnerText = Convert.ToString(setProp.SerializedValue);
                 }
                 else
                 {
 
-                    settingNode.InnerXml = setProp.SerializedValue.ToString()
+                    settingNode.InnerXml = Convert.ToString(setProp.SerializedValue)
                                                                   .Replace("<?xml version=\"1.0\" encoding=\"utf-16\"?>", "");
                 }
             }
@@ -400,12 +409,12 @@ namespace Spark.Utils.Settings
                 if (setProp.Property.SerializeAs.ToString() == "String")
                 {
 
-                    valueElement.InnerText = setProp.SerializedValue.ToString();
+                    valueElement.InnerText = Convert.ToString(setProp.SerializedValue);
                 }
                 else
                 {
 
-                    valueElement.InnerXml = setProp.SerializedValue.ToString()
+                    valueElement.InnerXml = Convert.ToString(setProp.SerializedValue)
                                              .Replace("<?xml version=\"1.0\" encoding=\"utf-16\"?>", "");
                 }
 

@@ -17,15 +17,15 @@ namespace Spark.Utils.Win32
 
         [PreserveSig]
         DXGIReturn CreateSurface(
-            [In] DXGI_SURFACE_DESC Desc,
+            [In] ref DXGI_SURFACE_DESC Desc,
             [In] UInt32 NumSurfaces,
             [In] DXGI_USAGE Usage,
-            DXGI_SHARED_RESOURCE SharedResource,
+            [In] ref DXGI_SHARED_RESOURCE SharedResource,
             [Out] out IDXGISurface Surface
         );
         [PreserveSig]
         DXGIReturn QueryResourceResidency([In] IntPtr Resources,
-            [Out] out DXGI_RESIDENCY ResidencyStatus,
+            [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] DXGI_RESIDENCY[] ResidencyStatus,
             [In] UInt32 NumResources);
 
         [PreserveSig]

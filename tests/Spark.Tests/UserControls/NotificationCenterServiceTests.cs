@@ -7,6 +7,7 @@ using Spark.Client.Sdk.Export.Factories;
 using Spark.Client.Sdk.Factories;
 using Spark.UserControls.Services.Notifications;
 using Spark.Utils.CryptoService;
+using Spark.Utils.Messaging;
 using Topics.Radical.Messaging;
 using Xunit;
 
@@ -99,6 +100,19 @@ namespace Spark.Tests.UserControls
 
                 Assert.Equal(0, signaled);
                 Assert.Empty(center.TotalNotifications);
+            }
+        }
+
+        [Fact]
+        public void A_disposed_center_ignores_a_purge_setting_change()
+        {
+            var broker = new MessageBroker(null);
+
+            using (var factory = new OfflineClientSdkFactory())
+            {
+                new NotificationCenterService(factory, broker).Dispose();
+
+                Assert.Null(Record.Exception(() => broker.Dispatch(this, new ActiveNotificationPurgeChanged(true))));
             }
         }
     }

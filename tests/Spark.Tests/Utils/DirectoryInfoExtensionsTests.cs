@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -30,6 +31,26 @@ namespace Spark.Tests.Utils
             System.IO.Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, relativePath);
             return path;
+        }
+
+        /// <summary>
+        /// A directory symbolic link (ln -s) under Mono, a junction (mklink /J) on Windows.
+        /// </summary>
+        private void Link(string relativeLink, string relativeTarget)
+        {
+            var link = Path.Combine(root.FullName, relativeLink);
+            var target = Path.Combine(root.FullName, relativeTarget);
+            System.IO.Directory.CreateDirectory(Path.GetDirectoryName(link));
+            var startInfo = Environment.OSVersion.Platform == PlatformID.Unix
+                ? new ProcessStartInfo("ln", string.Format("-s \"{0}\" \"{1}\"", target, link))
+                : new ProcessStartInfo("cmd", string.Format("/c mklink /J \"{0}\" \"{1}\"", link, target));
+            startInfo.UseShellExecute = false;
+            startInfo.CreateNoWindow = true;
+            using (var process = Process.Start(startInfo))
+            {
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+            }
         }
 
         private string[] Remaining()
@@ -72,6 +93,22 @@ namespace Spark.Tests.Utils
             Assert.True(result.IsCompleted);
             Assert.True(root.Exists);
             Assert.Empty(Remaining());
+        }
+
+        [Fact]
+        public void Deleting_a_tree_removes_a_link_in_it_but_not_the_folder_it_points_to()
+        {
+            Make("outside/keep.txt");
+            Make("tree/sub/a.txt");
+            Link("tree/sub/link", "outside");
+            var tree = new DirectoryInfo(Path.Combine(root.FullName, "tree"));
+
+            Assert.True(tree.DeleteContent(CancellationToken.None).IsCompleted);
+            Assert.Equal(new[] { "outside", "outside/keep.txt", "tree" }, Remaining());
+
+            Link("tree/link", "outside");
+            Assert.True(DirectoryInfoExtensions.RecursiveDelete(tree));
+            Assert.Equal(new[] { "outside", "outside/keep.txt" }, Remaining());
         }
 
         [Fact]

@@ -25,6 +25,11 @@ namespace Spark.Tests.Utils
             get { return name; }
             set { name = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Name))); }
         }
+
+        public void RaiseAllChanged()
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
+        }
     }
 
     public class BusyManagerTests
@@ -101,6 +106,16 @@ namespace Spark.Tests.Utils
 
             Assert.Equal(new[] { "Name", "Name" }, called);
             Assert.Equal(new object[] { first, second }, forwarded);
+        }
+
+        [Fact]
+        public void A_notice_for_all_properties_does_not_throw_out_of_the_item()
+        {
+            var worker = new BusyWorker();
+            var list = new PropertyObservableCollection<BusyWorker>(new List<BusyWorker> { worker });
+            list.Observe(w => w.Name);
+
+            Assert.Null(Record.Exception(() => worker.RaiseAllChanged()));
         }
     }
 }

@@ -34,5 +34,18 @@ namespace Spark.Tests.Utils
                 Assert.True(monitor.StopTimeUtc >= monitor.StartTimeUtc);
             }
         }
+
+        [Fact]
+        public void CpuStatistics_ClearValues_zeroes_the_process_count_with_the_other_samples()
+        {
+            var statistics = new CpuStatistics(1, 4, 8);
+            statistics.TotalThreadsNumber.Value = 2100;
+            statistics.TotalProcessesNumber.Value = 180;
+
+            statistics.ClearValues();
+
+            Assert.Equal(0, statistics.TotalThreadsNumber.Value);
+            Assert.Equal(0, statistics.TotalProcessesNumber.Value);
+        }
     }
 }

@@ -30,7 +30,14 @@ namespace Spark.UserControls.Presentation
 
 		private readonly IConventionsHandler conventions;
 		private ThumbnailsPreviewPopupView thumbnailsPreviewPopupView = null;
-		private CubeFaceType[] cubefaceType;
+		private readonly CubeFaceType[] cubefaceType = new CubeFaceType[]{ 
+			CubeFaceType.Left, 
+			CubeFaceType.Right, 
+			CubeFaceType.Top, 
+			CubeFaceType.Bottom, 
+			CubeFaceType.Front, 
+			CubeFaceType.Back
+		};
 
 		public ThumbnailsPreviewPopupViewModel(IMessageBroker broker, Utils.ISmartDispatcher dispatcher, IConventionsHandler conventions, ISystemTouchSupported systemTouchSupported, ICommonSettingsFactory commonSettingsFactory)
 			: base(broker, dispatcher, systemTouchSupported, commonSettingsFactory)
@@ -54,15 +61,6 @@ namespace Spark.UserControls.Presentation
 
 			if (Is3DThumbnailsActive) 
 			{
-				cubefaceType = new CubeFaceType[]{ 
-					CubeFaceType.Left, 
-					CubeFaceType.Right, 
-					CubeFaceType.Top, 
-					CubeFaceType.Bottom, 
-					CubeFaceType.Front, 
-					CubeFaceType.Back
-				};
-
 				Create3DCube();
 				RefreshCamera();
 			}
@@ -76,14 +74,6 @@ namespace Spark.UserControls.Presentation
 					{
 						if (Geometry == null)
 						{
-							cubefaceType = new CubeFaceType[]{ 
-								CubeFaceType.Left, 
-								CubeFaceType.Right, 
-								CubeFaceType.Top, 
-								CubeFaceType.Bottom, 
-								CubeFaceType.Front, 
-								CubeFaceType.Back
-							};
 							Create3DCube();
 						}
 						RefreshCamera();

@@ -24,7 +24,7 @@ namespace Spark.Interop.PluginManager
         /// <summary>
         /// Always returns 0; a null struct or a failed conversion simply raises no event.
         /// </summary>
-        private unsafe int DiscoveryDeviceFound(DiscoveryResult_struct* result, void* __unnamed001)
+        private unsafe int DiscoveryDeviceFound(DiscoveryResult_struct* result, void* context)
         {
             if (result != null)
             {
@@ -60,11 +60,11 @@ namespace Spark.Interop.PluginManager
             {
                 if (this.m_discoveryClient != null)
                 {
-                    DiscoveryClientWrapper* num = this.m_discoveryClient;
+                    DiscoveryClientWrapper* client = this.m_discoveryClient;
                     // The callback is cleared before the object is deleted, so nothing calls back
                     // into a freed client.
-                    NativeMethods.ClearCallback(num);
-                    NativeMethods.delete((void*)num, 8ul);
+                    NativeMethods.ClearCallback(client);
+                    NativeMethods.delete((void*)client, 8ul);
                     // Setting null makes a repeated Cleanup or Dispose skip the native delete.
                     this.m_discoveryClient = null;
                 }

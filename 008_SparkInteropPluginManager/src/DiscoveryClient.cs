@@ -64,7 +64,7 @@ namespace Spark.Interop.PluginManager
                     // The callback is cleared before the object is deleted, so nothing calls back
                     // into a freed client.
                     NativeMethods.ClearCallback(client);
-                    NativeMethods.delete((void*)client, 8ul);
+                    NativeMethods.delete(client, 8ul);
                     // Setting null makes a repeated Cleanup or Dispose skip the native delete.
                     this.m_discoveryClient = null;
                 }

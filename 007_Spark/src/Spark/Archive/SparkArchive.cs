@@ -39,7 +39,7 @@ namespace Spark.Archive
         /// <summary>
         /// Raises the OnArchiveMountedAndEnabled event (nothing happens without event subscribers)
         /// </summary>
-        protected void raise_OnArchiveMountedAndEnabled(object value0, EventArgs value1)
+        protected void raise_OnArchiveMountedAndEnabled(object sender, EventArgs e)
             {
             // Reading the field once into a local means a subscriber removed on another thread
             // between the null check and the call cannot cause a NullReferenceException.
@@ -47,7 +47,7 @@ namespace Spark.Archive
 
             if (handler != null)
                 {
-                handler(value0, value1);
+                handler(sender, e);
                 }
             }
 
@@ -59,7 +59,7 @@ namespace Spark.Archive
         /// <summary>
         /// Raises the OnArchiveMountPercentage event (nothing happens without event subscribers)
         /// </summary>
-        protected void raise_OnArchiveMountPercentage(object value0, SparkArchiveMountPercentageEventArgs value1)
+        protected void raise_OnArchiveMountPercentage(object sender, SparkArchiveMountPercentageEventArgs e)
             {
             // Same local-copy pattern, but here the caller supplies both sender and arguments,
             // whereas FireOnArchiveMountPercentage builds them itself.
@@ -67,7 +67,7 @@ namespace Spark.Archive
 
             if (handler != null)
                 {
-                handler(value0, value1);
+                handler(sender, e);
                 }
             }
 

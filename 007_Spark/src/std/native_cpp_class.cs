@@ -9,7 +9,7 @@ namespace std
 	public struct NativeVector
 	{
 		[SpecialName]
-		public extern unsafe static void CopyFrom(NativeVector * _this, NativeVector * _0);
+		public extern unsafe static void CopyFrom(NativeVector * _this, NativeVector * source);
 
 		[SpecialName]
 		public extern unsafe static void Destroy(NativeVector * _this);
@@ -22,7 +22,7 @@ namespace std
 	internal struct NativeObject
 	{
 		[SpecialName]
-		public unsafe static void CopyFrom(NativeObject * _this, NativeObject * _0)
+		public unsafe static void CopyFrom(NativeObject * _this, NativeObject * source)
 		{
 		}
 

@@ -692,7 +692,7 @@ namespace Spark.Interop.MediaSources
 		/// </summary>
 		protected uint GetAndLockManagedVideoBuffer(void** buffer, ulong size)
 		{
-			uint ret = 0u;
+			uint ret = ReturnCodes.SUCCESS;
 			try
 			{
 				var usedFrameBuffer = 
@@ -704,28 +704,28 @@ namespace Spark.Interop.MediaSources
 				}
 				else
 				{
-					ret = 21021u;
+					ret = ReturnCodes.ERROR_UNKNOWN;
 				}
 			}
 			catch (ArgumentException)
 			{
-				ret = 21020u;
+				ret = ReturnCodes.ERROR_INVALID_FRAME_SIZE_NEGATIVE_OR_ZERO;
 			}
 			catch (OverflowException)
 			{
-				ret = 21019u;
+				ret = ReturnCodes.ERROR_INVALID_FRAME_SIZE_LEAD_TO_OVERFLOW;
 			}
 			catch (System.IO.IOException)
 			{
-				ret = 21022u;
+				ret = ReturnCodes.ERROR_OUT_OF_MEMORY;
 			}
 			catch (System.TimeoutException)
 			{
-				ret = 21011u;
+				ret = ReturnCodes.ERROR_TIMED_OUT;
 			}
 			catch (Exception)
 			{
-				ret = 21021u;				
+				ret = ReturnCodes.ERROR_UNKNOWN;				
 			}
 
 			return ret;
@@ -736,7 +736,7 @@ namespace Spark.Interop.MediaSources
 		/// </summary>
 		protected uint UnlockManagedVideoBuffer(void* buffer)
 		{
-			uint ret = 0u;
+			uint ret = ReturnCodes.SUCCESS;
 			try
 			{
 				IntPtr pPtr = new IntPtr(buffer);
@@ -744,19 +744,19 @@ namespace Spark.Interop.MediaSources
 			}
 			catch (ArgumentException)
 			{
-				ret = 21020u;
+				ret = ReturnCodes.ERROR_INVALID_FRAME_SIZE_NEGATIVE_OR_ZERO;
 			}
 			catch (OverflowException)
 			{
-				ret = 21019u;
+				ret = ReturnCodes.ERROR_INVALID_FRAME_SIZE_LEAD_TO_OVERFLOW;
 			}
 			catch (System.IO.IOException)
 			{
-				ret = 21022u;
+				ret = ReturnCodes.ERROR_OUT_OF_MEMORY;
 			}
 			catch (Exception)
 			{
-				ret = 21021u;				
+				ret = ReturnCodes.ERROR_UNKNOWN;				
 			}
 
 			return ret;
@@ -780,47 +780,47 @@ namespace Spark.Interop.MediaSources
 
 		protected new void ThrowException(uint errorCode, string message)
 		{
-			if (errorCode != 0u)
+			if (errorCode != ReturnCodes.SUCCESS)
 			{
 				// Force throwing an RtspException on rtsp errors.
-				if (errorCode >= 1020400u && errorCode <= 1020551u)
+				if (errorCode >= ReturnCodes.RTSP_MIN_ERROR_STATUS_CODE && errorCode <= ReturnCodes.RTSP_MAX_STATUS_CODE)
 				{
 					throw new RtspException(message, errorCode);
 				}
 
 				switch (errorCode)
 				{
-					case 21000u:
+					case ReturnCodes.ERROR_BAD_ALLOC:
 						throw new BadAllocException(message);
 
-					case 21001u:
+					case ReturnCodes.ERROR_BUFFER_TOO_SHORT:
 						throw new BufferTooShortException(message);
 
-					case 21002u:
+					case ReturnCodes.ERROR_INVALID_BUFFER:
 						throw new InvalidBufferException(message);
 
-					case 21004u:
+					case ReturnCodes.ERROR_ARGUMENT_NULL:
 						throw new ArgumentNullException(message);
 
-					case 21005u:
+					case ReturnCodes.ERROR_INVALID_ARGUMENT:
 						throw new ArgumentException(message);
 
-					case 21006u:
+					case ReturnCodes.ERROR_NOT_INIT:
 						throw new NotInitException(message);
 
-					case 21008u:
+					case ReturnCodes.ERROR_OPERATION_NOT_VALID:
 						throw new InvalidOperationException(message);
 
-					case 21009u:
+					case ReturnCodes.ERROR_OPERATION_NOT_SUPPORTED:
 						throw new UnsupportedCommandException(message);
 
-					case 21011u:
+					case ReturnCodes.ERROR_TIMED_OUT:
 						throw new TimeoutException(message);
 
-					case 21100u:
+					case ReturnCodes.ERROR_NO_SUBSESSIONS:
 						throw new NoSubsessionsException(message);
 
-					case 21700u:
+					case ReturnCodes.ERROR_CODEC_NOT_SUPPORTED:
 						throw new Spark.Interop.MediaData.Exceptions.VideoCodecNotSupportedException(VideoCodecIds.Undefined, message);
 
 					default:

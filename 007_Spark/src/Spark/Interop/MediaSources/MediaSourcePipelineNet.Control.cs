@@ -70,8 +70,8 @@ namespace Spark.Interop.MediaSources
 				Internal.delete(cppStopTime, 8ul);
 			}
 
-			string errorMessageFormat2 = String.Format("Play(DateTime startTime, DateTime stopTime) - failed to play media source, error code = {0} - error description = {1} - [MediaSource id = {2}]", errorCode, GetErrorMessage(errorCode), Uid);
-			EnsureIsNotFailed(errorCode, errorMessageFormat2);
+			string errorMessage = String.Format("Play(DateTime startTime, DateTime stopTime) - failed to play media source, error code = {0} - error description = {1} - [MediaSource id = {2}]", errorCode, GetErrorMessage(errorCode), Uid);
+			EnsureIsNotFailed(errorCode, errorMessage);
 		}
 
 		public override void Play(float scale)

@@ -151,8 +151,7 @@ namespace Spark.Interop.MediaSources
 				// Deinitialize MediaSourcePipeline instance
 				if (m_mediaSourcePipeline != null)
 				{
-					var wrapper = m_mediaSourcePipeline;
-					Internal.DeleteMediaSourcePipelineWrapper(wrapper, 1u);
+					Internal.DeleteMediaSourcePipelineWrapper(m_mediaSourcePipeline, 1u);
 					m_mediaSourcePipeline = null;
 				}
 

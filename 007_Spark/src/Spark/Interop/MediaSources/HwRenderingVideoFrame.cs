@@ -26,8 +26,7 @@ namespace Spark.Interop.MediaSources
     {
       get
       {
-        HwRenderingVideoFrameWrapper* frame = m_hwRenderingVideoFrameWrapper;
-        if (frame != null)
+        if (m_hwRenderingVideoFrameWrapper != null)
         {
           return HwRenderingVideoFrameWrapper.NormalPlayTime(m_hwRenderingVideoFrameWrapper);
         }
@@ -39,8 +38,7 @@ namespace Spark.Interop.MediaSources
     {
       get
       {
-        HwRenderingVideoFrameWrapper* frame = m_hwRenderingVideoFrameWrapper;
-        if (frame != null)
+        if (m_hwRenderingVideoFrameWrapper != null)
         {
           return HwRenderingVideoFrameWrapper.FrameIndex(m_hwRenderingVideoFrameWrapper);
         }
@@ -55,8 +53,7 @@ namespace Spark.Interop.MediaSources
     {
       get
       {
-        HwRenderingVideoFrameWrapper* frame = m_hwRenderingVideoFrameWrapper;
-        if (frame != null)
+        if (m_hwRenderingVideoFrameWrapper != null)
         {
           return HwRenderingVideoFrameWrapper.Width(m_hwRenderingVideoFrameWrapper);
         }
@@ -71,8 +68,7 @@ namespace Spark.Interop.MediaSources
     {
       get
       {
-        HwRenderingVideoFrameWrapper* frame = m_hwRenderingVideoFrameWrapper;
-        if (frame != null)
+        if (m_hwRenderingVideoFrameWrapper != null)
         {
           return HwRenderingVideoFrameWrapper.Height(m_hwRenderingVideoFrameWrapper);
         }
@@ -87,8 +83,7 @@ namespace Spark.Interop.MediaSources
     {
       get
       {
-        HwRenderingVideoFrameWrapper* frame = m_hwRenderingVideoFrameWrapper;
-        if (frame != null)
+        if (m_hwRenderingVideoFrameWrapper != null)
         {
           return Convert.ToPixelFormat(
             HwRenderingVideoFrameWrapper.PixelFormat(m_hwRenderingVideoFrameWrapper)

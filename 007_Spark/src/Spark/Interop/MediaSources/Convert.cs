@@ -43,8 +43,7 @@ namespace Spark.Interop.MediaSources
     /// <returns>.NET object.</returns>
     public static unsafe System.TimeSpan ToTimeSpan(Utils.Cpp.TimeSpan* ptr)
     {
-      System.TimeSpan timeSpan = new System.TimeSpan(Utils.Cpp.TimeSpanWrapper.Ticks(ptr));
-      return timeSpan;
+      return new System.TimeSpan(Utils.Cpp.TimeSpanWrapper.Ticks(ptr));
     }
 
     /// <summary>

@@ -117,8 +117,8 @@ namespace Spark.Interop.MediaData
             SparkSingleImageFilesFormatParameters c = (SparkSingleImageFilesFormatParameters)a;
             SparkSingleImageFilesFormatParameters d = (SparkSingleImageFilesFormatParameters)b;
 
-            if ((c == (SparkSingleImageFilesFormatParameters)null)
-                    || (d == (SparkSingleImageFilesFormatParameters)null))
+            if ((c == null)
+                    || (d == null))
             {
                 return false;
             }

@@ -260,8 +260,8 @@ namespace Spark.Sdk.Cameras.Atomic
         /// Sends info.cgi with no data parameter, so the camera returns every info section at once,
         /// wrapped in InfoResponse.
         /// </summary>
-        private static Info StaticGetInfo(string host, ICredentials credentials = null, int port = 80,
-                                          IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static Info StaticGetInfo(string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT,
+                                          IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             string url = CGI_INFO;
             // The generic type argument chooses how the response body is parsed; InfoResponse
@@ -279,7 +279,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// test the property it expects.
         /// </summary>
         private static T StaticGetSpecificInfo<T>(DataType data, string host, ICredentials credentials = null,
-                                                  int port = 80, IWebProxy proxy = null, int timeout = 100 * 1000)
+                                                  int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
             where T : BaseResponse
         {
             // The enum member name is lowercased with the invariant culture so the query does not
@@ -298,8 +298,8 @@ namespace Spark.Sdk.Cameras.Atomic
             return StaticGetTime(Host, Credentials, Port, Proxy, Timeout);
         }
 
-        private static Time StaticGetTime(string host, ICredentials credentials = null, int port = 80,
-                                          IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static Time StaticGetTime(string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT,
+                                          IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             string url = CGI_TIME;
             // A request without a query only reads; no parameters are ever appended to this
@@ -381,8 +381,8 @@ namespace Spark.Sdk.Cameras.Atomic
         /// Reads the stored network configuration only; GetNetwork then overlays the live
         /// addressing values on it.
         /// </summary>
-        private static Network StaticGetNetwork(string host, ICredentials credentials = null, int port = 80,
-                                                IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static Network StaticGetNetwork(string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT,
+                                                IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             string url = CGI_NET;
             NetworkResponse response = SendRequestAndWaitForResponse<NetworkResponse>(host, url, credentials, port, proxy, timeout);
@@ -413,8 +413,8 @@ namespace Spark.Sdk.Cameras.Atomic
                                              int? rtspPort, int? rtspPort2,
                                              int? maxKbps, int? maxKbps2,
                                              ushort? sparkProtocolTcpPort, ushort? sparkProtocolTcpPortRange,
-                                             string host, ICredentials credentials = null, int port = 80,
-                                             IWebProxy proxy = null, int timeout = 100 * 1000)
+                                             string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT,
+                                             IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // The path is written out literally here instead of using CGI_NET. Every parameter
             // below starts with "&", so the query always begins right after this "?".
@@ -722,8 +722,8 @@ namespace Spark.Sdk.Cameras.Atomic
         ///<exception cref="ProtocolViolationException">Thrown when the camera respond with invalid data (data that makes no sense)</exception>
         ///<returns>The archive for the given ID.</returns>
         private static Stream StaticGetStreamArchive(string id, DateTime? startTime, DateTime? stopTime, uint? fn, uint? ln, string host,
-                                                     ICredentials credentials = null, int port = 80,
-                                                     IWebProxy proxy = null, int timeout = 100 * 1000)
+                                                     ICredentials credentials = null, int port = DEFAULT_HTTP_PORT,
+                                                     IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // The id check runs before the URL is built, so a rejected id stops the call before
             // any request is sent.
@@ -779,8 +779,8 @@ namespace Spark.Sdk.Cameras.Atomic
         ///<exception cref="ProtocolViolationException">Thrown when the camera respond with invalid data (data that makes no sense)</exception>
         ///<returns>An array of archives. Each index contains information about that specific stream. </returns>
         private static Stream[] StaticGetStreamsArchive(DateTime? startTime, DateTime? stopTime, uint? fn, uint? ln, string host,
-                                                        ICredentials credentials = null, int port = 80,
-                                                        IWebProxy proxy = null, int timeout = 100 * 1000)
+                                                        ICredentials credentials = null, int port = DEFAULT_HTTP_PORT,
+                                                        IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // With no bounds the URL stays bare, so the camera returns the archives of all
             // streams.
@@ -862,7 +862,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// <exception cref="ArgumentException">Thrown if the stream's ID is not valid.</exception>
         /// <exception cref="ProtocolViolationException">Thrown when the camera respond with invalid data (data that makes no sense)</exception>
         /// <returns>The archive state for the given stream's ID.</returns>
-        private static ArchiveState.Stream StaticGetStreamArchiveState(string id, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100*1000)
+        private static ArchiveState.Stream StaticGetStreamArchiveState(string id, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // Validation comes first, so an invalid id never reaches the network.
             EnsureThatIdIsValid(id);
@@ -886,7 +886,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// </summary>
         /// <exception cref="ProtocolViolationException">Thrown when the camera respond with invalid data (data that makes no sense)</exception>
         /// <returns>An array of archive states. Each index contains information about that specific stream's archive state.</returns>
-        private static ArchiveState.Stream[] StaticGetStreamArchiveState(string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100*1000)
+        private static ArchiveState.Stream[] StaticGetStreamArchiveState(string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // The bare endpoint without an id lists the state of all streams.
             string url = CGI_ARCHIVE_STATE;
@@ -918,7 +918,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// This overload is static and takes the connection settings explicitly; the instance
         /// method above supplies them from its properties.
         /// </summary>
-        private static System.IO.Stream GetLiveSnapshot(string id, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static System.IO.Stream GetLiveSnapshot(string id, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             EnsureThatIdIsValid(id);
             string url = string.Format("{0}?id={1}", CGI_LIVE_SNAPSHOT, id);
@@ -936,7 +936,7 @@ namespace Spark.Sdk.Cameras.Atomic
             return GetRecordingSnapshot(id, recId, time, Host, Credentials, Port, Proxy, Timeout);
         }
 
-        private static System.IO.Stream GetRecordingSnapshot(String id, String recid, DateTime time, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static System.IO.Stream GetRecordingSnapshot(String id, String recid, DateTime time, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             EnsureThatIdIsValid(id);
             // recid is placed in the query as given and is not checked the way the stream id is;
@@ -956,7 +956,7 @@ namespace Spark.Sdk.Cameras.Atomic
             return GetRecordingSnapshotData(id, recId, time, Host, Credentials, Port, Proxy, Timeout);
         }
 
-        private static RecordingSnapshotData GetRecordingSnapshotData(string id, string recid, DateTime time, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static RecordingSnapshotData GetRecordingSnapshotData(string id, string recid, DateTime time, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             EnsureThatIdIsValid(id);
             // The query matches the recording snapshot query exactly; only the endpoint differs.
@@ -1011,7 +1011,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// </summary>
         /// <param name="id">The stream id to return recording control information for.</param>
         /// <returns>A Stream Recording Control object with current recording control information about the specified stream ID.</returns>
-        private static Spark.Sdk.Cameras.Streams.RecordingControl.Stream StaticGetRecordingControl(string id, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100*1000)
+        private static Spark.Sdk.Cameras.Streams.RecordingControl.Stream StaticGetRecordingControl(string id, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // The id is checked before the URL is formed, as in every other single-stream request.
             EnsureThatIdIsValid(id);
@@ -1029,7 +1029,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// Gets Recording Control information about all streams.
         /// </summary>
         /// <returns>An array of Stream Recording Control objects containing information about the specific stream ID.</returns>
-        private Spark.Sdk.Cameras.Streams.RecordingControl.Stream[] StaticGetRecordingControl(string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100*1000)
+        private Spark.Sdk.Cameras.Streams.RecordingControl.Stream[] StaticGetRecordingControl(string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             string url = string.Format(CGI_RECORDING_CONTROL, new object[] { });
 
@@ -1068,7 +1068,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// <exception cref="NotSupportedException">Thrown when the method is not supported by this version of the SDK or camera</exception>
         /// <exception cref="ArgumentException">Thrown if any argument contains illegal or invalid values </exception>
         /// <exception cref="ProtocolViolationException">Thrown when the camera responds with invalid data (data that makes no sense)</exception>
-        private static void DoRecordingControl(string id, RecordingContext recordingContext, RecordingCommand recordingCommand, TimeSpan delay, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static void DoRecordingControl(string id, RecordingContext recordingContext, RecordingCommand recordingCommand, TimeSpan delay, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // Only the Recording context is accepted; any other value throws NotSupportedException
             // before the id is checked or any request is sent.
@@ -1110,7 +1110,7 @@ namespace Spark.Sdk.Cameras.Atomic
             StaticDoMoveTo(id, w, h, x, y, reference, m, t, Host, Credentials, Port, Proxy, Timeout);
         }
 
-        private static MoveTo StaticGetMoveTo(string id, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100*1000)
+        private static MoveTo StaticGetMoveTo(string id, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             EnsureThatIdIsValid(id);
             // A read sends only the id; any geometry parameter would turn the request into a move.
@@ -1124,7 +1124,7 @@ namespace Spark.Sdk.Cameras.Atomic
             return response.MoveTo;
         }
 
-        private static void StaticDoMoveTo(string id, int? w, int? h, int? x, int? y, Reference? reference, MoveToMethod? m, int? t, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100*1000)
+        private static void StaticDoMoveTo(string id, int? w, int? h, int? x, int? y, Reference? reference, MoveToMethod? m, int? t, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             // The id is validated before the geometry check, so an invalid id is reported first.
             EnsureThatIdIsValid(id);
@@ -1194,7 +1194,7 @@ namespace Spark.Sdk.Cameras.Atomic
         /// Unlike StaticDoMoveTo, nothing here requires a movement value, so the id alone is a
         /// valid request.
         /// </summary>
-        private static void StaticDoMove(string id, int? z, int? x, int? y, MoveMethod? m, string host, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100 * 1000)
+        private static void StaticDoMove(string id, int? z, int? x, int? y, MoveMethod? m, string host, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT)
         {
             EnsureThatIdIsValid(id);
             

@@ -871,8 +871,8 @@ namespace Spark.Sdk.Cameras.Axis
             return current;
         }
 
-        private static T SendRequestAndWaitForResponse<T>(string host, string cgiUri, string id = "", ICredentials credentials = null, int port = 80,
-            IWebProxy proxy = null, int timeout = 100000) where T : BaseResponse
+        private static T SendRequestAndWaitForResponse<T>(string host, string cgiUri, string id = "", ICredentials credentials = null, int port = DEFAULT_HTTP_PORT,
+            IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT) where T : BaseResponse
         {
             Uri fullUri = null;
             using (HttpWebResponse httpWebResponse = SendRequestAndWaitForResponse(out fullUri, host, cgiUri, credentials, port, proxy, timeout))

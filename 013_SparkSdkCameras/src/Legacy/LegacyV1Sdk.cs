@@ -883,7 +883,7 @@ namespace Spark.Sdk.Cameras.Legacy
         /// <param name="port">The port to connect to, default is 80.</param>
         /// <param name="proxy">The proxy to use or null if none.</param>
         /// <returns>Parsed response into response object. Throws exception if content is not recognized.</returns>
-        private static T SendRequestAndWaitForTextPlainResponse<T>(string host, string cgiUri, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100000) where T : BaseResponse
+        private static T SendRequestAndWaitForTextPlainResponse<T>(string host, string cgiUri, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT) where T : BaseResponse
         {
             T response = null;
             SendRequestWaitForResponseAndParseData(HttpWebResponseTextPlainContentTypeValidationFunc, httpWebResponse =>
@@ -926,7 +926,7 @@ namespace Spark.Sdk.Cameras.Legacy
         /// <param name="port">The port to connect to, default is 80.</param>
         /// <param name="proxy">The proxy to use or null if none.</param>
         /// <returns>Parsed response into response object. Throws exception if content is not recognized.</returns>
-        private static T SendRequestAndWaitForTextHtmlResponse<T>(string host, string cgiUri, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100000) where T : BaseResponse
+        private static T SendRequestAndWaitForTextHtmlResponse<T>(string host, string cgiUri, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT) where T : BaseResponse
         {
             T response = null;
             SendRequestWaitForResponseAndParseData(HttpWebResponseTextHtmlContentTypeValidationFunc, httpWebResponse =>
@@ -961,7 +961,7 @@ namespace Spark.Sdk.Cameras.Legacy
         /// <param name="port">The port to connect to, default is 80.</param>
         /// <param name="proxy">The proxy to use or null if none.</param>
         /// <returns>Parsed response into response object. Throws exception if content is not recognized.</returns>
-        internal static T UploadFileContentAndWaitForResponse<T>(string host, string cgiUri, Dictionary<string, object> parameters, ICredentials credentials = null, int port = 80, IWebProxy proxy = null, int timeout = 100000) where T : BaseResponse
+        internal static T UploadFileContentAndWaitForResponse<T>(string host, string cgiUri, Dictionary<string, object> parameters, ICredentials credentials = null, int port = DEFAULT_HTTP_PORT, IWebProxy proxy = null, int timeout = DEFAULT_HTTP_TIMEOUT) where T : BaseResponse
         {
             T response = null;
             UploadFileContentWaitForResponseAndParseData(HttpWebResponseTextHtmlContentTypeValidationFunc, httpWebResponse =>

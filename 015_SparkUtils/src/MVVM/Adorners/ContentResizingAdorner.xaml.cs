@@ -145,7 +145,7 @@ namespace Spark.Utils.MVVM.Adorners
         /// </summary>
         private static void IsAdornerVisible_PropertyChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
-            ((ContentResizingAdorner)(object)o).ShowOrHideAdornerInternal();
+            ((ContentResizingAdorner)o).ShowOrHideAdornerInternal();
         }
         #endregion
 

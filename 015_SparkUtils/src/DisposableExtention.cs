@@ -5,13 +5,11 @@ namespace Spark.Utils {
     public static class DisposableExtention {
 
         public static IDisposable<T> CreateWithFinalizer<T>(T value, Action<bool> disposeAction) {
-            AnonymousDisposableWithFinalizer<T> disposable = new AnonymousDisposableWithFinalizer<T>(value, disposeAction);
-            return disposable;
+            return new AnonymousDisposableWithFinalizer<T>(value, disposeAction);
         }
 
         public static IDisposable<T> Create<T>(T value, Action disposeAction) {
-            AnonymousDisposable<T> disposable = new AnonymousDisposable<T>(value, disposeAction);
-            return disposable;
+            return new AnonymousDisposable<T>(value, disposeAction);
         }
 
         private class AnonymousDisposableWithFinalizer<T> : IDisposable<T> {

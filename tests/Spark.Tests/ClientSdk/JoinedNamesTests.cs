@@ -7,8 +7,8 @@ using Xunit;
 namespace Spark.Tests.ClientSdk
 {
     /// <summary>
-    /// Values the first commit sets under one name and other parts read under another: the reader's
-    /// name finds what the producer wrote, and the text written stays the first commit's.
+    /// Values one part sets under one name and other parts read under another: the reader's
+    /// name finds what the producer wrote, and the text written stays the producer's.
     /// </summary>
     public class JoinedNamesTests : ExportPackageTests
     {

@@ -824,7 +824,7 @@ namespace Spark.Cameras.Export
                                     // set when OnStop reads them. This code is not in the
                                     // non-retryable list, so a retry still follows if attempts
                                     // remain.
-                                    ManageMediaSourceError(new Media.MediaSourceErrorArgs((uint)ReturnCodes.S_UNREACHABLE, "Camera is unreachable.", true));
+                                    ManageMediaSourceError(new Media.MediaSourceErrorArgs(ReturnCodes.S_UNREACHABLE, "Camera is unreachable.", true));
                                     exportPlayer.StopExport();
                                 }
                                 catch (Exception) { }
@@ -891,7 +891,7 @@ namespace Spark.Cameras.Export
                                     // so canWeRetryAfterFailure becomes false. The error is also
                                     // flagged unrecoverable, so OnStop goes to Failed without a
                                     // retry.
-                                    ManageMediaSourceError(new Media.MediaSourceErrorArgs((uint)ReturnCodes.E_ITEMBLOCKED, "Recorded stream expired.", true));
+                                    ManageMediaSourceError(new Media.MediaSourceErrorArgs(ReturnCodes.E_ITEMBLOCKED, "Recorded stream expired.", true));
                                     exportPlayer.Stop();
                                 }
                                 catch (Exception) { }
@@ -928,7 +928,7 @@ namespace Spark.Cameras.Export
                     {
                         try
                         {
-                            ManageMediaSourceError(new Media.MediaSourceErrorArgs((uint)ReturnCodes.E_EXPORTNOTPOSSIBLE, "Recorded stream export privilege lost.", true));
+                            ManageMediaSourceError(new Media.MediaSourceErrorArgs(ReturnCodes.E_EXPORTNOTPOSSIBLE, "Recorded stream export privilege lost.", true));
                             exportPlayer.Stop();
                         }
                         catch (Exception) { }
@@ -1125,29 +1125,29 @@ namespace Spark.Cameras.Export
             if (ReturnCodes.Succeded(e.ErrorCode))
                 return;
 
-            lastErrorCodeReceived = (uint)e.ErrorCode;
+            lastErrorCodeReceived = e.ErrorCode;
             // Example: with RetryAttemptsOnFailure 3, a code not in this list at RetryAttempt 2
             // stays retryable, but at RetryAttempt 3 it does not.
-            canWeRetryAfterFailure = e.ErrorCode != (uint)ReturnCodes.E_FAIL &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_ARCHIVENOTPRESENT &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_VIDEOCORRUPTED &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_NOTENOUGHSPACELEFT &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_PATHTOOLONG &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_UNSUPPORTEDVIDEOCODEC &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_UNSUPPORTEDAUDIOCODEC &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_ACCESSDENIED &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_NOTENOUGHMEMORY &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_NOTPERMITTED &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_ITEMBLOCKED &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_ITEMUNBLOCKED &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_STREAMCHANGED &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_INVALID_LIVE_TOKEN &&
-                                     e.ErrorCode != (uint)ReturnCodes.E_EXPORTNOTPOSSIBLE &&
+            canWeRetryAfterFailure = e.ErrorCode != ReturnCodes.E_FAIL &&
+                                     e.ErrorCode != ReturnCodes.E_ARCHIVENOTPRESENT &&
+                                     e.ErrorCode != ReturnCodes.E_VIDEOCORRUPTED &&
+                                     e.ErrorCode != ReturnCodes.E_NOTENOUGHSPACELEFT &&
+                                     e.ErrorCode != ReturnCodes.E_PATHTOOLONG &&
+                                     e.ErrorCode != ReturnCodes.E_UNSUPPORTEDVIDEOCODEC &&
+                                     e.ErrorCode != ReturnCodes.E_UNSUPPORTEDAUDIOCODEC &&
+                                     e.ErrorCode != ReturnCodes.E_ACCESSDENIED &&
+                                     e.ErrorCode != ReturnCodes.E_NOTENOUGHMEMORY &&
+                                     e.ErrorCode != ReturnCodes.E_NOTPERMITTED &&
+                                     e.ErrorCode != ReturnCodes.E_ITEMBLOCKED &&
+                                     e.ErrorCode != ReturnCodes.E_ITEMUNBLOCKED &&
+                                     e.ErrorCode != ReturnCodes.E_STREAMCHANGED &&
+                                     e.ErrorCode != ReturnCodes.E_INVALID_LIVE_TOKEN &&
+                                     e.ErrorCode != ReturnCodes.E_EXPORTNOTPOSSIBLE &&
                                      Statistics.RetryAttempt < Parameters.RetryAttemptsOnFailure;
 
             // Not enough bandwidth always produces its own message, even when the error can still
             // be retried.
-            if (e.ErrorCode == (uint)ReturnCodes.E_NOTENOUGHBANDWIDTH)
+            if (e.ErrorCode == ReturnCodes.E_NOTENOUGHBANDWIDTH)
             {
                 var message = string.Format(Strings.ExportProcessFailedNotEnoughBandwidth, Parameters.ExportProcessName, Parameters.Device.Name, Parameters.RecordedStream.Name);
                 FireOnExportMessageAdded(ExportMessageType.Error, message);
@@ -1168,20 +1168,20 @@ namespace Spark.Cameras.Export
 
                     switch (e.ErrorCode)
                     {
-                        case (uint)ReturnCodes.E_FAIL: messageTemplate = Strings.ExportProcessFailedNoWritePermission; break;
-                        case (uint)ReturnCodes.E_NOTENOUGHSPACELEFT: messageTemplate = Strings.ExportProcessFailedBecauseNotEnoughSpaceLeft; break;
-                        case (uint)ReturnCodes.E_PATHTOOLONG: messageTemplate = Strings.ExportProcessFailedDestinationPathTooLong; break;
-                        case (uint)ReturnCodes.S_CANCEL: case (uint)ReturnCodes.S_WAIT:
-                        case (uint)ReturnCodes.S_UNREACHABLE: messageTemplate = Strings.ExportProcessFailedBecauseAppWhereStopped; break;
-                        case (uint)ReturnCodes.E_NOTENOUGHMEMORY: case (uint)ReturnCodes.E_ACCESSDENIED:
-                        case (uint)ReturnCodes.E_NOTPERMITTED:
+                        case ReturnCodes.E_FAIL: messageTemplate = Strings.ExportProcessFailedNoWritePermission; break;
+                        case ReturnCodes.E_NOTENOUGHSPACELEFT: messageTemplate = Strings.ExportProcessFailedBecauseNotEnoughSpaceLeft; break;
+                        case ReturnCodes.E_PATHTOOLONG: messageTemplate = Strings.ExportProcessFailedDestinationPathTooLong; break;
+                        case ReturnCodes.S_CANCEL: case ReturnCodes.S_WAIT:
+                        case ReturnCodes.S_UNREACHABLE: messageTemplate = Strings.ExportProcessFailedBecauseAppWhereStopped; break;
+                        case ReturnCodes.E_NOTENOUGHMEMORY: case ReturnCodes.E_ACCESSDENIED:
+                        case ReturnCodes.E_NOTPERMITTED:
                             messageTemplate = Strings.ExportProcessFailedBecauseOutOfMemory;
                             if (!Environment.Is64BitProcess)
                             {
                                 messageTemplate = string.Format("{0}\n{1}", messageTemplate, Strings.X86StreamsPerformancesWarningMessage);
                             }
                             break;
-                        case (uint)ReturnCodes.E_UNSUPPORTEDVIDEOCODEC:
+                        case ReturnCodes.E_UNSUPPORTEDVIDEOCODEC:
                             // VideoRaw is reported when the stream has no video. Otherwise the
                             // codec of the first video stream is shown, together with the display
                             // name of the chosen format.
@@ -1197,7 +1197,7 @@ namespace Spark.Cameras.Export
                             messageTemplate = Strings.ExportProcessFailedVideoCodecNotSupportedByFormat;
                             message = string.Format(messageTemplate, Parameters.ExportProcessName, Parameters.Device.Name, videoCodecId, formatAsString);
                             break;
-                        case (uint)ReturnCodes.E_UNSUPPORTEDAUDIOCODEC:
+                        case ReturnCodes.E_UNSUPPORTEDAUDIOCODEC:
                             AudioCodecIds audioCodecId = AudioCodecIds.None;
                             if (exportPlayer.StreamInfo.HasAudio)
                             {
@@ -1209,12 +1209,12 @@ namespace Spark.Cameras.Export
                             messageTemplate = Strings.ExportProcessFailedAudioCodecNotSupportedByFormat;
                             message = string.Format(messageTemplate, Parameters.ExportProcessName, Parameters.Device.Name, audioCodecId, exportFormatAsString);
                             break;
-                        case (uint)ReturnCodes.E_ARCHIVENOTPRESENT: messageTemplate = Strings.ExportProcessFailedRecordingNotPresentAnymore; break;
-                        case (uint)ReturnCodes.E_VIDEOCORRUPTED: messageTemplate = Strings.ExportProcessFailedRecordingCorrupted; break;
-                        case (uint)ReturnCodes.E_ITEMBLOCKED: case (uint)ReturnCodes.E_ITEMUNBLOCKED: case (uint)ReturnCodes.E_STREAMCHANGED:
-                        case (uint)ReturnCodes.E_INVALID_LIVE_TOKEN:
+                        case ReturnCodes.E_ARCHIVENOTPRESENT: messageTemplate = Strings.ExportProcessFailedRecordingNotPresentAnymore; break;
+                        case ReturnCodes.E_VIDEOCORRUPTED: messageTemplate = Strings.ExportProcessFailedRecordingCorrupted; break;
+                        case ReturnCodes.E_ITEMBLOCKED: case ReturnCodes.E_ITEMUNBLOCKED: case ReturnCodes.E_STREAMCHANGED:
+                        case ReturnCodes.E_INVALID_LIVE_TOKEN:
                             messageTemplate = Strings.ExportProcessFailedBecauseRecordedStreamIsExpired; break;
-                        case (uint)ReturnCodes.E_EXPORTNOTPOSSIBLE: messageTemplate = Strings.ExportProcessFailedBecauseRecordedStreamExportPrivilegeWasLost; break;
+                        case ReturnCodes.E_EXPORTNOTPOSSIBLE: messageTemplate = Strings.ExportProcessFailedBecauseRecordedStreamExportPrivilegeWasLost; break;
                     }
 
                     // Only the codec cases build a complete message; all other templates are

@@ -707,7 +707,7 @@ namespace Spark.Cameras.Export
         /// </summary>
         void exportPlayer_OnDownloadError(object sender, Media.MediaSourceErrorArgs e)
         {
-            if (e.ErrorCode == 21804)
+            if (e.ErrorCode == ReturnCodes.ERROR_FORMAT_WRITE_TO_FILE_FAILED)
             {
                 consecutiveWriteErrors++;
                 if (consecutiveWriteErrors >= 10)

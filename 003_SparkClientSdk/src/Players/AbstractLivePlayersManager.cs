@@ -653,12 +653,12 @@ namespace Spark.Client.Sdk.Players
                                 // of this switch, and playback stays stopped.
                                 switch (mediaSource.LastError)
                                 {
-                                    case 21000:
-                                    case 21022:
-                                    case 21023:
-                                    case 21713:
-                                    case 22115:
-                                    case 22139:
+                                    case ReturnCodes.ERROR_BAD_ALLOC:
+                                    case ReturnCodes.ERROR_OUT_OF_MEMORY:
+                                    case ReturnCodes.ERROR_NO_AVAILABLE_BUFFERS_ON_THE_POOL:
+                                    case ReturnCodes.ERROR_CODEC_FAILED_TO_CREATE_MANAGED_BUFFER:
+                                    case ReturnCodes.ERROR_SPARK_PROTOCOL_CLIENT_PLAYER_GENERIC_ERROR:
+                                    case ReturnCodes.ERROR_SPARK_PROTOCOL_CLIENT_PLAYER_CREATION_TIMED_OUT:
                                         // The replay runs on a thread-pool task, so Play is not
                                         // called from inside the source's own status notification,
                                         // and this handler returns and releases its lock first.

@@ -348,7 +348,7 @@ namespace Spark.DAL
                         loadedFromPlain.commonSettingsFilename = string.Empty;
                     }
 
-                    return loadedFromPlain as CommonSettings;
+                    return loadedFromPlain;
                 }
             }
         }

@@ -54,7 +54,7 @@ namespace Spark.Client.Sdk.Export
         public ushort GripSize
         {
             get { return GetElementValue(() => GripSize, "0").ToSdkUInt16(); }
-            set { SetElementValue(() => GripSize, ((ushort)value).ToSdkString()); }
+            set { SetElementValue(() => GripSize, value.ToSdkString()); }
         }
 
         /// <summary>Getter for the 'label' element of the resource.</summary>

@@ -29,7 +29,7 @@ namespace Spark.Client.Sdk.Export
                 {
                     throw new System.ArgumentOutOfRangeException("LoadThreshold", value, string.Format("Value must be between {0} and {1}.", 0, 100));
                 }
-                SetElementValue(() => LoadThreshold, ((long)value).ToSdkString());
+                SetElementValue(() => LoadThreshold, value.ToSdkString());
             }
         }
 
@@ -38,7 +38,7 @@ namespace Spark.Client.Sdk.Export
         public ulong PhysicalSize
         {
             get { return GetElementValue(() => PhysicalSize, "0").ToSdkUInt64(); }
-            set { SetElementValue(() => PhysicalSize, ((ulong)value).ToSdkString()); }
+            set { SetElementValue(() => PhysicalSize, value.ToSdkString()); }
         }
 
         /// <summary>Getter and setter for the 'pagefilesize' element of the resource.</summary>
@@ -46,7 +46,7 @@ namespace Spark.Client.Sdk.Export
         public ulong PageFileSize
         {
             get { return GetElementValue(() => PageFileSize, "0").ToSdkUInt64(); }
-            set { SetElementValue(() => PageFileSize, ((ulong)value).ToSdkString()); }
+            set { SetElementValue(() => PageFileSize, value.ToSdkString()); }
         }
 
         /// <summary>Getter and setter for the 'virtualsize' element of the resource.</summary>
@@ -54,7 +54,7 @@ namespace Spark.Client.Sdk.Export
         public ulong VirtualSize
         {
             get { return GetElementValue(() => VirtualSize, "0").ToSdkUInt64(); }
-            set { SetElementValue(() => VirtualSize, ((ulong)value).ToSdkString()); }
+            set { SetElementValue(() => VirtualSize, value.ToSdkString()); }
         }
 
         /// <summary>Getter and setter for the 'critical' status of the resource.</summary>

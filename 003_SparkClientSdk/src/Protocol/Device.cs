@@ -1364,7 +1364,7 @@ namespace Spark.Client.Sdk.Protocol
                             result.PacketAnswer.GetData(data);
                         }
 
-                        return DeviceBackupConfigurationResult.FromAnswer(result.PacketAnswer.Result, (DeviceResultDetails)result.PacketAnswer.Details, (uint)dataLength, data);
+                        return DeviceBackupConfigurationResult.FromAnswer(result.PacketAnswer.Result, (DeviceResultDetails)result.PacketAnswer.Details, dataLength, data);
                     }
                     else
                         return DeviceBackupConfigurationResult.NoAnswer(result.CommandSent);

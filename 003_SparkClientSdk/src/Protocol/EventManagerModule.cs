@@ -271,7 +271,7 @@ namespace Spark.Client.Sdk.Protocol
             {
                 var packet = result.PacketAnswer;
                 var alarm = packet == null ? null : packet.Result.FirstOrDefault();
-                return alarm != null ? AlarmResult.FromAnswer((IAlarm)alarmFactory.Create(client,this, alarm)) : AlarmResult.NoAnswer(result.CommandSent);
+                return alarm != null ? AlarmResult.FromAnswer(alarmFactory.Create(client,this, alarm)) : AlarmResult.NoAnswer(result.CommandSent);
             });
         }
 

@@ -111,8 +111,7 @@ namespace Spark.Cameras
         /// </summary>
         public override Stream[] GetArchive(DateTime? startTime, DateTime? stopTime)
         {
-            var result = new Sdk.Cameras.Streams.Archive.Stream[0];
-            return result;
+            return new Sdk.Cameras.Streams.Archive.Stream[0];
         }
 
         /// <summary>
@@ -121,8 +120,7 @@ namespace Spark.Cameras
         /// </summary>
         public override Stream GetArchive(Guid encoderUid, DateTime? startTime, DateTime? stopTime)
         {
-            var result = new Sdk.Cameras.Streams.Archive.Stream();
-            return result;
+            return new Sdk.Cameras.Streams.Archive.Stream();
         }
 
         /// <summary>

@@ -157,8 +157,7 @@ namespace Spark.Client.Sdk.ControlKeyboards
         protected Device GetDevice()
         {
             var dInput = new DirectInput();
-            var joystick = new Joystick(dInput, Uid);
-            return joystick;
+            return new Joystick(dInput, Uid);
         }
 
         #region Overrided Methods

@@ -747,8 +747,7 @@ namespace Spark.Client.Sdk.Protocol
             using (System.IO.FileStream fs = System.IO.File.Open(srcFilename, System.IO.FileMode.Open,
                                                                  System.IO.FileAccess.Read, System.IO.FileShare.Read))
             {
-                var result = UploadFile(fs, dstFile);
-                return result;
+                return UploadFile(fs, dstFile);
             }
         }
 

@@ -318,11 +318,10 @@ namespace Spark.Protocol.Interop.Client
 
 		// the callback methods
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		private bool InternalOnAliveCallback(boost.uuids.uuid A_0)
+		private bool InternalOnAliveCallback(boost.uuids.uuid node_uid)
 		{
 			// Converts the native uuid to a Guid so it can key the managed node lookup.
-			var node_uid = Spark.Protocol.Interop.Convert.ToGuid(A_0);
-			var nodeObject = this.GetNode(node_uid);
+			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			// When GetNode yields null the event is skipped, yet the native side still gets true;
 			// this callback never returns false.
 			if (nodeObject != null)
@@ -336,10 +335,9 @@ namespace Spark.Protocol.Interop.Client
 		/// found, always return true.
 		/// </summary>
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		private bool InternalOnDeadCallback(boost.uuids.uuid A_0)
+		private bool InternalOnDeadCallback(boost.uuids.uuid node_uid)
 		{
-			var node_uid = Spark.Protocol.Interop.Convert.ToGuid(A_0);
-			var nodeObject = this.GetNode(node_uid);
+			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			if (nodeObject != null)
 			{
 				if (OnNodeDead != null) OnNodeDead(this, nodeObject);
@@ -350,10 +348,9 @@ namespace Spark.Protocol.Interop.Client
 		/// Follows the same resolve-then-raise steps for OnNodeConnected.
 		/// </summary>
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		private bool InternalOnConnectedCallback(boost.uuids.uuid A_0)
+		private bool InternalOnConnectedCallback(boost.uuids.uuid node_uid)
 		{
-			var node_uid = Spark.Protocol.Interop.Convert.ToGuid(A_0);
-			var nodeObject = this.GetNode(node_uid);
+			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			if (nodeObject != null)
 			{
 				if (OnNodeConnected != null) OnNodeConnected(this, nodeObject);
@@ -364,10 +361,9 @@ namespace Spark.Protocol.Interop.Client
 		/// Follows the same resolve-then-raise steps for OnNodeDisconnected.
 		/// </summary>
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		private bool InternalOnDisconnectedCallback(boost.uuids.uuid A_0)
+		private bool InternalOnDisconnectedCallback(boost.uuids.uuid node_uid)
 		{
-			var node_uid = Spark.Protocol.Interop.Convert.ToGuid(A_0);
-			var nodeObject = this.GetNode(node_uid);
+			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			if (nodeObject != null)
 			{
 				if (OnNodeDisconnected != null) OnNodeDisconnected(this, nodeObject);
@@ -378,10 +374,9 @@ namespace Spark.Protocol.Interop.Client
 		/// Follows the same resolve-then-raise steps for OnNodeSchema.
 		/// </summary>
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		private bool InternalOnSchemaCallback(boost.uuids.uuid A_0)
+		private bool InternalOnSchemaCallback(boost.uuids.uuid node_uid)
 		{
-			var node_uid = Spark.Protocol.Interop.Convert.ToGuid(A_0);
-			var nodeObject = this.GetNode(node_uid);
+			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			if (nodeObject != null)
 			{
 				if (OnNodeSchema != null) OnNodeSchema(this, nodeObject);
@@ -392,10 +387,9 @@ namespace Spark.Protocol.Interop.Client
 		/// Follows the same resolve-then-raise steps for OnNodePrivileges.
 		/// </summary>
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		private bool InternalOnPrivilegesCallback(boost.uuids.uuid A_0)
+		private bool InternalOnPrivilegesCallback(boost.uuids.uuid node_uid)
 		{
-			var node_uid = Spark.Protocol.Interop.Convert.ToGuid(A_0);
-			var nodeObject = this.GetNode(node_uid);
+			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			if (nodeObject != null)
 			{
 				if (OnNodePrivileges != null) OnNodePrivileges(this, nodeObject);
@@ -406,10 +400,9 @@ namespace Spark.Protocol.Interop.Client
 		/// Follows the same resolve-then-raise steps for OnNodeStatuses.
 		/// </summary>
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-		private bool InternalOnStatusesCallback(boost.uuids.uuid A_0)
+		private bool InternalOnStatusesCallback(boost.uuids.uuid node_uid)
 		{
-			var node_uid = Spark.Protocol.Interop.Convert.ToGuid(A_0);
-			var nodeObject = this.GetNode(node_uid);
+			var nodeObject = this.GetNode(Spark.Protocol.Interop.Convert.ToGuid(node_uid));
 			if (nodeObject != null)
 			{
 				if (OnNodeStatuses != null) OnNodeStatuses(this, nodeObject);
@@ -883,10 +876,10 @@ namespace Spark.Protocol.Interop.Client
 		internal bool m_timeoutpackets_busy = false;
 		internal System.Threading.Timer m_timeoutpackets_timer = null;
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
 			// True when called through Dispose(), false when called from the finalizer.
-			if (A_0)
+			if (disposing)
 			{
 				if (m_disposed) return;
 				try

@@ -164,11 +164,11 @@ namespace Spark.Protocol.Interop.Packet.Tcp
         #endregion
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] System.Boolean A_0)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] System.Boolean disposing)
         {
             // Dispose() passes true and reaches only the managed path; false runs the native
             // release instead.
-            if (A_0)
+            if (disposing)
             {
                 this.ReleaseManaged();
             }

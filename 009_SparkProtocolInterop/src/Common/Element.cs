@@ -29,34 +29,34 @@ namespace Spark.Protocol.Interop.Common
         public unsafe Element()
         {
             // Only raw memory at this point; no Element has been built in it yet.
-            Spark.Protocol.cppWrapper.Common.Element* _1_new =
+            Spark.Protocol.cppWrapper.Common.Element* block =
                 (Spark.Protocol.cppWrapper.Common.Element*) Spark.Protocol.cppWrapper.NativeMethods.@new(24UL);
             // Stays false until the in-place construction has returned, so the finally block can
             // tell a thrown construction from a completed one.
-            bool _2_constructed = false;
-            Spark.Protocol.cppWrapper.Common.Element* _3_element;
+            bool constructed = false;
+            Spark.Protocol.cppWrapper.Common.Element* element;
             try
             {
                 // A null block is not an error here: construction is skipped, the flag is still
                 // set, and the wrapper ends up holding null instead of throwing.
-                if (_1_new != null) {
-                    _3_element = Spark.Protocol.cppWrapper.NativeMethods.ConstructElement(_1_new); } else {
-                    _3_element = null; }
-                _2_constructed = true;
+                if (block != null) {
+                    element = Spark.Protocol.cppWrapper.NativeMethods.ConstructElement(block); } else {
+                    element = null; }
+                constructed = true;
             }
             finally
             {
                 // Reached with the flag false only when ConstructElement threw. The block is
                 // returned with the same 24-byte size it was requested with.
-                if (!_2_constructed)
+                if (!constructed)
                 {
-                    Spark.Protocol.cppWrapper.NativeMethods.delete((void*) _1_new, 24UL);
+                    Spark.Protocol.cppWrapper.NativeMethods.delete((void*) block, 24UL);
                 }
             }
 
             // Assigned only after construction succeeded, so the field never points at a
             // half-built object.
-            this.m_element = _3_element;
+            this.m_element = element;
         }
 
         /// <summary>
@@ -81,12 +81,10 @@ namespace Spark.Protocol.Interop.Common
         public unsafe virtual ValuesList Values
         {
             get {
-                Element.ValuesList _1_Element_ValuesList = (Element.ValuesList) null;
-                var _2_if__wham_test_28 = this.m_element;
-                if ((!( (_2_if__wham_test_28 == null) )))
+                if (this.m_element != null)
                 {
                     return new Element.ValuesList(this); }
-                return (_1_Element_ValuesList); }
+                return null; }
         }
 
         /// <summary>
@@ -192,29 +190,29 @@ namespace Spark.Protocol.Interop.Common
         /// </summary>
         public unsafe Resource()
         {
-            Spark.Protocol.cppWrapper.Common.Resource* _1_new =
+            Spark.Protocol.cppWrapper.Common.Resource* block =
                 (Spark.Protocol.cppWrapper.Common.Resource*) Spark.Protocol.cppWrapper.NativeMethods.@new(24UL);
-            bool _2_constructed = false;
-            Spark.Protocol.cppWrapper.Common.Resource* _3_resource;
+            bool constructed = false;
+            Spark.Protocol.cppWrapper.Common.Resource* resource;
             try
             {
-                if (_1_new != null) {
-                    _3_resource = Spark.Protocol.cppWrapper.NativeMethods.ConstructResource(_1_new); } else {
-                    _3_resource = null; }
-                _2_constructed = true;
+                if (block != null) {
+                    resource = Spark.Protocol.cppWrapper.NativeMethods.ConstructResource(block); } else {
+                    resource = null; }
+                constructed = true;
             }
             finally
             {
                 // True only when construction threw; the raw block is then returned with its
                 // original size.
-                if (!_2_constructed)
+                if (!constructed)
                 {
-                    Spark.Protocol.cppWrapper.NativeMethods.delete((void*) _1_new, 24UL);
+                    Spark.Protocol.cppWrapper.NativeMethods.delete((void*) block, 24UL);
                 }
             }
 
             // Set only after construction has finished; a null block from @new leaves this null.
-            this.m_resource = _3_resource;
+            this.m_resource = resource;
         }
 
         /// <summary>
@@ -366,21 +364,18 @@ namespace Spark.Protocol.Interop.Common
         /// exception from a handler is not caught here.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool InternalOnModuleAppearCallback(uuid A_0, uuid A_1)
+        private bool InternalOnModuleAppearCallback(uuid owner, uuid module)
         {
-            ModuleChangeEventHandler _2_Module_ModuleAppear_event_handler;
-            ModuleChangeEventArgs _3_value_1;
-            Guid _4_var_;
-            // The second uuid is converted first; both conversions run before any handler is
-            // called.
-            _4_var_ = Convert.ToGuid(A_1);
-            _3_value_1 = new ModuleChangeEventArgs(Convert.ToGuid(A_0), _4_var_);
+            ModuleChangeEventHandler handler;
+            ModuleChangeEventArgs args;
+            // Both conversions run before any handler is called.
+            args = new ModuleChangeEventArgs(Convert.ToGuid(owner), Convert.ToGuid(module));
             // Copies the field to a local first, so a remove on another thread between the null
             // test and the call cannot leave a null delegate to invoke.
-            _2_Module_ModuleAppear_event_handler = this.m_moduleappear_handler;
-            if ((! (_2_Module_ModuleAppear_event_handler == null))) {
-                _2_Module_ModuleAppear_event_handler((this)
-                    , _3_value_1); }
+            handler = this.m_moduleappear_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             // Always false, whatever the handlers do; handlers have no way to change this result.
             return false;
         }
@@ -389,17 +384,15 @@ namespace Spark.Protocol.Interop.Common
         /// Same path as the appear callback, but it feeds the ModuleExpire list.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool InternalOnModuleExpireCallback(uuid A_0, uuid A_1)
+        private bool InternalOnModuleExpireCallback(uuid owner, uuid module)
         {
-            ModuleChangeEventHandler _2_Module_ModuleExpire_event_handler;
-            ModuleChangeEventArgs _3_value_1;
-            Guid _4_var_;
-            _4_var_ = Convert.ToGuid(A_1);
-            _3_value_1 = new ModuleChangeEventArgs(Convert.ToGuid(A_0), _4_var_);
-            _2_Module_ModuleExpire_event_handler = this.m_moduleexpire_handler;
-            if ((! (_2_Module_ModuleExpire_event_handler == null))) {
-                _2_Module_ModuleExpire_event_handler((this)
-                    , _3_value_1); }
+            ModuleChangeEventHandler handler;
+            ModuleChangeEventArgs args;
+            args = new ModuleChangeEventArgs(Convert.ToGuid(owner), Convert.ToGuid(module));
+            handler = this.m_moduleexpire_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -408,17 +401,15 @@ namespace Spark.Protocol.Interop.Common
         /// subscribers. It always returns false.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool InternalOnResourceAppearCallback(uuid A_0, uuid A_1)
+        private bool InternalOnResourceAppearCallback(uuid owner, uuid resource)
         {
-            ResourceChangeEventHandler _2_Module_ResourceAppear_event_handler;
-            ResourceChangeEventArgs _3_value_1;
-            Guid _4_var_;
-            _4_var_ = Convert.ToGuid(A_1);
-            _3_value_1 = new ResourceChangeEventArgs(Convert.ToGuid(A_0), _4_var_);
-            _2_Module_ResourceAppear_event_handler = this.m_resourceappear_handler;
-            if ((! (_2_Module_ResourceAppear_event_handler == null))) {
-                _2_Module_ResourceAppear_event_handler((this)
-                    , _3_value_1); }
+            ResourceChangeEventHandler handler;
+            ResourceChangeEventArgs args;
+            args = new ResourceChangeEventArgs(Convert.ToGuid(owner), Convert.ToGuid(resource));
+            handler = this.m_resourceappear_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -427,17 +418,15 @@ namespace Spark.Protocol.Interop.Common
         /// subscribers see this notification.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool InternalOnResourceChangingCallback(uuid A_0, uuid A_1)
+        private bool InternalOnResourceChangingCallback(uuid owner, uuid resource)
         {
-            ResourceChangeEventHandler _2_Module_ResourceChanging_event_handler;
-            ResourceChangeEventArgs _3_value_1;
-            Guid _4_var_;
-            _4_var_ = Convert.ToGuid(A_1);
-            _3_value_1 = new ResourceChangeEventArgs(Convert.ToGuid(A_0), _4_var_);
-            _2_Module_ResourceChanging_event_handler = this.m_resourcechanging_handler;
-            if ((! (_2_Module_ResourceChanging_event_handler == null))) {
-                _2_Module_ResourceChanging_event_handler((this)
-                    , _3_value_1); }
+            ResourceChangeEventHandler handler;
+            ResourceChangeEventArgs args;
+            args = new ResourceChangeEventArgs(Convert.ToGuid(owner), Convert.ToGuid(resource));
+            handler = this.m_resourcechanging_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -446,17 +435,15 @@ namespace Spark.Protocol.Interop.Common
         /// callback above.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool InternalOnResourceChangeCallback(uuid A_0, uuid A_1)
+        private bool InternalOnResourceChangeCallback(uuid owner, uuid resource)
         {
-            ResourceChangeEventHandler _2_Module_ResourceChange_event_handler;
-            ResourceChangeEventArgs _3_value_1;
-            Guid _4_var_;
-            _4_var_ = Convert.ToGuid(A_1);
-            _3_value_1 = new ResourceChangeEventArgs(Convert.ToGuid(A_0), _4_var_);
-            _2_Module_ResourceChange_event_handler = this.m_resourcechange_handler;
-            if ((! (_2_Module_ResourceChange_event_handler == null))) {
-                _2_Module_ResourceChange_event_handler((this)
-                    , _3_value_1); }
+            ResourceChangeEventHandler handler;
+            ResourceChangeEventArgs args;
+            args = new ResourceChangeEventArgs(Convert.ToGuid(owner), Convert.ToGuid(resource));
+            handler = this.m_resourcechange_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -465,17 +452,15 @@ namespace Spark.Protocol.Interop.Common
         /// exist.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private bool InternalOnResourceExpireCallback(uuid A_0, uuid A_1)
+        private bool InternalOnResourceExpireCallback(uuid owner, uuid resource)
         {
-            ResourceChangeEventHandler _2_Module_ResourceExpire_event_handler;
-            ResourceChangeEventArgs _3_value_1;
-            Guid _4_var_;
-            _4_var_ = Convert.ToGuid(A_1);
-            _3_value_1 = new ResourceChangeEventArgs(Convert.ToGuid(A_0), _4_var_);
-            _2_Module_ResourceExpire_event_handler = this.m_resourceexpire_handler;
-            if ((! (_2_Module_ResourceExpire_event_handler == null))) {
-                _2_Module_ResourceExpire_event_handler((this)
-                    , _3_value_1); }
+            ResourceChangeEventHandler handler;
+            ResourceChangeEventArgs args;
+            args = new ResourceChangeEventArgs(Convert.ToGuid(owner), Convert.ToGuid(resource));
+            handler = this.m_resourceexpire_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -486,15 +471,15 @@ namespace Spark.Protocol.Interop.Common
         /// receive a managed value.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnPrivilegeAppearCallback(uuid A_0, br* A_1)
+        private unsafe bool InternalOnPrivilegeAppearCallback(uuid owner, br* privilege)
         {
-            PrivilegeChangeEventHandler _2_Module_PrivilegeAppear_event_handler;
-            PrivilegeChangeEventArgs _3_value_1;
-            _3_value_1 = new PrivilegeChangeEventArgs(Convert.ToGuid(A_0), Convert.ToString(A_1));
-            _2_Module_PrivilegeAppear_event_handler = this.m_privilegeappear_handler;
-            if ((! (_2_Module_PrivilegeAppear_event_handler == null))) {
-                _2_Module_PrivilegeAppear_event_handler((this)
-                    , _3_value_1); }
+            PrivilegeChangeEventHandler handler;
+            PrivilegeChangeEventArgs args;
+            args = new PrivilegeChangeEventArgs(Convert.ToGuid(owner), Convert.ToString(privilege));
+            handler = this.m_privilegeappear_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -503,15 +488,15 @@ namespace Spark.Protocol.Interop.Common
         /// subscribers.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnPrivilegeChangeCallback(uuid A_0, br* A_1)
+        private unsafe bool InternalOnPrivilegeChangeCallback(uuid owner, br* privilege)
         {
-            PrivilegeChangeEventHandler _2_Module_PrivilegeChange_event_handler;
-            PrivilegeChangeEventArgs _3_value_1;
-            _3_value_1 = new PrivilegeChangeEventArgs(Convert.ToGuid(A_0), Convert.ToString(A_1));
-            _2_Module_PrivilegeChange_event_handler = this.m_privilegechange_handler;
-            if ((! (_2_Module_PrivilegeChange_event_handler == null))) {
-                _2_Module_PrivilegeChange_event_handler((this)
-                    , _3_value_1); }
+            PrivilegeChangeEventHandler handler;
+            PrivilegeChangeEventArgs args;
+            args = new PrivilegeChangeEventArgs(Convert.ToGuid(owner), Convert.ToString(privilege));
+            handler = this.m_privilegechange_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -519,15 +504,15 @@ namespace Spark.Protocol.Interop.Common
         /// Same conversion, delivered to PrivilegeExpire subscribers; the result is always false.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnPrivilegeExpireCallback(uuid A_0, br* A_1)
+        private unsafe bool InternalOnPrivilegeExpireCallback(uuid owner, br* privilege)
         {
-            PrivilegeChangeEventHandler _2_Module_PrivilegeExpire_event_handler;
-            PrivilegeChangeEventArgs _3_value_1;
-            _3_value_1 = new PrivilegeChangeEventArgs(Convert.ToGuid(A_0), Convert.ToString(A_1));
-            _2_Module_PrivilegeExpire_event_handler = this.m_privilegeexpire_handler;
-            if ((! (_2_Module_PrivilegeExpire_event_handler == null))) {
-                _2_Module_PrivilegeExpire_event_handler((this)
-                    , _3_value_1); }
+            PrivilegeChangeEventHandler handler;
+            PrivilegeChangeEventArgs args;
+            args = new PrivilegeChangeEventArgs(Convert.ToGuid(owner), Convert.ToString(privilege));
+            handler = this.m_privilegeexpire_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -537,15 +522,15 @@ namespace Spark.Protocol.Interop.Common
         /// subscribers.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnStatusAppearCallback(uuid A_0, br* A_1)
+        private unsafe bool InternalOnStatusAppearCallback(uuid owner, br* status)
         {
-            StatusChangeEventHandler _2_Module_StatusAppear_event_handler;
-            StatusChangeEventArgs _3_value_1;
-            _3_value_1 = new StatusChangeEventArgs(Convert.ToGuid(A_0), Convert.ToString(A_1));
-            _2_Module_StatusAppear_event_handler = this.m_statusappear_handler;
-            if ((! (_2_Module_StatusAppear_event_handler == null))) {
-                _2_Module_StatusAppear_event_handler((this)
-                    , _3_value_1); }
+            StatusChangeEventHandler handler;
+            StatusChangeEventArgs args;
+            args = new StatusChangeEventArgs(Convert.ToGuid(owner), Convert.ToString(status));
+            handler = this.m_statusappear_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -553,15 +538,15 @@ namespace Spark.Protocol.Interop.Common
         /// Delivers the converted uuid and string to StatusChange subscribers.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnStatusChangeCallback(uuid A_0, br* A_1)
+        private unsafe bool InternalOnStatusChangeCallback(uuid owner, br* status)
         {
-            StatusChangeEventHandler _2_Module_StatusChange_event_handler;
-            StatusChangeEventArgs _3_value_1;
-            _3_value_1 = new StatusChangeEventArgs(Convert.ToGuid(A_0), Convert.ToString(A_1));
-            _2_Module_StatusChange_event_handler = this.m_statuschange_handler;
-            if ((! (_2_Module_StatusChange_event_handler == null))) {
-                _2_Module_StatusChange_event_handler((this)
-                    , _3_value_1); }
+            StatusChangeEventHandler handler;
+            StatusChangeEventArgs args;
+            args = new StatusChangeEventArgs(Convert.ToGuid(owner), Convert.ToString(status));
+            handler = this.m_statuschange_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 
@@ -569,15 +554,15 @@ namespace Spark.Protocol.Interop.Common
         /// Delivers the converted uuid and string to StatusExpire subscribers and returns false.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnStatusExpireCallback(uuid A_0, br* A_1)
+        private unsafe bool InternalOnStatusExpireCallback(uuid owner, br* status)
         {
-            StatusChangeEventHandler _2_Module_StatusExpire_event_handler;
-            StatusChangeEventArgs _3_value_1;
-            _3_value_1 = new StatusChangeEventArgs(Convert.ToGuid(A_0), Convert.ToString(A_1));
-            _2_Module_StatusExpire_event_handler = this.m_statusexpire_handler;
-            if ((! (_2_Module_StatusExpire_event_handler == null))) {
-                _2_Module_StatusExpire_event_handler((this)
-                    , _3_value_1); }
+            StatusChangeEventHandler handler;
+            StatusChangeEventArgs args;
+            args = new StatusChangeEventArgs(Convert.ToGuid(owner), Convert.ToString(status));
+            handler = this.m_statusexpire_handler;
+            if ((! (handler == null))) {
+                handler((this)
+                    , args); }
             return false;
         }
 

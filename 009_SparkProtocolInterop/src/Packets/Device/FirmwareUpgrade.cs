@@ -21,7 +21,7 @@ namespace Spark.Protocol.Interop.Packets.Device
         internal static unsafe Spark.Protocol.Interop.Packet.Ipc.Packet Create(global::Record093* packet) { return new FirmwareUpgrade((Spark.Protocol.cppWrapper.Packets.Device.FirmwareUpgrade*)packet); }
 
 		public delegate void OnStartedHandler(System.Object sender);
-		public delegate void OnProgressHandler(System.Object sender, System.Int32 __unnamed001);
+		public delegate void OnProgressHandler(System.Object sender, System.Int32 progress);
 		public delegate void OnCompletedHandler(System.Object sender);
 		public delegate void OnAbortedHandler(System.Object sender);
 

@@ -345,7 +345,7 @@ namespace Spark.Protocol.Interop.Client
             }
         }
         [SpecialName()]
-        protected Packet raise_OnReceivePacket(object value0, Packet value1)
+        protected Packet raise_OnReceivePacket(object sender, Packet packet)
         {
             // Copying to a local means a handler removed on another thread after the null check
             // cannot turn the call into a null reference.
@@ -354,7 +354,7 @@ namespace Spark.Protocol.Interop.Client
             {
                 // With several handlers the multicast call returns only the last handler's packet;
                 // earlier return values are discarded.
-                return eh((object)value0, value1);
+                return eh((object)sender, packet);
             }
             // No subscribers yields null.
             return null;

@@ -21,10 +21,10 @@ namespace Spark.Protocol.Interop.Client
 
         public delegate void OnLogHandler(int level, String str);
         public static event OnLogHandler OnLog;
-        protected static void raise_OnLog(int value0, String value1)
+        protected static void raise_OnLog(int level, String str)
         {
-            OnLogHandler sender = OnLog;
-            if (sender != null) sender(value0, value1);
+            OnLogHandler handler = OnLog;
+            if (handler != null) handler(level, str);
         }
 
         public static int Level

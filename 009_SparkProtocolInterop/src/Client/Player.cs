@@ -23,10 +23,10 @@ namespace Spark.Protocol.Interop.Client
 			/// Lets derived code fire OnRawMediaBuffer with any sender; it does nothing when no
 			/// handler is subscribed.
 			/// </summary>
-			protected void raise_OnRawMediaBuffer(object value0, IntPtr value1, UInt32 value2)
+			protected void raise_OnRawMediaBuffer(object sender, IntPtr mediabuffer_data, UInt32 mediabuffer_size)
 			{
 			if (OnRawMediaBuffer != null)
-				OnRawMediaBuffer(value0, value1, value2);
+				OnRawMediaBuffer(sender, mediabuffer_data, mediabuffer_size);
 			}
 
 
@@ -50,50 +50,50 @@ namespace Spark.Protocol.Interop.Client
 
 		public event OnVideoFrameHandler OnVideoFrame;
 
-			protected void raise_OnVideoFrame(object value0, DateTime value1, IntPtr value2, UInt32 value3, UInt16 value4, UInt16 value5, UInt16 value6, UInt32 value7, UInt32 value8, UInt32 value9, UInt32 value10)
+			protected void raise_OnVideoFrame(object sender, DateTime frame_timestamp, IntPtr decoded_data, UInt32 decoded_size, UInt16 decoded_stride, UInt16 decoded_size_width, UInt16 decoded_size_height, UInt32 source_geometry_left, UInt32 source_geometry_top, UInt32 source_geometry_width, UInt32 source_geometry_height)
 			{
 			if (OnVideoFrame != null)
-				OnVideoFrame(value0, value1, value2, value3, value4, value5, value6, value7, value8, value9, value10);
+				OnVideoFrame(sender, frame_timestamp, decoded_data, decoded_size, decoded_stride, decoded_size_width, decoded_size_height, source_geometry_left, source_geometry_top, source_geometry_width, source_geometry_height);
 			}
 		public delegate void OnTextFrameHandler(object sender, DateTime frame_timestamp, String text_frame);
 		public event OnTextFrameHandler OnTextFrame;
 
-			protected void raise_OnTextFrame(object value0, DateTime value1, String value2)
+			protected void raise_OnTextFrame(object sender, DateTime frame_timestamp, String text_frame)
 			{
 			if (OnTextFrame != null)
-				OnTextFrame(value0, value1, value2);
+				OnTextFrame(sender, frame_timestamp, text_frame);
 			}
 
 		public delegate void OnDecodeErrorHandler(object sender, DateTime frame_timestamp, UInt32 decode_error);
 		public event OnDecodeErrorHandler OnDecodeError;
-			protected void raise_OnDecodeError(object value0, DateTime value1, UInt32 value2)
+			protected void raise_OnDecodeError(object sender, DateTime frame_timestamp, UInt32 decode_error)
 			{
 			if (OnDecodeError != null)
-				OnDecodeError(value0, value1, value2);
+				OnDecodeError(sender, frame_timestamp, decode_error);
 			}
 		public delegate void OnStatusHandler(object sender, PlayerStatus oldstatus, PlayerStatus newstatus);
 		public event OnStatusHandler OnStatus;
-			protected void raise_OnStatus(object value0, PlayerStatus value1, PlayerStatus value2)
+			protected void raise_OnStatus(object sender, PlayerStatus oldstatus, PlayerStatus newstatus)
 			{
 			if (OnStatus != null)
-				OnStatus(value0, value1, value2);
+				OnStatus(sender, oldstatus, newstatus);
 			}
 
 		public delegate void OnStatisticsHandler(object sender, Statistics statistics);
 		public event OnStatisticsHandler OnStatistics;
-			protected void raise_OnStatistics(object value0, Statistics value1)
+			protected void raise_OnStatistics(object sender, Statistics statistics)
 			{
 			if (OnStatistics != null)
-				OnStatistics(value0, value1);
+				OnStatistics(sender, statistics);
 			}
 
 		public delegate void OnErrorHandler(object sender, ErrorCode error);
 		public event OnErrorHandler OnError;
 
-		protected void raise_OnError(object value0, ErrorCode value1)
+		protected void raise_OnError(object sender, ErrorCode error)
 		{
 			if (OnError != null)
-				OnError(value0, value1);
+				OnError(sender, error);
 		}
 
 		/// <summary>
@@ -102,10 +102,10 @@ namespace Spark.Protocol.Interop.Client
 		/// </summary>
 		public delegate void OnDecimationStatusHandler(object sender, [MarshalAs(UnmanagedType.U1)] bool status);
 		public event OnDecimationStatusHandler OnDecimationStatus;
-			protected void raise_OnDecimationStatus(object value0, [MarshalAs(UnmanagedType.U1)] bool value1)
+			protected void raise_OnDecimationStatus(object sender, [MarshalAs(UnmanagedType.U1)] bool status)
 			{
 			if (OnDecimationStatus != null)
-				OnDecimationStatus(value0, value1);
+				OnDecimationStatus(sender, status);
 			}
 
 		/// <summary>

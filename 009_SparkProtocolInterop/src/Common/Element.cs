@@ -600,11 +600,11 @@ namespace Spark.Protocol.Interop.Common
         /// pattern as the native callbacks. It does not take the accessor lock.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_ModuleAppear(object value0, ModuleChangeEventArgs value1)
+        protected void raise_ModuleAppear(object sender, ModuleChangeEventArgs args)
         {
-            ModuleChangeEventHandler _ModuleAppear_event_handler = m_moduleappear_handler;
-            if (_ModuleAppear_event_handler != null) {
-                _ModuleAppear_event_handler(value0, value1);
+            ModuleChangeEventHandler handler = m_moduleappear_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -629,11 +629,11 @@ namespace Spark.Protocol.Interop.Common
         /// Fires ModuleExpire for derived classes; nothing happens when there are no subscribers.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_ModuleExpire(object value0, ModuleChangeEventArgs value1)
+        protected void raise_ModuleExpire(object sender, ModuleChangeEventArgs args)
         {
-            ModuleChangeEventHandler _ModuleExpire_event_handler = m_moduleexpire_handler;
-            if (_ModuleExpire_event_handler != null) {
-                _ModuleExpire_event_handler(value0, value1);
+            ModuleChangeEventHandler handler = m_moduleexpire_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -659,11 +659,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises ResourceAppear from a copied snapshot of the list.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_ResourceAppear(object value0, ResourceChangeEventArgs value1)
+        protected void raise_ResourceAppear(object sender, ResourceChangeEventArgs args)
         {
-            ResourceChangeEventHandler _ResourceAppear_event_handler = m_resourceappear_handler;
-            if (_ResourceAppear_event_handler != null) {
-                _ResourceAppear_event_handler(value0, value1);
+            ResourceChangeEventHandler handler = m_resourceappear_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -689,11 +689,11 @@ namespace Spark.Protocol.Interop.Common
         /// runs this time, because the snapshot was already taken.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_ResourceChanging(object value0, ResourceChangeEventArgs value1)
+        protected void raise_ResourceChanging(object sender, ResourceChangeEventArgs args)
         {
-            ResourceChangeEventHandler _ResourceChanging_event_handler = m_resourcechanging_handler;
-            if (_ResourceChanging_event_handler != null) {
-                _ResourceChanging_event_handler(value0, value1);
+            ResourceChangeEventHandler handler = m_resourcechanging_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -719,11 +719,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises ResourceChange for derived classes from a copied snapshot.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_ResourceChange(object value0, ResourceChangeEventArgs value1)
+        protected void raise_ResourceChange(object sender, ResourceChangeEventArgs args)
         {
-            ResourceChangeEventHandler _ResourceChange_event_handler = m_resourcechange_handler;
-            if (_ResourceChange_event_handler != null) {
-                _ResourceChange_event_handler(value0, value1);
+            ResourceChangeEventHandler handler = m_resourcechange_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -749,11 +749,11 @@ namespace Spark.Protocol.Interop.Common
         /// method.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_ResourceExpire(object value0, ResourceChangeEventArgs value1)
+        protected void raise_ResourceExpire(object sender, ResourceChangeEventArgs args)
         {
-            ResourceChangeEventHandler _ResourceExpire_event_handler = m_resourceexpire_handler;
-            if (_ResourceExpire_event_handler != null) {
-                _ResourceExpire_event_handler(value0, value1);
+            ResourceChangeEventHandler handler = m_resourceexpire_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -778,11 +778,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises PrivilegeAppear for derived classes with arguments they supply themselves.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_PrivilegeAppear(object value0, PrivilegeChangeEventArgs value1)
+        protected void raise_PrivilegeAppear(object sender, PrivilegeChangeEventArgs args)
         {
-            PrivilegeChangeEventHandler _PrivilegeAppear_event_handler = m_privilegeappear_handler;
-            if (_PrivilegeAppear_event_handler != null) {
-                _PrivilegeAppear_event_handler(value0, value1);
+            PrivilegeChangeEventHandler handler = m_privilegeappear_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -807,11 +807,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises PrivilegeChange from a snapshot; does nothing when the list is null.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_PrivilegeChange(object value0, PrivilegeChangeEventArgs value1)
+        protected void raise_PrivilegeChange(object sender, PrivilegeChangeEventArgs args)
         {
-            PrivilegeChangeEventHandler _PrivilegeChange_event_handler = m_privilegechange_handler;
-            if (_PrivilegeChange_event_handler != null) {
-                _PrivilegeChange_event_handler(value0, value1);
+            PrivilegeChangeEventHandler handler = m_privilegechange_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -836,11 +836,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises PrivilegeExpire for derived classes.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_PrivilegeExpire(object value0, PrivilegeChangeEventArgs value1)
+        protected void raise_PrivilegeExpire(object sender, PrivilegeChangeEventArgs args)
         {
-            PrivilegeChangeEventHandler _PrivilegeExpire_event_handler = m_privilegeexpire_handler;
-            if (_PrivilegeExpire_event_handler != null) {
-                _PrivilegeExpire_event_handler(value0, value1);
+            PrivilegeChangeEventHandler handler = m_privilegeexpire_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -865,11 +865,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises StatusAppear from a copied snapshot.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_StatusAppear(object value0, StatusChangeEventArgs value1)
+        protected void raise_StatusAppear(object sender, StatusChangeEventArgs args)
         {
-            StatusChangeEventHandler _StatusAppear_event_handler = m_statusappear_handler;
-            if (_StatusAppear_event_handler != null) {
-                _StatusAppear_event_handler(value0, value1);
+            StatusChangeEventHandler handler = m_statusappear_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -894,11 +894,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises StatusChange for derived classes; does nothing when nobody is subscribed.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_StatusChange(object value0, StatusChangeEventArgs value1)
+        protected void raise_StatusChange(object sender, StatusChangeEventArgs args)
         {
-            StatusChangeEventHandler _StatusChange_event_handler = m_statuschange_handler;
-            if (_StatusChange_event_handler != null) {
-                _StatusChange_event_handler(value0, value1);
+            StatusChangeEventHandler handler = m_statuschange_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 
@@ -923,11 +923,11 @@ namespace Spark.Protocol.Interop.Common
         /// Raises StatusExpire from a snapshot, so a concurrent remove cannot cause a null call.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_StatusExpire(object value0, StatusChangeEventArgs value1)
+        protected void raise_StatusExpire(object sender, StatusChangeEventArgs args)
         {
-            StatusChangeEventHandler _StatusExpire_event_handler = m_statusexpire_handler;
-            if (_StatusExpire_event_handler != null) {
-                _StatusExpire_event_handler(value0, value1);
+            StatusChangeEventHandler handler = m_statusexpire_handler;
+            if (handler != null) {
+                handler(sender, args);
             }
         }
 

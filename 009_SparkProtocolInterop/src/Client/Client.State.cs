@@ -656,7 +656,7 @@ namespace Spark.Protocol.Interop.Client
 				var player_uid_ = Spark.Protocol.Interop.Convert.ToUid(player_uid);
 				return Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client_Ips(m_client, player_uid_);
 			}
-			return System.Convert.ToInt32(0);
+			return 0;
 		}
 
 		/// <summary>

@@ -354,7 +354,7 @@ namespace Spark.Protocol.Interop.Client
             {
                 // With several handlers the multicast call returns only the last handler's packet;
                 // earlier return values are discarded.
-                return eh((object)sender, packet);
+                return eh(sender, packet);
             }
             // No subscribers yields null.
             return null;

@@ -230,7 +230,7 @@ namespace Spark.Protocol.Interop.Client
             Dispose(true);
             // Called only after cleanup, so the runtime does not finalize this object and repeat
             // the release of the native resources.
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
         #endregion
     }

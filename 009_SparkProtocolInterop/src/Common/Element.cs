@@ -113,7 +113,7 @@ namespace Spark.Protocol.Interop.Common
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((System.Object)this));
+            GC.SuppressFinalize(this);
         }
 
         public partial class ValuesList : StringListProxy
@@ -252,7 +252,7 @@ namespace Spark.Protocol.Interop.Common
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((System.Object)this));
+            GC.SuppressFinalize(this);
         }
     }
 
@@ -956,7 +956,7 @@ namespace Spark.Protocol.Interop.Common
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((System.Object)this));
+            GC.SuppressFinalize(this);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration* memory = (Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration*)global::Module1.@new((uint)24);
+				Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration* memory = (Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration*)global::Module1.@new(24);
 				bool initialized = false;
 				Spark.Protocol.cppWrapper.Packets.Device.ExportConfiguration* native_packet;
 				try
@@ -46,7 +46,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 				{
 					if (!initialized)
 					{
-						global::Module1.delete(memory, (uint)24);
+						global::Module1.delete(memory, 24);
 					}
 				}
 				this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)native_packet;

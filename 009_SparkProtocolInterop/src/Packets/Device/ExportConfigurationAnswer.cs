@@ -28,7 +28,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 				}
 				
 
-				memory = (Spark.Protocol.cppWrapper.Packets.Device.ExportConfigurationAnswer*)global::Module1.@new((uint)24);
+				memory = (Spark.Protocol.cppWrapper.Packets.Device.ExportConfigurationAnswer*)global::Module1.@new(24);
 				
 				bool initialized = false;
 				try
@@ -48,7 +48,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 				{
 					if (!initialized)
 					{
-						global::Module1.delete(memory, (uint)24);
+						global::Module1.delete(memory, 24);
 					}
 				}
 				this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)native_packet;

@@ -14,7 +14,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packets.Device.ImportConfigurationAnswer* memory = (Spark.Protocol.cppWrapper.Packets.Device.ImportConfigurationAnswer*)global::Module1.@new((uint)24);
+				Spark.Protocol.cppWrapper.Packets.Device.ImportConfigurationAnswer* memory = (Spark.Protocol.cppWrapper.Packets.Device.ImportConfigurationAnswer*)global::Module1.@new(24);
 				bool initialized = false;
 				Spark.Protocol.cppWrapper.Packets.Device.ImportConfigurationAnswer* native_packet;
 				try
@@ -34,7 +34,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 				{
 					if (!initialized)
 					{
-						global::Module1.delete(memory, (uint)24);
+						global::Module1.delete(memory, 24);
 					}
 				}
 				this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)native_packet;

@@ -10,7 +10,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packets.Device.SetNtpSettingsAnswer* memory = (Spark.Protocol.cppWrapper.Packets.Device.SetNtpSettingsAnswer*)Module1.@new((uint)24);
+				Spark.Protocol.cppWrapper.Packets.Device.SetNtpSettingsAnswer* memory = (Spark.Protocol.cppWrapper.Packets.Device.SetNtpSettingsAnswer*)Module1.@new(24);
 				bool initialized = false;
 				Spark.Protocol.cppWrapper.Packets.Device.SetNtpSettingsAnswer* native_packet;
 				try
@@ -30,7 +30,7 @@ namespace Spark.Protocol.Interop.Packets.Device
 				{
 					if (!initialized)
 					{
-						Module1.delete(memory, (uint)24);
+						Module1.delete(memory, 24);
 					}
 				}
 				this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)native_packet;

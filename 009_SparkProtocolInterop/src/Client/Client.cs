@@ -33,25 +33,25 @@ namespace Spark.Protocol.Interop.Client
             // The flag stays false only if the construct call throws, and then the finally block
             // deletes the block; both branches set it, so a successful or null allocation never
             // reaches delete.
-            bool disposeNecessary = false;
+            bool constructed = false;
             try
             {
                 if (entity != null)
                 {
                     m_entity = Module1.ConstructNetworkEntity(entity);
-                    disposeNecessary = true;
+                    constructed = true;
                 }
                 else
                 {
                     // A null allocation leaves the wrapper holding a null pointer instead of
                     // throwing.
                     m_entity = null;
-                    disposeNecessary = true;
+                    constructed = true;
                 }
             }
             finally
             {
-                if (!disposeNecessary)
+                if (!constructed)
                 {
                     Module1.delete(entity, 24ul);
                 }
@@ -72,8 +72,7 @@ namespace Spark.Protocol.Interop.Client
         /// </summary>
         internal unsafe NetworkEntity(IntPtr handle)
         {
-            Spark.Protocol.cppWrapper.Client.NetworkEntity* entity = (Spark.Protocol.cppWrapper.Client.NetworkEntity*)handle.ToPointer();
-            m_entity = entity;
+            m_entity = (Spark.Protocol.cppWrapper.Client.NetworkEntity*)handle.ToPointer();
         }
         #endregion
 
@@ -111,23 +110,23 @@ namespace Spark.Protocol.Interop.Client
         {
             // create the new native object
             Spark.Protocol.cppWrapper.Client.BlacklistRule* rule = (Spark.Protocol.cppWrapper.Client.BlacklistRule*)Module1.@new(24ul);
-            bool disposeNecessary = false;
+            bool constructed = false;
             try
             {
                 if (rule != null)
                 {
                     m_rule = Module1.ConstructBlacklistRule(rule);
-                    disposeNecessary = true;
+                    constructed = true;
                 }
                 else
                 {
                     m_rule = null;
-                    disposeNecessary = true;
+                    constructed = true;
                 }
             }
             finally
             {
-                if (!disposeNecessary)
+                if (!constructed)
                 {
                     Module1.delete(rule, 24ul);
                 }
@@ -145,8 +144,7 @@ namespace Spark.Protocol.Interop.Client
         }
         internal unsafe BlacklistRule(IntPtr handle)
         {
-            Spark.Protocol.cppWrapper.Client.BlacklistRule* rule = (Spark.Protocol.cppWrapper.Client.BlacklistRule*)handle.ToPointer();
-            m_rule = rule;
+            m_rule = (Spark.Protocol.cppWrapper.Client.BlacklistRule*)handle.ToPointer();
         }
         #endregion
 
@@ -184,23 +182,23 @@ namespace Spark.Protocol.Interop.Client
         {
             // create the new native object
             Spark.Protocol.cppWrapper.Client.NetworkAuthority* authority = (Spark.Protocol.cppWrapper.Client.NetworkAuthority*)Module1.@new(24ul);
-            bool disposeNecessary = false;
+            bool constructed = false;
             try
             {
                 if (authority != null)
                 {
                     m_authority = Module1.ConstructNetworkAuthority(authority);
-                    disposeNecessary = true;
+                    constructed = true;
                 }
                 else
                 {
                     m_authority = null;
-                    disposeNecessary = true;
+                    constructed = true;
                 }
             }
             finally
             {
-                if (!disposeNecessary)
+                if (!constructed)
                 {
                     Module1.delete(authority, 24ul);
                 }
@@ -219,8 +217,7 @@ namespace Spark.Protocol.Interop.Client
         }
         internal unsafe NetworkAuthority(IntPtr handle)
         {
-            Spark.Protocol.cppWrapper.Client.NetworkAuthority* authority = (Spark.Protocol.cppWrapper.Client.NetworkAuthority*)handle.ToPointer();
-            m_authority = authority;
+            m_authority = (Spark.Protocol.cppWrapper.Client.NetworkAuthority*)handle.ToPointer();
         }
         #endregion
 
@@ -298,15 +295,15 @@ namespace Spark.Protocol.Interop.Client
         public unsafe Node(IntPtr handle, Client client)
             : this((Spark.Protocol.cppWrapper.Client.Node*)handle.ToPointer(), client)
         {
-            bool disposing = false;
+            bool constructed = false;
             try
             {
                 m_client = client;
-                disposing = true;
+                constructed = true;
             }
             finally
             {
-                if (!disposing)
+                if (!constructed)
                 {
                     ((IDisposable)this).Dispose();
                 }

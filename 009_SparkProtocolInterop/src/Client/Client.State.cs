@@ -232,9 +232,8 @@ namespace Spark.Protocol.Interop.Client
 					// Removing inside the foreach is followed at once by break, so the enumerator
 					// never advances over the changed list; if two instances share the same Uid,
 					// only the first found is removed.
-					foreach (var sKvP in s_clients_lookup)
+					foreach (var client in s_clients_lookup)
 					{
-						var client = sKvP;
 						if (client.Uid != client_uid)
 							continue;
 						s_clients_lookup.Remove(client);
@@ -501,11 +500,11 @@ namespace Spark.Protocol.Interop.Client
 			// The null check makes a second dispose harmless: the first run finalizes, deletes and
 			// nulls the pointer, so a later run finds nothing to free.
 			if (client != null)
-			{ Spark.Protocol.cppWrapper.Client.Client* client_ = client;
+			{
 				// The native client is finalized before its memory is released with the wrapper's
 				// delete.
-				Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client__Finalize(client_);
-				Spark.Protocol.cppWrapper.NativeMethods.delete((void*)client_, 176ul);
+				Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client__Finalize(client);
+				Spark.Protocol.cppWrapper.NativeMethods.delete((void*)client, 176ul);
 				client = null; }
 			// Writing null back to m_client is what makes every property and method above fall
 			// back to its default (false, 0 or Disconnected) after disposal.

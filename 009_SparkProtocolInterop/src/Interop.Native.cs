@@ -187,17 +187,17 @@ namespace Spark.Protocol.Interop
         public unsafe Certificate(string filename)
         {
             var block = (Spark.Protocol.cppWrapper.Certificate*)Module1.@new(16ul);
-            this.@_certificate = Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_Open(block, filename);
+            this._certificate = Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_Open(block, filename);
         }
 
         public unsafe string Filename
         {
-            get { return Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetFilename(this.@_certificate); }
+            get { return Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetFilename(this._certificate); }
         }
 
         public unsafe string Name
         {
-            get { return Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetName(this.@_certificate); }
+            get { return Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetName(this._certificate); }
         }
 
         /// <summary>The certificate's metadata as name/value pairs (its only reader, 014's certificate details, lists them so); the native side reports them as "name=value" items separated by commas.</summary>
@@ -205,7 +205,7 @@ namespace Spark.Protocol.Interop
         {
             get
             {
-                var metadata = Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetMetadata(this.@_certificate) ?? string.Empty;
+                var metadata = Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Certificate_GetMetadata(this._certificate) ?? string.Empty;
                 var pairs = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, string>>();
                 foreach (var item in metadata.Split(','))
                 {

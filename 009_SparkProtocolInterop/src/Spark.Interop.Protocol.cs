@@ -47,21 +47,21 @@ namespace Spark.Protocol.Interop
         /// </summary>
         private unsafe void ReleaseCertificate()
         {
-            if ((this.@_certificate == null))
+            if ((this._certificate == null))
             {
                 return;
             }
-            Spark.Protocol.cppWrapper.Certificate* certificate = this.@_certificate;
+            Spark.Protocol.cppWrapper.Certificate* certificate = this._certificate;
             Module1.agpx(certificate);
             Module1.delete(certificate, 16);
-            this.@_certificate = null;
+            this._certificate = null;
         }
 
         /// <summary>
         /// Owned by this instance from construction until ReleaseCertificate sets it to null; every
         /// public member reads it first.
         /// </summary>
-        private unsafe Spark.Protocol.cppWrapper.Certificate* @_certificate;
+        private unsafe Spark.Protocol.cppWrapper.Certificate* _certificate;
 
         /// <summary>
         /// Takes the pointer as given, with no null check. A null pointer makes Close, IsOpen and
@@ -69,7 +69,7 @@ namespace Spark.Protocol.Interop
         /// </summary>
         internal unsafe Certificate(Spark.Protocol.cppWrapper.Certificate* certificate)
         {
-            this.@_certificate = certificate;
+            this._certificate = certificate;
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Spark.Protocol.Interop
         /// </summary>
         public unsafe void Close()
         {
-            Spark.Protocol.cppWrapper.Certificate* certificate = this.@_certificate;
+            Spark.Protocol.cppWrapper.Certificate* certificate = this._certificate;
             if ((certificate == null))
             {
                 throw new InvalidOperationException("Inner unamanaged certificate objetc is null.");
@@ -91,7 +91,7 @@ namespace Spark.Protocol.Interop
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                Spark.Protocol.cppWrapper.Certificate* certificate = this.@_certificate;
+                Spark.Protocol.cppWrapper.Certificate* certificate = this._certificate;
                 if ((certificate == null))
                 {
                     throw new InvalidOperationException("Inner unamanaged certificate objetc is null.");
@@ -104,7 +104,7 @@ namespace Spark.Protocol.Interop
 
         public unsafe void Save()
         {
-            Spark.Protocol.cppWrapper.Certificate* certificate = this.@_certificate;
+            Spark.Protocol.cppWrapper.Certificate* certificate = this._certificate;
             if ((certificate == null))
             {
                 throw new InvalidOperationException("Inner unamanaged certificate objetc is null.");
@@ -126,11 +126,11 @@ namespace Spark.Protocol.Interop
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool AreKeysEqual(Certificate obj)
         {
-            Spark.Protocol.cppWrapper.Certificate* certificate = this.@_certificate;
+            Spark.Protocol.cppWrapper.Certificate* certificate = this._certificate;
             if (((certificate != null) 
                         && (obj != null)))
             {
-                Spark.Protocol.cppWrapper.Certificate* certificate2 = obj.@_certificate;
+                Spark.Protocol.cppWrapper.Certificate* certificate2 = obj._certificate;
                 if ((certificate2 == null))
                 {
                     return false;
@@ -146,11 +146,11 @@ namespace Spark.Protocol.Interop
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool AreEqual(Certificate obj)
         {
-            Spark.Protocol.cppWrapper.Certificate* certificate = this.@_certificate;
+            Spark.Protocol.cppWrapper.Certificate* certificate = this._certificate;
             if (((certificate != null) 
                         && (obj != null)))
             {
-                Spark.Protocol.cppWrapper.Certificate* certificate2 = obj.@_certificate;
+                Spark.Protocol.cppWrapper.Certificate* certificate2 = obj._certificate;
                 if ((certificate2 == null))
                 {
                     return false;
@@ -206,7 +206,7 @@ namespace Spark.Protocol.Interop
 
             internal unsafe Status(Spark.Protocol.cppWrapper.Common.Status* status)
             {
-                this.@m_status = status;
+                this.m_status = status;
             }
 
             /// <summary>

@@ -19,8 +19,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public DownloadFileAnswer(DownloadFile request, byte[] data, uint size, [MarshalAs(UnmanagedType.U1)] bool result) : base((Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFile*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 byte* ptr1 = null;
@@ -39,28 +39,28 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     {
                         ptr2 = global::Module1.akrq(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFile*) request.m_packet, ptr1, 
                             size, result);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
                 global::Module1.aoxj((void*) ptr1);
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

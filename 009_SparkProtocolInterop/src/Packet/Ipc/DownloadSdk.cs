@@ -15,8 +15,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public DownloadSdk(Guid target_uid, Guid sdk_uid) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) global::Module1.@new(0x18uL);
@@ -30,27 +30,27 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                         uuid = Spark.Protocol.Interop.Convert.ToUid(sdk_uid);
                         uuid2 = Spark.Protocol.Interop.Convert.ToUid(target_uid);
                         ptr2 = global::Module1.aksl(ptr, uuid2, uuid);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

@@ -13,8 +13,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public InterModulePacket(Guid type, Guid src_module, Guid dst_module, Guid dst_resource) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) global::Module1.@new(0x18uL);
@@ -32,27 +32,27 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                         uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
                         uuid4 = Spark.Protocol.Interop.Convert.ToUid(dst_resource);
                         ptr2 = global::Module1.akte(ptr, uuid, uuid2, uuid3, uuid4);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18L);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

@@ -93,9 +93,9 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public LogDownload(Guid uid, LogScope type, DateTime begin, DateTime end) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
         {
-            var flag1 = false;
+            var constructed = false;
             this.m_onentry_size = 0;
-            var flag = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload*) global::Module1.@new(0x18uL);
@@ -113,27 +113,27 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                                                                                  ToFileTime(begin),
                                                                              Spark.Protocol.Interop.Convert.
                                                                                  ToFileTime(end));
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18L);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

@@ -8,11 +8,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
 		public unsafe LogEnumFiles(Guid uid) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
-			bool flag = false;
+			bool completed = false;
 			try
 			{
 				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)Module1.@new(24ul);
-				bool flag2 = false;
+				bool constructed = false;
 				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet2;
 				try
 				{
@@ -20,25 +20,25 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					{
 						boost.uuids.uuid uid2 = Convert.ToUid(uid);
 						packet2 = Module1.akon(packet, uid2);
-						flag2 = true;
+						constructed = true;
 					}
 					else
 					{
 						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)0L;
-						flag2 = true;
+						constructed = true;
 					}
 				}
 				finally
 				{
-					if (!flag2)
+					if (!constructed)
 						Module1.delete((void*)packet, 24ul);
 				}
 				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
-				flag = true;
+				completed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!completed)
 					base.Dispose(true);
 			}
 		}

@@ -15,8 +15,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public LogGetLevel(Guid uid) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel*) global::Module1.@new(0x18uL);
@@ -28,27 +28,27 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
                         ptr2 = global::Module1.akqx(ptr, uuid);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

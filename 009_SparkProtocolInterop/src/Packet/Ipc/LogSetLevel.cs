@@ -15,8 +15,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public LogSetLevel(Guid uid, ushort level) : base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) global::Module1.@new(0x18uL);
@@ -28,27 +28,27 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
                         ptr2 = global::Module1.akql(ptr, uuid, level);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18L);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

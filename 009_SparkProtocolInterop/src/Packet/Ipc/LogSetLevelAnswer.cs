@@ -18,8 +18,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public LogSetLevelAnswer(LogSetLevel request, [MarshalAs(UnmanagedType.U1)] bool result) : base((Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevelAnswer*) global::Module1.@new(0x18uL);
@@ -29,27 +29,27 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     if (ptr != null)
                     {
                         ptr2 = global::Module1.akqs(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) request.m_packet, result);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

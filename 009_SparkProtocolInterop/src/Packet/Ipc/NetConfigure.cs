@@ -58,11 +58,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			) :
 			base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
-			bool flag = false;
+			bool completed = false;
 			try
 			{
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)Module1.@new(24ul);
-				bool flag2 = false;
+				bool constructed = false;
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet2;
 				try
 				{
@@ -70,25 +70,25 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
 						packet2 = Module1.aklv(packet, uid, (Spark.Protocol.Packet.Ipc.NetConfigure.request_type_t)request_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_type_t)write_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_flags_t)write_flags, configuration.m_configuration);
-						flag2 = true;
+						constructed = true;
 					}
 					else
 					{
 						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)0L;
-						flag2 = true;
+						constructed = true;
 					}
 				}
 				finally
 				{
-					if (!flag2)
+					if (!constructed)
 						Module1.delete((void*)packet, 24ul);
 				}
 				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
-				flag = true;
+				completed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!completed)
 					base.Dispose(true);
 			}
 		}

@@ -17,11 +17,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			) :
 			base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
-			bool flag = false;
+			bool completed = false;
 			try
 			{
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)Module1.@new(24ul);
-				bool flag2 = false;
+				bool constructed = false;
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet2;
 				try
 				{
@@ -29,25 +29,25 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					{
 						boost.uuids.uuid uid2 = Convert.ToUid(uid);
 						packet2 = Module1.akms(packet, uid2, (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
-						flag2 = true;
+						constructed = true;
 					}
 					else
 					{
 						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)0L;
-						flag2 = true;
+						constructed = true;
 					}
 				}
 				finally
 				{
-					if (!flag2)
+					if (!constructed)
 						Module1.delete((void*)packet, 24ul);
 				}
 				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
-				flag = true;
+				completed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!completed)
 					base.Dispose(true);
 			}
 		}

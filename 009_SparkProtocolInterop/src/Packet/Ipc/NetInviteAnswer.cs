@@ -11,11 +11,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			) :
 			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)0L)
 		{
-			bool flag = false;
+			bool completed = false;
 			try
 			{
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)Module1.@new(24ul);
-				bool flag2 = false;
+				bool constructed = false;
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet2;
 				try
 				{
@@ -23,25 +23,25 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					{
 						boost.uuids.uuid uid = Convert.ToUid(result);
 						packet2 = Module1.akkq(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), uid, details);
-						flag2 = true;
+						constructed = true;
 					}
 					else
 					{
 						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)0L;
-						flag2 = true;
+						constructed = true;
 					}
 				}
 				finally
 				{
-					if (!flag2)
+					if (!constructed)
 						Module1.delete((void*)packet, 24ul);
 				}
 				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
-				flag = true;
+				completed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!completed)
 					base.Dispose(true);
 			}
 		}

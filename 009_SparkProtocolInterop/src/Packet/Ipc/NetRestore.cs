@@ -12,11 +12,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			) :
 			base((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)null)
 		{
-			bool flag = false;
+			bool completed = false;
 			try
 			{
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)Module1.@new(24ul);
-				bool flag2 = false;
+				bool constructed = false;
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore* packet2;
 				try
 				{
@@ -24,25 +24,25 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
 						packet2 = Module1.akkx(packet, uid, hardreset);
-						flag2 = true;
+						constructed = true;
 					}
 					else
 					{
 						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)0L;
-						flag2 = true;
+						constructed = true;
 					}
 				}
 				finally
 				{
-					if (!flag2)
+					if (!constructed)
 						Module1.delete((void*)packet, 24ul);
 				}
 				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
-				flag = true;
+				completed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!completed)
 					base.Dispose(true);
 			}
 		}

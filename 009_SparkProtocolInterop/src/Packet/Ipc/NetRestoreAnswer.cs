@@ -11,36 +11,36 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			) :
 			base((Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)0L)
 		{
-			bool flag = false;
+			bool completed = false;
 			try
 			{
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer*)Module1.@new(24ul);
-				bool flag2 = false;
+				bool constructed = false;
 				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer* packet2;
 				try
 				{
 					if(packet != null)
 					{
 						packet2 = Module1.aklq(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
-						flag2 = true;
+						constructed = true;
 					}
 					else
 					{
 						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestoreAnswer*)0L;
-						flag2 = true;
+						constructed = true;
 					}
 				}
 				finally
 				{
-					if (!flag2)
+					if (!constructed)
 						Module1.delete((void*)packet, 24ul);
 				}
 				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
-				flag = true;
+				completed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!completed)
 					base.Dispose(true);
 			}
 		}

@@ -16,8 +16,8 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 
         unsafe public UploadFileAnswer(UploadFile request, [MarshalAs(UnmanagedType.U1)] bool result) : base((Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*) global::Module1.@new(0x18uL);
@@ -27,27 +27,27 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     if (ptr != null)
                     {
                         ptr2 = global::Module1.aksg(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

@@ -19,8 +19,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
         unsafe public AlarmAssignAnswer(AlarmAssignRequest request,  [MarshalAs(UnmanagedType.U1)] bool result, OpResultDetails details) : base((Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignAnswer*) global::Module1.@new(0x18uL);
@@ -31,27 +31,27 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                     {
                         ptr2 = global::Module1.afzl(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) request.m_packet, result, 
                             (Spark.Protocol.Packets.Alarms.opresult_details_t) details);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

@@ -11,8 +11,8 @@ namespace Spark.Protocol.Interop.Packets.Alarms
 
         unsafe public UserAlarmsQueryRequest(Guid user_uid, DateTime begin, DateTime end, Guid src_module, Guid dst_module) : base((Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) null)
         {
-            var flag1 = false;
-            var flag = false;
+            var constructed = false;
+            var completed = false;
             try
             {
                 var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest*) global::Module1.@new(0x18uL);
@@ -31,27 +31,27 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(begin),
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(end),
                                                                              uuid2, uuid3);
-                        flag1 = true;
+                        constructed = true;
                     }
                     else
                     {
                         ptr2 = null;
-                        flag1 = true;
+                        constructed = true;
                     }
                 }
                 finally
                 {
-                    if (!flag1)
+                    if (!constructed)
                     {
                         global::Module1.delete((void*) ptr, 0x18uL);
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                flag = true;
+                completed = true;
             }
             finally
             {
-                if (!flag)
+                if (!completed)
                 {
                     base.Dispose(true);
                 }

@@ -36,7 +36,7 @@ internal static class Convert
     {
         try
         {
-            return TimeSpan.FromMilliseconds((double)(value / 10000ul));
+            return TimeSpan.FromMilliseconds((double)(value / TimeSpan.TicksPerMillisecond));
         }
         catch (Exception)
         {

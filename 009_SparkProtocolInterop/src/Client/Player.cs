@@ -158,9 +158,9 @@ namespace Spark.Protocol.Interop.Client
 		   UInt32 size_var = (UInt32)size;
 			// The local copy makes the null check and the call use the same delegate, even if a
 			// handler unsubscribes in between.
-			OnRawMediaBufferHandler temp__local = OnRawMediaBuffer;
-			if (temp__local != null)
-				temp__local(this, buffer_var, size_var);
+			OnRawMediaBufferHandler handler = OnRawMediaBuffer;
+			if (handler != null)
+				handler(this, buffer_var, size_var);
 			return true;
 			}
 
@@ -168,9 +168,9 @@ namespace Spark.Protocol.Interop.Client
 		unsafe private bool InternalOnVideoFrameCallback (UInt64 frame_timestamp,byte* decoded_data,UInt32 decoded_size,UInt16 decoded_stride,UInt16 decoded_width,UInt16 decoded_height,UInt32 source_geometry_x,UInt32 source_geometry_y,UInt32 source_geometry_width,UInt32 source_geometry_height)	{
 			IntPtr decoded_data_var = (IntPtr)decoded_data;
 		 	DateTime frame_timestamp_var = Convert.ToDateTime(frame_timestamp);
-		  	OnVideoFrameHandler temp__local = OnVideoFrame;
-		   if (temp__local != null)
-				temp__local(this, frame_timestamp_var, decoded_data_var, decoded_size, decoded_stride, decoded_width,decoded_height,
+		  	OnVideoFrameHandler handler = OnVideoFrame;
+		   if (handler != null)
+				handler(this, frame_timestamp_var, decoded_data_var, decoded_size, decoded_stride, decoded_width,decoded_height,
 						source_geometry_x,source_geometry_y,source_geometry_width,source_geometry_height);
 			return true;
 		}
@@ -181,34 +181,34 @@ namespace Spark.Protocol.Interop.Client
 		[return : MarshalAs(UnmanagedType.U1)]
 		private bool InternalOnDecodeErrorCallback (UInt64 frame_timestamp,UInt32 decode_error)	{
 		 DateTime frame_timestamp_var = Convert.ToDateTime(frame_timestamp);
-			OnDecodeErrorHandler temp__local = OnDecodeError;
-			if (temp__local != null)
-				temp__local(this, frame_timestamp_var, decode_error);
+			OnDecodeErrorHandler handler = OnDecodeError;
+			if (handler != null)
+				handler(this, frame_timestamp_var, decode_error);
 			return true;
 		}
 
 		[return : MarshalAs(UnmanagedType.U1)]
 		private bool InternalOnStatusCallback (PlayerStatusSDK oldstatus,PlayerStatusSDK newstatus)	{
-			OnStatusHandler temp__local = OnStatus;
-			if (temp__local != null)
-				temp__local(this, (PlayerStatus)oldstatus, (PlayerStatus)newstatus);
+			OnStatusHandler handler = OnStatus;
+			if (handler != null)
+				handler(this, (PlayerStatus)oldstatus, (PlayerStatus)newstatus);
 			return true;
 		}
 
 		[return : MarshalAs(UnmanagedType.U1)]
 		private bool InternalOnErrorCallback(Spark.Protocol.Client.SDK.Player.ErrorCode error)
 		{
-			OnErrorHandler temp__local = OnError;
-			if (temp__local != null)
-				temp__local(this, (ErrorCode)error);
+			OnErrorHandler handler = OnError;
+			if (handler != null)
+				handler(this, (ErrorCode)error);
 			return true;
 		}
 
 		[return : MarshalAs(UnmanagedType.U1)]
 		private bool InternalOnDecimationStatusCallback ([MarshalAs(UnmanagedType.U1)] bool status)	{
-			OnDecimationStatusHandler temp__local = OnDecimationStatus;
-			if (temp__local != null)
-				temp__local(this, status);
+			OnDecimationStatusHandler handler = OnDecimationStatus;
+			if (handler != null)
+				handler(this, status);
 			return true;
 		}
 

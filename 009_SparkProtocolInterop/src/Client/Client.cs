@@ -323,7 +323,7 @@ namespace Spark.Protocol.Interop.Client
 
         #region Events
         public delegate Packet OnReceivePacketHandler(object sender, Packet packet);
-        private OnReceivePacketHandler Const_OnReceivePacket;
+        private OnReceivePacketHandler m_onreceivepacket_handler;
         /// <summary>
         /// Synchronized accessors lock on this instance, so concurrent add and remove calls cannot
         /// overwrite each other's Combine or Remove result.
@@ -333,12 +333,12 @@ namespace Spark.Protocol.Interop.Client
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                Const_OnReceivePacket = (OnReceivePacketHandler)System.Delegate.Combine(Const_OnReceivePacket, value);
+                m_onreceivepacket_handler = (OnReceivePacketHandler)System.Delegate.Combine(m_onreceivepacket_handler, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                Const_OnReceivePacket = (OnReceivePacketHandler)System.Delegate.Remove(Const_OnReceivePacket, value);
+                m_onreceivepacket_handler = (OnReceivePacketHandler)System.Delegate.Remove(m_onreceivepacket_handler, value);
             }
         }
         [SpecialName()]
@@ -346,12 +346,12 @@ namespace Spark.Protocol.Interop.Client
         {
             // Copying to a local means a handler removed on another thread after the null check
             // cannot turn the call into a null reference.
-            OnReceivePacketHandler eh = Const_OnReceivePacket;
-            if (eh != null)
+            OnReceivePacketHandler handler = m_onreceivepacket_handler;
+            if (handler != null)
             {
                 // With several handlers the multicast call returns only the last handler's packet;
                 // earlier return values are discarded.
-                return eh(sender, packet);
+                return handler(sender, packet);
             }
             // No subscribers yields null.
             return null;

@@ -572,7 +572,7 @@ namespace Spark.Protocol.Interop.Client
 		/// </summary>
 		public unsafe ushort ServerPort
 		{
-			get { var client = m_client; return (client != null) ? Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client_GetPort(client) : System.Convert.ToUInt16(0); }
+			get { var client = m_client; return (client != null) ? Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client_GetPort(client) : (ushort)0; }
 			set { var client = m_client; if (client != null) Spark.Protocol.cppWrapper.NativeMethods.Spark_Protocol_Client_Stdlib_Client_SetPort(client, value); }
 		}
 

@@ -20,80 +20,80 @@ namespace Spark.Protocol.cppWrapper
         /// <summary>Request wire id to answer wire id.</summary>
         internal static readonly Dictionary<Guid, Guid> AnswerOf = new Dictionary<Guid, Guid>
         {
-            { Module1.foh.g, Module1.fof.g }, // Authenticate
-            { Module1.fnx.g, Module1.fnv.g }, // CreateResource
-            { Module1.fnt.g, Module1.fnr.g }, // SetResource
-            { Module1.fnp.g, Module1.fnn.g }, // DeleteResource
-            { Module1.fnl.g, Module1.fnj.g }, // NetAdd
-            { Module1.fnh.g, Module1.fnf.g }, // NetDelete
-            { Module1.fnd.g, Module1.fnb.g }, // NetBlack
-            { Module1.fmz.g, Module1.fmx.g }, // NetUnblack
-            { Module1.fmv.g, Module1.fmt.g }, // NetInvite
-            { Module1.fmr.g, Module1.fmp.g }, // NetRestore
-            { Module1.fmn.g, Module1.fml.g }, // NetConfigure
-            { Module1.fmj.g, Module1.fmh.g }, // NetDownload
-            { Module1.fmf.g, Module1.fmd.g }, // NetUpload
-            { Module1.flz.g, Module1.flx.g }, // LogEnumFiles
-            { Module1.flv.g, Module1.flt.g }, // LogDownload
-            { Module1.fln.g, Module1.fll.g }, // LogDownloadFile
-            { Module1.flj.g, Module1.flh.g }, // LogSetLevel
-            { Module1.flf.g, Module1.fld.g }, // LogGetLevel
-            { Module1.flb.g, Module1.fkz.g }, // DownloadFile
-            { Module1.fkx.g, Module1.fkv.g }, // UploadFile
-            { Module1.fkt.g, Module1.fkr.g }, // DownloadSdk
-            { Module1.fwz.g, Module1.fwx.g }, // StreamCreate
-            { Module1.fwv.g, Module1.fwt.g }, // StreamDestroy
-            { Module1.fwr.g, Module1.fwp.g }, // StreamAction
-            { Module1.fwn.g, Module1.fwl.g }, // StreamAction
-            { Module1.fwj.g, Module1.fwh.g }, // StreamAction
-            { Module1.fwb.g, Module1.fvz.g }, // RecordingTimestamps
-            { Module1.fvx.g, Module1.fvv.g }, // RecordingSize
-            { Module1.fvt.g, Module1.fvr.g }, // RecordingAction
-            { Module1.fvp.g, Module1.fvn.g }, // ArchiveDataErase
-            { Module1.fvl.g, Module1.fvj.g }, // SetAuxStatus
-            { Module1.fvh.g, Module1.fvf.g }, // Download
-            { Module1.fvd.g, Module1.fvb.g }, // Upload
-            { Module1.fpv.g, Module1.fpt.g }, // Download
-            { Module1.fpq.g, Module1.fpo.g }, // Download
-            { Module1.fuz.g, Module1.fux.g }, // Reboot
-            { Module1.fuv.g, Module1.fut.g }, // RebootStatus
-            { Module1.fur.g, Module1.fup.g }, // FactoryDefaults
-            { Module1.fun.g, Module1.ful.g }, // SupportedDevices
-            { Module1.fuj.g, Module1.fuh.g }, // ConfigurationOptions
-            { Module1.fuf.g, Module1.fud.g }, // FirmwareUpgrade
-            { Module1.fub.g, Module1.ftz.g }, // FirmwareUpgradeStatus
-            { Module1.ftx.g, Module1.ftv.g }, // GetDateAndTime
-            { Module1.ftt.g, Module1.ftr.g }, // SetDateAndTime
-            { Module1.ftp.g, Module1.ftn.g }, // GetNtpSettings
-            { Module1.ftl.g, Module1.ftj.g }, // SetNtpSettings
-            { Module1.fth.g, Module1.ftf.g }, // GetDnsSettings
-            { Module1.ftd.g, Module1.ftb.g }, // SetDnsSettings
-            { Module1.fsz.g, Module1.fsx.g }, // ExportConfiguration
-            { Module1.fsv.g, Module1.fst.g }, // ImportConfiguration
-            { Module1.fsr.g, Module1.fsp.g }, // GetNetworkProtocols
-            { Module1.fsn.g, Module1.fsl.g }, // SetNetworkProtocols
-            { Module1.fsj.g, Module1.fsh.g }, // GetNetworkInterfaces
-            { Module1.fsf.g, Module1.fsd.g }, // SetNetworkInterface
-            { Module1.fsb.g, Module1.frz.g }, // EventsHistoryQueryRequest
-            { Module1.frr.g, Module1.frp.g }, // AlarmAssignRequest
-            { Module1.frn.g, Module1.frl.g }, // AlarmBeingManaged
-            { Module1.frj.g, Module1.frh.g }, // AlarmAckRequest
-            { Module1.frf.g, Module1.frd.g }, // UserAlarmsQueryRequest
-            { Module1.frb.g, Module1.fqz.g }, // AlarmsHistoryQueryRequest
-            { Module1.fqx.g, Module1.fqv.g }, // AlarmsQueryRequest
-            { Module1.fqt.g, Module1.fqr.g }, // ActivateAlarmRequest
-            { Module1.fqp.g, Module1.fqn.g }, // NearbyAlarmForResourceRequest
-            { Module1.fpg.g, Module1.fpe.g }, // DiscoveryProtocols
+            { Module1.AuthenticateId.g, Module1.AuthenticateAnswerId.g }, // Authenticate
+            { Module1.CreateResourceId.g, Module1.CreateResourceAnswerId.g }, // CreateResource
+            { Module1.SetResourceId.g, Module1.SetResourceAnswerId.g }, // SetResource
+            { Module1.DeleteResourceId.g, Module1.DeleteResourceAnswerId.g }, // DeleteResource
+            { Module1.NetAddId.g, Module1.NetAddAnswerId.g }, // NetAdd
+            { Module1.NetDeleteId.g, Module1.NetDeleteAnswerId.g }, // NetDelete
+            { Module1.NetBlackId.g, Module1.NetBlackAnswerId.g }, // NetBlack
+            { Module1.NetUnblackId.g, Module1.NetUnblackAnswerId.g }, // NetUnblack
+            { Module1.NetInviteId.g, Module1.NetInviteAnswerId.g }, // NetInvite
+            { Module1.NetRestoreId.g, Module1.NetRestoreAnswerId.g }, // NetRestore
+            { Module1.NetConfigureId.g, Module1.NetConfigureAnswerId.g }, // NetConfigure
+            { Module1.NetDownloadId.g, Module1.NetDownloadAnswerId.g }, // NetDownload
+            { Module1.NetUploadId.g, Module1.NetUploadAnswerId.g }, // NetUpload
+            { Module1.LogEnumFilesId.g, Module1.LogEnumFilesAnswerId.g }, // LogEnumFiles
+            { Module1.LogDownloadId.g, Module1.LogDownloadAnswerId.g }, // LogDownload
+            { Module1.LogDownloadFileId.g, Module1.LogDownloadFileAnswerId.g }, // LogDownloadFile
+            { Module1.LogSetLevelId.g, Module1.LogSetLevelAnswerId.g }, // LogSetLevel
+            { Module1.LogGetLevelId.g, Module1.LogGetLevelAnswerId.g }, // LogGetLevel
+            { Module1.DownloadFileId.g, Module1.DownloadFileAnswerId.g }, // DownloadFile
+            { Module1.UploadFileId.g, Module1.UploadFileAnswerId.g }, // UploadFile
+            { Module1.DownloadSdkId.g, Module1.DownloadSdkAnswerId.g }, // DownloadSdk
+            { Module1.StreamCreateId.g, Module1.StreamCreateAnswerId.g }, // StreamCreate
+            { Module1.StreamDestroyId.g, Module1.StreamDestroyAnswerId.g }, // StreamDestroy
+            { Module1.LiveStreamActionId.g, Module1.LiveStreamActionAnswerId.g }, // StreamAction
+            { Module1.PlaybackStreamActionId.g, Module1.PlaybackStreamActionAnswerId.g }, // StreamAction
+            { Module1.ExportStreamActionId.g, Module1.ExportStreamActionAnswerId.g }, // StreamAction
+            { Module1.RecordingTimestampsId.g, Module1.RecordingTimestampsAnswerId.g }, // RecordingTimestamps
+            { Module1.RecordingSizeId.g, Module1.RecordingSizeAnswerId.g }, // RecordingSize
+            { Module1.RecordingActionId.g, Module1.RecordingActionAnswerId.g }, // RecordingAction
+            { Module1.ArchiveDataEraseId.g, Module1.ArchiveDataEraseAnswerId.g }, // ArchiveDataErase
+            { Module1.SetAuxStatusId.g, Module1.SetAuxStatusAnswerId.g }, // SetAuxStatus
+            { Module1.FileTransferDownloadId.g, Module1.FileTransferDownloadAnswerId.g }, // Download
+            { Module1.FileTransferUploadId.g, Module1.FileTransferUploadAnswerId.g }, // Upload
+            { Module1.EvaPerimeterCredentialTransferDownloadId.g, Module1.EvaPerimeterCredentialTransferDownloadAnswerId.g }, // Download
+            { Module1.EvaPerimeterStreamConstraintsDownloadId.g, Module1.EvaPerimeterStreamConstraintsDownloadAnswerId.g }, // Download
+            { Module1.RebootId.g, Module1.RebootAnswerId.g }, // Reboot
+            { Module1.RebootStatusId.g, Module1.RebootStatusAnswerId.g }, // RebootStatus
+            { Module1.FactoryDefaultsId.g, Module1.FactoryDefaultsAnswerId.g }, // FactoryDefaults
+            { Module1.SupportedDevicesId.g, Module1.SupportedDevicesAnswerId.g }, // SupportedDevices
+            { Module1.ConfigurationOptionsId.g, Module1.ConfigurationOptionsAnswerId.g }, // ConfigurationOptions
+            { Module1.FirmwareUpgradeId.g, Module1.FirmwareUpgradeAnswerId.g }, // FirmwareUpgrade
+            { Module1.FirmwareUpgradeStatusId.g, Module1.FirmwareUpgradeStatusAnswerId.g }, // FirmwareUpgradeStatus
+            { Module1.GetDateAndTimeId.g, Module1.GetDateAndTimeAnswerId.g }, // GetDateAndTime
+            { Module1.SetDateAndTimeId.g, Module1.SetDateAndTimeAnswerId.g }, // SetDateAndTime
+            { Module1.GetNtpSettingsId.g, Module1.GetNtpSettingsAnswerId.g }, // GetNtpSettings
+            { Module1.SetNtpSettingsId.g, Module1.SetNtpSettingsAnswerId.g }, // SetNtpSettings
+            { Module1.GetDnsSettingsId.g, Module1.GetDnsSettingsAnswerId.g }, // GetDnsSettings
+            { Module1.SetDnsSettingsId.g, Module1.SetDnsSettingsAnswerId.g }, // SetDnsSettings
+            { Module1.ExportConfigurationId.g, Module1.ExportConfigurationAnswerId.g }, // ExportConfiguration
+            { Module1.ImportConfigurationId.g, Module1.ImportConfigurationAnswerId.g }, // ImportConfiguration
+            { Module1.GetNetworkProtocolsId.g, Module1.GetNetworkProtocolsAnswerId.g }, // GetNetworkProtocols
+            { Module1.SetNetworkProtocolsId.g, Module1.SetNetworkProtocolsAnswerId.g }, // SetNetworkProtocols
+            { Module1.GetNetworkInterfacesId.g, Module1.GetNetworkInterfacesAnswerId.g }, // GetNetworkInterfaces
+            { Module1.SetNetworkInterfaceId.g, Module1.SetNetworkInterfaceAnswerId.g }, // SetNetworkInterface
+            { Module1.EventsHistoryQueryRequestId.g, Module1.EventsHistoryQueryAnswerId.g }, // EventsHistoryQueryRequest
+            { Module1.AlarmAssignRequestId.g, Module1.AlarmAssignAnswerId.g }, // AlarmAssignRequest
+            { Module1.AlarmBeingManagedId.g, Module1.AlarmBeingManagedAnswerId.g }, // AlarmBeingManaged
+            { Module1.AlarmAckRequestId.g, Module1.AlarmAckAnswerId.g }, // AlarmAckRequest
+            { Module1.UserAlarmsQueryRequestId.g, Module1.UserAlarmsQueryAnswerId.g }, // UserAlarmsQueryRequest
+            { Module1.AlarmsHistoryQueryRequestId.g, Module1.AlarmsHistoryQueryAnswerId.g }, // AlarmsHistoryQueryRequest
+            { Module1.AlarmsQueryRequestId.g, Module1.AlarmsQueryAnswerId.g }, // AlarmsQueryRequest
+            { Module1.ActivateAlarmRequestId.g, Module1.ActivateAlarmAnswerId.g }, // ActivateAlarmRequest
+            { Module1.NearbyAlarmForResourceRequestId.g, Module1.NearbyAlarmForResourceAnswerId.g }, // NearbyAlarmForResourceRequest
+            { Module1.DiscoveryProtocolsId.g, Module1.DiscoveryProtocolsAnswerId.g }, // DiscoveryProtocols
             { Module1.fpc.g, Module1.fpa.g }, // HostIdRequest
             { Module1.foy.g, Module1.fow.g }, // Upload
-            { Module1.fpm.g, Module1.fpk.g }, // Discovery
-            { Module1.fqj.g, Module1.fql.g }, // PresetOperation
-            { Module1.fqh.g, Module1.fql.g }, // TourOperation
-            { Module1.fqf.g, Module1.fql.g }, // FocusOperation
-            { Module1.fqd.g, Module1.fql.g }, // IrisOperation
-            { Module1.fqb.g, Module1.fql.g }, // ZoomOperation
-            { Module1.fpz.g, Module1.fql.g }, // StopOperation
-            { Module1.fpx.g, Module1.fql.g }, // MoveOperation
+            { Module1.DiscoveryId.g, Module1.DiscoveryResultId.g }, // Discovery
+            { Module1.PresetOperationId.g, Module1.PTZOperationResultId.g }, // PresetOperation
+            { Module1.TourOperationId.g, Module1.PTZOperationResultId.g }, // TourOperation
+            { Module1.FocusOperationId.g, Module1.PTZOperationResultId.g }, // FocusOperation
+            { Module1.IrisOperationId.g, Module1.PTZOperationResultId.g }, // IrisOperation
+            { Module1.ZoomOperationId.g, Module1.PTZOperationResultId.g }, // ZoomOperation
+            { Module1.StopOperationId.g, Module1.PTZOperationResultId.g }, // StopOperation
+            { Module1.MoveOperationId.g, Module1.PTZOperationResultId.g }, // MoveOperation
         };
 
         private readonly TcpListener m_listener;
@@ -234,14 +234,14 @@ namespace Spark.Protocol.cppWrapper
             NativeHeap.Set(requestBlock, request);
             try
             {
-                if (request.Type == Module1.fwb.g) // recording timestamps: the recorded intervals inside the asked range
+                if (request.Type == Module1.RecordingTimestampsId.g) // recording timestamps: the recorded intervals inside the asked range
                 {
                     var min = DateTime.FromFileTimeUtc((long)(ulong)request["min"]);
                     var max = DateTime.FromFileTimeUtc((long)(ulong)request["max"]);
                     var filter = request["filter"] != null ? TimeSpan.FromTicks((long)(ulong)request["filter"]) : TimeSpan.Zero;
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", RecordedIntervals(min, max, filter));
                 }
-                if (request.Type == Module1.fvx.g) // recording size: the bytes recorded inside the asked range
+                if (request.Type == Module1.RecordingSizeId.g) // recording size: the bytes recorded inside the asked range
                 {
                     var min = DateTime.FromFileTimeUtc((long)(ulong)request["min"]);
                     var max = DateTime.FromFileTimeUtc((long)(ulong)request["max"]);
@@ -249,7 +249,7 @@ namespace Spark.Protocol.cppWrapper
                     foreach (var interval in RecordedIntervals(min, max, TimeSpan.Zero)) size += (long)(interval.Item2 - interval.Item1).TotalSeconds * BytesPerSecond;
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", size);
                 }
-                if (request.Type == Module1.frr.g) // assignment: refused (already assigned) when the alarm already has that assignee
+                if (request.Type == Module1.AlarmAssignRequestId.g) // assignment: refused (already assigned) when the alarm already has that assignee
                 {
                     lock (m_assignees)
                     {
@@ -259,19 +259,19 @@ namespace Spark.Protocol.cppWrapper
                         m_assignees[(Guid)request["alarm"]] = (Guid)request["assignee"];
                     }
                 }
-                if (request.Type == Module1.fqx.g) // alarms query: the alarms signalled inside the asked range (only the asked key's, when one is asked)
+                if (request.Type == Module1.AlarmsQueryRequestId.g) // alarms query: the alarms signalled inside the asked range (only the asked key's, when one is asked)
                 {
                     var key = request["key"] as long? ?? 0;
                     lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result",
                         m_alarms.Where(a => (key == 0 || (long)a["key"] == key) && Inside((DateTime)a["begin_timestamp"], request)).Select(a => new Dictionary<string, object>(a)).ToList());
                 }
-                if (request.Type == Module1.frf.g) // a user's alarms: those assigned to the user (003 asks with its client's uid) and not ended, signalled inside the asked range
+                if (request.Type == Module1.UserAlarmsQueryRequestId.g) // a user's alarms: those assigned to the user (003 asks with its client's uid) and not ended, signalled inside the asked range
                 {
                     var asked = Clients().Where(c => c.Uid == ((uuid)request["user"]).g).Select(c => UserUid(c.Username)).FirstOrDefault();
                     lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", m_alarms.Where(a => a.ContainsKey("assignee") && ((KeyValuePair<Guid, string>)a["assignee"]).Key == asked
                         && (int)a["status"] < 16 && Inside((DateTime)a["begin_timestamp"], request)).Select(a => new Dictionary<string, object>(a)).ToList());
                 }
-                if (request.Type == Module1.frb.g) // alarms history: the steps of the asked alarms (events) taken inside the asked range
+                if (request.Type == Module1.AlarmsHistoryQueryRequestId.g) // alarms history: the steps of the asked alarms (events) taken inside the asked range
                 {
                     var alarms = request["alarms"] as List<Guid>;
                     lock (m_alarms) return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result",
@@ -279,11 +279,11 @@ namespace Spark.Protocol.cppWrapper
                 }
                 // the alarm's steps the client takes: assigned, being managed, acknowledged (or closed otherwise); every client is told the alarm's new status
                 var user = from != null ? User(UserUid(from.Username)) : new KeyValuePair<Guid, string>();
-                var step = request.Type == Module1.frr.g ? RecordAlarmStep(0, 4, user, User((Guid)request["assignee"]), request["comment"] as string)
-                    : request.Type == Module1.frn.g ? RecordAlarmStep(0, 8, user, user, null)
-                    : request.Type == Module1.frj.g ? RecordAlarmStep(0, Convert.ToInt32(request["type"]), user, new KeyValuePair<Guid, string>(), request["comment"] as string) : null;
+                var step = request.Type == Module1.AlarmAssignRequestId.g ? RecordAlarmStep(0, 4, user, User((Guid)request["assignee"]), request["comment"] as string)
+                    : request.Type == Module1.AlarmBeingManagedId.g ? RecordAlarmStep(0, 8, user, user, null)
+                    : request.Type == Module1.AlarmAckRequestId.g ? RecordAlarmStep(0, Convert.ToInt32(request["type"]), user, new KeyValuePair<Guid, string>(), request["comment"] as string) : null;
                 if (step != null) Announce(Clients(), (long)step["key"], (int)step["status"], (DateTime)step["begin_timestamp"], c => step.ContainsKey("assignee") ? (KeyValuePair<Guid, string>)step["assignee"] : new KeyValuePair<Guid, string>());
-                if (answerType == Module1.fql.g) // PTZ operations: done
+                if (answerType == Module1.PTZOperationResultId.g) // PTZ operations: done
                     return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", 1);
                 return NativePacket.Answer(NativeHeap.New(24), type, requestBlock, "result", true);
             }
@@ -503,7 +503,7 @@ namespace Spark.Protocol.cppWrapper
         private void Announce(List<NativeClient> clients, long key, int status, DateTime signaled, Func<NativeClient, KeyValuePair<Guid, string>> assignee)
         {
             foreach (var client in clients)
-                client.Receive(NativePacket.Request(NativeHeap.New(24), Module1.frt, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
+                client.Receive(NativePacket.Request(NativeHeap.New(24), Module1.AlarmStatusId, new uuid { g = EventsModuleUid }, new uuid { g = client.Uid },
                     "key", key, "alarm", EventUid, "category", "Motion", "status", status, "signaled", signaled, "resources", AlarmResources(), "assignee", assignee(client)));
         }
 

@@ -501,7 +501,7 @@ namespace Spark.Tests.ClientSdk
             {
                 ConnectAndWaitForModules();
                 // the manager first loads the user's active alarms; its (empty) answer must not clear later ones
-                WaitFor(() => { lock (server.Received) return server.Received.Any(p => p.Type == Module1.frf.g); });
+                WaitFor(() => { lock (server.Received) return server.Received.Any(p => p.Type == Module1.UserAlarmsQueryRequestId.g); });
                 Thread.Sleep(300);
 
                 server.SignalAlarm(7, 2);

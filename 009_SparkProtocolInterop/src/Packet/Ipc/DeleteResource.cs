@@ -19,7 +19,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(resourceuid);
-						packet2 = Module1.akhr(packet, uid);
+						packet2 = Module1.ConstructDeleteResource(packet, uid);
 						constructed = true;
 					}
 					else

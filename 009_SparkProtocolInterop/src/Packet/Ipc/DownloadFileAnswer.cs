@@ -37,7 +37,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (ptr != null)
                     {
-                        ptr2 = global::Module1.akrq(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFile*) request.m_packet, ptr1, 
+                        ptr2 = global::Module1.ConstructDownloadFileAnswer(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadFile*) request.m_packet, ptr1, 
                             size, result);
                         constructed = true;
                     }

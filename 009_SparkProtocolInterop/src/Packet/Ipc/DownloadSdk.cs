@@ -29,7 +29,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(sdk_uid);
                         uuid2 = Spark.Protocol.Interop.Convert.ToUid(target_uid);
-                        ptr2 = global::Module1.aksl(ptr, uuid2, uuid);
+                        ptr2 = global::Module1.ConstructDownloadSdk(ptr, uuid2, uuid);
                         constructed = true;
                     }
                     else

@@ -26,7 +26,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (ptr != null)
                     {
-                        ptr2 = global::Module1.akss(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) request.m_packet, ptr1, 
+                        ptr2 = global::Module1.ConstructDownloadSdkAnswer(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) request.m_packet, ptr1, 
                             size, result);
                         constructed = true;
                     }

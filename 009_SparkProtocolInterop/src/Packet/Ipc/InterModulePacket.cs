@@ -31,7 +31,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                         uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
                         uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
                         uuid4 = Spark.Protocol.Interop.Convert.ToUid(dst_resource);
-                        ptr2 = global::Module1.akte(ptr, uuid, uuid2, uuid3, uuid4);
+                        ptr2 = global::Module1.ConstructInterModulePacket(ptr, uuid, uuid2, uuid3, uuid4);
                         constructed = true;
                     }
                     else

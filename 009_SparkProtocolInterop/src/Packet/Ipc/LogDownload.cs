@@ -106,7 +106,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     if (ptr != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
-                        ptr2 = global::Module1.akoz(ptr, uuid,
+                        ptr2 = global::Module1.ConstructLogDownload(ptr, uuid,
                                                                              (Spark.Protocol.Packet.Ipc.LogDownload.type_t
                                                                               ) type,
                                                                              Spark.Protocol.Interop.Convert.

@@ -19,7 +19,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid2 = Convert.ToUid(uid);
-						packet2 = Module1.akon(packet, uid2);
+						packet2 = Module1.ConstructLogEnumFiles(packet, uid2);
 						constructed = true;
 					}
 					else

@@ -27,7 +27,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     if (ptr != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
-                        ptr2 = global::Module1.akqx(ptr, uuid);
+                        ptr2 = global::Module1.ConstructLogGetLevel(ptr, uuid);
                         constructed = true;
                     }
                     else

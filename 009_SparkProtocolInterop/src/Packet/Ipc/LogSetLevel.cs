@@ -27,7 +27,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     if (ptr != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
-                        ptr2 = global::Module1.akql(ptr, uuid, level);
+                        ptr2 = global::Module1.ConstructLogSetLevel(ptr, uuid, level);
                         constructed = true;
                     }
                     else

@@ -28,7 +28,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (ptr != null)
                     {
-                        ptr2 = global::Module1.akqs(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) request.m_packet, result);
+                        ptr2 = global::Module1.ConstructLogSetLevelAnswer(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) request.m_packet, result);
                         constructed = true;
                     }
                     else

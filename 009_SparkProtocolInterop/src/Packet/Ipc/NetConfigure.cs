@@ -69,7 +69,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
-						packet2 = Module1.aklv(packet, uid, (Spark.Protocol.Packet.Ipc.NetConfigure.request_type_t)request_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_type_t)write_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_flags_t)write_flags, configuration.m_configuration);
+						packet2 = Module1.ConstructNetConfigure(packet, uid, (Spark.Protocol.Packet.Ipc.NetConfigure.request_type_t)request_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_type_t)write_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_flags_t)write_flags, configuration.m_configuration);
 						constructed = true;
 					}
 					else

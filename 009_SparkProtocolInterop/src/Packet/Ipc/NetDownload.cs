@@ -28,7 +28,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid2 = Convert.ToUid(uid);
-						packet2 = Module1.akms(packet, uid2, (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
+						packet2 = Module1.ConstructNetDownload(packet, uid2, (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
 						constructed = true;
 					}
 					else

@@ -23,7 +23,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
-						packet2 = Module1.akjz(packet, uid, rule.m_configuration);
+						packet2 = Module1.ConstructNetInvite(packet, uid, rule.m_configuration);
 						constructed = true;
 					}
 					else

@@ -23,7 +23,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
-						packet2 = Module1.akkx(packet, uid, hardreset);
+						packet2 = Module1.ConstructNetRestore(packet, uid, hardreset);
 						constructed = true;
 					}
 					else

@@ -26,7 +26,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (ptr != null)
                     {
-                        ptr2 = global::Module1.aksg(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
+                        ptr2 = global::Module1.ConstructUploadFileAnswer(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
                         constructed = true;
                     }
                     else

@@ -29,7 +29,7 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                 {
                     if (ptr != null)
                     {
-                        ptr2 = global::Module1.afzl(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) request.m_packet, result, 
+                        ptr2 = global::Module1.ConstructAlarmAssignAnswer(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAssignRequest*) request.m_packet, result, 
                             (Spark.Protocol.Packets.Alarms.opresult_details_t) details);
                         constructed = true;
                     }

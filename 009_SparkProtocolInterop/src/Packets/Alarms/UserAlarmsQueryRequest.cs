@@ -27,7 +27,7 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                         uuid = Spark.Protocol.Interop.Convert.ToUid(user_uid);
                         uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
                         uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
-                        ptr2 = global::Module1.agaw(ptr, uuid,
+                        ptr2 = global::Module1.ConstructUserAlarmsQueryRequest(ptr, uuid,
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(begin),
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(end),
                                                                              uuid2, uuid3);

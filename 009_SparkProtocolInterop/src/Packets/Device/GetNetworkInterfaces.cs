@@ -28,7 +28,7 @@ namespace Spark.Protocol.Interop.Packets.Device
                 try
                 {
                     if (pkt != null)
-                        request = Module1.aidq(pkt, Convert.ToUid(device_uid),
+                        request = Module1.ConstructGetNetworkInterfaces(pkt, Convert.ToUid(device_uid),
                             Convert.ToUid(src_module), Convert.ToUid(dst_module));
                     created = true;
                 }

@@ -47,7 +47,7 @@ namespace Spark.Protocol.Interop.Packets.Device
                 try
                 {
                     if (pkt != null)
-                        answer = Module1.aiem(pkt, (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface*)request.m_packet,
+                        answer = Module1.ConstructSetNetworkInterfaceAnswer(pkt, (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkInterface*)request.m_packet,
                             result, (global::Spark.Protocol.Packets.Device.opresult_details_t)details);
                     created = true;
                 }

@@ -48,7 +48,7 @@ namespace Spark.Protocol.Interop.Packets.Device
                 try
                 {
                     if (pkt != null)
-                        answer = Module1.aidj(pkt, (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols*)request.m_packet,
+                        answer = Module1.ConstructSetNetworkProtocolsAnswer(pkt, (global::Spark.Protocol.cppWrapper.Packets.Device.SetNetworkProtocols*)request.m_packet,
                             result, (global::Spark.Protocol.Packets.Device.opresult_details_t)details);
                     created = true;
                 }

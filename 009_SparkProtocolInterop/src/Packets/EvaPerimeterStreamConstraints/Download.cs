@@ -24,7 +24,7 @@ namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
                 {
                     if (pkt != null)
                         request = global::Module1.
-                            ajca(pkt, Convert.ToUid(src_module), Convert.ToUid(dst_module));
+                            ConstructEvaPerimeterStreamConstraintsDownload(pkt, Convert.ToUid(src_module), Convert.ToUid(dst_module));
                     created = true;
                 }
                 finally
@@ -80,7 +80,7 @@ namespace Spark.Protocol.Interop.Packets.EvaPerimeterStreamConstraints
                 try
                 {
                     if (pkt != null)
-                        answer = global::Module1.ajcd(pkt, (Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)request.m_packet,
+                        answer = global::Module1.ConstructEvaPerimeterStreamConstraintsDownloadAnswer(pkt, (Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)request.m_packet,
                             optimalResolution_max_w, optimalResolution_max_h, optimalResolution_min_w, optimalResolution_min_h,
                             lowResolution_min_w, lowResolution_min_h, raccomanded_fps, supported_encoding, result);
                     created = true;

@@ -40,7 +40,7 @@ namespace Spark.Protocol.Interop.Packets.Events
                 try
                 {
                     if (pkt != null)
-                        request = Module1.aiwq(pkt, Convert.ToFileTime(begin), Convert.ToFileTime(end),
+                        request = Module1.ConstructEventsHistoryQueryRequest(pkt, Convert.ToFileTime(begin), Convert.ToFileTime(end),
                             Convert.ToUid(src_module),Convert.ToUid(dst_module));
                     created = true;
                 }

@@ -52,7 +52,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 try
                 {
                     if (pkt != null)
-                        answer = Module1.ajvt(pkt, (Spark.Protocol.cppWrapper.Packets.FileTransfer.Download*)request.m_packet, pdata, size,
+                        answer = Module1.ConstructFileTransferDownloadAnswer(pkt, (Spark.Protocol.cppWrapper.Packets.FileTransfer.Download*)request.m_packet, pdata, size,
                             result, (Spark.Protocol.Packets.FileTransfer.download_details_t)details);
                     created = true;
                 }
@@ -94,7 +94,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 try
                 {
                     if (pkt != null)
-                        answer = Module1.ajvt(pkt, (Spark.Protocol.cppWrapper.Packets.FileTransfer.Download*)request.m_packet, pdata, size,
+                        answer = Module1.ConstructFileTransferDownloadAnswer(pkt, (Spark.Protocol.cppWrapper.Packets.FileTransfer.Download*)request.m_packet, pdata, size,
                             result, download_details_t.download_details_unknown);
                     created = true;
                 }

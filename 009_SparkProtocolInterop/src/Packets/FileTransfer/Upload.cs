@@ -50,7 +50,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 try
                 {
                     if (pkt != null)
-                        answer = Module1.ajwl(pkt,
+                        answer = Module1.ConstructFileTransferUploadAnswer(pkt,
                             (Spark.Protocol.cppWrapper.Packets.FileTransfer.Upload*)request.m_packet, result,
                             (Spark.Protocol.Packets.FileTransfer.upload_details_t)details);
                     created = true;

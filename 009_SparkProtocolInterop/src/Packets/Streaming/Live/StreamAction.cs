@@ -33,7 +33,7 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Live
                 {
                     if (pkt != null)
                         request = global::Module1.
-                            aofx(pkt, Convert.ToUid(stream),(global::Spark.Protocol.Packets.Streaming.Live.StreamAction.ActionType)action, Convert.ToUid(src_module), Convert.ToUid(dst_module));
+                            ConstructLiveStreamAction(pkt, Convert.ToUid(stream),(global::Spark.Protocol.Packets.Streaming.Live.StreamAction.ActionType)action, Convert.ToUid(src_module), Convert.ToUid(dst_module));
                     created = true;
                 }
                 finally
@@ -76,7 +76,7 @@ namespace Spark.Protocol.Interop.Packets.Streaming.Live
                 try
                 {
                     if (pkt != null)
-                        answer = global::Module1.aoge(pkt, (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction*)request.m_packet, result);
+                        answer = global::Module1.ConstructLiveStreamActionAnswer(pkt, (global::Spark.Protocol.cppWrapper.Packets.Streaming.Live.StreamAction*)request.m_packet, result);
                     created = true;
                 }
                 finally

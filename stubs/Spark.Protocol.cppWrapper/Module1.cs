@@ -234,8 +234,6 @@ public static unsafe partial class Module1
     public static void* @new(ulong size) { return NativeHeap.New(size); }
     public static void delete(void* block, ulong size) { NativeHeap.Delete(block); }
     public static void delete(void* block, long size) { NativeHeap.Delete(block); }
-    public static void* aowi(ulong size) { return NativeHeap.New(size); }
-    public static void aoxj(void* block) { NativeHeap.Delete(block); }
     public static void* malloc(ulong size) { return NativeHeap.New(size); }
     public static void free(void* block) { NativeHeap.Delete(block); }
     public static void* new_array(ulong size) { return NativeHeap.New(size); }

@@ -27,7 +27,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 var length = data.Length;
                 if (length > 0)
                 {
-                    ptr1 = (byte*) global::Module1.aowi((ulong) length);
+                    ptr1 = (byte*) global::Module1.new_array((ulong) length);
                     Spark.Protocol.Interop.Convert.ToByteArray(data, ptr1);
                 }
                 var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownloadFileAnswer*)
@@ -55,7 +55,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     }
                 }
                 this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                global::Module1.aoxj((void*) ptr1);
+                global::Module1.delete_array((void*) ptr1);
                 completed = true;
             }
             finally

@@ -43,7 +43,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 int length = data.Length;
                 if (length > 0)
                 {
-                    pdata = (byte*)global::Module1.aowi((ulong)length);
+                    pdata = (byte*)global::Module1.new_array((ulong)length);
                     Convert.ToByteArray(data, pdata);
                 }
 
@@ -63,7 +63,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)answer;
-                global::Module1.aoxj((void*)pdata);
+                global::Module1.delete_array((void*)pdata);
                 constructed = true;
             }
             finally
@@ -85,7 +85,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 int length = data.Length;
                 if (length > 0)
                 {
-                    pdata = (byte*)global::Module1.aowi((ulong)length);
+                    pdata = (byte*)global::Module1.new_array((ulong)length);
                     Convert.ToByteArray(data, pdata);
                 }
 
@@ -105,7 +105,7 @@ namespace Spark.Protocol.Interop.Packets.FileTransfer
                 }
 
                 m_packet = (cppWrapper.Packet.Ipc.Packet*)answer;
-                global::Module1.aoxj((void*)pdata);
+                global::Module1.delete_array((void*)pdata);
                 constructed = true;
             }
             finally

@@ -56,12 +56,12 @@ namespace msclr.interop
 
         private unsafe void _free_data()
         {
-            Module1.aoxj(_ptr);
+            Module1.delete_array(_ptr);
         }
 
         private unsafe void _clean_up()
         {
-            Module1.aoxj(_ptr);
+            Module1.delete_array(_ptr);
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -69,7 +69,7 @@ namespace msclr.interop
         {
             if (disposing)
             {
-                Module1.aoxj(_ptr);
+                Module1.delete_array(_ptr);
             }
             else
             {

@@ -263,10 +263,10 @@ public static unsafe partial class Module1
     public static void aapn(network_invitation_configuration_t* block) { }
 
     // tokens: the node and guest ports the server hands out
-    public static Spark.Protocol.cppWrapper.Common.Token* aorj(Spark.Protocol.cppWrapper.Common.Token* block) { return block; }
-    public static Spark.Protocol.cppWrapper.Common.Token* aorj(Spark.Protocol.cppWrapper.Common.Token* block, Spark.Protocol.cppWrapper.Common.Token* from) { if (from != null) *block = *from; NativeHeap.Set(block, NativeHeap.Get<NativeToken>(from)); return block; }
-    public static ushort aors(Spark.Protocol.cppWrapper.Common.Token* token) { var t = NativeHeap.Get<NativeToken>(token); return t != null ? t.NodePort : (ushort)0; }
-    public static ushort aorw(Spark.Protocol.cppWrapper.Common.Token* token) { var t = NativeHeap.Get<NativeToken>(token); return t != null ? t.GuestPort : (ushort)0; }
+    public static Spark.Protocol.cppWrapper.Common.Token* ConstructToken(Spark.Protocol.cppWrapper.Common.Token* block) { return block; }
+    public static Spark.Protocol.cppWrapper.Common.Token* ConstructToken(Spark.Protocol.cppWrapper.Common.Token* block, Spark.Protocol.cppWrapper.Common.Token* from) { if (from != null) *block = *from; NativeHeap.Set(block, NativeHeap.Get<NativeToken>(from)); return block; }
+    public static ushort GetTokenNodePort(Spark.Protocol.cppWrapper.Common.Token* token) { var t = NativeHeap.Get<NativeToken>(token); return t != null ? t.NodePort : (ushort)0; }
+    public static ushort GetTokenGuestPort(Spark.Protocol.cppWrapper.Common.Token* token) { var t = NativeHeap.Get<NativeToken>(token); return t != null ? t.GuestPort : (ushort)0; }
 }
 
 namespace Spark.Protocol.cppWrapper

@@ -1,6 +1,6 @@
 /*
  * Wraps a native token and reads its node and guest ports. The public constructors create a
- * 24-byte native token through Module1.aorj, either empty or from another token, while the
+ * 24-byte native token through Module1.ConstructToken, either empty or from another token, while the
  * internal one adopts a pointer. The port getters go through Module1 and return 0 when no native
  * token is held.
  */
@@ -19,7 +19,7 @@ namespace Spark.Protocol.Interop.Common
                 Spark.Protocol.cppWrapper.Common.Token* allocated = (Spark.Protocol.cppWrapper.Common.Token*)Module1.@new(24);
                 try
                 {
-                    m_token = (allocated != null ? Module1.aorj(allocated) : null);
+                    m_token = (allocated != null ? Module1.ConstructToken(allocated) : null);
                 }
                 catch
                 {
@@ -38,7 +38,7 @@ namespace Spark.Protocol.Interop.Common
                 {
                     // token.m_token is read inside the try, so a null token throws after
                     // allocation and the block is freed before rethrowing.
-                    m_token = (allocated != null ? Module1.aorj(allocated, token.m_token) : null);
+                    m_token = (allocated != null ? Module1.ConstructToken(allocated, token.m_token) : null);
                 }
                 catch
                 {
@@ -69,7 +69,7 @@ namespace Spark.Protocol.Interop.Common
                     // A returned 0 can mean either that no native token is held or that the real
                     // port is 0.
                     if (m_token != null)
-                        return Module1.aors(m_token);
+                        return Module1.GetTokenNodePort(m_token);
                     else
                         return 0;
                 }
@@ -83,7 +83,7 @@ namespace Spark.Protocol.Interop.Common
                 unsafe
                 {
                     if (m_token != null)
-                        return Module1.aorw(m_token);
+                        return Module1.GetTokenGuestPort(m_token);
                     else
                         return 0;
                 }

@@ -41,7 +41,7 @@ namespace Spark.Protocol.Interop
         }
 
         /// <summary>
-        /// Returns at once if the pointer is already null. Otherwise it runs Module1.agpx on the
+        /// Returns at once if the pointer is already null. Otherwise it runs Module1.DestructCertificate on the
         /// native object, deletes it, then clears the field, so later members see null and no
         /// pointer is deleted twice.
         /// </summary>
@@ -52,7 +52,7 @@ namespace Spark.Protocol.Interop
                 return;
             }
             Spark.Protocol.cppWrapper.Certificate* certificate = this._certificate;
-            Module1.agpx(certificate);
+            Module1.DestructCertificate(certificate);
             Module1.delete(certificate, 16);
             this._certificate = null;
         }
@@ -73,7 +73,7 @@ namespace Spark.Protocol.Interop
         }
 
         /// <summary>
-        /// Passes the native object to Module1.agpz but does not free it or clear the field, so the
+        /// Passes the native object to Module1.CloseCertificate but does not free it or clear the field, so the
         /// instance must still be disposed.
         /// </summary>
         public unsafe void Close()
@@ -83,7 +83,7 @@ namespace Spark.Protocol.Interop
             {
                 throw new InvalidOperationException("Inner unamanaged certificate objetc is null.");
             }
-            Module1.agpz(certificate);
+            Module1.CloseCertificate(certificate);
         }
 
         public unsafe bool IsOpen
@@ -96,9 +96,9 @@ namespace Spark.Protocol.Interop
                 {
                     throw new InvalidOperationException("Inner unamanaged certificate objetc is null.");
                 }
-                // The result comes straight from Module1.agqa. After disposal this getter throws
+                // The result comes straight from Module1.IsCertificateOpen. After disposal this getter throws
                 // rather than returning false.
-                return Module1.agqa(certificate);
+                return Module1.IsCertificateOpen(certificate);
             }
         }
 
@@ -109,9 +109,9 @@ namespace Spark.Protocol.Interop
             {
                 throw new InvalidOperationException("Inner unamanaged certificate objetc is null.");
             }
-            // Module1.agqb reports success as a bool. A false result becomes an exception naming
+            // Module1.SaveCertificate reports success as a bool. A false result becomes an exception naming
             // the Filename property.
-            bool flag = Module1.agqb(certificate);
+            bool flag = Module1.SaveCertificate(certificate);
             if ((!flag))
             {
                 throw new InvalidOperationException(string.Format("Failed to save certificate file {0}.", this.Filename));
@@ -121,7 +121,7 @@ namespace Spark.Protocol.Interop
         /// <summary>
         /// Never throws. It returns false when the argument is null or either pointer is null, so a
         /// disposed certificate compared with itself gives false. Only when both pointers exist is
-        /// Module1.agqk consulted.
+        /// Module1.AreCertificateKeysEqual consulted.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool AreKeysEqual(Certificate obj)
@@ -135,13 +135,13 @@ namespace Spark.Protocol.Interop
                 {
                     return false;
                 }
-                return Module1.agqk(certificate, certificate2);
+                return Module1.AreCertificateKeysEqual(certificate, certificate2);
             }
             return false;
         }
 
         /// <summary>
-        /// Same null rules as AreKeysEqual, but the final answer comes from Module1.agql.
+        /// Same null rules as AreKeysEqual, but the final answer comes from Module1.AreCertificatesEqual.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool AreEqual(Certificate obj)
@@ -155,7 +155,7 @@ namespace Spark.Protocol.Interop
                 {
                     return false;
                 }
-                return Module1.agql(certificate, certificate2);
+                return Module1.AreCertificatesEqual(certificate, certificate2);
             }
             return false;
         }

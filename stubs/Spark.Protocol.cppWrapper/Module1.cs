@@ -283,10 +283,10 @@ public static unsafe partial class Module1
     public static Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* ConstructEvaPerimeterStreamConstraintsDownload(Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download* mem, uuid src, uuid dst) { return (Spark.Protocol.cppWrapper.Packets.EvaPerimeterStreamConstraints.Download*)NativePacket.Request(mem, EvaPerimeterStreamConstraintsDownloadId, src, dst); }
 
     // certificates
-    public static void agpx(Spark.Protocol.cppWrapper.Certificate* certificate) { }
-    public static void agpz(Spark.Protocol.cppWrapper.Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); if (c != null) c.IsOpen = false; }
-    public static bool agqa(Spark.Protocol.cppWrapper.Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null && c.IsOpen; }
-    public static bool agqb(Spark.Protocol.cppWrapper.Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null && c.Save(); }
-    public static bool agqk(Spark.Protocol.cppWrapper.Certificate* a, Spark.Protocol.cppWrapper.Certificate* b) { var x = NativeHeap.Get<NativeCertificate>(a); var y = NativeHeap.Get<NativeCertificate>(b); return x != null && y != null && x.KeysEqual(y); }
-    public static bool agql(Spark.Protocol.cppWrapper.Certificate* a, Spark.Protocol.cppWrapper.Certificate* b) { var x = NativeHeap.Get<NativeCertificate>(a); var y = NativeHeap.Get<NativeCertificate>(b); return x != null && y != null && x.Equal(y); }
+    public static void DestructCertificate(Spark.Protocol.cppWrapper.Certificate* certificate) { }
+    public static void CloseCertificate(Spark.Protocol.cppWrapper.Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); if (c != null) c.IsOpen = false; }
+    public static bool IsCertificateOpen(Spark.Protocol.cppWrapper.Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null && c.IsOpen; }
+    public static bool SaveCertificate(Spark.Protocol.cppWrapper.Certificate* certificate) { var c = NativeHeap.Get<NativeCertificate>(certificate); return c != null && c.Save(); }
+    public static bool AreCertificateKeysEqual(Spark.Protocol.cppWrapper.Certificate* a, Spark.Protocol.cppWrapper.Certificate* b) { var x = NativeHeap.Get<NativeCertificate>(a); var y = NativeHeap.Get<NativeCertificate>(b); return x != null && y != null && x.KeysEqual(y); }
+    public static bool AreCertificatesEqual(Spark.Protocol.cppWrapper.Certificate* a, Spark.Protocol.cppWrapper.Certificate* b) { var x = NativeHeap.Get<NativeCertificate>(a); var y = NativeHeap.Get<NativeCertificate>(b); return x != null && y != null && x.Equal(y); }
 }

@@ -252,15 +252,15 @@ public static unsafe partial class Module1
     public static Spark.Protocol.cppWrapper.Client.NetworkAuthority* ConstructNetworkAuthority(Spark.Protocol.cppWrapper.Client.NetworkAuthority* block) { return block; }
 
     // commit results
-    public static commitresult_t* aaqe(commitresult_t* block, commitresult_t* from) { if (from != null) *block = *from; return block; }
-    public static void aamt(commitresult_t* block) { }
+    public static commitresult_t* ConstructCommitResult(commitresult_t* block, commitresult_t* from) { if (from != null) *block = *from; return block; }
+    public static void DestructCommitResult(commitresult_t* block) { }
 
     // network configurations
-    public static network_configuration_t* aamu(network_configuration_t* block) { return block; }
-    public static network_configuration_t* aamu(network_configuration_t* block, network_configuration_t* from) { if (from != null) *block = *from; return block; }
-    public static void aanc(network_configuration_t* block) { }
-    public static network_invitation_configuration_t* aaqb(network_invitation_configuration_t* block) { return block; }
-    public static void aapn(network_invitation_configuration_t* block) { }
+    public static network_configuration_t* ConstructNetworkConfiguration(network_configuration_t* block) { return block; }
+    public static network_configuration_t* ConstructNetworkConfiguration(network_configuration_t* block, network_configuration_t* from) { if (from != null) *block = *from; return block; }
+    public static void DestructNetworkConfiguration(network_configuration_t* block) { }
+    public static network_invitation_configuration_t* ConstructNetworkInvitationConfiguration(network_invitation_configuration_t* block) { return block; }
+    public static void DestructNetworkInvitationConfiguration(network_invitation_configuration_t* block) { }
 
     // tokens: the node and guest ports the server hands out
     public static Spark.Protocol.cppWrapper.Common.Token* ConstructToken(Spark.Protocol.cppWrapper.Common.Token* block) { return block; }

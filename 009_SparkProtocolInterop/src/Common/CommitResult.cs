@@ -1,6 +1,6 @@
 /*
  * Wraps a native commit result so managed code can read which operation it records. The
- * constructor reserves an 88-byte native block and fills it through Module1.aaqe from the given
+ * constructor reserves an 88-byte native block and fills it through Module1.ConstructCommitResult from the given
  * result. Operation reads from that block. Dispose tears the block down and nulls the pointer, and
  * after that Operation reports None.
  */
@@ -65,11 +65,11 @@ namespace Spark.Protocol.Interop.Common
                 commitresult_t* allocated = (commitresult_t*)Module1.@new(88);
                 try
                 {
-                    m_result = (allocated != null ? Module1.aaqe(allocated, result) : null);
+                    m_result = (allocated != null ? Module1.ConstructCommitResult(allocated, result) : null);
                 }
                 catch
                 {
-                    // If Module1.aaqe throws, the fresh block is released before rethrowing, so a
+                    // If Module1.ConstructCommitResult throws, the fresh block is released before rethrowing, so a
                     // failed construction leaves nothing allocated.
                     Module1.@delete(allocated, 88);
                     throw;
@@ -84,7 +84,7 @@ namespace Spark.Protocol.Interop.Common
             commitresult_t* result = m_result;
             if (result != null)
             {
-                Module1.aamt(result);
+                Module1.DestructCommitResult(result);
                 Module1.@delete(result, 88);
             }
             m_result = null;

@@ -1,7 +1,7 @@
 /*
  * Wraps a native network configuration and gives typed views into parts of it. The object owns a
- * 280-byte native block: either one made through Module1.aamu, fresh or from another
- * configuration, or one it adopts from a pointer. Dispose passes the block to Module1.aanc, frees
+ * 280-byte native block: either one made through Module1.ConstructNetworkConfiguration, fresh or from another
+ * configuration, or one it adopts from a pointer. Dispose passes the block to Module1.DestructNetworkConfiguration, frees
  * it and nulls it. The nested Cnfg classes only hold pointers into memory owned elsewhere and free
  * nothing, so they must not outlive the configuration they came from.
  */
@@ -100,7 +100,7 @@ namespace Spark.Protocol.Interop.Common
         internal unsafe network_configuration_t* m_configuration;
 
         /// <summary>
-        /// Takes ownership of the pointer: Dispose will call Module1.aanc on it and free it as 280
+        /// Takes ownership of the pointer: Dispose will call Module1.DestructNetworkConfiguration on it and free it as 280
         /// bytes.
         /// </summary>
         internal unsafe NetworkConfiguration(network_configuration_t* configuration)
@@ -118,7 +118,7 @@ namespace Spark.Protocol.Interop.Common
                     // A null tocopy throws NullReferenceException here, inside the try, so the new
                     // block is freed before the exception leaves. A disposed tocopy passes a null
                     // pointer on.
-                    m_configuration = (allocated != null ? Module1.aamu(allocated, tocopy.m_configuration) : null);
+                    m_configuration = (allocated != null ? Module1.ConstructNetworkConfiguration(allocated, tocopy.m_configuration) : null);
                 }
                 catch
                 {
@@ -135,7 +135,7 @@ namespace Spark.Protocol.Interop.Common
                 network_configuration_t* allocated = (network_configuration_t*)Module1.@new(280);
                 try
                 {
-                    m_configuration = (allocated != null ? Module1.aamu(allocated) : null);
+                    m_configuration = (allocated != null ? Module1.ConstructNetworkConfiguration(allocated) : null);
                 }
                 catch
                 {
@@ -173,7 +173,7 @@ namespace Spark.Protocol.Interop.Common
             network_configuration_t* configuration = m_configuration;
             if (configuration != null)
             {
-                Module1.aanc(configuration);
+                Module1.DestructNetworkConfiguration(configuration);
                 Module1.@delete(configuration, 280);
             }
             m_configuration = null;

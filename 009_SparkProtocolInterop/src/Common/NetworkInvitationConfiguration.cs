@@ -1,7 +1,7 @@
 /*
  * Exposes the bit flags of a native network invitation configuration as a read/write uint. The
  * object either adopts an existing native pointer or builds its own 168-byte block through
- * Module1.aaqb. In both cases Dispose passes the pointer to Module1.aapn, frees it as 168 bytes
+ * Module1.ConstructNetworkInvitationConfiguration. In both cases Dispose passes the pointer to Module1.DestructNetworkInvitationConfiguration, frees it as 168 bytes
  * and then nulls it, so a second Dispose does nothing.
  */
 using System;
@@ -73,9 +73,9 @@ namespace Spark.Protocol.Interop.Common
                 network_invitation_configuration_t* allocated = (network_invitation_configuration_t*)Module1.@new(168);
                 try
                 {
-                    // A null allocation leaves m_configuration null; if Module1.aaqb throws, the
+                    // A null allocation leaves m_configuration null; if Module1.ConstructNetworkInvitationConfiguration throws, the
                     // block is freed and the exception rethrown.
-                    m_configuration = (allocated != null ? Module1.aaqb(allocated) : null);
+                    m_configuration = (allocated != null ? Module1.ConstructNetworkInvitationConfiguration(allocated) : null);
                 }
                 catch
                 {
@@ -90,7 +90,7 @@ namespace Spark.Protocol.Interop.Common
             network_invitation_configuration_t* configuration = m_configuration;
             if (configuration != null)
             {
-                Module1.aapn(configuration);
+                Module1.DestructNetworkInvitationConfiguration(configuration);
                 Module1.@delete(configuration, 168);
             }
             m_configuration = null;

@@ -9,13 +9,13 @@ public class Sys
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool Init()
     {
-        return Module1.aoyd();
+        return Module1.InitSys();
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool Quit()
     {
-        return Module1.aoyc();
+        return Module1.QuitSys();
     }
 
     public class Crypt

@@ -240,8 +240,8 @@ public static unsafe partial class Module1
     public static void delete_array(void* block) { NativeHeap.Delete(block); }
 
     // the protocol stack
-    public static bool aoyd() { return SparkServer.Init(); }
-    public static bool aoyc() { return SparkServer.Quit(); }
+    public static bool InitSys() { return SparkServer.Init(); }
+    public static bool QuitSys() { return SparkServer.Quit(); }
 }
 
 public static unsafe partial class Module1

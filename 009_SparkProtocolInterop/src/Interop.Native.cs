@@ -49,7 +49,7 @@ namespace Spark.Protocol.Interop.Common
 
     public partial class Privilege
     {
-        private unsafe void apmc()
+        private unsafe void DestroyNative()
         {
             if (m_privilege != null) Module1.delete(m_privilege, 24ul);
             m_privilege = null;
@@ -58,7 +58,7 @@ namespace Spark.Protocol.Interop.Common
 
     public partial class SessionInfo
     {
-        private unsafe void aplz()
+        private unsafe void DestroyNative()
         {
             if (m_sessioninfo != null) Module1.delete(m_sessioninfo, 24ul);
             m_sessioninfo = null;
@@ -67,7 +67,7 @@ namespace Spark.Protocol.Interop.Common
 
     public partial class Status
     {
-        private unsafe void apye()
+        private unsafe void DestroyNative()
         {
             if (m_status != null) Module1.delete(m_status, 24ul);
             m_status = null;
@@ -76,7 +76,7 @@ namespace Spark.Protocol.Interop.Common
 
     public partial class Token
     {
-        private unsafe void apma()
+        private unsafe void DestroyNative()
         {
             if (m_token != null) Module1.delete(m_token, 24ul);
             m_token = null;

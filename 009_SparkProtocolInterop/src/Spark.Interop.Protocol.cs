@@ -210,7 +210,7 @@ namespace Spark.Protocol.Interop
             }
 
             /// <summary>
-            /// With disposing true, only the empty ReleaseStatus runs. With false, apye is called
+            /// With disposing true, only the empty ReleaseStatus runs. With false, DestroyNative is called
             /// instead.
             /// </summary>
             [HandleProcessCorruptedStateExceptions]
@@ -221,7 +221,7 @@ namespace Spark.Protocol.Interop
                     this.ReleaseStatus();
                     return;
                 }
-                this.apye();
+                this.DestroyNative();
             }
 
             public void Dispose()

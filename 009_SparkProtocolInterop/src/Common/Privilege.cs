@@ -1,6 +1,6 @@
 /*
  * Wraps a native privilege pointer it is given and allocates nothing of its own. Only the
- * non-disposing Dispose path calls apmc.
+ * non-disposing Dispose path calls DestroyNative.
  */
 using System;
 
@@ -32,7 +32,7 @@ namespace Spark.Protocol.Interop.Common
             }
             else
             {
-                apmc();
+                DestroyNative();
             }
         }
 

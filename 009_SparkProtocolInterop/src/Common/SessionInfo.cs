@@ -1,5 +1,5 @@
 /*
- * Holds a pointer to a native session info object and releases it through aplz when disposed.
+ * Holds a pointer to a native session info object and releases it through DestroyNative when disposed.
  */
 using System;
 
@@ -10,13 +10,13 @@ namespace Spark.Protocol.Interop.Common
         internal unsafe Spark.Protocol.cppWrapper.Common.SessionInfo* m_sessioninfo;
 
         /// <summary>
-        /// Only the disposing path calls aplz, and Dispose passes true.
+        /// Only the disposing path calls DestroyNative, and Dispose passes true.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
-                aplz();
+                DestroyNative();
             }
         }
 

@@ -90,8 +90,8 @@ namespace Spark.Protocol.Interop.Common
             }
         }
         /// <summary>
-        /// Dispose passes true, which runs the empty DisposeManaged and then apma; when disposing
-        /// is false only apma runs.
+        /// Dispose passes true, which runs the empty DisposeManaged and then DestroyNative; when disposing
+        /// is false only DestroyNative runs.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool disposing)
@@ -99,11 +99,11 @@ namespace Spark.Protocol.Interop.Common
             if (disposing)
             {
                 DisposeManaged();
-                apma();
+                DestroyNative();
             }
             else
             {
-                apma();
+                DestroyNative();
             }
         }
 

@@ -141,7 +141,7 @@ internal partial class Module1
         Deallocate((void*)node, 1ul, 64ul);
     }
 
-    internal unsafe static CppRecord08Item105* StoreWidePointer(CppRecord08Item105* record, ushort* value)
+    internal unsafe static WidePointerRecord* StoreWidePointer(WidePointerRecord* record, ushort* value)
     {
         *(long*)record = (long)value;
         return record;
@@ -151,7 +151,7 @@ internal partial class Module1
     {
     }
 
-    internal unsafe static CppRecord08Item102* StoreUuidPointer(CppRecord08Item102* record, boost.uuids.uuid* value)
+    internal unsafe static UuidPointerRecord* StoreUuidPointer(UuidPointerRecord* record, boost.uuids.uuid* value)
     {
         *(long*)record = (long)value;
         return record;
@@ -650,13 +650,13 @@ internal partial class Module1
         Deallocate((void*)node, 1ul, 96ul);
     }
 
-    internal unsafe static CppRecord08Item104* StoreStringPointer(CppRecord08Item104* record, std.NativeString* value)
+    internal unsafe static StringPointerRecord* StoreStringPointer(StringPointerRecord* record, std.NativeString* value)
     {
         *(long*)record = (long)value;
         return record;
     }
 
-    internal unsafe static CppRecord08Item103* StoreProtocolNamePointer(CppRecord08Item103* record, Spark.Protocol.Packets.Device.networkprotocolname_t* value)
+    internal unsafe static ProtocolNamePointerRecord* StoreProtocolNamePointer(ProtocolNamePointerRecord* record, Spark.Protocol.Packets.Device.networkprotocolname_t* value)
     {
         *(long*)record = (long)value;
         return record;
@@ -672,7 +672,7 @@ internal partial class Module1
         return (void*)networkInterface;
     }
 
-    internal unsafe static Record004* ConstructPair(Record004* pair, std.piecewise_construct_t tag, CppRecord08Item104* first, std.SecondTuple* second)
+    internal unsafe static Record004* ConstructPair(Record004* pair, std.piecewise_construct_t tag, StringPointerRecord* first, std.SecondTuple* second)
     {
         std.FirstIndices firstIndices = default(std.FirstIndices);
         std.SecondIndices secondIndices = default(std.SecondIndices);
@@ -1088,7 +1088,7 @@ internal partial class Module1
     {
     }
 
-    internal unsafe static CppRecord08Item101* StoreEntityUuidPointer(CppRecord08Item101* record, boost.uuids.uuid* value)
+    internal unsafe static EntityUuidPointerRecord* StoreEntityUuidPointer(EntityUuidPointerRecord* record, boost.uuids.uuid* value)
     {
         *(long*)record = (long)value;
         return record;

@@ -71,7 +71,7 @@ internal static class Convert
         return (ulong)value.ToFileTimeUtc();
     }
 
-    public static unsafe string ToString(std.br* value)
+    public static unsafe string ToString(std.NativeString* value)
     {
         return Spark.Protocol.cppWrapper.NativeHeap.Get<string>(value);
     }

@@ -200,7 +200,7 @@ namespace boost.uuids
 namespace std
 {
     /// <summary>Native string: the handle holds the stand-in's managed string.</summary>
-    [StructLayout(LayoutKind.Sequential, Size = 32)] public struct br { public IntPtr handle; }
+    [StructLayout(LayoutKind.Sequential, Size = 32)] public struct NativeString { public IntPtr handle; }
 }
 namespace Spark.Protocol.Client
 {

@@ -73,7 +73,7 @@ namespace Spark.Protocol.Interop.Client
     // the native player's callbacks
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPlayerRawMediaBufferCallback(void* buffer, ulong size);
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPlayerVideoFrameCallback(ulong frame_timestamp, byte* decoded_data, uint decoded_size, ushort decoded_stride, ushort decoded_width, ushort decoded_height, uint source_geometry_x, uint source_geometry_y, uint source_geometry_width, uint source_geometry_height);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPlayerTextFrameCallback(ulong frame_timestamp, std.br* text_frame);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPlayerTextFrameCallback(ulong frame_timestamp, std.NativeString* text_frame);
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public delegate bool OnPlayerDecodeErrorCallback(ulong frame_timestamp, uint decode_error);
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public delegate bool OnPlayerStatusCallback(Spark.Protocol.Client.SDK.Player.Status oldstatus, Spark.Protocol.Client.SDK.Player.Status newstatus);
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public delegate bool OnPlayerStatisticsCallback(ulong frames, ulong bytes);
@@ -84,7 +84,7 @@ namespace Spark.Protocol.Interop.Client
 namespace Spark.Protocol.Interop.Client
 {
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool ReceiveTcpPacketCallback(Spark.Protocol.cppWrapper.Packet.Tcp.Packet* packet);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] public unsafe delegate void OnLogCallback(int level, std.br* str);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] public unsafe delegate void OnLogCallback(int level, std.NativeString* str);
 }
 
 namespace Spark.Protocol.Interop.Module

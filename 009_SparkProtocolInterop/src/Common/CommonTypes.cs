@@ -58,10 +58,10 @@ namespace Spark.Protocol.Interop.Common
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public delegate bool OnResourceAppearCallback(boost.uuids.uuid owner, boost.uuids.uuid resource);
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public delegate bool OnResourceChangeCallback(boost.uuids.uuid owner, boost.uuids.uuid resource);
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public delegate bool OnResourceExpireCallback(boost.uuids.uuid owner, boost.uuids.uuid resource);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPrivilegeAppearCallback(boost.uuids.uuid owner, std.br* privilege);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPrivilegeChangeCallback(boost.uuids.uuid owner, std.br* privilege);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPrivilegeExpireCallback(boost.uuids.uuid owner, std.br* privilege);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnStatusAppearCallback(boost.uuids.uuid owner, std.br* status);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnStatusChangeCallback(boost.uuids.uuid owner, std.br* status);
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnStatusExpireCallback(boost.uuids.uuid owner, std.br* status);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPrivilegeAppearCallback(boost.uuids.uuid owner, std.NativeString* privilege);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPrivilegeChangeCallback(boost.uuids.uuid owner, std.NativeString* privilege);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnPrivilegeExpireCallback(boost.uuids.uuid owner, std.NativeString* privilege);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnStatusAppearCallback(boost.uuids.uuid owner, std.NativeString* status);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnStatusChangeCallback(boost.uuids.uuid owner, std.NativeString* status);
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)] [return: MarshalAs(UnmanagedType.U1)] public unsafe delegate bool OnStatusExpireCallback(boost.uuids.uuid owner, std.NativeString* status);
 }

@@ -4,7 +4,7 @@
  * and construct the object in place, handing the block back if construction throws. The internal
  * constructors adopt a pointer that already exists. Element exposes its values through a growable,
  * writable ValuesList proxy and names value kinds with ElementType. Module turns native
- * notifications carrying two uuids, or a uuid and a br pointer, into Guid- and string-based event
+ * notifications carrying two uuids, or a uuid and a NativeString pointer, into Guid- and string-based event
  * arguments and passes them to twelve .NET events. The add and remove accessors of those events
  * are synchronized.
  */
@@ -465,13 +465,13 @@ namespace Spark.Protocol.Interop.Common
         }
 
         /// <summary>
-        /// Privilege notifications carry one uuid and a br pointer. Convert.ToString turns the
+        /// Privilege notifications carry one uuid and a NativeString pointer. Convert.ToString turns the
         /// pointer into a managed string, which becomes the second field of
         /// PrivilegeChangeEventArgs. The string is made before any handler runs, so handlers
         /// receive a managed value.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnPrivilegeAppearCallback(uuid owner, br* privilege)
+        private unsafe bool InternalOnPrivilegeAppearCallback(uuid owner, NativeString* privilege)
         {
             PrivilegeChangeEventHandler handler;
             PrivilegeChangeEventArgs args;
@@ -488,7 +488,7 @@ namespace Spark.Protocol.Interop.Common
         /// subscribers.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnPrivilegeChangeCallback(uuid owner, br* privilege)
+        private unsafe bool InternalOnPrivilegeChangeCallback(uuid owner, NativeString* privilege)
         {
             PrivilegeChangeEventHandler handler;
             PrivilegeChangeEventArgs args;
@@ -504,7 +504,7 @@ namespace Spark.Protocol.Interop.Common
         /// Same conversion, delivered to PrivilegeExpire subscribers; the result is always false.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnPrivilegeExpireCallback(uuid owner, br* privilege)
+        private unsafe bool InternalOnPrivilegeExpireCallback(uuid owner, NativeString* privilege)
         {
             PrivilegeChangeEventHandler handler;
             PrivilegeChangeEventArgs args;
@@ -517,12 +517,12 @@ namespace Spark.Protocol.Interop.Common
         }
 
         /// <summary>
-        /// Status notifications follow the privilege pattern: the uuid becomes a Guid and the br
+        /// Status notifications follow the privilege pattern: the uuid becomes a Guid and the NativeString
         /// pointer becomes a string, both in StatusChangeEventArgs, given to StatusAppear
         /// subscribers.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnStatusAppearCallback(uuid owner, br* status)
+        private unsafe bool InternalOnStatusAppearCallback(uuid owner, NativeString* status)
         {
             StatusChangeEventHandler handler;
             StatusChangeEventArgs args;
@@ -538,7 +538,7 @@ namespace Spark.Protocol.Interop.Common
         /// Delivers the converted uuid and string to StatusChange subscribers.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnStatusChangeCallback(uuid owner, br* status)
+        private unsafe bool InternalOnStatusChangeCallback(uuid owner, NativeString* status)
         {
             StatusChangeEventHandler handler;
             StatusChangeEventArgs args;
@@ -554,7 +554,7 @@ namespace Spark.Protocol.Interop.Common
         /// Delivers the converted uuid and string to StatusExpire subscribers and returns false.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool InternalOnStatusExpireCallback(uuid owner, br* status)
+        private unsafe bool InternalOnStatusExpireCallback(uuid owner, NativeString* status)
         {
             StatusChangeEventHandler handler;
             StatusChangeEventArgs args;
@@ -758,7 +758,7 @@ namespace Spark.Protocol.Interop.Common
         }
 
         /// <summary>
-        /// Subscribers receive a Guid plus a string taken from the native br value.
+        /// Subscribers receive a Guid plus a string taken from the NativeString value.
         /// </summary>
         public event PrivilegeChangeEventHandler PrivilegeAppear
         {

@@ -5,7 +5,7 @@ namespace Spark.Protocol.Interop.Module
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public unsafe delegate commitresult_t* OnChangesCreateCallback(
         commitresult_t* responseCommit,
-        boost.uuids.uuid session_uid, boost.uuids.uuid parent_uid, boost.uuids.uuid resource_uid, std.br* type, std.br* data);
+        boost.uuids.uuid session_uid, boost.uuids.uuid parent_uid, boost.uuids.uuid resource_uid, std.NativeString* type, std.NativeString* data);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public unsafe delegate commitresult_t* OnChangesDeleteCallback(
@@ -15,7 +15,7 @@ namespace Spark.Protocol.Interop.Module
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public unsafe delegate commitresult_t* OnChangesChangeCallback(
         commitresult_t* responseCommit,
-        boost.uuids.uuid session_uid, boost.uuids.uuid resource_uid, std.br* change);
+        boost.uuids.uuid session_uid, boost.uuids.uuid resource_uid, std.NativeString* change);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public unsafe delegate Record093* ReceivePacketCallback(

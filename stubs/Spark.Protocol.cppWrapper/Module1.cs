@@ -1,4 +1,4 @@
-// Stand-in for the native Spark protocol stack: the global native functions and packet wire ids 009 calls under their own (obfuscated) names; the ids are the stand-in's own.
+// Stand-in for the native Spark protocol stack: the global native functions and packet wire ids 009 uses, under the names it uses for them; the ids are the stand-in's own.
 using System;
 using boost.uuids;
 using Spark.Protocol.cppWrapper;

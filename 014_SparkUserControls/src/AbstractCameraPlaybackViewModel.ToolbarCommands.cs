@@ -784,7 +784,7 @@ namespace Spark.UserControls
                     if (fingerCount == 1 && ZoomLevel <= 1 && enableTouchFlush && args.TouchAction == TouchAction.Up && initialTouchFlushPoint != null)
                     {
                         double difference = initialTouchFlushPoint.Position.X - args.TouchEventArgs.GetTouchPoint((FrameworkElement)args.TouchEventArgs.OriginalSource).Position.X;
-                        if (difference < -10)
+                        if (difference < -FLUSH_MIN_VALUE)
                         {
                             if (CanGetPreviousFrame)
                                 GetPreviousFrame();

@@ -75,7 +75,7 @@ namespace Spark.UserControls
                     {
                         double vectorX = this.initialTouchFlushPoint.Position.X - args.TouchEventArgs.GetTouchPoint((FrameworkElement)args.TouchEventArgs.OriginalSource).Position.X;
 
-                        if (vectorX < -10)
+                        if (vectorX < -FLUSH_MIN_VALUE)
                         {
                             if (this.CanGetPreviousFrame)
                                 this.GetPreviousFrame();

@@ -500,7 +500,7 @@ namespace Spark.UserControls
         protected void PanXOfOverviewThumbnailsImages()
         {
             if (AreThumbnailsActive && ThumbnailsPreviewPopupViewModel != null && indexFrameInLocalList != -1)
-                ThumbnailsPreviewPopupViewModel.X = (SparkTickBar.ActualWidth / 2) - 80.5 - (161 * indexFrameInLocalList) - panThumbnails;
+                ThumbnailsPreviewPopupViewModel.X = (SparkTickBar.ActualWidth / 2) - 80.5 - (PREVIEW_THUMBNAILS_IMAGE_WIDTH * indexFrameInLocalList) - panThumbnails;
         }
 
         /// <summary>

@@ -293,9 +293,9 @@ namespace Spark.UserControls
                 IsMediaSourceInError &&
                 Spark.DAL.Properties.Settings.Default.ScaleReductionOnPlaybackCriticalPerformancesEnabled &&
                 (
-                    MediaSourceErrorCode == 21000u ||
-                    MediaSourceErrorCode == 21022u ||
-                    MediaSourceErrorCode == 21023u
+                    MediaSourceErrorCode == ReturnCodes.ERROR_BAD_ALLOC ||
+                    MediaSourceErrorCode == ReturnCodes.ERROR_OUT_OF_MEMORY ||
+                    MediaSourceErrorCode == ReturnCodes.ERROR_NO_AVAILABLE_BUFFERS_ON_THE_POOL
                 )
             )
             {
@@ -602,7 +602,7 @@ namespace Spark.UserControls
                         dispatcher.SafeAccessAsync(delegate
                         {
                             OnPropertyChanged(() => IsBuffering);
-                            SetBufferingError(21021u, ex.Message);
+                            SetBufferingError(ReturnCodes.ERROR_UNKNOWN, ex.Message);
                         }, () => !disposed);
                     }
                     #endregion
@@ -625,7 +625,7 @@ namespace Spark.UserControls
                 dispatcher.SafeAccessAsync(delegate
                 {
                     OnPropertyChanged(() => IsBuffering);
-                    SetBufferingError(21021u, ex.Message);
+                    SetBufferingError(ReturnCodes.ERROR_UNKNOWN, ex.Message);
                 }, () => !disposed);
 
             }

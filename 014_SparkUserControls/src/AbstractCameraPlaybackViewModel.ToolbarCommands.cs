@@ -119,7 +119,7 @@ namespace Spark.UserControls
         }
         protected virtual void archiveCamera_OnBufferingError(object sender, MediaSourceErrorArgs e)
         {
-            if (e.ErrorCode == 21809)
+            if (e.ErrorCode == ReturnCodes.ERROR_FORMAT_STREAMS_JOINED)
                 isBufferingStreamsJoined = true;
             else archiveCamera_OnBufferingAcquisitionError(sender, e);
         }

@@ -489,7 +489,7 @@ namespace Spark.UserControls
 
             GetPropertyMetadata(() => BufferingErrorCode).OnChanged(pst =>
             {
-                if (BufferingErrorCode == 21805u)
+                if (BufferingErrorCode == ReturnCodes.ERROR_FORMAT_NOT_ENOUGH_SPACE_LEFT)
                 {
                     IsBufferingInNotEnoughtSpaceLeftError = true;
                     var message = new ShowMetroMessageBoxInsideWindow(Strings.BufferingNotEnoughSpaceLeft, Strings.Info, MessageBoxButton.OK, MessageBoxImage.Exclamation, 0u);

@@ -222,9 +222,9 @@ namespace Spark.UserControls
                     {
                         switch (PlayerErrorCode)
                         {
-                            case 21000u:
-                            case 21022u:
-                            case 21023u:
+                            case ReturnCodes.ERROR_BAD_ALLOC:
+                            case ReturnCodes.ERROR_OUT_OF_MEMORY:
+                            case ReturnCodes.ERROR_NO_AVAILABLE_BUFFERS_ON_THE_POOL:
                                 RestartPlaybackWithALowerScaleIfPossible();
                                 break;
                         }
@@ -496,7 +496,7 @@ namespace Spark.UserControls
                             () =>
                             {
                                 OnPropertyChanged(() => this.IsBuffering);
-                                SetBufferingError(21021u, ex.Message);
+                                SetBufferingError(ReturnCodes.ERROR_UNKNOWN, ex.Message);
 
                             }, () => !disposed);
                     }
@@ -520,7 +520,7 @@ namespace Spark.UserControls
                     () =>
                     {
                         OnPropertyChanged(() => this.IsBuffering);
-                        SetBufferingError(21021u, ex.Message);
+                        SetBufferingError(ReturnCodes.ERROR_UNKNOWN, ex.Message);
 
                     }, () => !disposed);
             }

@@ -172,7 +172,7 @@ namespace Spark.UserControls
 
         protected virtual void archiveCamera_OnBufferingError(object sender, MediaSourceErrorArgs e)
         {
-            if (e.ErrorCode == 21809u)
+            if (e.ErrorCode == ReturnCodes.ERROR_FORMAT_STREAMS_JOINED)
             {
                 this.isBufferingStreamsJoined = true;
             }

@@ -9,6 +9,7 @@ using Spark.Cameras.Export;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.ControlKeyboards;
 using Spark.DAL;
+using Spark.Interop.MediaData;
 using Spark.Interop.MediaData.Services;
 using Spark.Localization;
 using Spark.UserControls.Messaging;
@@ -561,7 +562,7 @@ namespace Spark.UserControls
                 OnChanged(
                     pst =>
                     {
-                        if (this.BufferingErrorCode == 21805u)
+                        if (this.BufferingErrorCode == ReturnCodes.ERROR_FORMAT_NOT_ENOUGH_SPACE_LEFT)
                         {
                             this.IsBufferingInNotEnoughtSpaceLeftError = true;
 

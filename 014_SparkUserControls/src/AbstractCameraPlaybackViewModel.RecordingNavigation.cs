@@ -766,7 +766,7 @@ namespace Spark.UserControls
                 return;
             }
 
-            if ((int)exception.ErrorCode == 401002)
+            if (exception.ErrorCode == SparkSdkErrorCode.InsufficentPrivileges)
             {
                 // Insufficient privilege : error 401002
                 this.dispatcher.SafeAccessAsync(

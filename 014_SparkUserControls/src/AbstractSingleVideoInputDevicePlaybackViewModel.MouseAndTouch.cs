@@ -40,7 +40,7 @@ namespace Spark.UserControls
                     this.lastDateTimeOfTouchEvent = args.DateTimeOfTouchEvent;
                     this.fingerCount = args.FingerCount;
 
-                    if (this.fingerCount == (uint)1 && this.ZoomLevel <= 1 && args.TouchAction == TouchAction.Down)
+                    if (this.fingerCount == 1 && this.ZoomLevel <= 1 && args.TouchAction == TouchAction.Down)
                         this.initialTouchFlushPoint = args.TouchEventArgs.GetTouchPoint((FrameworkElement)args.TouchEventArgs.OriginalSource);
 
                     if (this.fingerCount == 3)
@@ -71,7 +71,7 @@ namespace Spark.UserControls
                 }
                 else
                 {
-                    if (this.fingerCount == (uint)1 && this.ZoomLevel <= 1 && this.enableTouchFlush && args.TouchAction == TouchAction.Up && this.initialTouchFlushPoint != null)
+                    if (this.fingerCount == 1 && this.ZoomLevel <= 1 && this.enableTouchFlush && args.TouchAction == TouchAction.Up && this.initialTouchFlushPoint != null)
                     {
                         double vectorX = this.initialTouchFlushPoint.Position.X - args.TouchEventArgs.GetTouchPoint((FrameworkElement)args.TouchEventArgs.OriginalSource).Position.X;
 

@@ -280,7 +280,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
                                 {
                                     if (item is MapShapeDesignerItemViewModel)
                                     {
-                                        ((MapShapeDesignerItemViewModel)item).Opacity = (double)pcv.NewValue;
+                                        ((MapShapeDesignerItemViewModel)item).Opacity = pcv.NewValue;
                                     }
                                 });
                     }
@@ -1227,8 +1227,8 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
                             this.Width = this.CanvasWidth;
                             this.Height = this.CanvasHeight;
-                            this.CanvasScaleX = (double)this.ImageWidth / this.CanvasWidth;
-                            this.CanvasScaleY = (double)this.ImageHeight / this.CanvasHeight;
+                            this.CanvasScaleX = this.ImageWidth / this.CanvasWidth;
+                            this.CanvasScaleY = this.ImageHeight / this.CanvasHeight;
                             this.ResetMapLayerReferencesPositions();
 
                             if (this.SetupMode)

@@ -902,7 +902,7 @@ namespace Spark.UserControls
 
                 bufferingDownloadParameters.FormatParameters.MinFreeBytesToLeaveOnDisk = parameters.BufferingMinFreeBytesToLeaveOnDisk;
 
-                bufferingDownloadParameters.VideoEncoderParameters.VideoEncodersNumber = (byte)1;
+                bufferingDownloadParameters.VideoEncoderParameters.VideoEncodersNumber = 1;
                 if (SupportedCameras.GetCameraModelIdByVendorAndModel(archiveCamera.Camera.Vendor, archiveCamera.Camera.Model) == SupportedCameras.CameraModelIds.SPARK_ATOMIC)
                 {
                     bufferingDownloadParameters.FormatParameters.FormatQueueSize = 40;

@@ -690,7 +690,7 @@ namespace Spark.UserControls
             {
                 if (newValue.Tags.Contains(VideoStreamTags.HighQualityStream))
                 {
-                    HighQualityRequest highQualityRequest = new HighQualityRequest(QuadContainerId, (int)TilePositionInQuadContainer, true);
+                    HighQualityRequest highQualityRequest = new HighQualityRequest(QuadContainerId, TilePositionInQuadContainer, true);
                     broker.Dispatch(this, highQualityRequest);
 
                     if (highQualityRequest.IsMaxOpenedHighQualityStreams)
@@ -707,7 +707,7 @@ namespace Spark.UserControls
                 }
                 else
                 {
-                    broker.Broadcast(this, new HighQualityRequest(QuadContainerId, (int)TilePositionInQuadContainer, false));
+                    broker.Broadcast(this, new HighQualityRequest(QuadContainerId, TilePositionInQuadContainer, false));
                 }
             }
 

@@ -702,7 +702,7 @@ namespace Spark.UserControls
             try
             {
                 // Download all stream ( Audio/Video), MP4 format
-                var downloadParameters = downloadParametersFactory.Create((FormatsType)(FormatsType.FT_MP4), VideoCodecIds.VCI_H264);
+                var downloadParameters = downloadParametersFactory.Create(FormatsType.FT_MP4, VideoCodecIds.VCI_H264);
 
                 downloadParameters.FormatParameters.Filename = BufferingDownloadPath;
                 downloadParameters.FormatParameters.MinFreeBytesToLeaveOnDisk = parameters.BufferingMinFreeBytesToLeaveOnDisk;

@@ -72,19 +72,19 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             if (res2 is not null)
             {
-                var newDevice = MapLayer.CreateCIASBarrier(res2.Uid, ((IEntity)res2).Name);
+                var newDevice = MapLayer.CreateCIASBarrier(res2.Uid, res2.Name);
 
                 if (newDevice is not null)
                 {
-                    ((IMapDevice)newDevice).Alias = ((IEntity)res2).Name;
+                    newDevice.Alias = res2.Name;
 
                     if (dataParameter.Position is not null)
                     {
-                        ((IMapDevice)newDevice).Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
+                        newDevice.Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
                     }
                     else
                     {
-                        ((IMapDevice)newDevice).Position = new Point(0, 0);
+                        newDevice.Position = new Point(0, 0);
                     }
 
                     var designerItem = viewModelResolver.GetViewModel<MapDeviceCIASBarrierDesignerItemViewModel>();
@@ -118,19 +118,19 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             if (res2 is not null)
             {
-                var newDevice = MapLayer.CreateCIASWidget(res2.Uid, ((IEntity)res2).Name, res2.SensorType);
+                var newDevice = MapLayer.CreateCIASWidget(res2.Uid, res2.Name, res2.SensorType);
 
                 if (newDevice is not null)
                 {
-                    ((IMapDevice)newDevice).Alias = ((IEntity)res2).Name;
+                    newDevice.Alias = res2.Name;
 
                     if (dataParameter.Position is not null)
                     {
-                        ((IMapDevice)newDevice).Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
+                        newDevice.Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
                     }
                     else
                     {
-                        ((IMapDevice)newDevice).Position = new Point(0, 0);
+                        newDevice.Position = new Point(0, 0);
                     }
                     var designerItem = viewModelResolver.GetViewModel<MapDeviceCIASWidgetDesignerItemViewModel>();
 
@@ -162,18 +162,18 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             if (res2 is not null)
             {
-                var newDevice = MapLayer.CreateCIASRadar(res2.Uid, ((IEntity)res2).Name);
+                var newDevice = MapLayer.CreateCIASRadar(res2.Uid, res2.Name);
                 if (newDevice is not null)
                 {
-                    ((IMapDevice)newDevice).Alias = ((IEntity)res2).Name;
+                    newDevice.Alias = res2.Name;
 
                     if (dataParameter.Position is not null)
                     {
-                        ((IMapDevice)newDevice).Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
+                        newDevice.Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
                     }
                     else
                     {
-                        ((IMapDevice)newDevice).Position = new Point(0, 0);
+                        newDevice.Position = new Point(0, 0);
                     }
                     var designerItem = viewModelResolver.GetViewModel<MapDeviceCIASRadarDesignerItemViewModel>();
 
@@ -220,11 +220,11 @@ namespace Spark.UserControls.Presentation.VideoMaps
                     {
                         if (dataParameter.Position is not null)
                         {
-                            ((IMapDevice)newDevice).Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
+                            newDevice.Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
                         }
                         else
                         {
-                            ((IMapDevice)newDevice).Position = new Point(0, 0);
+                            newDevice.Position = new Point(0, 0);
                         }
 
                         var designerItem = viewModelResolver.GetViewModel<MapDeviceVideoCamDesignerItemViewModel>();
@@ -264,11 +264,11 @@ namespace Spark.UserControls.Presentation.VideoMaps
                 {
                     if (dataParameter.Position is not null)
                     {
-                        ((IMapDevice)newDevice).Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
+                        newDevice.Position = new Point(Convert.ToInt16(dataParameter.Position.Value.X), Convert.ToInt16(dataParameter.Position.Value.Y));
                     }
                     else
                     {
-                        ((IMapDevice)newDevice).Position = new Point(0, 0);
+                        newDevice.Position = new Point(0, 0);
                     }
 
                     var designerItem = viewModelResolver.GetViewModel<MapIODesignerItemViewModel>();
@@ -465,7 +465,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
                                 using (FileStream stream = new FileStream(System.IO.Path.Combine(path, filename), FileMode.Create))
                                 {
-                                    encoderCropped.Frames.Add(BitmapFrame.Create((BitmapSource)cb.CloneCurrentValue()));
+                                    encoderCropped.Frames.Add(BitmapFrame.Create(cb.CloneCurrentValue()));
                                     encoderCropped.Save(stream);
                                 }
 
@@ -477,7 +477,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
                         log.Debug(string.Format(Strings.SnapshotSaving, filename0, path));
                         using (FileStream stream = new FileStream(System.IO.Path.Combine(path, filename0), FileMode.Create))
                         {
-                            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)bmp.CloneCurrentValue()));
+                            encoder.Frames.Add(BitmapFrame.Create(bmp.CloneCurrentValue()));
                             encoder.Save(stream);
                         }
 

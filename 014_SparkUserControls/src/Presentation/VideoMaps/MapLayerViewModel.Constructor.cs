@@ -915,7 +915,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
                                 {
                                     if (mapObject is MapDeviceCIASSiouxDesignerItemViewModel)
                                     {
-                                        IMapCIASSioux ciasSioux = (mapObject as MapDeviceCIASSiouxDesignerItemViewModel).Resource as IMapCIASSioux;
+                                        IMapCIASSioux ciasSioux = (mapObject as MapDeviceCIASSiouxDesignerItemViewModel).Resource;
                                         return ciasSioux.SensorID == (o as ICIASSensor).Uid;
                                     }
                                     else

@@ -64,19 +64,19 @@ namespace Spark.UserControls.Presentation.VideoMaps
         {
             object res = dataParameter.Content;
 
-            ICIASSensor res2 = null;
+            ICIASSensor sensor = null;
             if (res is ICIASSensor)
             {
-                res2 = res as ICIASSensor;
+                sensor = res as ICIASSensor;
             }
 
-            if (res2 is not null)
+            if (sensor is not null)
             {
-                var newDevice = MapLayer.CreateCIASBarrier(res2.Uid, res2.Name);
+                var newDevice = MapLayer.CreateCIASBarrier(sensor.Uid, sensor.Name);
 
                 if (newDevice is not null)
                 {
-                    newDevice.Alias = res2.Name;
+                    newDevice.Alias = sensor.Name;
 
                     if (dataParameter.Position is not null)
                     {
@@ -110,19 +110,19 @@ namespace Spark.UserControls.Presentation.VideoMaps
         {
             var res = dataParameter.Content;
 
-            ICIASSensor res2 = null;
+            ICIASSensor sensor = null;
             if (res is ICIASSensor)
             {
-                res2 = res as ICIASSensor;
+                sensor = res as ICIASSensor;
             }
 
-            if (res2 is not null)
+            if (sensor is not null)
             {
-                var newDevice = MapLayer.CreateCIASWidget(res2.Uid, res2.Name, res2.SensorType);
+                var newDevice = MapLayer.CreateCIASWidget(sensor.Uid, sensor.Name, sensor.SensorType);
 
                 if (newDevice is not null)
                 {
-                    newDevice.Alias = res2.Name;
+                    newDevice.Alias = sensor.Name;
 
                     if (dataParameter.Position is not null)
                     {
@@ -154,18 +154,18 @@ namespace Spark.UserControls.Presentation.VideoMaps
         {
             var res = dataParameter.Content;
 
-            ICIASSensor res2 = null;
+            ICIASSensor sensor = null;
             if (res is ICIASSensor)
             {
-                res2 = res as ICIASSensor;
+                sensor = res as ICIASSensor;
             }
 
-            if (res2 is not null)
+            if (sensor is not null)
             {
-                var newDevice = MapLayer.CreateCIASRadar(res2.Uid, res2.Name);
+                var newDevice = MapLayer.CreateCIASRadar(sensor.Uid, sensor.Name);
                 if (newDevice is not null)
                 {
-                    newDevice.Alias = res2.Name;
+                    newDevice.Alias = sensor.Name;
 
                     if (dataParameter.Position is not null)
                     {
@@ -205,16 +205,16 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             if ((res is IVideoInput || res is IDevice))
             {
-                IVideoInput res2 = res as IVideoInput;
+                IVideoInput videoInput = res as IVideoInput;
 
-                if (res2 is null && (res as IDevice).VideoInputs is not null)
+                if (videoInput is null && (res as IDevice).VideoInputs is not null)
                 {
-                    res2 = Enumerable.FirstOrDefault((res as IDevice).VideoInputs);
+                    videoInput = Enumerable.FirstOrDefault((res as IDevice).VideoInputs);
                 }
 
-                if (res2 is not null)
+                if (videoInput is not null)
                 {
-                    var newDevice = MapLayer.CreateVideoCam(res2.Uid, res2.DisplayName);
+                    var newDevice = MapLayer.CreateVideoCam(videoInput.Uid, videoInput.DisplayName);
 
                     if (newDevice is not null)
                     {
@@ -256,9 +256,9 @@ namespace Spark.UserControls.Presentation.VideoMaps
 
             if (res is IAuxOutput)
             {
-                IAuxOutput res2 = res as IAuxOutput;
+                IAuxOutput auxOutput = res as IAuxOutput;
 
-                var newDevice = MapLayer.CreateIOSensor(res2.Uid, res2.DisplayName);
+                var newDevice = MapLayer.CreateIOSensor(auxOutput.Uid, auxOutput.DisplayName);
 
                 if (newDevice is not null)
                 {

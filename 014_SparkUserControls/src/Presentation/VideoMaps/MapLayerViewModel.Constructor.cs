@@ -1117,11 +1117,11 @@ namespace Spark.UserControls.Presentation.VideoMaps
                         int shapesSelected = SelectedMapObjectItems.Count(x => x is MapShapeDesignerItemViewModel);
                         if (shapesSelected == 1 && !SelectedMapObjectItems.Any(x => x is MapLabelDesignerItemViewModel))
                         {
-                            var sharp = (MapShapeDesignerItemViewModel)SelectedMapObjectItems.FirstOrDefault(x => x is MapShapeDesignerItemViewModel);
-                            this.SelectedColorItem = ColorTable.FirstOrDefault(x => x.Value == sharp.BackGroundColor).Key;
-                            this.Opacity = sharp.Opacity;
-                            this.Tickness = sharp.Tickness;
-                            this.SelectedTicknessItem = sharp.Tickness;
+                            var shape = (MapShapeDesignerItemViewModel)SelectedMapObjectItems.FirstOrDefault(x => x is MapShapeDesignerItemViewModel);
+                            this.SelectedColorItem = ColorTable.FirstOrDefault(x => x.Value == shape.BackGroundColor).Key;
+                            this.Opacity = shape.Opacity;
+                            this.Tickness = shape.Tickness;
+                            this.SelectedTicknessItem = shape.Tickness;
                         }
                         else if (SelectedMapObjectItems.Count(x => x is MapShapeDesignerItemViewModel) == 1
                             && SelectedMapObjectItems.Count(x => x is MapLabelDesignerItemViewModel) == 1)
@@ -1129,10 +1129,10 @@ namespace Spark.UserControls.Presentation.VideoMaps
                             this.resourceToUpdate = false;
                             this.SelectedColorItem = string.Empty;
                             this.resourceToUpdate = true;
-                            var sharp = (MapShapeDesignerItemViewModel)SelectedMapObjectItems.FirstOrDefault(x => x is MapShapeDesignerItemViewModel);
-                            this.Opacity = sharp.Opacity;
-                            this.Tickness = sharp.Tickness;
-                            this.SelectedTicknessItem = sharp.Tickness;
+                            var shape = (MapShapeDesignerItemViewModel)SelectedMapObjectItems.FirstOrDefault(x => x is MapShapeDesignerItemViewModel);
+                            this.Opacity = shape.Opacity;
+                            this.Tickness = shape.Tickness;
+                            this.SelectedTicknessItem = shape.Tickness;
 
                             var label = (MapLabelDesignerItemViewModel)SelectedMapObjectItems.FirstOrDefault(x => x is MapLabelDesignerItemViewModel);
                             this.IsBoldTextChecked = label.Resource.Bold;

@@ -358,8 +358,8 @@ namespace Spark.UserControls
 
         protected virtual RecordingViewModel GetRecordingViewModelInSpecifiedTime(DateTime time)
         {
-            RecordingViewModel bufRecording_MinorStartTime = null;
-            RecordingViewModel Recording_MajorStartTime = null;
+            RecordingViewModel bufferedRec = null;
+            RecordingViewModel cameraRec = null;
 
             Func<IEnumerable<RecordingViewModel>, DateTime, RecordingViewModel> func = (recs, t) => recs.Where(rec => t >= rec.StartTimeUTC && (rec.StopTimeUTC == null || rec.StopTimeUTC >= t || (rec.StopTimeUTC != null && rec.StopTimeUTC == DateTime.MinValue))).OrderBy(rec => rec.StartTimeUTC).LastOrDefault();
 
@@ -367,11 +367,11 @@ namespace Spark.UserControls
             {
                 try
                 {
-                    bufRecording_MinorStartTime = func(BufferedRecordings, time);
+                    bufferedRec = func(BufferedRecordings, time);
 
-                    if (bufRecording_MinorStartTime != null)
+                    if (bufferedRec != null)
                     {
-                        BufferedRecordingViewModel bufRecordingVm = bufRecording_MinorStartTime as BufferedRecordingViewModel;
+                        BufferedRecordingViewModel bufRecordingVm = bufferedRec as BufferedRecordingViewModel;
                         this.actualRecordingObjectLock.TryEnterWriteLock(1000);
                         try
                         {
@@ -411,15 +411,15 @@ namespace Spark.UserControls
             {
                 try
                 {
-                    Recording_MajorStartTime = func(CameraRecordings, time);
+                    cameraRec = func(CameraRecordings, time);
 
-                    if (Recording_MajorStartTime != null)
+                    if (cameraRec != null)
                     {
                         this.actualRecordingObjectLock.TryEnterWriteLock(1000);
                         try
                         {
                             if (actualRecordingObjectLock.IsWriteLockHeld)
-                                ActualRecording = Recording_MajorStartTime;
+                                ActualRecording = cameraRec;
                         }
                         catch (Exception)
                         { }
@@ -450,12 +450,12 @@ namespace Spark.UserControls
                 }
             }
 
-            if (bufRecording_MinorStartTime != null)
+            if (bufferedRec != null)
             {
-                return bufRecording_MinorStartTime;
+                return bufferedRec;
             }
 
-            return Recording_MajorStartTime;
+            return cameraRec;
         }
 
         #endregion

@@ -43,7 +43,7 @@ namespace Spark.UserControls
             isSliderRangeDragging = true;
         }
 
-        private bool CantOnSliderRangeDragStarted(object o)
+        private bool CanSliderRangeDragStarted(object o)
         {
             return ShowRangeTime;
         }
@@ -56,7 +56,7 @@ namespace Spark.UserControls
             isUpperRangeTimeValue = false;
         }
 
-        private bool CantOnSliderRangeDragCompleted(object o)
+        private bool CanSliderRangeDragCompleted(object o)
         {
             return ShowRangeTime;
         }

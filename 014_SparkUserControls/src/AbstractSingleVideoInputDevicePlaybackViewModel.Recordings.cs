@@ -462,9 +462,9 @@ namespace Spark.UserControls
 
                     if (bufferedRec != null)
                     {
-                        var bufferedRecuring = bufferedRec as BufferedRecordingTimeRange;
-                        this.ActualBufferedRecording = bufferedRecuring;
-                        this.CurrentRecording = bufferedRecuring;
+                        var bufferedRecording = bufferedRec as BufferedRecordingTimeRange;
+                        this.ActualBufferedRecording = bufferedRecording;
+                        this.CurrentRecording = bufferedRecording;
                     }
                     else
                     {

@@ -295,7 +295,6 @@ namespace Spark.UserControls
 						}
 						else
 						{
-							//Fix for DE3415 issue
 							if (!this.isResumingBufferingOfAnOlderBufferedRecording)
 							{
 								this.dispatcher.SafeAccessAsync(DispatcherPriority.Render,

@@ -126,7 +126,6 @@ namespace Spark.UserControls
                     log.Error(string.Format("Initialize() - {0}.", ex.Message), ex);
                 }
 
-                // From Test Plan 10.3.3.34c., Test procedure, step 4 "The Onvif adapter may configure Primary Stream to a low resolution and frame rate. Comment the Max Decoding Frame rate detail".
                 // We are using COPY decoders / encoders for the buffering process: so let's use 1 video decoder and stream at the maximum speed (fps = 0.0)
                 log.InfoFormat("Initialize() - We are using COPY decoders / encoders for the buffering process: so use 1 video decoder and stream at the maximum speed (fps = 0.0) - Camera {0}", this.Device.Name);
             }

@@ -353,7 +353,7 @@ namespace Spark.UserControls.Presentation.VideoMaps
                 return false;
             }
 
-            var childMapLayerArlarms = childLayer.VideoCams.Join(sourceIDListToMonitorAlarms, dev => dev.SourceID, cl => cl.Uid, (us, cl) => us);
+            var childMapLayerArlarms = childLayer.VideoCams.Join(sourceIDListToMonitorAlarms, dev => dev.SourceID, alarmResource => alarmResource.Uid, (dev, alarmResource) => dev);
 
             if (childMapLayerArlarms.Any())
             {

@@ -232,7 +232,7 @@ namespace Spark.UserControls.Presentation.Tools
         /// </summary>
         public static readonly DependencyProperty OffsetXForDrawTimeTextProperty =
             DependencyProperty.Register("OffsetXForDrawTimeText", typeof(int), typeof(SparkTickBar),
-                                        new PropertyMetadata(10));
+                                        new PropertyMetadata(X_OFFSET_DATETIME_VS_TICK));
 
         public int OffsetXForDrawTimeText
         {
@@ -246,7 +246,7 @@ namespace Spark.UserControls.Presentation.Tools
 
         public static readonly DependencyProperty OffsetYForDrawLowQualityRectProperty =
             DependencyProperty.Register("OffsetYForDrawLowQualityRect", typeof(int), typeof(SparkTickBar),
-                                        new PropertyMetadata(25));
+                                        new PropertyMetadata(Y_OFSET_DRAW_LOW_QUALITY));
 
         public int OffsetYForDrawLowQualityRect
         {
@@ -263,7 +263,7 @@ namespace Spark.UserControls.Presentation.Tools
         /// </summary>
         public static readonly DependencyProperty OffsetYForDrawHighQualityRectProperty =
             DependencyProperty.Register("OffsetYForDrawHighQualityRect", typeof(int), typeof(SparkTickBar),
-                                        new PropertyMetadata(18));
+                                        new PropertyMetadata(Y_OFSET_DRAW_HIGH_QUALITY));
 
         public int OffsetYForDrawHighQualityRect
         {
@@ -297,7 +297,7 @@ namespace Spark.UserControls.Presentation.Tools
         /// </summary>
         public static readonly DependencyProperty TickHeightProperty =
             DependencyProperty.Register("TickHeight", typeof(int), typeof(SparkTickBar),
-                                        new PropertyMetadata(12));
+                                        new PropertyMetadata(TICK_HEIGHT));
 
         public int TickHeight
         {
@@ -315,7 +315,7 @@ namespace Spark.UserControls.Presentation.Tools
         /// </summary>
         public static readonly DependencyProperty MainTickHeightProperty =
             DependencyProperty.Register("MainTickHeight", typeof(int), typeof(SparkTickBar),
-                                        new PropertyMetadata(16));
+                                        new PropertyMetadata(MAIN_TICK_HEIGHT));
 
         public int MainTickHeight
         {
@@ -332,7 +332,7 @@ namespace Spark.UserControls.Presentation.Tools
         /// </summary>
         public static readonly DependencyProperty TickCenterProperty =
             DependencyProperty.Register("TickCenter", typeof(int), typeof(SparkTickBar),
-                                        new PropertyMetadata(17));
+                                        new PropertyMetadata(TICK_TOP));
 
         public int TickCenter
         {
@@ -1095,7 +1095,7 @@ namespace Spark.UserControls.Presentation.Tools
                 // Zoom 0: 6 ticks of 10 s per labelled group, so a main tick every minute, 4
                 // groups across the width.
                 case 0: // four minutes
-                    TickInRange = 6;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_FOUR_MINUTES;
                     Maximum = 24;
                     MillisecondsBetweenTwoTick = 10000;
                     TickbarHalfTimeSpan = new TimeSpan(0, 2, 0);
@@ -1106,7 +1106,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 1: // ten minutes
-                    TickInRange = 6;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_TEN_MINUTES;
                     Maximum = 60;
                     MillisecondsBetweenTwoTick = 10000;
                     TickbarHalfTimeSpan = new TimeSpan(0, 5, 0);
@@ -1115,7 +1115,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 2: // twenty minutes
-                    TickInRange = 4;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_TWENTY_MINUTES;
                     Maximum = 40;
                     MillisecondsBetweenTwoTick = 30000;
                     TickbarHalfTimeSpan = new TimeSpan(0, 10, 0);
@@ -1124,7 +1124,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 3: // one hour
-                    TickInRange = 5;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_ONE_HOUR;
                     Maximum = 60;
                     MillisecondsBetweenTwoTick = 60000;
                     TickbarHalfTimeSpan = new TimeSpan(0, 30, 0);
@@ -1133,7 +1133,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 4: // two hours
-                    TickInRange = 5;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_TWO_HOURS;
                     Maximum = 60;
                     MillisecondsBetweenTwoTick = 120000;
                     TickbarHalfTimeSpan = TimeSpan.FromHours(1);
@@ -1142,7 +1142,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 5: // four hours
-                    TickInRange = 6;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_FOUR_HOURS;
                     Maximum = 48;
                     MillisecondsBetweenTwoTick = 300000;
                     TickbarHalfTimeSpan = TimeSpan.FromHours(2);
@@ -1151,7 +1151,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 6: // eight hours
-                    TickInRange = 6;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_EIGHT_HOURS;
                     Maximum = 48;
                     MillisecondsBetweenTwoTick = 600000;
                     TickbarHalfTimeSpan = TimeSpan.FromHours(4);
@@ -1160,7 +1160,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 7: // twelve hours
-                    TickInRange = 4;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_TWELVE_HOURS;
                     Maximum = 48;
                     MillisecondsBetweenTwoTick = 900000;
                     TickbarHalfTimeSpan = TimeSpan.FromHours(6);
@@ -1169,7 +1169,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 8: // sixteen hours
-                    TickInRange = 4;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_SIXTEEN_HOURS;
                     Maximum = 32;
                     MillisecondsBetweenTwoTick = 1800000;
                     TickbarHalfTimeSpan = TimeSpan.FromHours(8);
@@ -1178,7 +1178,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 9: // twenty hours
-                    TickInRange = 4;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_TWENTY_HOUR;
                     Maximum = 40;
                     MillisecondsBetweenTwoTick = 1800000;
                     TickbarHalfTimeSpan = TimeSpan.FromHours(10);
@@ -1187,7 +1187,7 @@ namespace Spark.UserControls.Presentation.Tools
                     break;
 
                 case 10: // twenty four hours
-                    TickInRange = 4;
+                    TickInRange = NUMBER_TICK_IN_RANGE_FOR_TWENTYFOUR_HOUR;
                     Maximum = 48;
                     MillisecondsBetweenTwoTick = 1800000;
                     TickbarHalfTimeSpan = TimeSpan.FromHours(12);
@@ -1289,7 +1289,7 @@ namespace Spark.UserControls.Presentation.Tools
             // aggregate for exposure 
             MillisecondsForOnePixel = Math.Round(ticksForOnePixel / 10000.0, 1);
             // A thumb spans ten pixels' worth of time.
-            MillisecondsBetweenTwoThumbs = (uint)(MillisecondsForOnePixel * 10);
+            MillisecondsBetweenTwoThumbs = (uint)(MillisecondsForOnePixel * NUMBER_PIXEL_FOR_ONE_THUMB);
         }
 
         #endregion

@@ -27,7 +27,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
     {
         private bool disposed = false;
         private const double CANVAS_WIDTH = 1920;
-        private const double CANVAS_EIGHT = 1048;
+        private const double CANVAS_HEIGHT = 1048;
 
         /// <summary>
         /// allow to resolve more viewmodels by vievmodelextensions
@@ -146,7 +146,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             }
             else
             {
-                this.SetInitialPropertyValue<double>(() => Height, CANVAS_EIGHT);
+                this.SetInitialPropertyValue<double>(() => Height, CANVAS_HEIGHT);
             }
 
             if (this.ParentObjectViewModel != null && this.ParentObjectViewModel is MapDeviceFOVDesignerItemViewModel && ResourceMapShape.Vertexes.Count() == 0)

@@ -54,7 +54,7 @@ namespace Spark.Client.Presentation
         readonly IAppConfiguration appConfiguration;
         readonly IBusyManager busyManager;
 
-        bool flag;
+        bool applySelectAllToDevices;
         bool iAmSelectingAll;
 
         bool disposed;
@@ -86,7 +86,7 @@ namespace Spark.Client.Presentation
             // busyManager
             busyManager = new BusyManager();
 
-            flag = true;
+            applySelectAllToDevices = true;
             iAmSelectingAll = false;
             disposed = false;
 
@@ -295,7 +295,7 @@ namespace Spark.Client.Presentation
             {
                 SetPropertyValue(() => AreAllAvailableDevicesSelected, value, pvc =>
                 {
-                    if (flag && value != null)
+                    if (applySelectAllToDevices && value != null)
                     {
                         iAmSelectingAll = true;
 
@@ -885,24 +885,24 @@ namespace Spark.Client.Presentation
 
                 if (devicesNotIdle == 0)
                 {
-                    flag = false;
+                    applySelectAllToDevices = false;
                     AreAllAvailableDevicesSelected = false;
-                    flag = true;
+                    applySelectAllToDevices = true;
                 }
                 else
                 {
                     var devicesAll = AvailableDevices.Count(vm => vm.IsSelectedEnabled);
                     if (devicesNotIdle == devicesAll)
                     {
-                        flag = false;
+                        applySelectAllToDevices = false;
                         AreAllAvailableDevicesSelected = true;
-                        flag = true;
+                        applySelectAllToDevices = true;
                     }
                     else
                     {
-                        flag = false;
+                        applySelectAllToDevices = false;
                         AreAllAvailableDevicesSelected = null;
-                        flag = true;
+                        applySelectAllToDevices = true;
                     }
                 }
             }

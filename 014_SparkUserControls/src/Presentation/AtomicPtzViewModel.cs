@@ -19,7 +19,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Net;
 using System.Threading;
 using System.Windows;
@@ -75,12 +74,12 @@ namespace Spark.UserControls.Presentation
             PtzSliderMaximumValue = ZOOM_MAX + 1;
             moveXandYlock = new object();
 
-            SetInitialPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzZoomValue), ZOOM_MIN);
-            SetInitialPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzDigitalPanXValue), 0.0);
-            SetInitialPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzDigitalPanYValue), 0.0);
-            SetInitialPropertyValue((Expression<Func<double>>)(() => this.CenterXZoom), 0.0);
-            SetInitialPropertyValue((Expression<Func<double>>)(() => this.CenterYZoom), 0.0);
-            SetInitialPropertyValue((Expression<Func<bool>>)(() => this.IsPtzZoomBoxEnable), false);
+            SetInitialPropertyValue(() => this.AtomicPtzZoomValue, ZOOM_MIN);
+            SetInitialPropertyValue(() => this.AtomicPtzDigitalPanXValue, 0.0);
+            SetInitialPropertyValue(() => this.AtomicPtzDigitalPanYValue, 0.0);
+            SetInitialPropertyValue(() => this.CenterXZoom, 0.0);
+            SetInitialPropertyValue(() => this.CenterYZoom, 0.0);
+            SetInitialPropertyValue(() => this.IsPtzZoomBoxEnable, false);
 
             PropertyObserver.For(this)
                 .Observe(m => m.TileSize)
@@ -140,10 +139,10 @@ namespace Spark.UserControls.Presentation
         /// </summary>
         public bool IsPtzZoomBoxEnable
         {
-            get { return this.GetPropertyValue((Expression<Func<bool>>)(() => this.IsPtzZoomBoxEnable)); }
+            get { return this.GetPropertyValue(() => this.IsPtzZoomBoxEnable); }
             set
             {
-                this.SetPropertyValue((Expression<Func<bool>>)(() => this.IsPtzZoomBoxEnable), value);
+                this.SetPropertyValue(() => this.IsPtzZoomBoxEnable, value);
             }
         }
 
@@ -167,10 +166,10 @@ namespace Spark.UserControls.Presentation
         /// </summary>
         public double AtomicPtzDigitalPanXValue
         {
-            get { return this.GetPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzDigitalPanXValue)); }
+            get { return this.GetPropertyValue(() => this.AtomicPtzDigitalPanXValue); }
             set
             {
-                this.SetPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzDigitalPanXValue), value);
+                this.SetPropertyValue(() => this.AtomicPtzDigitalPanXValue, value);
             }
         }
 
@@ -179,10 +178,10 @@ namespace Spark.UserControls.Presentation
         /// </summary>
         public double AtomicPtzDigitalPanYValue
         {
-            get { return this.GetPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzDigitalPanYValue)); }
+            get { return this.GetPropertyValue(() => this.AtomicPtzDigitalPanYValue); }
             set
             {
-                this.SetPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzDigitalPanYValue), value);
+                this.SetPropertyValue(() => this.AtomicPtzDigitalPanYValue, value);
             }
         }
 
@@ -191,10 +190,10 @@ namespace Spark.UserControls.Presentation
         /// </summary>
         public double AtomicPtzZoomValue
         {
-            get { return this.GetPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzZoomValue)); }
+            get { return this.GetPropertyValue(() => this.AtomicPtzZoomValue); }
             set
             {
-                this.SetPropertyValue((Expression<Func<double>>)(() => this.AtomicPtzZoomValue), value);
+                this.SetPropertyValue(() => this.AtomicPtzZoomValue, value);
             }
         }
 
@@ -203,10 +202,10 @@ namespace Spark.UserControls.Presentation
         /// </summary>
         public double CenterXZoom
         {
-            get { return this.GetPropertyValue((Expression<Func<double>>)(() => this.CenterXZoom)); }
+            get { return this.GetPropertyValue(() => this.CenterXZoom); }
             set
             {
-                this.SetPropertyValue((Expression<Func<double>>)(() => this.CenterXZoom), value);
+                this.SetPropertyValue(() => this.CenterXZoom, value);
             }
         }
 
@@ -215,10 +214,10 @@ namespace Spark.UserControls.Presentation
         /// </summary>
         public double CenterYZoom
         {
-            get { return this.GetPropertyValue((Expression<Func<double>>)(() => this.CenterYZoom)); }
+            get { return this.GetPropertyValue(() => this.CenterYZoom); }
             set
             {
-                this.SetPropertyValue((Expression<Func<double>>)(() => this.CenterYZoom), value);
+                this.SetPropertyValue(() => this.CenterYZoom, value);
             }
         }
 

@@ -268,22 +268,22 @@ namespace Spark.UserControls.Presentation
 
         public bool IsBusy
         {
-            get { return (bool)GetPropertyValue(() => IsBusy); }
+            get { return GetPropertyValue(() => IsBusy); }
             set { SetPropertyValue(() => IsBusy, value); }
         }
 
 
         public string BusyStatusManagerMessage
         {
-            get { return (string)GetPropertyValue(() => BusyStatusManagerMessage); }
+            get { return GetPropertyValue(() => BusyStatusManagerMessage); }
             set { SetPropertyValue(() => BusyStatusManagerMessage, value); }
         }
 
-        public virtual bool SetupMode { get { return (bool)GetPropertyValue(() => SetupMode); }
+        public virtual bool SetupMode { get { return GetPropertyValue(() => SetupMode); }
             set { SetPropertyValue(() => SetupMode, value); }
         }
 
-        public virtual bool OnFlyChange { get { return (bool) GetPropertyValue(() => OnFlyChange); }
+        public virtual bool OnFlyChange { get { return GetPropertyValue(() => OnFlyChange); }
             set { SetPropertyValue(() => OnFlyChange, value); }
         }
 

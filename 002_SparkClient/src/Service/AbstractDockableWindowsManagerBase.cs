@@ -156,9 +156,8 @@ namespace Spark.Client.Service
                 {
                     this.dispatcher.SafeAccessAsync(() =>
                     {
-                        fullScreenViewModels.ForEach(x =>
+                        fullScreenViewModels.ForEach(fullscreen =>
                         {
-                            var fullscreen = x as FullScreenViewModel;
                             if (fullscreen.QuadContainerId.ToString() == m.ContentID)
                             {
                                 Window fullScreenView = conventions.GetViewOfViewModel(fullscreen) as Window;
@@ -597,33 +596,33 @@ namespace Spark.Client.Service
         {
             if (senderVM != null && !(senderVM is AbstractDockableToolViewModel) && !(senderVM is MainViewModel))
             {
-                Docs.ForEach((Action<AbstractDockableViewModel>)(quadViewModel =>
+                Docs.ForEach(quadViewModel =>
                 {
-                    if (quadViewModel != null && ((AbstractViewModel) quadViewModel).QuadContainerId != senderVM.QuadContainerId)
+                    if (quadViewModel != null && quadViewModel.QuadContainerId != senderVM.QuadContainerId)
                     {
                         quadViewModel.IsLockedFromOpenMessage = !enable;
                     }
-                }));
-                this.fullScreenViewModels.ForEach((Action<FullScreenViewModel>) (viewModel =>
+                });
+                this.fullScreenViewModels.ForEach(viewModel =>
                 {
-                    if (this.Docs.Any<AbstractDockableViewModel>((doc => doc.ContentId == ((AbstractViewModel) viewModel).QuadContainerId.ToString() && doc.ContentId != senderVM.QuadContainerId.ToString())))
+                    if (this.Docs.Any<AbstractDockableViewModel>((doc => doc.ContentId == viewModel.QuadContainerId.ToString() && doc.ContentId != senderVM.QuadContainerId.ToString())))
                         viewModel.IsLockedFromOpenMessage = !enable;
-                }));
+                });
             }
             else
             {
-                this.Docs.ForEach((Action<AbstractDockableViewModel>)(quadViewModel =>
+                this.Docs.ForEach(quadViewModel =>
                 {
                     if (quadViewModel != null && quadViewModel.IsFloating)
                     {
                         quadViewModel.IsLockedFromOpenMessage = !enable;
                     }
-                }));
-                this.fullScreenViewModels.ForEach((Action<FullScreenViewModel>) (viewModel =>
+                });
+                this.fullScreenViewModels.ForEach(viewModel =>
                 {
-                    if (this.Docs.Any<AbstractDockableViewModel>((doc => doc.ContentId == ((AbstractViewModel) viewModel).QuadContainerId.ToString())))
+                    if (this.Docs.Any<AbstractDockableViewModel>((doc => doc.ContentId == viewModel.QuadContainerId.ToString())))
                         viewModel.IsLockedFromOpenMessage = !enable;
-                }));
+                });
             }
         }
 
@@ -634,7 +633,7 @@ namespace Spark.Client.Service
         /// <returns></returns>
         public FullScreenViewModel GetFullScreenViewModelFromDoc(string contentID)
         {
-            return fullScreenViewModels.FirstOrDefault(x => (x as AbstractViewModel).QuadContainerId.ToString() == contentID);
+            return fullScreenViewModels.FirstOrDefault(x => x.QuadContainerId.ToString() == contentID);
         }
 
         /// <summary>
@@ -1217,7 +1216,7 @@ namespace Spark.Client.Service
                     this.Tools.Add(ret as AbstractDockableToolViewModel);
                     break;
                 case DockingItemCategory.Document:
-                    this.Docs.Add(ret as AbstractDockableViewModel);
+                    this.Docs.Add(ret);
                     break;
                 default:
                     throw new NotImplementedException("DockingItemCategory " + ret.DockingItemCategory + " not managed.");
@@ -1244,7 +1243,7 @@ namespace Spark.Client.Service
                     this.Tools.Add(returnedViewmodel as AbstractDockableToolViewModel);
                     break;
                 case DockingItemCategory.Document:
-                    this.Docs.Add(returnedViewmodel as AbstractDockableViewModel);
+                    this.Docs.Add(returnedViewmodel);
                     break;
 
                 default:
@@ -1276,7 +1275,7 @@ namespace Spark.Client.Service
                     this.Tools.Add(returnedViewmodel as AbstractDockableToolViewModel);
                     break;
                 case DockingItemCategory.Document:
-                    this.Docs.Add(returnedViewmodel as AbstractDockableViewModel);
+                    this.Docs.Add(returnedViewmodel);
                     break;
                 default:
                     throw new NotImplementedException("DockingItemCategory " + returnedViewmodel.DockingItemCategory + " not managed.");

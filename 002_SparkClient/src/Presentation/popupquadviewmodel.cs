@@ -194,7 +194,7 @@ namespace Spark.Client.Presentation
 
                 if (PopupQuadMode == QuadMode.Offline)
                 {
-                    ((QuadViewModel)QuadViewModel).SwitchTileToPlayback(1);
+                    QuadViewModel.SwitchTileToPlayback(1);
                     return;
                 }
 

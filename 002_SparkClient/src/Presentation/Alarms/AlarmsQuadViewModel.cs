@@ -43,7 +43,7 @@ namespace Spark.Client.Presentation.Alarms
 			CreatePropertyObserverForCurrentViewModel(alarmsLiveViewModel);
 						
 			SetInitialPropertyValue(() => ContentId, DocsPanesContentIds.AlarmsQuadView.ToString());
-			SetInitialPropertyValue (() => CurrentViewModel, (AbstractAlarmsViewModel)alarmsLiveViewModel);
+			SetInitialPropertyValue (() => CurrentViewModel, alarmsLiveViewModel);
 			SetInitialPropertyValue (() => IsInLiveMode, true);
 
 			GetPropertyMetadata(() => CurrentViewModel).OnChanged((pvc) =>

@@ -73,7 +73,7 @@ namespace Spark.UserControls.Messaging.Handlers
                     initializeParametersResolver.GetInitializeParameters<Presentation.InitializeParameters.FullScreenViewModelInitializeParameters>();
                 //The FullScreenViewModel is just a host for the real details
                 fullScreenViewModelInitializeParameters.ViewModelToUseAsDataContextOfTheHostedView =
-                    (AbstractDockableViewModel)message.ViewModel;
+                    message.ViewModel;
 
                 switch (Spark.Client.Utils.CommandLineHelpers.BootConfiguration.BootMode)
                 {
@@ -112,8 +112,8 @@ namespace Spark.UserControls.Messaging.Handlers
 
             var manager = dockableWindowsManagerFactory.Create();
 
-            fullscreenViewModel.SetupMode = ((AbstractDockableViewModel)message.ViewModel).SetupMode;
-            fullscreenViewModel.OnFlyChange = ((AbstractDockableViewModel)message.ViewModel).OnFlyChange;
+            fullscreenViewModel.SetupMode = message.ViewModel.SetupMode;
+            fullscreenViewModel.OnFlyChange = message.ViewModel.OnFlyChange;
             fullscreenViewModel.QuadContainerId = message.ViewModel.QuadContainerId;
             fullscreenViewModel.IsFullScreen = true;
 

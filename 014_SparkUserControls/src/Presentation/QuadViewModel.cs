@@ -402,7 +402,7 @@ namespace Spark.UserControls.Presentation
                                 return;
                             }
 
-                            var tileView = this.Tiles[(int)m.TileIndex];
+                            var tileView = this.Tiles[m.TileIndex];
                             if (tileView != null)
                             {
                                 var tileVm = tileView.DataContext as EditTileViewModel;
@@ -710,7 +710,7 @@ namespace Spark.UserControls.Presentation
         private void Tile_DropEvent(object sender, DropArgs e)
         {
             // We get here if drop is permitted.
-            var quadTile = this.parameters.Quad.Tiles.FirstOrDefault(qt => qt.Index == (ushort?)(sender as EditTileViewModel)?.Index);
+            var quadTile = this.parameters.Quad.Tiles.FirstOrDefault(qt => qt.Index == (sender as EditTileViewModel)?.Index);
             object dataCamera;
             if ((dataCamera = e.Data.GetData("Camera")) != null)
             {
@@ -1164,7 +1164,7 @@ namespace Spark.UserControls.Presentation
 
         public void InsertTile(AbstractViewModel abstractViewModel)
         {
-            var tile = Tiles[(int)abstractViewModel.TilePositionInQuadContainer];
+            var tile = Tiles[abstractViewModel.TilePositionInQuadContainer];
             var editTileVm = tile.DataContext as EditTileViewModel;
             if (editTileVm != null)
             {
@@ -1435,7 +1435,7 @@ namespace Spark.UserControls.Presentation
                     else
                     {
                         //the unsupported instant replay
-                        newEditTileContentViewModel = CreateUnsupportedPlaybackTile(editTileVm) as AbstractDockableViewModel;
+                        newEditTileContentViewModel = CreateUnsupportedPlaybackTile(editTileVm);
                     }
 
                     if (newEditTileContentViewModel != null)

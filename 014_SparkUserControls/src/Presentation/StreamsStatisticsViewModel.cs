@@ -87,9 +87,9 @@ namespace Spark.UserControls.Presentation
       {
          get
          {
-            if (streamStatistics != null && streamStatistics.CurrentStream != null && streamStatistics.Player != null && ((IPlayer)streamStatistics.Player).StreamInfo != null)
+            if (streamStatistics != null && streamStatistics.CurrentStream != null && streamStatistics.Player != null && streamStatistics.Player.StreamInfo != null)
             {
-               foreach (KeyValuePair<string, VideoStream> kvp in ((IPlayer)streamStatistics.Player).StreamInfo.VideoStreams)
+               foreach (KeyValuePair<string, VideoStream> kvp in streamStatistics.Player.StreamInfo.VideoStreams)
                {
                   if (kvp.Key.Contains(streamStatistics.CurrentStream.Uid.ToString()))
                   {
@@ -184,7 +184,7 @@ namespace Spark.UserControls.Presentation
          {
             if (streamStatistics != null && streamStatistics.Device != null)
             {
-               string cameraInfo = string.Format(Strings.CameraNameStringFormat, ((IEntity)streamStatistics.Device).Name);
+               string cameraInfo = string.Format(Strings.CameraNameStringFormat, streamStatistics.Device.Name);
 
                if (!string.IsNullOrWhiteSpace(streamStatistics.Device.Vendor))
                {

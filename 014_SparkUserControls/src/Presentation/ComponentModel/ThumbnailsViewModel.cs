@@ -492,7 +492,7 @@ namespace Spark.UserControls.Presentation.ComponentModel
                 return;
             }
             Int32Rect rect = new Int32Rect(0, 0, (Int32)e.Size.Width, (Int32)e.Size.Height);
-            WriteableBitmap writeableBitmap = new WriteableBitmap((Int32)rect.Width, (Int32)rect.Height, 96, 96, PixelFormats.Bgr24, null);
+            WriteableBitmap writeableBitmap = new WriteableBitmap(rect.Width, rect.Height, 96, 96, PixelFormats.Bgr24, null);
             try
             {
                 using (var md = e.Buffer.LockRead(500))

@@ -421,7 +421,7 @@ namespace Spark.UserControls.Presentation.Tools
                 
                 // verify if the difference between the last render and the new date is the minum require to re-render one pixel, if not, then we can just drop the update, the pixel did not change
                 var distanceBetweenCurrentDateTimeVsLastRenderingDateTime = Math.Abs((newDateTime - obj.lastCurrentTimeUtcWhichCausedRender).Ticks);
-                if (distanceBetweenCurrentDateTimeVsLastRenderingDateTime >= (long)obj.ticksForOnePixelForCurrentUtcTimeRenderingInterval)
+                if (distanceBetweenCurrentDateTimeVsLastRenderingDateTime >= obj.ticksForOnePixelForCurrentUtcTimeRenderingInterval)
                 {
                     obj.lastCurrentTimeUtcWhichCausedRender = newDateTime;
                     obj.CalculateRenderProperties();

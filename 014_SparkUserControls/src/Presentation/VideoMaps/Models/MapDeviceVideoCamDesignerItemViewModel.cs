@@ -239,7 +239,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             if (MapShowQuadFromMapVideoCamVM == null || parent?.SetupMode != false)
                 return;
 
-            double zoomLevel = (double)(((double)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width) / System.Windows.SystemParameters.PrimaryScreenWidth);
+            double zoomLevel = ((double)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width) / System.Windows.SystemParameters.PrimaryScreenWidth;
 
             if (zoomLevel == 0.0)
                 zoomLevel = 1.0;
@@ -284,7 +284,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
 
                 Point center = new Point();
 
-                double zoomLevel = (double)(((double)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width) / System.Windows.SystemParameters.PrimaryScreenWidth);
+                double zoomLevel = ((double)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width) / System.Windows.SystemParameters.PrimaryScreenWidth;
 
                 if (zoomLevel == 0.0)
                     zoomLevel = 1.0;

@@ -333,7 +333,7 @@ namespace Spark.UserControls.Presentation.VideoMaps.Models
             SetInitialPropertyValue(() => Underlined, Resource.Underlined);
             SetInitialPropertyValue(() => Outlined, Convert.ToDouble(Resource.Outlined));
             SetInitialPropertyValue(() => Foreground, Resource.ForegroundColor);
-            SetInitialPropertyValue(() => ForegroundBrush, (Brush)new SolidColorBrush(Foreground));
+            SetInitialPropertyValue(() => ForegroundBrush, new SolidColorBrush(Foreground));
             SetInitialPropertyValue(() => FontFamilyName, Resource.FontFamilyName);
             SetInitialPropertyValue(() => Height, Math.Ceiling(FontSize * FontFamily.LineSpacing) + 10); // hard code pixels
             RotateGripColor = Foreground;

@@ -1339,13 +1339,13 @@ namespace Spark.UserControls.Presentation
 
                                 while (videoStreamViewModelsOrdededByPriority.Any() && recordedStream == null)
                                 {
-                                    var tmp1 = videoStreamViewModelsOrdededByPriority.Dequeue();
-                                    var tmp2 = tmp1?.VideoStream;
-                                    var tmp3 = tmp2?.SelectBestRecordedStream();
+                                    var candidateViewModel = videoStreamViewModelsOrdededByPriority.Dequeue();
+                                    var candidateVideoStream = candidateViewModel?.VideoStream;
+                                    var bestRecordedStream = candidateVideoStream?.SelectBestRecordedStream();
 
-                                    if (tmp3 != null && tmp3.CheckPermissionToStartStreaming(StreamType.Playback) == StreamCheckPermissionResult.Ok)
+                                    if (bestRecordedStream != null && bestRecordedStream.CheckPermissionToStartStreaming(StreamType.Playback) == StreamCheckPermissionResult.Ok)
                                     {
-                                        recordedStream = tmp3;
+                                        recordedStream = bestRecordedStream;
                                     }
                                 }
 

@@ -399,27 +399,27 @@ namespace Spark.Client
 
                     splashScreenViewModel.ApplicationLogo = img;
 
-                    var bitmap2 = new BitmapImage();
-                    bitmap2.BeginInit();
+                    var backgroundBitmap = new BitmapImage();
+                    backgroundBitmap.BeginInit();
 
                     // Full, single-camera and export-player modes share one background and the
-                    // dashboard has its own; for any other mode bitmap2 gets no source before
+                    // dashboard has its own; for any other mode backgroundBitmap gets no source before
                     // EndInit.
                     if (BootConfiguration.BootMode == ApplicationBootMode.Full ||  BootConfiguration.BootMode == ApplicationBootMode.SingleCamera)
                     {
-                        bitmap2.UriSource = new Uri(@"pack://application:,,,/Spark.Localization;component/Images/PLAYER SPLASH BACKGROUND_NEWPlayer.png");
+                        backgroundBitmap.UriSource = new Uri(@"pack://application:,,,/Spark.Localization;component/Images/PLAYER SPLASH BACKGROUND_NEWPlayer.png");
                     }
                     else if (BootConfiguration.BootMode == ApplicationBootMode.Dashboard)
                     {
-                        bitmap2.UriSource = new Uri(@"pack://application:,,,/Spark.Localization;component/Images/Splash screen_dashboard-02.png");
+                        backgroundBitmap.UriSource = new Uri(@"pack://application:,,,/Spark.Localization;component/Images/Splash screen_dashboard-02.png");
                     }
                     else if (BootConfiguration.BootMode == ApplicationBootMode.ExportPlayer)
                     {
-                        bitmap2.UriSource = new Uri(@"pack://application:,,,/Spark.Localization;component/Images/PLAYER SPLASH BACKGROUND_NEWPlayer.png");
+                        backgroundBitmap.UriSource = new Uri(@"pack://application:,,,/Spark.Localization;component/Images/PLAYER SPLASH BACKGROUND_NEWPlayer.png");
                     }
 
-                    bitmap2.EndInit();
-                    splashScreenViewModel.BackgroundImage = bitmap2;
+                    backgroundBitmap.EndInit();
+                    splashScreenViewModel.BackgroundImage = backgroundBitmap;
 
                     // The splash thread's dispatcher is kept on the view model.
                     splashScreenViewModel.Dispatcher = Dispatcher.CurrentDispatcher;

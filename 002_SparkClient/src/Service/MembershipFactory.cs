@@ -43,9 +43,7 @@ namespace Spark.Client.Service {
 
         protected IMembership Create(string name) {
             log.DebugFormat("Creating membership {0}",name);
-            var m = container.Resolve<IMembership>(name);
-            
-            return m;
+            return container.Resolve<IMembership>(name);
         }
 
         #endregion

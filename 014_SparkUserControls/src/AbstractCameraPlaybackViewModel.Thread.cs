@@ -312,9 +312,7 @@ namespace Spark.UserControls
 
                                         foreach (var recording in recordings)
                                         {
-                                            var currentRecording = recording;
-
-                                            var recViewModel = new RecordingViewModel(currentRecording, this.SelectedEncoder.Stream as IRecordedStream, this.TimeZoneInfo);
+                                            var recViewModel = new RecordingViewModel(recording, this.SelectedEncoder.Stream as IRecordedStream, this.TimeZoneInfo);
 
                                             currentRecordingsLock.EnterUpgradeableReadLock();
 

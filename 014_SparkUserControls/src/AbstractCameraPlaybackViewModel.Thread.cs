@@ -189,15 +189,15 @@ namespace Spark.UserControls
                                                 log.DebugFormat("Setting start time parameter for camera playback {0} equal to {1} basing on parameter parameter specified as initialize paramter.", camera, parameters.StartTimeUTC);
                                             }
 
-                                            DateTime qpstart = DateTime.MinValue, qstop = DateTime.MinValue;
+                                            DateTime queryStartTimeUTC = DateTime.MinValue, queryStopTimeUTC = DateTime.MinValue;
                                             try
                                             {
                                                 if (currentTime != DateTime.MinValue)
                                                 {
-                                                    CalculateTickbarRecordingsQueryTimeSpanValues(currentTime, ref qpstart, ref qstop);
+                                                    CalculateTickbarRecordingsQueryTimeSpanValues(currentTime, ref queryStartTimeUTC, ref queryStopTimeUTC);
 
-                                                    queryParameters.StartTime = qpstart;
-                                                    queryParameters.StopTime = qstop;
+                                                    queryParameters.StartTime = queryStartTimeUTC;
+                                                    queryParameters.StopTime = queryStopTimeUTC;
 
                                                     recordings = tmpStream.Recordings.Where(r =>
                                                                                             {

@@ -170,17 +170,17 @@ namespace Spark.UserControls
                                         queryParameters.StartTime.HasValue ? queryParameters.StartTime.Value.ToString("yyyy/MM/dd hh:mm:ss.fff") : " from the beginning of the archive",
                                         queryParameters.StopTime.HasValue ? queryParameters.StopTime.Value.ToString("yyyy/MM/dd hh:mm:ss.fff") : " until the end of the archive");
 
-                                    var tmpStream = new Stream();
+                                    var recordingsStream = new Stream();
 
-                                    recordings = tmpStream.Recordings;
+                                    recordings = recordingsStream.Recordings;
 
                                     if (parameters.UseTheStartTimeOfTheLastRecordingAsStartTime && isTheFirstRecordingsRequest)
                                     {
                                         try
                                         {
-                                            if (tmpStream.Recordings.Any())
+                                            if (recordingsStream.Recordings.Any())
                                             {
-                                                currentTime = tmpStream.Recordings.Max(r => r.StartTime);
+                                                currentTime = recordingsStream.Recordings.Max(r => r.StartTime);
                                                 log.DebugFormat("Initial playback start time set at {0} for camera {1}.", currentTime.SpecifyTimeZone(TimeZoneInfo).ToString(Strings.DateTimeAccurateDebugStringFormat), camera);
                                             }
                                             else
@@ -199,7 +199,7 @@ namespace Spark.UserControls
                                                     queryParameters.StartTime = queryStartTimeUTC;
                                                     queryParameters.StopTime = queryStopTimeUTC;
 
-                                                    recordings = tmpStream.Recordings.Where(r =>
+                                                    recordings = recordingsStream.Recordings.Where(r =>
                                                                                             {
                                                                                                 if (r.StartTime < queryParameters.StopTime && (!r.StopTime.HasValue || r.StopTime.Value > queryParameters.StartTime))
                                                                                                     return true;

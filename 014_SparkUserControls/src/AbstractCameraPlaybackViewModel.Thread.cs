@@ -371,7 +371,7 @@ namespace Spark.UserControls
                                 if (newCameraRecordings != null && !stopRecordingsQueryThreadEvent.WaitOne(0))
                                 {
                                     RecordingViewModel prev = null;
-                                    RecordingViewModel prev1 = null;
+                                    RecordingViewModel skippedRecViewModel = null;
                                     newCameraRecordings.OrderBy(rec => rec.StartTimeUTC).ForEach(
                                         (recViewModel) =>
                                         {
@@ -382,14 +382,14 @@ namespace Spark.UserControls
                                                     recViewModel.PreviousRecordingViewModel = prev;
                                                     prev.NextRecordingViewModel = recViewModel;
                                                     prev = recViewModel;
-                                                    if (prev1 != null)
+                                                    if (skippedRecViewModel != null)
                                                     {
-                                                        prev1.NextRecordingViewModel = recViewModel;
+                                                        skippedRecViewModel.NextRecordingViewModel = recViewModel;
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    prev1 = recViewModel;
+                                                    skippedRecViewModel = recViewModel;
                                                 }
                                             }
                                             else

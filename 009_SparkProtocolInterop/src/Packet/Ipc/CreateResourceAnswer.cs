@@ -22,7 +22,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(result); 
-						packet2 = Module1.ConstructCreateResourceAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), uid);
+						packet2 = Module1.ConstructCreateResourceAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)request.m_packet, uid);
 						constructed = true;
 					}
 					else

@@ -22,7 +22,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 					if(packet != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(result);
-						packet2 = Module1.ConstructNetInviteAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), uid, details);
+						packet2 = Module1.ConstructNetInviteAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)request.m_packet, uid, details);
 						constructed = true;
 					}
 					else

@@ -21,7 +21,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 				{
 					if(packet != null)
 					{
-						packet2 = Module1.ConstructNetRestoreAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						packet2 = Module1.ConstructNetRestoreAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)request.m_packet, result);
 						constructed = true;
 					}
 					else

@@ -21,7 +21,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 				{
 					if(packet != null)
 					{
-						packet2 = Module1.ConstructSetResourceAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)((Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)request.m_packet), result);
+						packet2 = Module1.ConstructSetResourceAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.SetResource*)request.m_packet, result);
 						constructed = true;
 					}
 					else

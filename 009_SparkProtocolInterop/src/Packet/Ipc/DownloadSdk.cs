@@ -19,22 +19,22 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk* packet;
                 try
                 {
                     uuid uuid;
                     uuid uuid2;
-                    if (ptr != null)
+                    if (block != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(sdk_uid);
                         uuid2 = Spark.Protocol.Interop.Convert.ToUid(target_uid);
-                        ptr2 = global::Module1.ConstructDownloadSdk(ptr, uuid2, uuid);
+                        packet = global::Module1.ConstructDownloadSdk(block, uuid2, uuid);
                         constructed = true;
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -42,10 +42,10 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) block, 0x18uL);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

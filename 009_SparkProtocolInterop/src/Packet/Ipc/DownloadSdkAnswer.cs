@@ -13,26 +13,26 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var completed = false;
             try
             {
-                byte* ptr1 = null;
+                byte* buffer = null;
                 var length = data.Length;
                 if (length > 0)
                 {
-                    ptr1 = (byte*) global::Module1.new_array((ulong) length);
-                    Spark.Protocol.Interop.Convert.ToByteArray(data, ptr1);
+                    buffer = (byte*) global::Module1.new_array((ulong) length);
+                    Spark.Protocol.Interop.Convert.ToByteArray(data, buffer);
                 }
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdkAnswer*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdkAnswer* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdkAnswer*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdkAnswer* packet;
                 try
                 {
-                    if (ptr != null)
+                    if (block != null)
                     {
-                        ptr2 = global::Module1.ConstructDownloadSdkAnswer(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) request.m_packet, ptr1, 
+                        packet = global::Module1.ConstructDownloadSdkAnswer(block, (Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk*) request.m_packet, buffer, 
                             size, result);
                         constructed = true;
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -40,11 +40,11 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) block, 0x18uL);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
-                global::Module1.delete_array((void*) ptr1);
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
+                global::Module1.delete_array((void*) buffer);
                 completed = true;
             }
             finally

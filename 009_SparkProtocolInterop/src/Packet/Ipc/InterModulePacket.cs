@@ -17,26 +17,26 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet;
                 try
                 {
                     uuid uuid;
                     uuid uuid2;
                     uuid uuid3;
                     uuid uuid4;
-                    if (ptr != null)
+                    if (block != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(type);
                         uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
                         uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
                         uuid4 = Spark.Protocol.Interop.Convert.ToUid(dst_resource);
-                        ptr2 = global::Module1.ConstructInterModulePacket(ptr, uuid, uuid2, uuid3, uuid4);
+                        packet = global::Module1.ConstructInterModulePacket(block, uuid, uuid2, uuid3, uuid4);
                         constructed = true;
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -44,10 +44,10 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18L);
+                        global::Module1.delete((void*) block, 0x18L);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

@@ -98,15 +98,15 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogDownload* packet;
                 try
                 {
                     uuid uuid;
-                    if (ptr != null)
+                    if (block != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
-                        ptr2 = global::Module1.ConstructLogDownload(ptr, uuid,
+                        packet = global::Module1.ConstructLogDownload(block, uuid,
                                                                              (Spark.Protocol.Packet.Ipc.LogDownload.type_t
                                                                               ) type,
                                                                              Spark.Protocol.Interop.Convert.
@@ -117,7 +117,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -125,10 +125,10 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18L);
+                        global::Module1.delete((void*) block, 0x18L);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

@@ -19,20 +19,20 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogGetLevel* packet;
                 try
                 {
                     uuid uuid;
-                    if (ptr != null)
+                    if (block != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
-                        ptr2 = global::Module1.ConstructLogGetLevel(ptr, uuid);
+                        packet = global::Module1.ConstructLogGetLevel(block, uuid);
                         constructed = true;
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -40,10 +40,10 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) block, 0x18uL);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

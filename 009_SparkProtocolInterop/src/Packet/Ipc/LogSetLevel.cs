@@ -19,20 +19,20 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.LogSetLevel* packet;
                 try
                 {
                     uuid uuid;
-                    if (ptr != null)
+                    if (block != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(uid);
-                        ptr2 = global::Module1.ConstructLogSetLevel(ptr, uuid, level);
+                        packet = global::Module1.ConstructLogSetLevel(block, uuid, level);
                         constructed = true;
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -40,10 +40,10 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18L);
+                        global::Module1.delete((void*) block, 0x18L);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

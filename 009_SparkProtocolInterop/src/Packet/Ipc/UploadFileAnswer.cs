@@ -20,18 +20,18 @@ namespace Spark.Protocol.Interop.Packet.Ipc
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packet.Ipc.UploadFileAnswer* packet;
                 try
                 {
-                    if (ptr != null)
+                    if (block != null)
                     {
-                        ptr2 = global::Module1.ConstructUploadFileAnswer(ptr, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
+                        packet = global::Module1.ConstructUploadFileAnswer(block, (Spark.Protocol.cppWrapper.Packet.Ipc.UploadFile*) request.m_packet, result);
                         constructed = true;
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -39,10 +39,10 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) block, 0x18uL);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

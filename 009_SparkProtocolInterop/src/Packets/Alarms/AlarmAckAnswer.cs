@@ -23,19 +23,19 @@ namespace Spark.Protocol.Interop.Packets.Alarms
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckAnswer* packet;
                 try
                 {
-                    if (ptr != null)
+                    if (block != null)
                     {
-                        ptr2 = global::Module1.ConstructAlarmAckAnswer(ptr, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) request.m_packet, result,
+                        packet = global::Module1.ConstructAlarmAckAnswer(block, (Spark.Protocol.cppWrapper.Packets.Alarms.AlarmAckRequest*) request.m_packet, result,
                             (Spark.Protocol.Packets.Alarms.opresult_details_t) details);
                         constructed = true;
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -43,10 +43,10 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) block, 0x18uL);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

@@ -15,19 +15,19 @@ namespace Spark.Protocol.Interop.Packets.Alarms
             var completed = false;
             try
             {
-                var ptr = (Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest*) global::Module1.@new(0x18uL);
-                Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest* ptr2;
+                var block = (Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest*) global::Module1.@new(0x18uL);
+                Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest* packet;
                 try
                 {
                     uuid uuid;
                     uuid uuid2;
                     uuid uuid3;
-                    if (ptr != null)
+                    if (block != null)
                     {
                         uuid = Spark.Protocol.Interop.Convert.ToUid(user_uid);
                         uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
                         uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
-                        ptr2 = global::Module1.ConstructUserAlarmsQueryRequest(ptr, uuid,
+                        packet = global::Module1.ConstructUserAlarmsQueryRequest(block, uuid,
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(begin),
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(end),
                                                                              uuid2, uuid3);
@@ -35,7 +35,7 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                     }
                     else
                     {
-                        ptr2 = null;
+                        packet = null;
                         constructed = true;
                     }
                 }
@@ -43,10 +43,10 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                 {
                     if (!constructed)
                     {
-                        global::Module1.delete((void*) ptr, 0x18uL);
+                        global::Module1.delete((void*) block, 0x18uL);
                     }
                 }
-                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) ptr2;
+                this.m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*) packet;
                 completed = true;
             }
             finally

@@ -14,29 +14,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer* block = (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(result); 
-						packet2 = Module1.ConstructCreateResourceAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)request.m_packet, uid);
+						packet = Module1.ConstructCreateResourceAnswer(block, (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResource*)request.m_packet, uid);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.CreateResourceAnswer*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

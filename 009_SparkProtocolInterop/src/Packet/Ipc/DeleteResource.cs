@@ -11,29 +11,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource* block = (Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(resourceuid);
-						packet2 = Module1.ConstructDeleteResource(packet, uid);
+						packet = Module1.ConstructDeleteResource(block, uid);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.DeleteResource*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if(!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

@@ -11,29 +11,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* block = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid2 = Convert.ToUid(uid);
-						packet2 = Module1.ConstructLogEnumFiles(packet, uid2);
+						packet = Module1.ConstructLogEnumFiles(block, uid2);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.LogEnumFiles*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

@@ -14,28 +14,28 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
-						packet2 = Module1.ConstructNetAddAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)request.m_packet, result);
+						packet = Module1.ConstructNetAddAnswer(block, (Spark.Protocol.cppWrapper.Packet.Ipc.NetAdd*)request.m_packet, result);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetAddAnswer*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

@@ -61,29 +61,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
-						packet2 = Module1.ConstructNetConfigure(packet, uid, (Spark.Protocol.Packet.Ipc.NetConfigure.request_type_t)request_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_type_t)write_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_flags_t)write_flags, configuration.m_configuration);
+						packet = Module1.ConstructNetConfigure(block, uid, (Spark.Protocol.Packet.Ipc.NetConfigure.request_type_t)request_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_type_t)write_type, (Spark.Protocol.Packet.Ipc.NetConfigure.write_flags_t)write_flags, configuration.m_configuration);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetConfigure*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

@@ -20,29 +20,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid2 = Convert.ToUid(uid);
-						packet2 = Module1.ConstructNetDownload(packet, uid2, (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
+						packet = Module1.ConstructNetDownload(block, uid2, (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetDownload*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

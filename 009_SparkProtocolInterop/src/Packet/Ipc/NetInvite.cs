@@ -15,29 +15,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
-						packet2 = Module1.ConstructNetInvite(packet, uid, rule.m_configuration);
+						packet = Module1.ConstructNetInvite(block, uid, rule.m_configuration);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

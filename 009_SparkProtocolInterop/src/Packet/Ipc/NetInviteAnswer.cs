@@ -14,29 +14,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(result);
-						packet2 = Module1.ConstructNetInviteAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)request.m_packet, uid, details);
+						packet = Module1.ConstructNetInviteAnswer(block, (Spark.Protocol.cppWrapper.Packet.Ipc.NetInvite*)request.m_packet, uid, details);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetInviteAnswer*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

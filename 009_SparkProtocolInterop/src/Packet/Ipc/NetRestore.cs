@@ -15,29 +15,29 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
 						boost.uuids.uuid uid = Convert.ToUid(receiver);
-						packet2 = Module1.ConstructNetRestore(packet, uid, hardreset);
+						packet = Module1.ConstructNetRestore(block, uid, hardreset);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetRestore*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

@@ -14,28 +14,28 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
-						packet2 = Module1.ConstructNetUnblackAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)request.m_packet, result);
+						packet = Module1.ConstructNetUnblackAnswer(block, (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblack*)request.m_packet, result);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUnblackAnswer*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

@@ -14,28 +14,28 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 			bool completed = false;
 			try
 			{
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer* packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer*)Module1.@new(24ul);
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer* block = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer*)Module1.@new(24ul);
 				bool constructed = false;
-				Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer* packet2;
+				Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer* packet;
 				try
 				{
-					if(packet != null)
+					if(block != null)
 					{
-						packet2 = Module1.ConstructNetUploadAnswer(packet, (Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)request.m_packet, result);
+						packet = Module1.ConstructNetUploadAnswer(block, (Spark.Protocol.cppWrapper.Packet.Ipc.NetUpload*)request.m_packet, result);
 						constructed = true;
 					}
 					else
 					{
-						packet2 = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer*)0L;
+						packet = (Spark.Protocol.cppWrapper.Packet.Ipc.NetUploadAnswer*)0L;
 						constructed = true;
 					}
 				}
 				finally
 				{
 					if (!constructed)
-						Module1.delete((void*)packet, 24ul);
+						Module1.delete((void*)block, 24ul);
 				}
-				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet2;
+				m_packet = (Spark.Protocol.cppWrapper.Packet.Ipc.Packet*)packet;
 				completed = true;
 			}
 			finally

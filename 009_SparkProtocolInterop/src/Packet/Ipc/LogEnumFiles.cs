@@ -18,8 +18,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 				{
 					if(block != null)
 					{
-						boost.uuids.uuid uid2 = Convert.ToUid(uid);
-						packet = Module1.ConstructLogEnumFiles(block, uid2);
+						packet = Module1.ConstructLogEnumFiles(block, Convert.ToUid(uid));
 						constructed = true;
 					}
 					else

@@ -27,8 +27,7 @@ namespace Spark.Protocol.Interop.Packet.Ipc
 				{
 					if(block != null)
 					{
-						boost.uuids.uuid uid2 = Convert.ToUid(uid);
-						packet = Module1.ConstructNetDownload(block, uid2, (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
+						packet = Module1.ConstructNetDownload(block, Convert.ToUid(uid), (Spark.Protocol.Packet.Ipc.NetDownload.ContentType)type);
 						constructed = true;
 					}
 					else

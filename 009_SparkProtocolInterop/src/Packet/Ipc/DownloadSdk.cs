@@ -23,13 +23,13 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 Spark.Protocol.cppWrapper.Packet.Ipc.DownloadSdk* packet;
                 try
                 {
-                    uuid uuid;
-                    uuid uuid2;
+                    uuid sdk_id;
+                    uuid target_id;
                     if (block != null)
                     {
-                        uuid = Spark.Protocol.Interop.Convert.ToUid(sdk_uid);
-                        uuid2 = Spark.Protocol.Interop.Convert.ToUid(target_uid);
-                        packet = global::Module1.ConstructDownloadSdk(block, uuid2, uuid);
+                        sdk_id = Spark.Protocol.Interop.Convert.ToUid(sdk_uid);
+                        target_id = Spark.Protocol.Interop.Convert.ToUid(target_uid);
+                        packet = global::Module1.ConstructDownloadSdk(block, target_id, sdk_id);
                         constructed = true;
                     }
                     else

@@ -21,17 +21,17 @@ namespace Spark.Protocol.Interop.Packet.Ipc
                 Spark.Protocol.cppWrapper.Packet.Ipc.InterModulePacket* packet;
                 try
                 {
-                    uuid uuid;
-                    uuid uuid2;
-                    uuid uuid3;
-                    uuid uuid4;
+                    uuid type_id;
+                    uuid src_id;
+                    uuid dst_id;
+                    uuid dst_resource_id;
                     if (block != null)
                     {
-                        uuid = Spark.Protocol.Interop.Convert.ToUid(type);
-                        uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
-                        uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
-                        uuid4 = Spark.Protocol.Interop.Convert.ToUid(dst_resource);
-                        packet = global::Module1.ConstructInterModulePacket(block, uuid, uuid2, uuid3, uuid4);
+                        type_id = Spark.Protocol.Interop.Convert.ToUid(type);
+                        src_id = Spark.Protocol.Interop.Convert.ToUid(src_module);
+                        dst_id = Spark.Protocol.Interop.Convert.ToUid(dst_module);
+                        dst_resource_id = Spark.Protocol.Interop.Convert.ToUid(dst_resource);
+                        packet = global::Module1.ConstructInterModulePacket(block, type_id, src_id, dst_id, dst_resource_id);
                         constructed = true;
                     }
                     else

@@ -19,18 +19,18 @@ namespace Spark.Protocol.Interop.Packets.Alarms
                 Spark.Protocol.cppWrapper.Packets.Alarms.UserAlarmsQueryRequest* packet;
                 try
                 {
-                    uuid uuid;
-                    uuid uuid2;
-                    uuid uuid3;
+                    uuid user_id;
+                    uuid src_id;
+                    uuid dst_id;
                     if (block != null)
                     {
-                        uuid = Spark.Protocol.Interop.Convert.ToUid(user_uid);
-                        uuid2 = Spark.Protocol.Interop.Convert.ToUid(src_module);
-                        uuid3 = Spark.Protocol.Interop.Convert.ToUid(dst_module);
-                        packet = global::Module1.ConstructUserAlarmsQueryRequest(block, uuid,
+                        user_id = Spark.Protocol.Interop.Convert.ToUid(user_uid);
+                        src_id = Spark.Protocol.Interop.Convert.ToUid(src_module);
+                        dst_id = Spark.Protocol.Interop.Convert.ToUid(dst_module);
+                        packet = global::Module1.ConstructUserAlarmsQueryRequest(block, user_id,
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(begin),
                                                                              Spark.Protocol.Interop.Convert.ToFileTime(end),
-                                                                             uuid2, uuid3);
+                                                                             src_id, dst_id);
                         constructed = true;
                     }
                     else

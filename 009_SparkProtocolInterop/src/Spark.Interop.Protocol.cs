@@ -130,12 +130,12 @@ namespace Spark.Protocol.Interop
             if (((certificate != null) 
                         && (obj != null)))
             {
-                Spark.Protocol.cppWrapper.Certificate* certificate2 = obj._certificate;
-                if ((certificate2 == null))
+                Spark.Protocol.cppWrapper.Certificate* other = obj._certificate;
+                if ((other == null))
                 {
                     return false;
                 }
-                return Module1.AreCertificateKeysEqual(certificate, certificate2);
+                return Module1.AreCertificateKeysEqual(certificate, other);
             }
             return false;
         }
@@ -150,12 +150,12 @@ namespace Spark.Protocol.Interop
             if (((certificate != null) 
                         && (obj != null)))
             {
-                Spark.Protocol.cppWrapper.Certificate* certificate2 = obj._certificate;
-                if ((certificate2 == null))
+                Spark.Protocol.cppWrapper.Certificate* other = obj._certificate;
+                if ((other == null))
                 {
                     return false;
                 }
-                return Module1.AreCertificatesEqual(certificate, certificate2);
+                return Module1.AreCertificatesEqual(certificate, other);
             }
             return false;
         }

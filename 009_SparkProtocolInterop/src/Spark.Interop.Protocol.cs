@@ -111,8 +111,7 @@ namespace Spark.Protocol.Interop
             }
             // Module1.SaveCertificate reports success as a bool. A false result becomes an exception naming
             // the Filename property.
-            bool flag = Module1.SaveCertificate(certificate);
-            if ((!flag))
+            if ((!Module1.SaveCertificate(certificate)))
             {
                 throw new InvalidOperationException(string.Format("Failed to save certificate file {0}.", this.Filename));
             }

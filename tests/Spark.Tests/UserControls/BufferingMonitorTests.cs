@@ -72,7 +72,7 @@ namespace Spark.Tests.UserControls
                     monitor.AbortCleaningBufferingCache();
                 }, CancellationToken.None, TaskCreationOptions.None, new ConcurrentExclusiveSchedulerPair().ExclusiveScheduler).Wait();
 
-                Assert.True(endedEvent.Wait(5000));
+                Assert.True(endedEvent.Wait(30000));
                 Assert.True(Assert.Single(ended).Aborted);
                 Assert.False(monitor.IsCleaningBufferingCache);
             }

@@ -475,14 +475,14 @@ namespace Spark.Cameras.Export
         }
 
         /// <summary>
-        /// Runs on every player start, including after a retry. It sets the attempt counter back to
-        /// zero and clears the error state left by the previous attempt.
+        /// Runs on every player start, including after a retry. It keeps the attempt counter, so a
+        /// failure of this attempt may be retried only while attempts are left, and clears the
+        /// error state left by the previous attempt.
         /// </summary>
         private void exportPlayer_OnStart(object sender, EventArgs e)
         {
-            Statistics.RetryAttempt = 0;
             unrecoverableErrorReceived = false;
-            canWeRetryAfterFailure = Parameters.RetryAttemptsOnFailure > 0;
+            canWeRetryAfterFailure = Statistics.RetryAttempt < Parameters.RetryAttemptsOnFailure;
             inputFpsFromStatistics = 0;
             lastErrorCodeReceived = 0;
         }

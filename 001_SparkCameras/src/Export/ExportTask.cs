@@ -632,10 +632,11 @@ namespace Spark.Cameras.Export
                 // Multiplies by 8, then divides by 1024. Example: a WriteSpeed of 512 gives a
                 // WriteBandwidth of 4.
                 Statistics.WriteBandwidth = (Statistics.WriteSpeed * 8) / 1024;
-                // Scales the attempt's own percentage by the share left after the retry point.
-                // Example: 40 percent reached before the retry and 50 reported now gives (60 /
-                // 100) * 50 = 30. With no retry the reported value passes through unchanged.
-                Statistics.Percentage = ((100.0 - percentageBeforeRetry) / 100.0) * e.Percentage;
+                // Scales the attempt's own percentage by the share left after the retry point and
+                // adds the percentage saved before it. Example: 40 percent reached before the retry
+                // and 50 reported now gives 40 + (60 / 100) * 50 = 70. With no retry the reported
+                // value passes through unchanged.
+                Statistics.Percentage = percentageBeforeRetry + ((100.0 - percentageBeforeRetry) / 100.0) * e.Percentage;
                 Statistics.StreamDuration = streamDurationBeforeRetry + e.DownloadedStreamDuration;
                 if (e.LastDownloadedUtcFrameTime != DateTime.MinValue)
                 {

@@ -40,6 +40,7 @@ namespace Spark.Tests.Cameras
                 var player = Fakes.Fake<IExportPlayer>(new Dictionary<string, Func<object[], object>>
                 {
                     { "add_OnStart", keep("OnStart") }, { "add_OnStop", keep("OnStop") }, { "add_OnStatusChanged", keep("OnStatusChanged") },
+                    { "add_OnDownloadStatisticsUpdated", keep("OnDownloadStatisticsUpdated") },
                     // the last handler the task attaches to each attempt's player
                     { "add_OnDownloadError", a => { Interlocked.Increment(ref players); return null; } },
                 });
@@ -72,6 +73,12 @@ namespace Spark.Tests.Cameras
                 handlers["OnStart"].DynamicInvoke(null, EventArgs.Empty);
             }
 
+            /// <summary>The attempt's own figures: its percentage, the minutes it wrote and the minute of its last frame.</summary>
+            public void Progress(double percentage, int minutes, int lastFrameMinute)
+            {
+                handlers["OnDownloadStatisticsUpdated"].DynamicInvoke(null, new DownloadStatisticsArgs(0, 0, 0, percentage, TimeSpan.FromMinutes(minutes), null, 0, At(lastFrameMinute)));
+            }
+
             /// <summary>The player turns Faulted and stops; returns the status the task settles in.</summary>
             public ExportStatus Fail()
             {
@@ -93,6 +100,22 @@ namespace Spark.Tests.Cameras
 
             Assert.Equal(ExportStatus.Failed, run.Fail());
             Assert.Equal(1, run.Statistics.RetryAttempt);
+        }
+
+        [Fact]
+        public void Export_task_resumed_after_a_retry_reports_the_progress_saved_before_it_plus_its_own()
+        {
+            var run = new ExportTaskRun(retryAttemptsOnFailure: 1);
+            run.Run("Start");
+            run.Progress(40, 4, 4);
+            Assert.Equal(ExportStatus.Retrying, run.Fail());
+
+            run.Run("Retry");
+            run.Progress(50, 3, 7);
+
+            // the new attempt exports the six minutes left from 10:04; half of them is 70 % of the whole
+            Assert.Equal(70.0, run.Statistics.Percentage, 6);
+            Assert.Equal(TimeSpan.FromMinutes(7), run.Statistics.StreamDuration);
         }
     }
 }

@@ -180,8 +180,10 @@ namespace Spark.Cameras.MediaSources
                         // read lock.
                         mediaSources[subscriber.MediaSourceId].TryWaitForStop(subscriber);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        log.Error(String.Format("Failed to wait for media source {0} to stop", subscriber.MediaSourceId), ex);
+                        throw;
                     }
                 }
                 else

@@ -64,7 +64,10 @@ namespace Spark.Cameras
 
         public virtual IArchiveCamera CreateBufferedCamera(IDevice camera, string bufferingPath)
         {
-            return null;
+            EnsureCameraIsNotNull(camera);
+            EnsureCameraHasEncoders(camera);
+
+            return CreateBufferedCamera(camera, GetEncoders(camera).First().Uid, bufferingPath);
         }
 
         public virtual IArchiveCamera CreateBufferedCamera(IDevice camera, Guid initialEncoderUid, string bufferingPath)
@@ -75,7 +78,11 @@ namespace Spark.Cameras
 
             var cameraModel = SupportedCameras.GetCameraModelById(SupportedCameras.CameraModelIds.SPARK_ARCHIVE);
 
-            return this.Create(camera, initialEncoderUid) as IArchiveCamera;
+            var result = this.container.Resolve(cameraModel.CameraType, new { camera }) as IArchiveCamera;
+
+            result.Initialize(initialEncoderUid);
+
+            return result;
         }
 
         private static void EnsureCameraIsNotNull(IDevice camera)

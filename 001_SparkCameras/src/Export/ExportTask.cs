@@ -369,6 +369,7 @@ namespace Spark.Cameras.Export
                             break;
                         case FormatsType.Wmv:
                         case FormatsType.Mp4:
+                        case FormatsType.Spark:
                         case FormatsType.Mov3Gp:
                         case FormatsType.Ts:
                             if (Statistics.LastDownloadedUtcFrameTime != DateTime.MinValue)

@@ -34,7 +34,7 @@ namespace Spark.Tests.Cameras
             private readonly object task = Activator.CreateInstance(TaskType);
             private int players;
 
-            public ExportTaskRun(ushort retryAttemptsOnFailure)
+            public ExportTaskRun(ushort retryAttemptsOnFailure, FormatsType format = FormatsType.MP4, string filename = "/tmp/export/out.mp4")
             {
                 Func<string, Func<object[], object>> keep = name => a => { handlers[name] = (Delegate)a[0]; return null; };
                 var player = Fakes.Fake<IExportPlayer>(new Dictionary<string, Func<object[], object>>
@@ -49,20 +49,22 @@ namespace Spark.Tests.Cameras
                     { "GetRecordingTimestamps", a => Task.FromResult(RecordingTimeStampsResult.FromAnswer(TimeSpan.Zero, (DateTime)a[0], (DateTime)a[1], new[] { Tuple.Create((DateTime)a[0], (DateTime)a[1]) })) },
                     { "CreateExportPlayer", a => player },
                 });
-                var parameters = new ExportTaskParameters
+                Parameters = new ExportTaskParameters
                 {
                     TaskId = "task", Device = Fakes.Fake<IDevice>(new Dictionary<string, Func<object[], object>>()), RecordedStream = stream,
                     RetryAttemptsOnFailure = retryAttemptsOnFailure, RetryInterval = TimeSpan.FromSeconds(10), StartTime = At(0), StopTime = At(10),
-                    DownloadParameters = new DownloadParametersFactory(new FormatParametersFactory(), new VideoEncoderParametersFactory()).Create(FormatsType.MP4, VideoCodecIds.COPY, "/tmp/export/out.mp4"),
+                    DownloadParameters = new DownloadParametersFactory(new FormatParametersFactory(), new VideoEncoderParametersFactory()).Create(format, VideoCodecIds.COPY, filename),
                 };
-                TaskType.GetMethod("Initialize").Invoke(task, new object[] { new ExportProcess(new ExportProcessParameters { Name = "Case1" }), parameters });
+                TaskType.GetMethod("Initialize").Invoke(task, new object[] { new ExportProcess(new ExportProcessParameters { Name = "Case1" }), Parameters });
             }
+
+            public ExportTaskParameters Parameters { get; private set; }
 
             public ExportStatus Status { get { return (ExportStatus)TaskType.GetProperty("Status").GetValue(task); } }
 
             public ExportStatistics Statistics { get { return (ExportStatistics)TaskType.GetProperty("Statistics").GetValue(task); } }
 
-            private static DateTime At(int minute) { return new DateTime(2026, 12, 18, 10, minute, 0, DateTimeKind.Utc); }
+            public static DateTime At(int minute) { return new DateTime(2026, 12, 18, 10, minute, 0, DateTimeKind.Utc); }
 
             /// <summary>Start, or Retry once the task is Retrying; returns once the attempt's player has started.</summary>
             public void Run(string method)
@@ -116,6 +118,25 @@ namespace Spark.Tests.Cameras
             // the new attempt exports the six minutes left from 10:04; half of them is 70 % of the whole
             Assert.Equal(70.0, run.Statistics.Percentage, 6);
             Assert.Equal(TimeSpan.FromMinutes(7), run.Statistics.StreamDuration);
+        }
+
+        [Fact]
+        public void Export_task_in_the_native_format_resumes_on_retry_and_keeps_what_the_camera_folder_holds()
+        {
+            // the native format's tasks of one camera all write into the camera's folder; an earlier task's output lies there
+            var cameraFolder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "spark-export-" + Guid.NewGuid().ToString("N"))).FullName;
+            var earlierTask = System.IO.Path.Combine(cameraFolder, "earlier-range.dat");
+            System.IO.File.WriteAllText(earlierTask, "footage");
+            var run = new ExportTaskRun(1, FormatsType.Spark, cameraFolder);
+            run.Run("Start");
+            run.Progress(40, 4, 4);
+            Assert.Equal(ExportStatus.Retrying, run.Fail());
+
+            run.Run("Retry");
+
+            Assert.True(System.IO.File.Exists(earlierTask));
+            Assert.Equal(ExportTaskRun.At(4), run.Parameters.StartTime);
+            System.IO.Directory.Delete(cameraFolder, true);
         }
     }
 }

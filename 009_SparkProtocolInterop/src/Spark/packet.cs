@@ -5,8 +5,8 @@
  * use, and every later call returns the same live instance. Each packet instance wraps a native
  * packet pointer given to its constructor and keeps a multicast answer handler, an answer timeout
  * with an on/off flag, and a managed flag. RaiseAnswer uses the managed flag to report whether the
- * caller or a handler now owns a received answer packet. Dispose routes explicit disposal and the
- * non-disposing path to two separate cleanup methods.
+ * caller or a handler now owns a received answer packet. Dispose releases the native packet on
+ * both paths, explicit disposal first running its own managed cleanup.
  */
 using System;
 using System.Threading;
@@ -1568,21 +1568,21 @@ namespace Spark
 					        // other branch.
 					        if (disposing)
 					        {
-					            // In this class DoDispose has an empty body, so explicit disposal
-					            // does no cleanup of its own here.
+					            // In this class DoDispose has an empty body; explicit disposal then
+					            // releases the native packet through DoDestroy.
 					            DoDispose();
+					            DoDestroy();
 					        }
 					        else
 					        {
-					            // The non-disposing path calls DoDestroy instead of DoDispose, so
-					            // the two paths never share a cleanup call.
+					            // The non-disposing path calls DoDestroy only.
 					            DoDestroy();
 					        }
 						}
 						
 						/**
 						Implements IDisposable.Dispose()
-						This function maps to the call of DoDispose() since we want to be able to dispose the object programmatically
+						This function maps to the call of DoDispose() and DoDestroy() since we want to be able to dispose the object programmatically
 						<DL>
 						DX:API_CALL_ACCESS_PUBLIC
 						</DL>
@@ -1592,7 +1592,7 @@ namespace Spark
 						*/
 						public void Dispose()
 						{
-							// Passing true routes to DoDispose. Derived classes that override
+							// Passing true routes to DoDispose and DoDestroy. Derived classes that override
 							// Dispose(bool) receive this same call.
 							Dispose(true);
 							// This stops the runtime from calling a finalizer for this object

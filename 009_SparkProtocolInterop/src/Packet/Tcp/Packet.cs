@@ -4,7 +4,7 @@
  * OnAnswer. RaiseAnswer marks the incoming reply as managed, runs the listeners and returns
  * whether the reply is still marked, so any handler can clear the mark. NeedsAnswer reports
  * whether any listener is attached, reply timeouts start enabled at five seconds, and
- * Dispose(bool) picks the managed or native release path by its argument.
+ * Dispose(bool) releases the native packet on either path, after the managed release when disposing.
  */
 using System;
 using System.Collections.Generic;
@@ -166,11 +166,12 @@ namespace Spark.Protocol.Interop.Packet.Tcp
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] System.Boolean disposing)
         {
-            // Dispose() passes true and reaches only the managed path; false runs the native
-            // release instead.
+            // Dispose() passes true and runs the managed path, then the native release; false
+            // runs the native release only.
             if (disposing)
             {
                 this.ReleaseManaged();
+                this.ReleaseNative();
             }
             else
             {

@@ -3,8 +3,8 @@
  * Internal...Callback converts the session id with Convert.ToGuid, calls the matching overridable
  * hook and passes its bool back to native code. The base hooks accept nothing: the begin, end and
  * licence hooks return false, and the commit hooks and ReceivePacket return null. Only OnStopped
- * returns true. Dispose follows the standard disposable pattern, with the native release tied to
- * the disposing flag.
+ * returns true. Dispose follows the standard disposable pattern, with the native release on both
+ * the disposing and the finalizer path.
  */
 using System;
 
@@ -118,9 +118,14 @@ namespace Spark.Protocol.Interop.Module
         [HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) 
 		{
-		    // DeallocModule runs only when disposing is false, the value a finalizer-side call
-		    // passes.
-		    if (!disposing) 
+		    // DeallocModule runs on both paths: disposing is true from Dispose(), false from a
+		    // finalizer-side call.
+		    if (disposing) 
+		    {
+                // Dispose() DeallocModule
+		        DeallocModule();
+		    }
+		    else
 		    {
                 // Finalizer DeallocModule
 		        DeallocModule();

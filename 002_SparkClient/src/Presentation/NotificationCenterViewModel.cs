@@ -121,7 +121,7 @@ namespace Spark.Client.Presentation
                                                var notVm = viewModelResolver.GetViewModel<NotificationViewModel>(v => v.Initialize(notification));
                                                Notifications.Add(notVm);
                                            },
-                                       () => !disposed);
+                                       () => !disposed && notificationCenterService.TotalNotifications.Contains(notification));
         }
 
         private void NotificationCenterService_OnNotificationDismissed(object sender, NotificationEventArgs args)

@@ -1,11 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Castle.Facilities.TypedFactory;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.Export.Factories;
 using Spark.Client.Sdk.Factories;
+using Spark.Client.Presentation;
+using Spark.Client.Presentation.ComponentModel;
 using Spark.UserControls.Services.Notifications;
+using Spark.Utils;
 using Spark.Utils.CryptoService;
 using Spark.Utils.Messaging;
 using Topics.Radical.Messaging;
@@ -100,6 +105,37 @@ namespace Spark.Tests.UserControls
 
                 Assert.Equal(0, signaled);
                 Assert.Empty(center.TotalNotifications);
+            }
+        }
+
+        /// <summary>
+        /// The client's notification center pane adds a signaled notification through the dispatcher; one dismissed before that
+        /// queued add has run is not shown, the others are.
+        /// </summary>
+        [Fact]
+        public void A_notification_dismissed_before_its_queued_add_runs_is_not_shown()
+        {
+            var broker = new MessageBroker(null);
+            var queued = new List<Action>();
+            var dispatcher = Fakes.Fake<ISmartDispatcher>(new Dictionary<string, Func<object[], object>>
+            {
+                { "SafeAccessAsync", a => { var action = (Action)a[0]; var evaluator = (Func<bool>)a[1]; queued.Add(() => { if (evaluator()) action(); }); return null; } },
+            });
+            var notification = new Notification(NotificationlLevel.Warning, "Disk almost full");
+            var kept = new Notification(NotificationlLevel.Info, "Export completed");
+
+            using (var factory = new OfflineClientSdkFactory())
+            using (var center = new NotificationCenterService(factory, broker))
+            using (var pane = new NotificationCenterViewModel(broker, dispatcher, null, null, center,
+                new DelegateViewModelResolver(() => new NotificationViewModel(broker, dispatcher, null, null, center))))
+            {
+                center.SignalNotification(notification);
+                center.SignalNotification(kept);
+                center.DismissNotification(notification);
+                queued.ForEach(action => action());
+
+                Assert.Equal(new[] { kept.Id }, pane.Notifications.Select(n => n.Id));
+                Assert.Equal(1, pane.NotificationsCount);
             }
         }
 

@@ -273,6 +273,7 @@ namespace Spark.UserControls.Presentation
             ErrorMessages = new ObservableCollection<ExportMessage>(exportProcess.Messages.Where(msg => msg.MessageType == ExportMessageType.Error));
             ErrorsLabelString = String.Format(Strings.ThereAreErrorsMoreDetails, ErrorMessages.Count);
             IsErrorsInExport = ErrorMessages.Count > 0;
+            WarningMessages = new ObservableCollection<ExportMessage>(exportProcess.Messages.Where(msg => msg.MessageType == ExportMessageType.Warning));
             WarningsLabelString = String.Format(Strings.ThereAreWarnings, WarningMessages.Count);
             IsWarningsInExport = WarningMessages.Count > 0;
             UpdateDetails();

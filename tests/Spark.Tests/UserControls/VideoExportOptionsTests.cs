@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Spark.Cameras.Export;
 using Spark.Client.Sdk;
@@ -68,6 +69,27 @@ namespace Spark.Tests.UserControls
             options.Initialize(device, null, recordedStream, start, start);
             Assert.False(options.CanStartExport);
             Assert.Empty(enqueued);
+        }
+
+        /// <summary>
+        /// The details of an export opened after the export has warned and failed show both its warnings and its errors
+        /// (the process takes its messages from its running task; here they are added as the task adds them).
+        /// </summary>
+        [Fact]
+        public void Export_details_show_the_warnings_and_errors_the_process_already_holds()
+        {
+            var process = new ExportProcess(new ExportProcessParameters { Name = "Case1", DestinationFolder = Path.GetTempPath() });
+            var addMessage = typeof(ExportProcess).GetMethod("AddMessage", BindingFlags.Instance | BindingFlags.NonPublic);
+            addMessage.Invoke(process, new object[] { new ExportMessage(ExportMessageType.Warning, DateTime.UtcNow, "Frames missing") });
+            addMessage.Invoke(process, new object[] { new ExportMessage(ExportMessageType.Error, DateTime.UtcNow, "Disk full") });
+            var details = new VideoExportDetailsViewModel(new MessageBroker(null), new InlineDispatcher(), null, null);
+
+            details.Initialize(process);
+
+            Assert.Equal(new[] { "Frames missing" }, details.WarningMessages.Select(m => m.Message));
+            Assert.True(details.IsWarningsInExport);
+            Assert.Equal(new[] { "Disk full" }, details.ErrorMessages.Select(m => m.Message));
+            Assert.True(details.IsErrorsInExport);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Spark.UserControls
 
 				try
 				{
-					Stream recordingsStream = new Stream();
+					Stream recordingsStream = (this.archiveCamera as IArchiveCamera)?.GetArchive(encoderUid);
 
 					if (recordingsStream != null && recordingsStream.Recordings.Length != 0)
 					{
@@ -141,7 +141,7 @@ namespace Spark.UserControls
 						{
 							try
 							{
-								Stream recordingsStream = new Stream();
+								Stream recordingsStream = (this.archiveCamera as IArchiveCamera)?.GetArchive(this.SelectedEncoder.Uid);
 
 								if (recordingsStream != null && recordingsStream.Recordings.Any())
 								{
@@ -246,7 +246,7 @@ namespace Spark.UserControls
 				{
 					try
 					{
-						Recording nextRecording = new Stream().Recordings.FirstOrDefault(rec =>
+						Recording nextRecording = (this.archiveCamera as IArchiveCamera)?.GetArchive(this.SelectedEncoder.Uid).Recordings.FirstOrDefault(rec =>
 							rec.StartTime > timestamp && rec.StartTime <= adjustedTimestamp);
 
 						if (nextRecording != null)

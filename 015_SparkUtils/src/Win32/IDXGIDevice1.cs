@@ -10,6 +10,13 @@ namespace Spark.Utils.Win32
     public interface IDXGIDevice1
         : IDXGIDevice
     {
+        // Vtable slots 7 to 11, IDXGIDevice's, in declaration order: the dual layout's seven
+        // leading slots stand only for IUnknown and IDXGIObject, so the two below take 12 and 13.
+        void _GetAdapter();
+        void _CreateSurface();
+        void _QueryResourceResidency();
+        void _SetGPUThreadPriority();
+        void _GetGPUThreadPriority();
         [PreserveSig]
         DXGIReturn SetMaximumFrameLatency(uint maxLatency);
 

@@ -533,9 +533,12 @@ namespace Spark.Utils.ProcessPerformanceMonitor
 			ThreadPool.QueueUserWorkItem(delegate(Object o)
 			{
 				FireOnStart();
-				if (eventHandlerConsumedEvent != null)
+				lock (waitHandles)
 				{
-					eventHandlerConsumedEvent.Set();
+					if (eventHandlerConsumedEvent != null)
+					{
+						eventHandlerConsumedEvent.Set();
+					}
 				}
 			});
 
@@ -799,11 +802,15 @@ namespace Spark.Utils.ProcessPerformanceMonitor
 					ThreadPool.QueueUserWorkItem(delegate(Object o)
 					{
 						FireOnStatisticsUpdated();
-						// Tests the captured variable because the thread sets it to null during
-						// cleanup. A handler that finishes after that point then skips the signal.
-						if (eventHandlerConsumedEvent != null)
+						// Tests the captured variable under the lock that the thread's cleanup
+						// holds while it closes the event and sets it to null. A handler that
+						// finishes after that point then skips the signal.
+						lock (waitHandles)
 						{
-							eventHandlerConsumedEvent.Set();
+							if (eventHandlerConsumedEvent != null)
+							{
+								eventHandlerConsumedEvent.Set();
+							}
 						}
 					});
 					#endregion
@@ -864,9 +871,12 @@ namespace Spark.Utils.ProcessPerformanceMonitor
 
 			// This cleanup runs on every path out of the method, including the early-stop path
 			// that skipped sampling.
-			eventHandlerConsumedEvent.Close();
-			eventHandlerConsumedEvent.Dispose();
-			eventHandlerConsumedEvent = null;
+			lock (waitHandles)
+			{
+				eventHandlerConsumedEvent.Close();
+				eventHandlerConsumedEvent.Dispose();
+				eventHandlerConsumedEvent = null;
+			}
 
 			stopEvent.Close();
 			stopEvent.Dispose();

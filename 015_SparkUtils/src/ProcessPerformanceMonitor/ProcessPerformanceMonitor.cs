@@ -506,9 +506,9 @@ namespace Spark.Utils.ProcessPerformanceMonitor
 					monitorThreadJoinResult = thread.Join(1500);
 				}
 
-				if ((!monitorThreadJoinResult) && (monitorThread != null) && monitorThread.IsAlive)
+				if ((!monitorThreadJoinResult) && (monitorThread != null) && thread.IsAlive)
 				{
-					monitorThread.Abort();
+					thread.Abort();
 					monitorThread = null;
 				}
 			}

@@ -22,7 +22,7 @@ namespace Spark.Client.Sdk.Export
         /// <inheritdoc/>
         public IEnumerable<IRecordingActionTargetsResource> TargetResources
         {
-            get { return TargetResources; }
+            get { return new IRecordingActionTargetsResource[0]; }
         }
 
         /// <inheritdoc/>

@@ -117,5 +117,19 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(ConnectionError.NodeNotAvailable, Assert.Single(errors));
             Assert.True(client.IsDisconnected);
         }
+
+        [Fact]
+        public void RecordingActionInThePackageListsNoTargetResources()
+        {
+            var source = container.Resolve<ClientFactory>().Create();
+            var node = container.Resolve<NodesFactory>().Create(source, "Spark.Recorder");
+            source.AddInnerNode(node);
+            var module = container.Resolve<ModulesFactory>().Create(source, node, "Spark.Module.EventManager");
+            source.AddInnerModule(module);
+
+            var action = (IRecordingAction)container.Resolve<ResourcesFactory>().Create(source, module, "recordingaction");
+
+            Assert.Empty(action.TargetResources);
+        }
     }
 }

@@ -335,10 +335,11 @@ namespace Spark.Client.Sdk.Extensions
                 //Try special format as...:
                 // -hh:mm:ss.fff where hh > 24 days >= 1
                 string[] limitDaysSplit = value.Split('.');
-                // Only an hour:minute:second part of exactly eight characters qualifies, meaning
-                // two-digit hours. For example, "26:03:04.005" splits into "26:03:04" and "005".
+                // Only an hour:minute:second part of eight characters or more qualifies, meaning
+                // hours of two digits or more. For example, "26:03:04.005" splits into "26:03:04"
+                // and "005", and "120:00:00.000" into "120:00:00" and "000".
                 if ((limitDaysSplit.Length == 2) &&
-                    (limitDaysSplit[0].Length == "24:00:00".Length))
+                    (limitDaysSplit[0].Length >= "24:00:00".Length))
                 {
                     string[] separators = { ":" };
                     string[] timestamps = limitDaysSplit[0].Split(separators[0].ToCharArray());

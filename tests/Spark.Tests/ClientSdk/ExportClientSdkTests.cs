@@ -8,6 +8,7 @@ using Castle.Windsor;
 using Spark.Client.Sdk;
 using Spark.Client.Sdk.Export;
 using Spark.Client.Sdk.Export.Factories;
+using Spark.Client.Sdk.Extensions;
 using Spark.Utils.CryptoService;
 using Xunit;
 
@@ -130,6 +131,15 @@ namespace Spark.Tests.ClientSdk
             var action = (IRecordingAction)container.Resolve<ResourcesFactory>().Create(source, module, "recordingaction");
 
             Assert.Empty(action.TargetResources);
+        }
+
+        [Fact]
+        public void IntervalOfFiveDaysIsReadBackAsWritten()
+        {
+            var text = TimeSpan.FromDays(5).ToSdkStringInterval();
+
+            Assert.Equal("120:00:00.000", text);
+            Assert.Equal(TimeSpan.FromDays(5), text.ToSdkTimeSpan());
         }
     }
 }

@@ -248,10 +248,11 @@ namespace Spark.Client.Sdk
         {
             if(string.IsNullOrWhiteSpace(value))
                 return defaultValue;
-            // Unlike the other helpers, non-blank text goes straight to ToSdkGuid. defaultValue is
-            // therefore used only for blank input, and whatever ToSdkGuid does with malformed text
-            // decides the result.
-            return value.ToSdkGuid();
+            Guid result;
+            // Text that is not a Guid yields defaultValue, as in the number and enum helpers.
+            if(Guid.TryParse(value, out result))
+                return result;
+            return defaultValue;
         }
 
         #endregion

@@ -141,5 +141,15 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal("120:00:00.000", text);
             Assert.Equal(TimeSpan.FromDays(5), text.ToSdkTimeSpan());
         }
+
+        [Fact]
+        public void StatusValueThatIsNotAGuidReadsAsTheGivenDefault()
+        {
+            var status = new Status();
+            status.SetStringValue("pending");
+            var defaultValue = Guid.NewGuid();
+
+            Assert.Equal(defaultValue, status.GetGuidValue(defaultValue));
+        }
     }
 }

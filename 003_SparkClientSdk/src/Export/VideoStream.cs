@@ -70,8 +70,8 @@ namespace Spark.Client.Sdk.Export
 
             // Tags builds a new set from the XML on each call, so removing tags while iterating it
             // is allowed. Clearing first and then adding the original's tags leaves exactly the
-            // original's set: own {A,B} with original {B,C} gives {B,C}. Both steps do nothing if
-            // this stream has no tags element.
+            // original's set: own {A,B} with original {B,C} gives {B,C}. A missing tags element is
+            // created empty by the first read of Tags.
             Tags.ForEach(t => RemoveTag(t));
             videoStreamOrg.Tags.ForEach(t => AddTag(t));
         }
@@ -271,8 +271,8 @@ namespace Spark.Client.Sdk.Export
         /// <returns>Always false.</returns>
         public bool AddTag(VideoStreamTags tag)
         {
-            // If the tags element does not exist, nothing is created and the tag is dropped. The
-            // method returns false in every case.
+            // If the tags element does not exist, GetXmlChildNode creates it empty and the tag is
+            // stored there. The method returns false in every case.
             var node = GetXmlChildNode(() => Tags);
             if (node != null)
             {
@@ -305,8 +305,8 @@ namespace Spark.Client.Sdk.Export
         /// <returns>Always false.</returns>
         public bool RemoveTag(VideoStreamTags tag)
         {
-            // Works the same way as AddTag: a missing tags element or a tag that is not present
-            // leaves the XML unchanged.
+            // Works the same way as AddTag: a tag that is not present leaves the tags text unchanged
+            // (a missing tags element is created empty).
             var node = GetXmlChildNode(() => Tags);
             if (node != null)
             {

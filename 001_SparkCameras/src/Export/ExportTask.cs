@@ -58,9 +58,9 @@ namespace Spark.Cameras.Export
         /// </summary>
         private bool unrecoverableErrorReceived;
         /// <summary>
-        /// Recomputed by ManageMediaSourceError on every error. It starts true only when
-        /// RetryAttemptsOnFailure is above zero, and OnStop reads it to choose between Retrying and
-        /// Failed.
+        /// Recomputed by ManageMediaSourceError on every error. Each player start sets it true only
+        /// while attempts are left (RetryAttempt below RetryAttemptsOnFailure), and OnStop reads it
+        /// to choose between Retrying and Failed.
         /// </summary>
         private bool canWeRetryAfterFailure;
         /// <summary>

@@ -187,22 +187,22 @@ namespace Spark.Client.Sdk.Protocol
 
         public Task<PtzCommandResult> StartTourRecording(uint index)
         {
-            return TourOperation(TourOperationType.LoadHome, index);
+            return TourOperation(TourOperationType.StartTourRecording, index);
         }
 
         public Task<PtzCommandResult> StopTourRecording(uint index)
         {
-            return TourOperation(TourOperationType.StopHome, index);
+            return TourOperation(TourOperationType.StopTourRecording, index);
         }
 
         public Task<PtzCommandResult> GoToHomeTourRecording()
         {
-            return TourOperation(TourOperationType.LoadHome, 0);
+            return TourOperation(TourOperationType.StartHomeRecording, 0);
         }
 
         public Task<PtzCommandResult> StopToHomeTourRecording()
         {
-            return TourOperation(TourOperationType.StopHomePlayback, 0);
+            return TourOperation(TourOperationType.StopHomeRecording, 0);
         }
 
         private Task<PtzCommandResult> TourOperation(TourOperationType operationType, uint index)

@@ -9,6 +9,7 @@ using Spark.Client.Sdk.Alarms;
 using Spark.Client.Sdk.Installers;
 using Spark.Client.Sdk.Protocol;
 using Spark.Protocol.cppWrapper;
+using TourOperationType = Spark.Protocol.Interop.Packets.PTZ.TourOperationType;
 using Spark.UserControls.Presentation.InitializeParameters;
 using Xunit;
 
@@ -17,7 +18,7 @@ namespace Spark.Tests.ClientSdk
     /// <summary>
     /// The online client (SparkProtocolClientSdk from the SDK's installers) on the protocol stand-in's node:
     /// log in, browse the camera, find the recorder's camera (device list), list new folders and quads
-    /// (quad list), list the node's map layer and keep a created one (map list), read a recorded stream's timeline, move the PTZ,
+    /// (quad list), list the node's map layer and keep a created one (map list), read a recorded stream's timeline, move the PTZ and record its tours,
     /// acknowledge, log, assign and forward an alarm, search the alarm history, count alarms from the events manager's status changes,
     /// a failed authentication, and the reading of the node's perimeter licence status.
     /// </summary>
@@ -347,6 +348,24 @@ namespace Spark.Tests.ClientSdk
             Assert.Equal(server.PtzControllerUid, ((boost.uuids.uuid)move["ptz"]).g);
             Assert.Equal(10, move["pan_speed"]);
             Assert.Equal(-5, move["tilt_speed"]);
+        }
+
+        [Fact]
+        public void PtzTourRecordingStartsAndStopsTheRecordingOfThatTourAndOfTheHomeTour()
+        {
+            ConnectAndWaitForModules();
+            var ptz = client.GetResource<IDevice>(server.ResourceUid).VideoInputs.Single().PtzControllers.Single();
+
+            Assert.True(ptz.StartTourRecording(2).Result.AnswerReceived);
+            Assert.True(ptz.StopTourRecording(2).Result.AnswerReceived);
+            Assert.True(ptz.GoToHomeTourRecording().Result.AnswerReceived);
+            Assert.True(ptz.StopToHomeTourRecording().Result.AnswerReceived);
+
+            NativePacket[] tours;
+            lock (server.Received) tours = server.Received.Where(p => p["ptz"] != null && p["index"] != null).ToArray();
+            Assert.Equal(new[] { (int)TourOperationType.StartTourRecording, (int)TourOperationType.StopTourRecording, (int)TourOperationType.StartHomeRecording, (int)TourOperationType.StopHomeRecording },
+                tours.Select(p => Convert.ToInt32(p["type"])));
+            Assert.Equal(new uint[] { 2, 2, 0, 0 }, tours.Select(p => (uint)p["index"]));
         }
 
         [Fact]

@@ -340,7 +340,7 @@ namespace Spark.UserControls.Presentation
 
         public bool CanOpenDirectory
         {
-            get { return Status != ExportStatus.Aborting && Status != ExportStatus.Aborted && Status != ExportStatus.Completed; }
+            get { return Status != ExportStatus.Aborting && Status != ExportStatus.Aborted; }
         }
 
         public void OpenDirectory()

@@ -91,5 +91,18 @@ namespace Spark.Tests.UserControls
             Assert.Equal(new[] { "Disk full" }, details.ErrorMessages.Select(m => m.Message));
             Assert.True(details.IsErrorsInExport);
         }
+
+        /// <summary>The details of a completed export let the user open the folder that holds its files.</summary>
+        [Fact]
+        public void Export_details_of_a_completed_export_let_the_user_open_its_folder()
+        {
+            var process = new ExportProcess(new ExportProcessParameters { Name = "Case1", DestinationFolder = Path.GetTempPath() });
+            typeof(ExportProcess).GetProperty("Status").SetValue(process, ExportStatus.Completed);
+            var details = new VideoExportDetailsViewModel(new MessageBroker(null), new InlineDispatcher(), null, null);
+
+            details.Initialize(process);
+
+            Assert.True(details.CanOpenDirectory);
+        }
     }
 }

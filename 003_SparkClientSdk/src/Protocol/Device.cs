@@ -1084,7 +1084,7 @@ namespace Spark.Client.Sdk.Protocol
                             {
                                 try
                                 {
-                                    fwUpgradeDeviceRebootedEvent.WaitOne();
+                                    fwUpgradeDeviceRebootedEvent.WaitOne(FW_UPGRADE_UNKNOWN_STATUS_INTERVAL);
                                 }
                                 catch (Exception) { /* Ignore exceptions because client SDK object could be disposed in the meanwhile */ }
                                 finally
